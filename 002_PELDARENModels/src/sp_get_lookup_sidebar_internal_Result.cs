@@ -1,0 +1,15 @@
+using System;
+
+namespace PELDAREN.Models
+{
+    /// <summary>
+    /// Sidebar counter row; count_data may be null rather than zero.
+    /// </summary>
+    public class sp_get_lookup_sidebar_internal_Result
+    {
+        public string id_wf_value { get; set; }
+        public string lookup_value { get; set; }
+        public Nullable<int> order_data { get; set; }
+        public Nullable<int> count_data { get; set; }
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PELDAREN.Models;
+using PELDAREN.ViewModels;
+using PELDAREN.Helpers;
+
+namespace PELDAREN.DAL
+{
+    public class TrxLicMedicalCertificateDAL
+    {
+
+        /// <summary>
+        /// Shared mapper from the stored-procedure row to the view model, copying fields one to
+        /// one.
+        /// </summary>
+        static Func<sp_get_license_medical_certificate_Result, TrxLicMedicalCertificateViewModel> vo
+            = (a) => new TrxLicMedicalCertificateViewModel()
+            {
+                id_trx_lic_med_certi = a.id_trx_lic_med_certi,
+                id_trx_license = a.id_trx_license,
+                med_certi_no = a.med_certi_no,
+                med_certi_name = a.med_certi_name,
+                from_date = a.from_date,
+                until_date = a.until_date,
+                is_history = a.is_history,
+                is_active = a.is_active,
+                created_by = a.created_by,
+                created_date = a.created_date,
+                updated_by = a.updated_by,
+                updated_date = a.updated_date
+            };
+        public static List<TrxLicMedicalCertificateViewModel> GetListTrxLicMedicalCertificateTechnicalByLicenseId(String id_trx_license)
+        {
+            List<TrxLicMedicalCertificateViewModel> view = new List<TrxLicMedicalCertificateViewModel>();
+            using (var cln = new DbEntities())
+            {
+                // The projection runs in memory after the procedure returns, and ToList
+                // materialises it before the context is disposed; deferring it would read from a
+                // closed context.
+                view = cln.sp_get_license_medical_certificate(id_trx_license).Select(vo).ToList();
+            }
+            return view;
+        }
+        public static List<TrxLicMedicalCertificateViewModel> GetListMedicalClassByIdSopType(String id_sop_type)
+        {
+            List<TrxLicMedicalCertificateViewModel> view = new List<TrxLicMedicalCertificateViewModel>();
+            using (var cln = new DbEntities())
+            {
+                view = (from a in cln.t_mst_mapping_sop_medical_class
+                        join b in cln.t_mst_lookup on a.id_medical_class equals b.id_lookup
+                        where a.id_sop_type == id_sop_type
+                        orderby a.order_data
+                        select new TrxLicMedicalCertificateViewModel
+                        {
+                            // This list reuses the certificate view model: med_certi_no carries
+                            // the mapping id here, not a certificate number, and both display
+                            // fields hold the lookup value.
+                            med_certi_no = a.id_mst_mapping_sop_medical_class,
+                            med_val = b.lookup_value,
+                            med_certi_name = b.lookup_value,
+                        }).ToList();
+            }
+            return view;
+        }
+
+        public static List<TrxLicMedicalCertificateViewModel> GetListMedicalClass()
+        {
+            List<TrxLicMedicalCertificateViewModel> view = new List<TrxLicMedicalCertificateViewModel>();
+            using (var cln = new DbEntities())
+            {
+                // The group is matched by exact string, so a lookup row filed under a differently
+                // spelled or cased group is left out; ordering is by lookup id, not by any display
+                // order.
+                view = cln.t_mst_lookup.Where(a => a.lookup_group.Equals("medical class")).OrderBy(a => a.id_lookup).Select(a => new TrxLicMedicalCertificateViewModel
+                {
+                    med_certi_no = a.id_lookup,
+                    med_val = a.lookup_value,
+                    med_certi_name = a.lookup_value,
+                }).ToList();
+            }
+            return view;
+        }
+
+        public static string GetMappingSopMedicalClassID(string sopType, string medicalClassName)
+        {
+            var id = string.Empty;
+            using (var cln = new DbEntities())
+            {
+                // Returns null, not the empty string set above, when no mapping matches, because
+                // FirstOrDefault yields the default for string; with several matches the first one
+                // the database returns wins, as no ordering is given.
+                id = (from a in cln.t_mst_mapping_sop_medical_class
+                      join b in cln.t_mst_lookup on a.id_medical_class equals b.id_lookup
+                      where a.id_sop_type == sopType && b.lookup_value == medicalClassName
+                      select a.id_mst_mapping_sop_medical_class).FirstOrDefault();
+            }
+            return id;
+        }
+    }
+}

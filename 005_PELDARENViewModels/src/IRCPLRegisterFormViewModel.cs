@@ -1,0 +1,25 @@
+using PELDAREN.Models;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
+namespace PELDAREN.ViewModels
+{
+    /// <summary>
+    /// Register form for an IR CPL; it inherits the licence fields and adds the rating and medical
+    /// lists.
+    /// </summary>
+    public class IRCPLRegisterFormViewModel : TrxLicenseViewModel
+    {
+        [Key]
+        public string Id { get; set; }
+        /// <summary>
+        /// Number of the licence the applicant already holds.
+        /// </summary>
+        public string CurrentLicenseNo { get; set; }
+        public MstApplicantViewModel Applicant { get; set; }
+        public List<TrxLicInstrumentRatingViewModel> TrxLicInstrumentRatingViewModel { get; set; }
+        public List<TrxLicMedicalCertificateViewModel> TrxLicMedicalCertificateViewModel { get; set; }
+        public List<MstDocUploadViewModel> MstDocUploadViewModel { get; set; }
+
+    }
+}
