@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="PELDAREN.Web.MvcApplication" Language="C#" %>

@@ -1,0 +1,7 @@
+#!/bin/bash
+# Builds everything and runs the tests against a fresh PostgreSQL database (peldaren_test).
+set -e
+source "$(dirname "$0")/build/env.sh"
+pg_start
+db_create peldaren_test fresh
+dotnet test "$ROOT/tests/PELDAREN.Tests/PELDAREN.Tests.csproj" -nologo "$@"
