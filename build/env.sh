@@ -13,6 +13,8 @@ PGDATA=$RUN/pg
 runuser -u postgres -- test -x "$RUN" || PGDATA=/var/tmp/peldaren-pg
 
 pg_start() {
+  # A server already answering on the port (another checkout's) is used as it is.
+  "$PGBIN/pg_isready" -q -h 127.0.0.1 -p $PGPORT && return 0
   if [ ! -f "$PGDATA/PG_VERSION" ]; then
     mkdir -p "$PGDATA" && chown postgres "$PGDATA" && chmod 700 "$PGDATA"
     runuser -u postgres -- "$PGBIN/initdb" -D "$PGDATA" -A trust -U postgres >/dev/null
@@ -25,7 +27,7 @@ pg_start() {
 
 # db_create NAME [fresh]: creates and loads the database from sql/ when it is absent (always, with fresh).
 db_create() {
-  local psql="psql -h 127.0.0.1 -p $PGPORT -U postgres -v ON_ERROR_STOP=1 -q"
+  local psql="env PGOPTIONS=-cclient_min_messages=warning psql -h 127.0.0.1 -p $PGPORT -U postgres -v ON_ERROR_STOP=1 -q"
   [ "$2" = fresh ] && $psql -d postgres -c "DROP DATABASE IF EXISTS $1" >/dev/null
   if [ -z "$($psql -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname='$1'")" ]; then
     $psql -d postgres -c "CREATE DATABASE $1" >/dev/null
