@@ -83,50 +83,6 @@ namespace PELDAREN.Web.Controllers
             return Json(returnObject, JsonRequestBehavior.AllowGet);
         }
 
-        // GET: AJAX
-        public async Task<JsonResult> GetOrganizationByType(string org_type)
-        {
-            var cons = ConfigurationServices.GetConfigurationByKeyValue(Parameter.CONNECTION_STRING);
-            // SelectList maps id_organization to Value and name to Text, so the client gets
-            // Value/Text pairs to fill the dropdown.
-            var dataList = new SelectList(await LookUpDAL.GetOrganizationByType(org_type, cons), "id_organization", "name");
-
-            return Json(dataList, JsonRequestBehavior.AllowGet);
-        }
-        /// <summary>
-        /// The region endpoints form a cascade: country to state, state to district, district to
-        /// sub-district, sub-district to village; each takes the parent id picked in the previous
-        /// dropdown.
-        /// </summary>
-        public async Task<JsonResult> GetAllStateByCountryId(string id_country)
-        {
-            var cons = ConfigurationServices.GetConfigurationByKeyValue(Parameter.CONNECTION_STRING);
-            var dataList = new SelectList(await LookUpDAL.GetDwhLkSelectStateByCountryIdAsync(cons, id_country), "id_state", "name");
-
-            return Json(dataList, JsonRequestBehavior.AllowGet);
-        }
-        public async Task<JsonResult> GetAllDistricByStateId(string id_state)
-        {
-            var cons = ConfigurationServices.GetConfigurationByKeyValue(Parameter.CONNECTION_STRING);
-            var dataList = new SelectList(await LookUpDAL.GetAllDistrictByStateId(id_state, cons), "id_district", "name");
-
-            return Json(dataList, JsonRequestBehavior.AllowGet);
-        }
-        public async Task<JsonResult> GetAllSubDistricByDistricId(string id_district)
-        {
-            var cons = ConfigurationServices.GetConfigurationByKeyValue(Parameter.CONNECTION_STRING);
-            var dataList = new SelectList(await LookUpDAL.GetAllSubdistrictByDistrictId(id_district, cons), "id_subdist", "name");
-
-            return Json(dataList, JsonRequestBehavior.AllowGet);
-        }
-        public async Task<JsonResult> GetAllVillageBySubdiscId(string id_subdist)
-        {
-            var cons = ConfigurationServices.GetConfigurationByKeyValue(Parameter.CONNECTION_STRING);
-            var dataList = new SelectList(await LookUpDAL.GetAllVillageBySubdistrictId(id_subdist, cons), "id_village", "name");
-
-            return Json(dataList, JsonRequestBehavior.AllowGet);
-        }
-
         [CustomAuthorize]
         public ActionResult GetApplicantByWfStatusExternal(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "CreateDate", bool isDescending = true)
         {

@@ -411,48 +411,6 @@ namespace PELDAREN.Web.Controllers
                     return model;
             }
         }
-
-        private async Task<AMELFormViewModel> GetLicenseAMELDetailBySnAndId(string sn, string id_trx_license)
-        {
-            TrxWfViewModel modelWf = null;
-
-            if (sn != null)
-            {
-                modelWf = TrxWfDAL.GetTableTrxWfBySn(sn);
-            }
-
-            TrxLicenseViewModel modelTrxLicense = await TrxLicenseDAL.GetTrxLicenseById(id_trx_license);
-            modelTrxLicense.PartnershipsViewModel = TrxReportDAL.GetTableLicenseApplicationPartnershipsReport(id_trx_license);
-            modelTrxLicense.PartnershipsViewModel.TrxLicensePartnershipsReportViewModel.plan_appt_worker =
-                modelTrxLicense.PartnershipsViewModel.TrxLicensePartnershipsReportViewModel.actual_appt_worker +
-                modelTrxLicense.PartnershipsViewModel.TrxLicensePartnershipsReportViewModel.total_ip4tka_approved +
-                modelTrxLicense.PartnershipsViewModel.TrxLicensePartnershipsReportViewModel.total_ip4tka_realized;
-
-            modelTrxLicense.HeritageViewModel = TrxReportDAL.GetTableLicenseApplicationHeritageReport(id_trx_license);
-            modelTrxLicense.HeritageViewModel.TrxLicenseHeritageReportViewModel.plan_appt_worker =
-                modelTrxLicense.HeritageViewModel.TrxLicenseHeritageReportViewModel.actual_appt_worker +
-                modelTrxLicense.HeritageViewModel.TrxLicenseHeritageReportViewModel.total_ip4tka_approved +
-                modelTrxLicense.HeritageViewModel.TrxLicenseHeritageReportViewModel.total_ip4tka_realized;
-
-            modelTrxLicense.LoanViewModel = TrxReportDAL.GetTableLicenseApplicationLoanReport(id_trx_license);
-            modelTrxLicense.LoanViewModel.TrxLicenseLoanReportViewModel.plan_appt_worker =
-                modelTrxLicense.LoanViewModel.TrxLicenseLoanReportViewModel.actual_appt_worker +
-                modelTrxLicense.LoanViewModel.TrxLicenseLoanReportViewModel.total_ip4tka_approved +
-                modelTrxLicense.LoanViewModel.TrxLicenseLoanReportViewModel.total_ip4tka_realized;
-
-            AMELFormViewModel model = new AMELFormViewModel
-            {
-                TrxLicenseViewModel = modelTrxLicense,
-                TrxWfViewModel = modelWf
-            };
-
-            return model;
-        }
         #endregion
-        [CustomAuthorize]
-        public async Task<ActionResult> Revise(string p_sn, string p_id_trx_license)
-        {
-            return View("~/Views/Home/Revise/Index.cshtml", await MapingRenewalInitial(p_sn, p_id_trx_license));
-        }
     }
 }

@@ -12,22 +12,6 @@ namespace PELDAREN.Web.Controllers
     public partial class AMELApplicantController : Controller
     {
         //GET for Approval
-        public async Task<ActionResult> Approval(string p_sn,
-            string p_id_trx_license)
-        {
-            // Upload form is shown but the status and note panels start hidden.
-            ViewBag.documentUploadStatus = false;
-            ViewBag.UploadDocumentForm = true;
-            ViewBag.documentUploadNote = false;
-            ViewBag.CreateNote = false;
-
-            AMELFormViewModel amelApplicant = await GetLicenseAMELDetailBySnAndId(p_sn, p_id_trx_license);
-
-            amelApplicant.wf_activity_name = "ACTV";
-
-            return View("Approval", amelApplicant);
-        }
-        //GET for Approval
         public async Task<ActionResult> ApprovalView(string p_sn,
             string p_id_trx_license)
         {

@@ -13,7 +13,7 @@ using System.Web.Mvc;
 
 namespace PELDAREN.Web.Controllers
 {
-    public class AMELApplicantController : Controller
+    public partial class AMELApplicantController : Controller
     {
         [CustomAuthorize]
         public async Task<ActionResult> ViewInitial(string p_sn, string p_id_trx_license)

@@ -8,7 +8,7 @@ using System.Web.Mvc;
 namespace PELDAREN.Web.Controllers
 {
     [CustomAuthorize]
-    public class ATPLApplicantController : Controller
+    public partial class ATPLApplicantController : Controller
     {
         private ATPLApprovalViewModel GetLicenseATPLDetailBySnAndId(String sn, String id_trx_license)
         {

@@ -146,18 +146,5 @@ namespace PELDAREN.Web.Controllers
 
             return View(model);
         }
-
-        [AllowAnonymous]
-        public async Task<ActionResult> EditUser(string userId)
-        {
-            UserViewModel model = await UserManagementDAL.GetUserByIdAsync(User, userId);
-            
-            ViewBag.province = await LocationServices.GetMstLocState("ID") ;
-            ViewBag.city = await LocationServices.GetMstLocDistric("ID");
-            ViewBag.district = await LocationServices.GetMstLocSubDistric("ID");
-            ViewBag.village = await LocationServices.GetMstLocVillage("ID");
-            return View(model);
-
-        }
     }
 }

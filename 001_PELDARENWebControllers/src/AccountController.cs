@@ -84,11 +84,6 @@ namespace PELDAREN.Web.Controllers
             base.Dispose(disposing);
         }
 
-        public async Task<ActionResult> AddInternal()
-        {
-            return View();
-        }
-
         [HttpPost]
         [ValidateAntiForgeryToken]
         [Authorize]
@@ -525,110 +520,6 @@ namespace PELDAREN.Web.Controllers
 
             ViewBag.Breadcrumb = breadcrumbList;
             return View(model);
-        }
-
-        [Authorize]
-        public async Task<ActionResult> EditUser(string id)
-        {
-            var user = PELDAREN.DAL.UserManagementDAL.GetCurrentUser(User.Identity.Name);
-            if (user != null)
-            {
-                if (user.is_sa)
-                {
-                    var curId = Guid.Parse(id);
-                    UserViewModel userGet;
-                    List<string> selectedRoleId;
-                    using (DbEntities db = new DbEntities())
-                    {
-                        var userLogin = db.t_mst_user_login.Find(curId);
-                        userGet = new UserViewModel
-                        {
-                            Id = userLogin.Id,
-                            UserName = userLogin.UserName,
-                            IsActive = userLogin.IsActive.Value,
-                            isSA = user.is_sa,
-                        };
-
-                        var userInternal = db.t_mst_user.FirstOrDefault(x => x.id_login == curId);
-
-                        if (userInternal != null)
-                        {
-                            userGet.Email = userLogin.Email;
-                            userGet.Name = userInternal.fullname;
-                            userGet.Nrp = userInternal.nrp;
-                            userGet.BirthPlace = userInternal.birth_place;
-                            userGet.BirthDate = userInternal.birth_date;
-                            userGet.BirthDateVw = userInternal.birth_date.ToShortDateString();                            
-                            userGet.Gender = userInternal.gender ?? "0";
-                            userGet.Education = userInternal.education ?? "-";
-                            userGet.HomeAddress = userInternal.home_address;
-                            userGet.HomeTelp = userInternal.home_telp;
-                            userGet.HomeCity = userInternal.home_city;
-                            userGet.OfficeAddress = userInternal.office_address;
-                            userGet.OfficeTelp = userInternal.office_telp;
-                            userGet.Rank = userInternal.rank ?? "-";
-                            userGet.Position = userInternal.position;
-                            userGet.ProvidersCode = userInternal.providers_code;
-                            userGet.ProvidersName = userInternal.providers_name;
-                            userGet.ReligionName = userInternal.religion;
-                            userGet.MaritalStatusName = userInternal.maritalstatus;
-                            userGet.Religion = userInternal.religion.ArrayToString();
-                            userGet.MaritalStatus = userInternal.maritalstatus.ArrayToString();
-                            userGet.Status = userInternal.status;
-                            userGet.IsDophiodho = userInternal.isDophiDho ?? true;
-                            userGet.CorpsCode = userInternal.corps_code;
-                            userGet.StatusCurrent = userInternal.status_ketika_annevklas;
-                            userGet.StatusName = userInternal.status.ArrayToString() ?? "-";
-                            userGet.titleDepan = userInternal.title_depan;
-                            userGet.titleBelakang = userInternal.title_belakang;
-                            userGet.SatkerCode = userInternal.satker_code;
-                            userGet.SatkerName = userInternal.satker_name;
-                            userGet.SatkerParentCode = userInternal.satker_parent_code;
-                            userGet.SatkerParentName = userInternal.satker_parent_name;
-                            userGet.isExternal = userInternal.is_external;
-                            userGet.CorpsCode = userInternal.corps_code ?? "-";
-                            userGet.Agency = userInternal.agency ?? "-";
-                            userGet.AgencyCode = userInternal.agencyCode ?? "-";
-
-                            userGet.HomeProvince = userInternal.home_province;
-                            userGet.HomeCounty = userInternal.home_county;
-                            userGet.HomeDorp = userInternal.home_dorp;
-                            userGet.HomeVillage = userInternal.home_village;
-                            userGet.HomeZipCode = userInternal.home_zipcode;
-
-                            userGet.OfficeProvince = userInternal.office_province;
-                            userGet.OfficeCounty = userInternal.office_county;
-                            userGet.OfficeDorp = userInternal.office_dorp;
-                            userGet.OfficeVillage = userInternal.office_village;
-                            userGet.OfficeZipCode = userInternal.office_zipcode;
-
-                            userGet.Npwp = userInternal.npwp;
-                            userGet.TglPengangkatan = userInternal.tgl_pengangkatan;
-                            userGet.TglPensiun = userInternal.tgl_pensiun;
-                            userGet.NamaBank = userInternal.nama_bank;
-                            userGet.NoRekBank = userInternal.no_rek_bank;
-                        }
-
-                        selectedRoleId = db.t_mst_maping_user_role.Where(x => x.UserId == userGet.Id).Select(x => x.RoleId).ToList();
-                    }
-
-                    ViewBag.Rank = await CommonViewModel.GetRank().SelectListReferences("SC_RANK", userGet.Rank);
-                    ViewBag.Position = await CommonViewModel.GetPosition().SelectListReferences("SC_POSITION", userGet.Position);
-                    ViewBag.Education = await CommonViewModel.GetEducation().SelectListReferences("SC_EDUCATION", userGet.Education);
-                    ViewBag.Gender = await CommonViewModel.GetGender().SelectListReferences("SC_GENDER", userGet.Gender);
-
-                    ViewBag.ContentHeader = "Ubah User";
-                    ViewBag.ContentSubHeader = "Maintain User Interface";
-                    List<BreadcrumbUiModel> breadcrumbList = new List<BreadcrumbUiModel>();
-                    breadcrumbList.Add(new BreadcrumbUiModel { link = "Account/ListUserApproval", name = "List User Permintaan", is_active = true });
-                    breadcrumbList.Add(new BreadcrumbUiModel { link = "", name = "Ubah User", is_active = false });
-
-                    ViewBag.Breadcrumb = breadcrumbList;
-                    return View(userGet);
-                }
-                else return new HttpStatusCodeResult(HttpStatusCode.Forbidden);
-            }
-            else return RedirectToAction("Logout", "Account");
         }
 
         //

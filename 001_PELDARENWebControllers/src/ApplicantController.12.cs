@@ -12,14 +12,8 @@ using BotDetect.Web;
 namespace PELDAREN.Web.Controllers
 {
     [Authorize]
-    public class ApplicantController : Controller
+    public partial class ApplicantController : Controller
     {
-        // GET: Applicant
-        public async Task<ActionResult> Index()
-        {
-            return await Task.Run(() => View());
-        }
-
         // GET: ApplicantForm
         public async Task<ActionResult> ApplicantForm(string id)
         {

@@ -15,7 +15,7 @@ namespace PELDAREN.Web.Controllers
     /// Every action here requires a signed-in user.
     /// </summary>
     [Authorize]
-    public class ApplicantController : Controller
+    public partial class ApplicantController : Controller
     {
         #region "Technical"
         /// <summary>

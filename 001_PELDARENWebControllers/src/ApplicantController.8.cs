@@ -23,8 +23,6 @@ namespace PELDAREN.Web.Controllers
 {
     public partial class ApplicantController : Controller
     {
-        private DbEntities db = new DbEntities();
-
         // GET: MstApplicant ==
         public async Task<ActionResult> Index(int? page)
         {

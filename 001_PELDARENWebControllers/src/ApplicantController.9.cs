@@ -12,7 +12,7 @@ using System.Web.Mvc;
 namespace PELDAREN.Web.Controllers
 {
     [Authorize]
-    public class ApplicantController : Controller
+    public partial class ApplicantController : Controller
     {     
         public async Task<ActionResult> Create()
         {

@@ -16,18 +16,9 @@ using System.IO;
 namespace PELDAREN.Web.Controllers
 {
     [Authorize]
-    public class ApplicantController : Controller
+    public partial class ApplicantController : Controller
     {
         private DbEntities db = new DbEntities();
-        [Authorize]
-        public async Task<ActionResult> Index(int? page)
-        {
-            CurrentUserViewModel userViewModel = UserManagementDAL.GetCurrentUser(User.Identity.Name);
-            if (Request.IsAjaxRequest())
-                return PartialView("_MainDataList", userViewModel);
-            return View(userViewModel);
-        }
-
         [Authorize]
         public JsonResult GetDataJson(string IdJob = "", string srcValue = "", int pageIndex = 1, int pageSize = 10)
         {

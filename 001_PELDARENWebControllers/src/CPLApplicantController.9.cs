@@ -26,7 +26,7 @@ using System.Drawing.Imaging;
 namespace PELDAREN.Web.Controllers
 {
     [Authorize]
-    public class CPLApplicantController : Controller
+    public partial class CPLApplicantController : Controller
     {
         /// <summary>
         /// Builds the full licence record for one application. It also fills ViewBag entries, so it
