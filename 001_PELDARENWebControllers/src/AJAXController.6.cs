@@ -12,11 +12,9 @@ namespace PELDAREN.Web.Controllers
     {
         #region TRX LICENSE INSTRUMENT RATING
         /// <summary>
-        /// This attribute comes from the Web API namespace, not MVC, so MVC does not treat it as a
-        /// POST-only selector and the action also answers other verbs; the type rating action below
-        /// uses the MVC attribute and is POST-only.
+        /// The MVC HttpPost attribute restricts this action to POST requests.
         /// </summary>
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetInstrumentRatingMstLicense(string id_mst_license)
         {
             List<TrxLicInstrumentRatingViewModel> modelTrxLicInstrumentRating = TrxLicInstrumentRatingDAL.GetDataByLicenseIdToTrxInstrument(id_mst_license);
@@ -53,7 +51,7 @@ namespace PELDAREN.Web.Controllers
             return View("../TrxRegisterForm/_LicAircraftTypeRattingForm", modelTrxLicAircraftTypeRating);
         }
 
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetMultiTypeRatingMstLicense(string id_mst_license)
         {
             //cari master aircraft type dengan license id ini
@@ -83,7 +81,7 @@ namespace PELDAREN.Web.Controllers
         }
 
 
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetTypeRatingTrxLicense(string id_applicant,string id_trx_license)
         {
             // A fresh application has no stored ratings, so the form gets one blank row tied to
@@ -102,7 +100,7 @@ namespace PELDAREN.Web.Controllers
 
         #region TRX LICENSE COMPETENCY CHECKS
 
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetCompetencyChecksMstLicense(string id_mst_license)
         {
             //cari trx license competency dengan license id ini
@@ -115,7 +113,7 @@ namespace PELDAREN.Web.Controllers
             return View("../TrxRegisterForm/_LicCompetencyCheckForm", modelTrxLicCompetencyCheck);
         }
 
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetCompetencyChecksMstLicenseFEL(string id_mst_license)
         {
             //cari trx license competency dengan license id ini
@@ -130,7 +128,7 @@ namespace PELDAREN.Web.Controllers
 
         #region TRX LICENSE CREW EMERGENCY TRAINING
 
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetCrewEmergencyTrainingMstLicense(string id_mst_license)
         {
             List<TrxLicCrewEmergencyTrainingViewModel> modelTrxLicCrewEmergencyTraining = TrxLicCrewEmergencyTrainingDAL.GetDataByLicenseIdToTrxCrewEmergencyTraining(id_mst_license);
@@ -144,7 +142,7 @@ namespace PELDAREN.Web.Controllers
 
         #region TRX LICENSE AVIATION SECURITY
 
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetAviationSecurityMstLicense(string id_mst_license)
         {
             List<TrxLicAviationSecurityViewModel> modelTrxLicAviationSecurity = TrxLicAviationSecurityDAL.GetDataByLicenseIdToTrxAviationSecurity(id_mst_license);
@@ -156,7 +154,7 @@ namespace PELDAREN.Web.Controllers
 
         #region TRX LICENSE DANGEROUS GOOD
 
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetDangerousGoodMstLicense(string id_mst_license)
         {
             List<TrxLicDangerousGoodsViewModel> modelTrxLicDangerousGoods = TrxLicDangerousGoodsDAL.GetDataByLicenseIdToTrxDangerousGoods(id_mst_license);
@@ -168,7 +166,7 @@ namespace PELDAREN.Web.Controllers
 
         #region TRX LICENSE CREW RESOURCE MANAGEMENT
 
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetCrewResourcheMstLicense(string id_mst_license)
         {
             List<TrxLicCrewResourceManagementViewModel> modelTrxLicCrewResourceManagement = TrxLicCrewResourceManagementDAL.GetDataByLicenseIdToTrxCrewResourceManagement(id_mst_license);
@@ -180,7 +178,7 @@ namespace PELDAREN.Web.Controllers
 
         #region TRX LICENSE DISPATCH RESOURCE MANAGEMENT
 
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetDispatchMstLicense(string id_mst_license)
         {
             List<TrxLicDispatchResourceManagementViewModel> modelTrxLicDispatch = TrxLicDispatchResourceManagementDAL.GetDataByLicenseIdToTrxDipatch(id_mst_license);
@@ -191,7 +189,7 @@ namespace PELDAREN.Web.Controllers
         #endregion
 
         #region TRX AIRCRAFT RATING
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetListAircraftClassRatting(string lookupGroup)
         {
             List<TrxLicAircraftCategoryRatingViewModel> modelTrxLicAircraftCategoryRating = new List<TrxLicAircraftCategoryRatingViewModel>();
@@ -204,7 +202,7 @@ namespace PELDAREN.Web.Controllers
             return View("../TrxRegisterForm/_AircraftClassRatingForm", modelTrxLicAircraftCategoryRating);
         }
 
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetListAircraftClassRattingWithExisting(string id_mst_license)
         {
             // If no license matches the id and this returns null, reading aircraft_category_rating
@@ -222,7 +220,7 @@ namespace PELDAREN.Web.Controllers
 
         #region TRX LICENSE MEDICAL CHECK
 
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetListMedicalCertificateByTrxLicense(string id_trx_license)
         {
             // Returns every medical certificate of the transaction license, for the list form.
@@ -231,7 +229,7 @@ namespace PELDAREN.Web.Controllers
             return View("../TrxRegisterForm/_LicMedicalCertificateForm", modelTrxLicMedicalCertificate);
         }
 
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetMedicalCertificateByTrxLicense(string id_trx_license)
         {
             // Returns a single medical certificate for the medical check form rather than the
@@ -246,7 +244,7 @@ namespace PELDAREN.Web.Controllers
         /// <summary>
         /// The lookupGroup parameter is not read; the dropdowns come from fixed lookups.
         /// </summary>
-        [System.Web.Http.HttpPost]
+        [System.Web.Mvc.HttpPost]
         public ActionResult GetListPPCRatting(string lookupGroup)
         {
             List<TrxLicPpcViewModel> modelTrxLicPpc = new List<TrxLicPpcViewModel>();

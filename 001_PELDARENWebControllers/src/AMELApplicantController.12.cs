@@ -52,7 +52,7 @@ namespace PELDAREN.Web.Controllers
             // The SOP type of the stored licence selects which loader fills the model.
             if (model.TrxLicenseViewModel.id_sop_type == "WL38")
             {
-                model = await this.GetLicenseAMELDetailBySnAndId(sn, id_trx_license);
+                model = await this.MapingRenewalInitial(sn, id_trx_license);
             }
             else
             {

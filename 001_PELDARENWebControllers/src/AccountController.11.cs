@@ -23,6 +23,7 @@ namespace PELDAREN.Web.Controllers
     public partial class AccountController : Controller
     {
         
+        [HttpPost]
         public async Task<ActionResult> AddInternal(UserViewModel model)
         {
             ViewBag.IdOrg = new SelectList(string.Empty, "Value", "Text");

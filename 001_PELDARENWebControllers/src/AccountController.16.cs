@@ -19,6 +19,7 @@ namespace PELDAREN.Web.Controllers
 {
     public partial class AccountController : Controller
     {
+        [HttpPost]
         [AllowAnonymous]
         public async Task<ActionResult> CompleteRegister(UserViewModel model)
         {
