@@ -6,7 +6,6 @@ using System.Web.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using Newtonsoft.Json;

@@ -1,9 +1,7 @@
 using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Web.ViewModels;
 using PELDAREN.ViewModels;
 using PELDAREN.DAL;
-using BotDetect.Web.UI.Mvc;
 using System;
 using System.Collections.Generic;
 using System.Web;
@@ -12,11 +10,7 @@ using System.Data.Entity.SqlServer;
 using System.Data.Entity.Core.Objects;
 using PELDAREN.Services;
 using Newtonsoft.Json.Linq;
-using PELDAREN.ViewModels.Public;
 
-using PELDAREN.ViewModels.Public.TrxAccountCreation;
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 namespace PELDAREN.Web.Controllers
 {
     public partial class AJAXController : Controller

@@ -2,12 +2,8 @@ using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
 using PELDAREN.DAL;
-using PELDAREN.Web.Utils;
 using PELDAREN.ViewModels;
 using System.Security.Claims;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
-using PELDAREN.Helpers;
 using Microsoft.Owin.Security;
 using PELDAREN.Models;
 

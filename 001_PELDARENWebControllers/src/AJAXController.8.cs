@@ -7,12 +7,8 @@ using PELDAREN.DAL;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using Newtonsoft.Json.Linq;
-using System.Web.Http;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using PELDAREN.Reports;
 using Newtonsoft.Json.Serialization;
 using System.Data.Entity;
 

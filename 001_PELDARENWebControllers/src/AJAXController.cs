@@ -1,7 +1,6 @@
 using PELDAREN.DAL;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity.Owin;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +9,6 @@ using System.Web.Mvc;
 using System.Data.Entity;
 using System.Globalization;
 using PELDAREN.Helpers;
-using BotDetect.Web.Mvc;
 
 namespace PELDAREN.Web.Controllers
 {

@@ -7,10 +7,7 @@ using PELDAREN.ViewModels;
 using PELDAREN.Services;
 using System.Data.Entity;
 using System.Threading.Tasks;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using PELDAREN.DAL;
-using PELDAREN.Helpers.Extensions;
 using PELDAREN.Helpers;
 
 namespace PELDAREN.Web.Controllers

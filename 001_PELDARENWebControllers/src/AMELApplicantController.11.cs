@@ -4,18 +4,13 @@ using System.Web;
 using System.Web.Mvc;
 using PELDAREN.Helpers;
 using PELDAREN.Services;
-using PELDAREN.Services.GroupModelService;
-using BotDetect.Web.UI.Mvc;
 using PELDAREN.ViewModels;
 using System.Threading.Tasks;
 using System.Data.Entity.Validation;
-using PELDAREN.Services.AMELService;
 using System.Dynamic;
 using System.Data.Entity.Core;
 
 using System.Drawing.Drawing2D;
-using Gma.QrCodeNet.Encoding.Windows.Render;
-using Gma.QrCodeNet.Encoding;
 namespace PELDAREN.Web.Controllers
 {
     public partial class AMELApplicantController : Controller

@@ -1,19 +1,7 @@
-using BotDetect;
-using PELDAREN.Customs;
 using PELDAREN.DAL;
-using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Reports;
 using PELDAREN.Services;
-using PELDAREN.Services.Validation;
-using PELDAREN.Web.Helpers;
-using PELDAREN.Web.Models;
 using PELDAREN.ViewModels;
-using ILocalizationService = PELDAREN.Services.ILocalizationService;
-using LocalizationService = PELDAREN.Services.LocalizationService;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.EntityFramework;
-using Microsoft.AspNet.Identity.Owin;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -24,8 +12,6 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.UI;
-using Microsoft.Ajax.Utilities;
-using WebGrease;
 using System.Data.SqlClient;
 
 namespace PELDAREN.Web.Controllers

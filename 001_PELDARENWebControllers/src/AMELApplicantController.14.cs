@@ -7,8 +7,6 @@ using System.Web.Mvc;
 using PELDAREN.ViewModels;
 using PELDAREN.DAL;
 using Newtonsoft.Json;
-using PELDAREN.Helpers;
-using Microsoft.AspNet.Identity;
 using PELDAREN.Services;
 using System.Threading.Tasks;
 

@@ -10,7 +10,6 @@ using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.Services;
-using Microsoft.AspNet.Identity;
 #endregion
 namespace PELDAREN.Web.Controllers
 {

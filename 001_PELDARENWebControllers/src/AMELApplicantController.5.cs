@@ -9,7 +9,6 @@ using System.Data.Entity;
 using System.Data;
 using System.IO;
 using System.Configuration;
-using PELDAREN.Reports;
 using PELDAREN.Helpers;
 using System.Net.Mail;
 using PELDAREN.Services;

@@ -1,5 +1,3 @@
-using PELDAREN.Helpers;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using System;

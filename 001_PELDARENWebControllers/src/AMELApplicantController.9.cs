@@ -1,8 +1,5 @@
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
-using PELDAREN.Reports;
 using PELDAREN.ViewModels;
 using System;
 using System.Collections.Generic;

@@ -11,18 +11,8 @@ using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.ViewModels.BotDetectCaptcha;
-using PELDAREN.ViewModels.jqGridViewModel;
 using PELDAREN.Services;
-using PELDAREN.Reports.ATPL;
 using System.IO.Compression;
-using PELDAREN.Reports.CPL;
-using PELDAREN.Reports.Sub;
-using PELDAREN.Reports.COC;
-using PELDAREN.Reports.SFCL;
-using PELDAREN.Reports.PPL;
-using PELDAREN.Reports.FTM;
-using PELDAREN.Reports.DOMESTIC;
 #endregion
 
 namespace PELDAREN.Web.Controllers

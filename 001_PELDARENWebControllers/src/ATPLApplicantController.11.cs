@@ -5,12 +5,9 @@ using System.Web.Helpers;
 using System.Configuration;
 using System.Web.UI.WebControls;
 
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 
 using PELDAREN.DAL;
 using PELDAREN.Models;
-using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
 
 namespace PELDAREN.Web.Controllers {

@@ -8,9 +8,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Net.Mail;
 using System.Drawing.Imaging;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.EntityFramework;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using PELDAREN.ViewModels;
 using PELDAREN.Services;
@@ -18,7 +15,6 @@ using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
 using Newtonsoft.Json;
-using Gma.QrCodeNet.Encoding;
 
 namespace PELDAREN.Web.Controllers
 {

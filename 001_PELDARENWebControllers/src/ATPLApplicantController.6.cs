@@ -1,5 +1,4 @@
 using PELDAREN.Models;
-using static PELDAREN.Helpers.StringUtil;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
@@ -7,14 +6,12 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Mvc.Ajax;
-using BotDetect.Web.UI.Mvc;
 using PELDAREN.ViewModels;
 using PELDAREN.Helpers;
 using System.Data.Entity;
 using System.Data.Entity.Validation;
 using PELDAREN.DAL;
 using PELDAREN.Services;
-using PELDAREN.Reports;
 
 namespace PELDAREN.Web.Controllers
 {

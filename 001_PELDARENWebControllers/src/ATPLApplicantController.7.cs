@@ -1,9 +1,7 @@
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
-using PELDAREN.Reports;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.ViewModels.WebApiJsonViewModels;
 using Newtonsoft.Json;
 using System;
 using System.IO;
@@ -12,8 +10,6 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Mvc;
 using PELDAREN.Services;
-using Microsoft.AspNet.Identity;
-using PELDAREN.ViewModels.Certificate;
 using System.Data.Entity;
 
 namespace PELDAREN.Web.Controllers

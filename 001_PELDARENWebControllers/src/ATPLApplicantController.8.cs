@@ -8,7 +8,6 @@ using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.DAL;
 using PELDAREN.ViewModels;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 
 namespace PELDAREN.Web.Controllers

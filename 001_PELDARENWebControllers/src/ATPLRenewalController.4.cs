@@ -1,9 +1,6 @@
-using ClosedXML.Excel;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 using System.Web;
 using System.Web.Mvc;
 using System;
@@ -12,13 +9,8 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using Microsoft.AspNet.Identity;
-using PELDAREN.Helpers.email_generator;
-using PELDAREN.Helpers.pdf_letter;
 using System.Data.Entity;
-using PELDAREN.Reports;
 using PELDAREN.Services;
-using Black.Beard.NumberToWord;
 
 namespace PELDAREN.Web.Controllers
 {

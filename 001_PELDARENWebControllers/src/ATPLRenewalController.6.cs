@@ -4,22 +4,14 @@ namespace PELDAREN.Web.Controllers {
     using PELDAREN.Services;
     using PELDAREN.ViewModels;
     using PELDAREN.DAL;
-    using Microsoft.AspNet.Identity.Owin;
     using Microsoft.Owin.Security;
     using System;
     using System.Linq;
     using System.Security.Claims;
     using System.Web;
     using System.Web.Mvc;
-    using PELDAREN.Reports;
-    using PELDAREN.Helpers.OpsnetPassenger;
-    using BotDetect.Web.UI.Mvc;
-    using Helpers.BotDetect;
     using System.Web.Security;
-    using ViewModels.Applicant;
     using System.Collections.Generic;
-    using ViewModels.UserManagement;
-    using Gma.QrCodeNet.Encoding;
 
     public partial class ATPLRenewalController : Controller
     {

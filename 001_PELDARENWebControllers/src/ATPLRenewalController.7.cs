@@ -7,9 +7,7 @@ using PELDAREN.Models;
 using PELDAREN.Helpers;
 using PELDAREN.DAL;
 using PELDAREN.ViewModels;
-using PELDAREN.Reports;
 using PELDAREN.Services;
-using BotDetect.Web.UI.Mvc;
 
 namespace PELDAREN.Web.Controllers
 {

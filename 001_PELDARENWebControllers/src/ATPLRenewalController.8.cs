@@ -7,7 +7,6 @@
   using PELDAREN.DAL;
   using PELDAREN.Helpers;
   using PELDAREN.Models;
-  using PELDAREN.Reports;
   using PELDAREN.ViewModels;
   using PELDAREN.Services;
   using System.Configuration;

@@ -1,7 +1,6 @@
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

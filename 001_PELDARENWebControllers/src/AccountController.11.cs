@@ -16,7 +16,6 @@ using System.Web.Routing;
 using PELDAREN.DAL;
 using PELDAREN.Services;
 using System.IO;
-using BotDetect.Web.UI.Mvc;
 
 namespace PELDAREN.Web.Controllers
 {

@@ -8,9 +8,7 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using System.Transactions;
-using PELDAREN.DAL.Utility;
 using System.Drawing.Imaging;
-using PELDAREN.Reports.Labels;
 
 namespace PELDAREN.Web.Controllers
 {

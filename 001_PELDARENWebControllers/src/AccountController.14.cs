@@ -1,12 +1,8 @@
 using PELDAREN.DAL;
 using System.Configuration;
 using PELDAREN.Services;
-using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.EntityFramework;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using System;
 using System.Security.Claims;
@@ -19,7 +15,6 @@ using System.Web.Routing;
 using System.Data.Entity.Infrastructure;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using PELDAREN.Reports;
 
 namespace PELDAREN.Web.Controllers
 {

@@ -1,11 +1,7 @@
 using PELDAREN.DAL;
-using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin;
 using Microsoft.Owin.Security;
 using Newtonsoft.Json;

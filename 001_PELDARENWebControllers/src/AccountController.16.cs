@@ -1,10 +1,7 @@
 using PELDAREN.DAL;
-using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using System;
 using System.Configuration;

@@ -4,13 +4,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Common.Filter;
-using PELDAREN.Services.Interface;
 using PELDAREN.Services;
 using PELDAREN.DAL;
 

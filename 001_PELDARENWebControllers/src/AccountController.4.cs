@@ -7,10 +7,8 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using PELDAREN.ViewModels;
-using BotDetect.Web.Mvc;
 
 using System.Web.UI;
-using Microsoft.Owin.Security.Cookies;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
 

@@ -1,8 +1,5 @@
 namespace PELDAREN.Web.Controllers
 {
-    using Microsoft.AspNet.Identity;
-    using Microsoft.AspNet.Identity.Owin;
-    using Microsoft.AspNet.Identity.EntityFramework;
     using Microsoft.Owin.Security;
     using System;
     using System.Data.Entity;
@@ -12,11 +9,9 @@ namespace PELDAREN.Web.Controllers
     using System.Threading.Tasks;
     using System.Web;
     using System.Web.Mvc;
-    using PELDAREN.Web.Models;
     using PELDAREN.DAL;
     using PELDAREN.Models;
     using PELDAREN.ViewModels;
-    using System.Web.Http.Results;
     using Newtonsoft.Json;
     public partial class AccountController : Controller
     {

@@ -1,8 +1,6 @@
 using PELDAREN.DAL;
-using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Helpers.Attributes;
 using Microsoft.Owin.Security;
 using System;
 using System.Security.Claims;

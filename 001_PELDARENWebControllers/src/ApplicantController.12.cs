@@ -1,13 +1,10 @@
 using PELDAREN.DAL;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using System;
 using System.Net;
 using System.Web.Mvc;
 using System.Threading.Tasks;
-using PELDAREN.Helpers;
-using BotDetect.Web;
 
 namespace PELDAREN.Web.Controllers
 {

@@ -10,8 +10,6 @@ using System.IO;
 using PELDAREN.Models;
 using PELDAREN.Helpers;
 using Newtonsoft.Json;
-using PELDAREN.Services.Email;
-using PELDAREN.Services.SMS;
 
 namespace PELDAREN.Web.Controllers
 {

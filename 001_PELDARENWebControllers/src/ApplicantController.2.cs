@@ -1,9 +1,6 @@
 using PELDAREN.DAL;
-using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Helper;
-using PELDAREN.Web.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,9 +9,6 @@ using System.Web.Mvc;
 using System.Data;
 using PELDAREN.Services;
 using System.Net.Mail;
-using PELDAREN.Reports;
-using BotDetect.Web.UI;
-using Microsoft.AspNet.Identity;
 using System.Transactions;
 
 namespace PELDAREN.Web.Controllers

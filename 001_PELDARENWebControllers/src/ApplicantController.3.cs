@@ -2,12 +2,7 @@ using System.Web.Mvc;
 using System.Threading.Tasks;
 using System.Web;
 using PELDAREN.DAL;
-using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Helpers;
-using PELDAREN.Reports;
-using PELDAREN.Helpers.Validations;
-using BotDetect.Web.Mvc;
 
 namespace PELDAREN.Web.Controllers
 {

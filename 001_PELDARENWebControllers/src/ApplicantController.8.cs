@@ -1,5 +1,3 @@
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using System;
 using System.Collections.Generic;
@@ -15,7 +13,6 @@ using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
 using PELDAREN.Services;
 using System.Transactions;
-using Microsoft.AspNet.Identity.EntityFramework;
 using System.Security.Policy;
 using System.Data;
 

@@ -1,8 +1,4 @@
 using PELDAREN.DAL;
-using PELDAREN.Filter;
-using PELDAREN.Helper;
-using PELDAREN.Report;
-using BotDetect.Web.Mvc;
 using PELDAREN.ViewModels;
 using System;
 using System.Threading.Tasks;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using BotDetect.Web.UI.Mvc;
 using PELDAREN.ViewModels;
 using PELDAREN.Models;
 using PELDAREN.DAL;

@@ -3,13 +3,8 @@ namespace PELDAREN.Web.Controllers
     using PELDAREN.DAL;
     using PELDAREN.Helpers;
     using PELDAREN.Models;
-    using PELDAREN.Reports;
     using PELDAREN.Services;
     using PELDAREN.ViewModels;
-    using Gma.QrCodeNet.Encoding;
-    using Gma.QrCodeNet.Encoding.Windows.Render;
-    using Microsoft.AspNet.Identity;
-    using Microsoft.AspNet.Identity.Owin;
     using Microsoft.Owin.Security;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
@@ -20,7 +15,6 @@ namespace PELDAREN.Web.Controllers
     using System.Web;
     using System.Web.Routing;
     using System.Web.Mvc;
-    using BotDetect.Web.UI.Mvc;
     using System.Configuration;
 
 

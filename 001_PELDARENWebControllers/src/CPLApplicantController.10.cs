@@ -7,7 +7,6 @@ using PELDAREN.ViewModels;
 using PELDAREN.Models;
 using PELDAREN.DAL;
 using PELDAREN.Services;
-using PELDAREN.Reports;
 using System.IO;
 using PELDAREN.Helpers;
 

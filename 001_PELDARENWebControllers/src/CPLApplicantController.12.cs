@@ -8,10 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Mail;
 using System.Web.Mvc;
-using PELDAREN.Reports;
 using System.Web;
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 
 namespace PELDAREN.Web.Controllers
 {

@@ -5,13 +5,10 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using PELDAREN.Helpers;
-using Microsoft.AspNet.Identity.EntityFramework;
-using Microsoft.AspNet.Identity.Owin;
 using System.ComponentModel.DataAnnotations;
 using PELDAREN.Services;
 using System.Security.Cryptography;
 using System.ComponentModel;
-using PELDAREN.DAL.Repositories.License;
 
 namespace PELDAREN.Web.Controllers
 {

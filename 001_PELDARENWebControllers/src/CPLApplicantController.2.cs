@@ -1,21 +1,13 @@
 using System;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Http;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.EntityFramework;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using Newtonsoft.Json;
 using PELDAREN.ViewModels;
 using PELDAREN.Models;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
-using PELDAREN.Reports;
 using System.Data.Entity.Infrastructure;
-using System.Web.Http.Results;
-using BotDetect.Web.UI.Mvc;
-using PELDAREN.DAL.Interface;
 using PELDAREN.Services;
 
 namespace PELDAREN.Web.Controllers

@@ -8,7 +8,6 @@ using System.Transactions;
 
 using PELDAREN.DAL;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Models;
 using PELDAREN.Models;
 using PELDAREN.Helpers;
 using PELDAREN.Services;

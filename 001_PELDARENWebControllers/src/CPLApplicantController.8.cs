@@ -1,11 +1,8 @@
-using BotDetect.Web.UI.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using Gma.QrCodeNet.Encoding;
 using System;
 using System.Drawing.Imaging;
 using System.Linq;

@@ -6,21 +6,15 @@ using System.Web.Mvc;
 using PELDAREN.ViewModels;
 using PELDAREN.DAL;
 using System.Web.Routing;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using System.Data.Entity;
 using PELDAREN.Models;
 using System.Net.Mail;
 using System.Security.Cryptography;
-using PELDAREN.Web.Models;
 using System.Web.Helpers;
 using System.Dynamic;
 using Microsoft.Owin.Security;
 using PELDAREN.Helpers;
-using PELDAREN.Reports;
 using PELDAREN.Services;
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 using System.Drawing.Imaging;
 
 namespace PELDAREN.Web.Controllers

@@ -2,7 +2,6 @@ using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity;
 using System;
 using System.Data;
 using System.Linq;

@@ -1,12 +1,8 @@
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Reports.Models;
-using PELDAREN.Reports.Report;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Helpers;
-using PELDAREN.Web.Models;
 using Newtonsoft.Json;
 using System;
 using System.Drawing.Imaging;

@@ -6,15 +6,9 @@ using PELDAREN.Models;
 using PELDAREN.Helpers;
 using PELDAREN.DAL;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity.EntityFramework;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.AspNet.Identity;
 using Microsoft.Owin.Security;
 using PELDAREN.Services;
 using System.IO;
-using Licensing.Controllers;
-using Rotativa.MVC;
-using Licensing.Models;
 using System.Data.OleDb;
 using System.Security.Claims;
 using Newtonsoft.Json;
@@ -22,11 +16,6 @@ using Newtonsoft.Json.Linq;
 using Microsoft.Owin;
 using System.Data.Entity.Core.Objects;
 using System.Data.Entity.Infrastructure;
-using BotDetect.Web.UI.Mvc;
-using Gma.QrCodeNet.Encoding.Windows.Forms;
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
-using PELDAREN.Reports;
 using System.Net.Mail;
 
 namespace PELDAREN.Web.Controllers

@@ -1,19 +1,11 @@
 using System;
 using System.Web;
 using System.Web.Mvc;
-using PELDAREN.Helpers;
 using PELDAREN.DAL;
-using PELDAREN.Reports;
-using PELDAREN.Web.Helpers;
 using PELDAREN.ViewModels;
 using PELDAREN.Models;
-using BotDetect.Web.Mvc;
 using System.Data.Entity;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.AspNet.Identity;
-using PELDAREN.Service.Services;
 using System.Configuration;
-using PELDAREN.Services.Manager;
 
 namespace PELDAREN.Web.Controllers
 {

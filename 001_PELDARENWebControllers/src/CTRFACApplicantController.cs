@@ -1,4 +1,3 @@
-using BotDetect.Web.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.ViewModels;

@@ -6,7 +6,6 @@ using System.Web.Mvc;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
 using PELDAREN.DAL;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using PELDAREN.Helpers;
 

@@ -9,10 +9,7 @@ using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity.EntityFramework;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
-using Microsoft.Owin.Security.Cookies;
 
 namespace PELDAREN.Web.Controllers
 {

@@ -6,12 +6,9 @@ using System.Web.Mvc;
 using PELDAREN.ViewModels;
 using PELDAREN.Models;
 using PELDAREN.Services;
-using PELDAREN.Reports;
 using PELDAREN.Helpers;
-using PELDAREN.Helpers.GMDGVault;
 using System.Web.Security;
 using PELDAREN.DAL;
-using Gma.QrCodeNet.Encoding;
 using System.Drawing.Imaging;
 using System.Data.Entity;
 

@@ -1,8 +1,6 @@
-using BotDetect.Web.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using Newtonsoft.Json;

@@ -10,7 +10,6 @@ using System.Web;
 using System.Web.Mvc;
 using PELDAREN.Services;
 using System.Data.Entity;
-using PELDAREN.Reports;
 
 namespace PELDAREN.Web.Controllers
 {

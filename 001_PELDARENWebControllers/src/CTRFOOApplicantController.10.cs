@@ -1,8 +1,4 @@
-using BotDetect.Web.UI.Mvc;
-using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Models;
-using Microsoft.AspNet.Identity;
 using Microsoft.Owin.Security;
 using Newtonsoft.Json;
 using System;
@@ -10,16 +6,12 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
 using System.Web.Configuration;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.AspNet.Identity.EntityFramework;
 
 
 using System.Data.SqlClient;
 using System.Configuration;
 using PELDAREN.DAL;
 
-using PELDAREN.ViewModels.Report;
-using PELDAREN.Reports;
 using PELDAREN.Models;
 
 

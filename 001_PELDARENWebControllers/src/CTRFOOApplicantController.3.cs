@@ -2,14 +2,11 @@ using System;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using BotDetect;
 using PELDAREN.DAL;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using PELDAREN.Helpers;
-using Microsoft.AspNet.Identity;
-using PELDAREN.Reports;
 
 namespace PELDAREN.Web.Controllers
 {

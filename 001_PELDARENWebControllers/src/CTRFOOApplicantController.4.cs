@@ -3,7 +3,6 @@ using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using Gma.QrCodeNet.Encoding;
 using System;
 using System.Collections.Generic;
 using System.Linq;

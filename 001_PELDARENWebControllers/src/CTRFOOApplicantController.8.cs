@@ -1,5 +1,3 @@
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
@@ -14,12 +12,8 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
 using PELDAREN.Services;
-using BotDetect.Web.UI.Mvc;
 using System.Data;
 
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.AspNet.Identity.EntityFramework;
 using Microsoft.Owin.Security;
 
 namespace PELDAREN.Web.Controllers

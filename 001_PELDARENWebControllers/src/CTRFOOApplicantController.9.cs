@@ -5,21 +5,13 @@ using System.Web;
 using System.Web.Mvc;
 using PELDAREN.Web;
 using PELDAREN.Models;
-using PELDAREN.Web.Queries;
 using PELDAREN.Helpers;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using System.Security.Claims;
-using PELDAREN.Managers;
 using PELDAREN.ViewModels;
 using Newtonsoft.Json;
-using PELDAREN.Reports;
 using PELDAREN.Services;
-using PELDAREN.Web.API;
-using Gma.QrCodeNet.Encoding;
 using SQL = PELDAREN.DAL;
-using PELDAREN.Web.Services;
 using System.Configuration;
 
 namespace PELDAREN.Web.Controllers

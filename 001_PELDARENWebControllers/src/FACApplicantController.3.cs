@@ -6,7 +6,6 @@ using PELDAREN.Models;
 using PELDAREN.ViewModels;
 using PELDAREN.Helpers;
 using PELDAREN.Services;
-using PELDAREN.Reports;
 using PELDAREN.DAL;
 using System.Linq.Expressions;
 

@@ -4,16 +4,10 @@ using System.Web;
 using System.Web.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.Models;
-using PELDAREN.Reports;
-using PELDAREN.Reports.VmModel;
-using PELDAREN.Reports.ViewModel;
 using PELDAREN.Services;
-using PELDAREN.Tools;
 using PELDAREN.ViewModels;
-using Gma.QrCodeNet.Encoding;
 using System.Web.Routing;
 using PELDAREN.Helpers;
-using PELDAREN.Web.Utils;
 using System.Web.UI;
 
 namespace PELDAREN.Web.Controllers

@@ -7,10 +7,8 @@ using System.Web.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Reports.FormActivity;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using Gma.QrCodeNet.Encoding.Windows.Extensions;
 
 namespace PELDAREN.Web.Controllers
 {

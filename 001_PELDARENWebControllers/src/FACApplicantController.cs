@@ -1,4 +1,3 @@
-using BotDetect.Web.UI.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Services;

@@ -2,13 +2,10 @@ using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Web;
 using System.Web.Mvc;
-using WebGrease;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 
 namespace PELDAREN.Web.Controllers

@@ -6,11 +6,8 @@ using System.Web.Mvc;
 using PELDAREN.Helpers;
 using PELDAREN.DAL;
 using PELDAREN.Models;
-using BotDetect.Web.Mvc;
 using PELDAREN.Services;
 using System.Net.Mail;
-using PELDAREN.Reports;
-using PELDAREN.Web.Models;
 using PELDAREN.ViewModels;
 
 namespace PELDAREN.Web.Controllers

@@ -7,12 +7,8 @@ using System;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using System.Security.Claims;
 using System.Web.Security;
-using BotDetect.Web.UI.Mvc;
-using Gma.QrCodeNet.Encoding;
 
 namespace PELDAREN.Web.Controllers
 {

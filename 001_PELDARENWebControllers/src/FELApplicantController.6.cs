@@ -10,7 +10,6 @@ using System.IO;
 using System.Net.Mail;
 using System.Security.Cryptography;
 using PELDAREN.Services;
-using Gma.QrCodeNet.Encoding;
 using System.Drawing.Imaging;
 using System.Security.Policy;
 

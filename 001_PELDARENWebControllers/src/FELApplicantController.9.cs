@@ -12,7 +12,6 @@ using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
 using PELDAREN.DAL;
 using PELDAREN.Services;
-using PELDAREN.Reports;
 
 namespace PELDAREN.Web.Controllers
 {

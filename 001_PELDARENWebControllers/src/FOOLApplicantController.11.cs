@@ -12,7 +12,6 @@ namespace PELDAREN.Web.Controllers
     using PELDAREN.ViewModels;
     using System.Data.Entity;
     using System.IO;
-    using PELDAREN.Reports;
 
     public partial class FOOLApplicantController : Controller
     {

@@ -1,12 +1,7 @@
-using PELDAREN.DAL.CoreDAL;
-using PELDAREN.DAL.GenericDAL;
-using PELDAREN.DAL.GenericREpo;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Helpers;
 using System;
 using System.IO;
 using System.Linq;

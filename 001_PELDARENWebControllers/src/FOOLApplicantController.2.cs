@@ -1,20 +1,15 @@
 using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity;
 using System;
 using System.Web;
 using System.Web.Mvc;
-using BotDetect.Web.UI.Mvc;
 using PELDAREN;
 using System.Dynamic;
 
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 using System.Drawing.Imaging;
 using PELDAREN.DAL;
 using PELDAREN.Services;
-using PELDAREN.Reports;
 
 namespace PELDAREN.Web.Controllers
 {

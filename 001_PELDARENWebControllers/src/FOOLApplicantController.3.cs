@@ -5,7 +5,6 @@ using System.Web.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.ViewModels;
 using System.Data.Entity;
-using Microsoft.AspNet.Identity;
 using PELDAREN.Helpers;
 
 namespace PELDAREN.Web.Controllers

@@ -1,4 +1,3 @@
-using BotDetect.Web.UI.Mvc;
 using System;
 using System.Linq;
 using System.Web.Mvc;
@@ -8,7 +7,6 @@ using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using PELDAREN.DAL;
-using PELDAREN.Reports;
 using System.Data.Entity;
 using System.Web.UI;
 using System.Web;

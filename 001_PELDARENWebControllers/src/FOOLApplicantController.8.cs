@@ -6,17 +6,12 @@ using System.Web;
 using System.Web.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 using System.Drawing.Imaging;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
 using Newtonsoft.Json;
 using PELDAREN.Services;
-using PELDAREN.Web.ExceptionHelper;
-using PELDAREN.Reports;
 
 namespace PELDAREN.Web.Controllers
 {

@@ -4,16 +4,12 @@ namespace PELDAREN.Web.Controllers
     using System.Collections.Generic;
     using System.Web;
     using System.Web.Mvc;
-    using BotDetect.Web.UI.Mvc;
     using PELDAREN.DAL;
     using PELDAREN.Helpers;
     using PELDAREN.ViewModels;
     using System.Data.Entity;
     using System.IO;
-    using Gma.QrCodeNet.Encoding;
     using PELDAREN.Models;
-    using PELDAREN.Reports;
-    using PELDAREN.Services.Common;
     using Newtonsoft.Json;
 
     [Authorize]

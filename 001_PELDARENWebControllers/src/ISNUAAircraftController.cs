@@ -1,8 +1,6 @@
-using BotDetect.Web.UI.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Reports;
 using PELDAREN.ViewModels;
 using System;
 using System.Collections.Generic;

@@ -2,15 +2,11 @@ using PELDAREN.Models;
 using PELDAREN.ViewModels;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
-using PELDAREN.Services.Services;
-using PELDAREN.Services.Interfaces;
 using System;
 using System.Web;
 using System.Web.Mvc;
-using Microsoft.AspNet.Identity;
 using System.Security.Claims;
 using System.Threading.Tasks;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 
 namespace PELDAREN.Web.Controllers

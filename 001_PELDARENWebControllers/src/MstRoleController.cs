@@ -7,7 +7,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Threading.Tasks;
 using PELDAREN.Models;
-using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
 using PELDAREN.Services;
 using System.Net;

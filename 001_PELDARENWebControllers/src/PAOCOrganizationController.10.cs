@@ -9,22 +9,14 @@ using PELDAREN.ViewModels;
 using PELDAREN.DAL;
 using PELDAREN.Services;
 
-using Microsoft.AspNet.Identity.EntityFramework;
 
-using static PELDAREN.Helpers.Constant;
 using System.Web.UI;
 
 using Owin;
 using PELDAREN.Web;
-using Microsoft.AspNet.Identity;
 using Microsoft.Owin.Security;
-using PELDAREN.Reports.PrintModel;
-using PELDAREN.Reports.DataAccessObject.Implementations;
-using PELDAREN.Services.DataAccessObjects.Interfaces;
-using PELDAREN.Services.DataAccessObjects.Implementations;
 using System.Data.Entity;
 using System.Data.SqlClient;
-using BotDetect.Web.Mvc;
 
 
 

@@ -12,7 +12,6 @@ using System.Web.Mvc;
 using System.Web.Mvc.Html;
 using System.Drawing.Printing;
 using System.Security.Claims;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using PELDAREN.Models;
 using PELDAREN.DAL;

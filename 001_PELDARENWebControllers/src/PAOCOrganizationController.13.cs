@@ -9,7 +9,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
 using PELDAREN.Helpers;
-using BotDetect.Web.UI.Mvc;
 
 namespace PELDAREN.Web.Controllers
 {

@@ -11,7 +11,6 @@ namespace PELDAREN.Web.Controllers
   using PELDAREN.Helpers;
   using PELDAREN.Models;
   using PELDAREN.Services;
-  using BotDetect.Web.UI.Mvc;
   using System.Data.Entity;
   using System.Data;
 

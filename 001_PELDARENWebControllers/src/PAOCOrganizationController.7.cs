@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using PELDAREN.ViewModels;
 using PELDAREN.DAL;
 using PELDAREN.Models;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 
 namespace PELDAREN.Web.Controllers

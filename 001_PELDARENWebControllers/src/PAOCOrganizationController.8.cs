@@ -5,20 +5,12 @@ using System.Web.Mvc;
 using PELDAREN.ViewModels;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
-using PELDAREN.Configuration;
 using PELDAREN.Models;
 using System.Transactions;
-using BotDetect.Web.Mvc;
 using System.Data.SqlClient;
 using System.Data;
 using System.IO;
-using PELDAREN.Services.siaas.psw;
-using PELDAREN.Services.sso;
-using PELDAREN.Services.siaas.ref_organization;
-using PELDAREN.Reports.DataSoure;
 using System.Web.UI;
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 
 namespace PELDAREN.Web.Controllers
 {

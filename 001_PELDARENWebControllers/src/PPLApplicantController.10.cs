@@ -10,7 +10,6 @@ using System.Data.Entity;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using PELDAREN.Web.Helpers;
 using PELDAREN.Services;
 
 namespace PELDAREN.Web.Controllers

@@ -2,7 +2,6 @@ using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Models;
 using System;
 using System.Linq;
 using System.Web;

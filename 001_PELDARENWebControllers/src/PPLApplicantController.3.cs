@@ -8,7 +8,6 @@ using PELDAREN.ViewModels;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using Newtonsoft.Json;
-using PELDAREN.Reports;
 
 namespace PELDAREN.Web.Controllers
 {

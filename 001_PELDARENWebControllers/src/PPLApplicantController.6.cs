@@ -3,7 +3,6 @@ using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity;
 using System;
 using System.Data.Entity;
 using System.Linq;

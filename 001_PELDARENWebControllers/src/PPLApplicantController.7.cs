@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using PELDAREN.Helpers;
-using PELDAREN.Reports;
 using PELDAREN.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -10,9 +9,6 @@ using System.Web.Configuration;
 using System.Web.Mvc;
 
 using System.Data.Entity;
-using BotDetect.Web.Mvc;
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 using WM = System.Web.Mvc;
 using PELDAREN.Services;
 using PELDAREN.Models;

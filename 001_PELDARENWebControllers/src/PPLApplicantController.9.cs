@@ -12,8 +12,6 @@ using PELDAREN.Models;
 using PELDAREN.ViewModels;
 using System.IO;
 using PELDAREN.Services;
-using PELDAREN.Reports;
-using Gma.QrCodeNet.Encoding;
 using System.Drawing.Imaging;
 
 #endregion using

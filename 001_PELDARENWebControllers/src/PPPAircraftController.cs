@@ -6,11 +6,9 @@ using PELDAREN.Models;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using BotDetect.Web.Mvc;
 using PELDAREN.ViewModels;
 using System.Collections.Generic;
 using PELDAREN.Services;
-using PELDAREN.Reports;
 
 namespace PELDAREN.Web.Controllers
 {

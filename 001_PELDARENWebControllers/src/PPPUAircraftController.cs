@@ -1,8 +1,5 @@
-using BotDetect.Web.Mvc;
 using PELDAREN.DAL;
-using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using System.Collections.Generic;

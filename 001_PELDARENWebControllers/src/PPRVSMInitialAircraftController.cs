@@ -6,7 +6,6 @@ using System.Web.Mvc;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Helpers;
 using ModelState = System.Web.Mvc.ModelState;
 using PELDAREN.DAL;
 namespace PELDAREN.Web.Controllers

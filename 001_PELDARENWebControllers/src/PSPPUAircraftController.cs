@@ -6,13 +6,11 @@ using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Helpers;
 using System.Security.Cryptography;
 using System.Security.Principal;
 using ModelState = System.Web.Mvc.ModelState;
 using PELDAREN.Services;
 using System.IO;
-using PELDAREN.Web.Providers;
 
 namespace PELDAREN.Web.Controllers
 {

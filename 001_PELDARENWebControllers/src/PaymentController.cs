@@ -1,11 +1,7 @@
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using PELDAREN.Models;
 using System.Web;
 using System.Web.Mvc;
-using BotDetect.Web;
-using BotDetect.Web.Mvc;
 using System.Data.Entity.Validation;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
@@ -13,7 +9,6 @@ using Newtonsoft.Json.Linq;
 
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using PELDAREN.Reports;
 using System.Web.Hosting;
 using System.Web.Http;
 

@@ -1,5 +1,4 @@
 using PELDAREN.DAL;
-using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
 using System;
 using System.Web;

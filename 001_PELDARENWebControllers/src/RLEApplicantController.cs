@@ -12,7 +12,6 @@ using PELDAREN.ViewModels;
 using PELDAREN.DAL;
 using PELDAREN.Models;
 using PELDAREN.Helpers;
-using BotDetect.Web.UI.Mvc;
 using System.Configuration;
 using PELDAREN.Services;
 

@@ -1,7 +1,6 @@
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity;
 using System;
 using System.Web;
 using System.IO;

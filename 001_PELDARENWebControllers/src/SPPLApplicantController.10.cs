@@ -9,8 +9,6 @@ using System.Linq;
 using System.Web.Mvc;
 using System.Data.Entity;
 using PELDAREN.Services;
-using PELDAREN.Reports;
-using BotDetect.Web.Mvc;
 
 namespace PELDAREN.Web.Controllers
 {

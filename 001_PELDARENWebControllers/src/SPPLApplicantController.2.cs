@@ -2,7 +2,6 @@ using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.Reports;
 using System.Web;
 using System.Web.Mvc;
 

@@ -10,20 +10,14 @@ using System.Net.Http.Headers;
 using System.Collections.Generic;
 using System.Data.Entity.Validation;
 using PELDAREN.Models;
-using PELDAREN.ViewModels.API;
-using PELDAREN.Web.Helpers;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Web.Mvc;
 using Newtonsoft.Json.Serialization;
 using System.Xml.Serialization;
 using System.Runtime.Serialization.Json;
-using PELDAREN.Web.Helper;
 using System.Web.Configuration;
-using PELDAREN.Web.Models;
-using BotDetect.Web.Mvc;
 using System.Data.Entity;
-using PELDAREN.Reports;
 
 namespace PELDAREN.Web.Controllers
 {

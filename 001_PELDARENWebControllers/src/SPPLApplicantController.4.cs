@@ -9,7 +9,6 @@ using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using System.Data.Entity.Infrastructure;
 using PELDAREN.Services;
-using PELDAREN.Reports;
 using Newtonsoft.Json;
 
 namespace PELDAREN.Web.Controllers

@@ -6,7 +6,6 @@ using PELDAREN.Models;
 using PELDAREN.ViewModels;
 using PELDAREN.Helpers;
 using PELDAREN.DAL;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using System.IO;
 

@@ -3,27 +3,18 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 
-using PELDAREN.Lib;
 using PELDAREN.DAL;
-using PELDAREN.Report.Models;
 using PELDAREN.ViewModels;
 using PELDAREN.Models;
 using PELDAREN.Helpers;
 using PELDAREN.Services;
 using Newtonsoft.Json;
-using PELDAREN.APIHelper;
 using System.Data.SqlClient;
-using PELDAREN.BusinessLogic;
 using System.Drawing.Imaging;
 using System.Data.Odbc;
 
-using BotDetect.Web.UI.Mvc;
 using System.Web.UI;
-using Microsoft.AspNet.Identity.Owin;
-using PELDAREN.Authentication.Owin;
-using Microsoft.AspNet.Identity;
 using Microsoft.Owin.Security;
-using Microsoft.Owin.Security.Cookies;
 
 namespace PELDAREN.Web.Controllers
 {

@@ -9,7 +9,6 @@ using PELDAREN.Helpers;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using System.IO;
-using PELDAREN.Reports;
 using PELDAREN.DAL;
 
 namespace PELDAREN.Web.Controllers

@@ -9,9 +9,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using PELDAREN.DAL;
-using PELDAREN.ViewModels.DropDownModels;
-using PELDAREN.Services.UserManagementProfile;
-using PELDAREN.Reports;
 
 namespace PELDAREN.Web.Controllers
 {

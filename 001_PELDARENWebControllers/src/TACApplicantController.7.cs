@@ -8,7 +8,6 @@ using System.Web.Security;
 using PELDAREN.ViewModels;
 using PELDAREN.Helpers;
 using System.Configuration;
-using PELDAREN.Reports;
 using System.IO;
 using System.Data;
 using System.Data.Entity;

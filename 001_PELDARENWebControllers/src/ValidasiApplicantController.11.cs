@@ -13,8 +13,6 @@ using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using PELDAREN.Reports;
-using BotDetect.Web.Mvc;
 using Newtonsoft.Json;
 namespace PELDAREN.Web.Controllers
 {

@@ -1,7 +1,6 @@
 namespace PELDAREN.Web.Controllers {
   using PELDAREN.DAL;
   using PELDAREN.Helpers;
-  using PELDAREN.Reports;
   using PELDAREN.Services;
   using PELDAREN.ViewModels;
   using System.Linq;

@@ -5,10 +5,7 @@ using System.Web.Mvc;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.Services;
-using PELDAREN.Reports;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using PELDAREN.DAL;
 

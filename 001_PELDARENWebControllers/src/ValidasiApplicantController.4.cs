@@ -6,10 +6,8 @@ using PELDAREN.ViewModels;
 using PELDAREN.DAL;
 using System.Data.Entity;
 using PELDAREN.Helpers;
-using Gma.QrCodeNet.Encoding;
 using PELDAREN.Services;
 using System.Data;
-using PELDAREN.Reports;
 
 namespace PELDAREN.Web.Controllers
 {

@@ -1,7 +1,6 @@
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Models;
 using System;
 using System.Configuration;
 using System.Linq;

@@ -3,8 +3,6 @@ using PELDAREN.ViewModels;
 using System;
 using System.Data.Entity;
 using System.Data.SqlClient;
-using ADOHelpers;
-using PELDAREN.Helpers;
 
 namespace PELDAREN.DAL
 {

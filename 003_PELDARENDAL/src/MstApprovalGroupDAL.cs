@@ -1,6 +1,5 @@
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.Helpers;
 
 namespace PELDAREN.DAL
 {

@@ -2,7 +2,6 @@ using PELDAREN.Models;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using System;
-using PELDAREN.Helpers;
 using System.Configuration;
 using System.Net;
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using PELDAREN.Models;
-using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
 using System.Data.Entity.Core.Objects;
 using PELDAREN.Services;

@@ -4,7 +4,6 @@ using PELDAREN.ViewModels;
 using PELDAREN.Models;
 using System.Data.Entity.Core.Objects;
 using System.Data.Entity;
-using PELDAREN.Helpers;
 using PELDAREN.Services;
 
 

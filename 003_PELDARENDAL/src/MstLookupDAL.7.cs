@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Transactions;
 
-using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;

@@ -1,6 +1,5 @@
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.Helpers;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;

@@ -1,4 +1,3 @@
-using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
 using System;

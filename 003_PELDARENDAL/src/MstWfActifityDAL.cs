@@ -1,4 +1,3 @@
-using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
@@ -6,7 +5,6 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Web;
-using System.Data.Objects;
 using System.Data.SqlClient;
 using System.Web.Mvc;
 

@@ -1,7 +1,4 @@
-using PELDAREN.Helpers.Extentions;
 using PELDAREN.Models;
-using PELDAREN.ViewModels.SOPManagementViewModels;
-using PELDAREN.ViewModels.VesselReportingViewModels;
 
 namespace PELDAREN.DAL
 {

@@ -1,13 +1,9 @@
 using System.Linq;
-using PELDAREN.ViewModels.showModelsCompleteness.Show_Complete;
-using PELDAREN.ViewModels.showModelsCompleteness;
 using PELDAREN.Models;
 using System.Linq.Expressions;
 using System.Web;
-using PELDAREN.Helpers;
 using System.Net.Mail;
 using PELDAREN.ViewModels;
-using PELDAREN.CommonLib;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.Entity.Infrastructure;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.Helpers;
 
 namespace PELDAREN.DAL
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Threading.Tasks;
-using PELDAREN.Helpers;
 using PELDAREN.Models;
 
 namespace PELDAREN.DAL

@@ -1,5 +1,4 @@
 using PELDAREN.ViewModels;
-using PELDAREN.Helpers;
 using PELDAREN.Models;
 
 namespace PELDAREN.DAL

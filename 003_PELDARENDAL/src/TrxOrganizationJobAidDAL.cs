@@ -1,6 +1,5 @@
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using PELDAREN.Services.HR;
 using System.Collections.Generic;
 using System.Linq;
 
