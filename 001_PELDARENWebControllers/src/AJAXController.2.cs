@@ -36,7 +36,7 @@ namespace PELDAREN.Web.Controllers
 
             // TotalRow is passed by ref and filled by the DAL with the full match count, not the
             // page size; the pagination links below depend on it, so this call must come first.
-            List<SpWfSelectTrxOrganizationViewModel> list = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(ref TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxOrganizationViewModel> list = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             // Built from TotalRow after the query. Example: TotalRow 95 with pageSize 10 spans 10
             // pages.
@@ -70,7 +70,7 @@ namespace PELDAREN.Web.Controllers
             }
             var baseUrl = String.Format("{0}://{1}{2}", Request.Url.Scheme, Request.Url.Authority, path);
 
-            List<SpWfSelectTrxOrganizationViewModel> list = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(ref TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxOrganizationViewModel> list = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             String pagination = Pagination.CreateLink(page, TotalRow, pageSize);
             var returnObject = new
             {
@@ -102,7 +102,7 @@ namespace PELDAREN.Web.Controllers
 
             // The DAL is given the login name, so results are scoped to the signed-in user, not to
             // orgId.
-            List<SpWfSelectTrxLicenseViewModel> list = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdWfStatusUsingSp(ref TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxLicenseViewModel> list = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdWfStatusUsingSp(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             ViewBag.Pagination = Pagination.CreateLink(page, TotalRow, pageSize);
             ViewBag.WfStatus = wfStatus;
@@ -136,9 +136,9 @@ namespace PELDAREN.Web.Controllers
             // leaves list null and TotalRow 0, so the JSON carries a null List. A null menuParent
             // throws here because Equals is called on it.
             if (menuParent.Equals("LicenseStatusIn"))
-                list = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdWfStatusUsingSp(ref TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+                list = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdWfStatusUsingSp(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             else if (menuParent.Equals("TechnicalExternal"))
-                list = SpWfSelectTrxLicenseForUserInternalDAL.GetDataLicenseByIdTechnicalStatusUsingSp(ref TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+                list = SpWfSelectTrxLicenseForUserInternalDAL.GetDataLicenseByIdTechnicalStatusUsingSp(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             
             String pagination = Pagination.CreateLink(page, TotalRow, pageSize);
             var returnObject = new

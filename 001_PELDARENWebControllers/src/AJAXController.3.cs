@@ -35,7 +35,7 @@ namespace PELDAREN.Web.Controllers
             string baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, appUrl);
 
             List<SpWfSelectTrxLicenseViewModel> resultDetail = SpWfSelectTrxLicenseForUserInternalDAL
-                .GetDataLicenseByIdWfStatusUsingSp(ref totalRow, totalData, baseUrl, appCode, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+                .GetDataLicenseByIdWfStatusUsingSp(out totalRow, totalData, baseUrl, appCode, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             ViewBag.Pagination = Pagination.CreateLink(page, totalRow, pageSize);
             ViewBag.WfStatus = wfStatus;
             ViewBag.srcValue = srcValue;
@@ -72,10 +72,10 @@ namespace PELDAREN.Web.Controllers
             // pagination built for zero rows.
             if (menuParent.Equals("LicenseStatusIn"))
                 resultDetail = SpWfSelectTrxLicenseForUserInternalDAL
-                    .GetDataLicenseByIdWfStatusUsingSp(ref totalRow, baseUrl, appCode, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+                    .GetDataLicenseByIdWfStatusUsingSp(out totalRow, baseUrl, appCode, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             else if(menuParent.Equals("TechnicalInternal"))
                 resultDetail = SpWfSelectTrxLicenseForUserInternalDAL
-                    .GetDataLicenseByIdTechnicalStatusUsingSp(ref totalRow, baseUrl, appCode, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+                    .GetDataLicenseByIdTechnicalStatusUsingSp(out totalRow, baseUrl, appCode, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             string pagination = Pagination.CreateLink(page, totalRow, pageSize);
 
@@ -106,7 +106,7 @@ namespace PELDAREN.Web.Controllers
 
             // Unlike the JSON variant, this overload also takes the caller's totalData and user
             // name.
-            List<SpWfSelectTrxLicenseViewModel> resultDetail = SpWfSelectTrxLicenseForUserInternalDAL.GetDataLicenseByIdTechnicalStatusUsingSp(ref totalRow, totalData,
+            List<SpWfSelectTrxLicenseViewModel> resultDetail = SpWfSelectTrxLicenseForUserInternalDAL.GetDataLicenseByIdTechnicalStatusUsingSp(out totalRow, totalData,
                 baseUrl, appCode, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             ViewBag.Pagination = Pagination.CreateLink(page, totalRow, pageSize);
             ViewBag.WfStatus = wfStatus;
@@ -143,7 +143,7 @@ namespace PELDAREN.Web.Controllers
 
             string baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, appUrl);
 
-            List<SpWfSelectTrxLicenseViewModel> resultDetail = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdTechnicalStatusUsingSp(ref totalRow,
+            List<SpWfSelectTrxLicenseViewModel> resultDetail = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdTechnicalStatusUsingSp(out totalRow,
                 baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             ViewBag.Pagination = Pagination.CreateLink(page, totalRow, pageSize);
             ViewBag.WfStatus = wfStatus;

@@ -29,7 +29,7 @@ namespace PELDAREN.Web.Controllers
                 virtualPath += "/";
             }
             var baseUrl = string.Format("{0}://{1}{2}", Request.Url.Scheme, Request.Url.Authority, virtualPath);
-            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamUsingSp(ref totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamUsingSp(out totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             ViewBag.Pagination = Pagination.CreateLink(page, totalrow, pageSize);
             ViewBag.WfStatus = wfStatus;
             ViewBag.srcValue = srcValue;
@@ -55,7 +55,7 @@ namespace PELDAREN.Web.Controllers
                 virtualPath += "/";
             }
             var baseUrl = string.Format("{0}://{1}{2}", Request.Url.Scheme, Request.Url.Authority, virtualPath);
-            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamUsingSp(ref totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamUsingSp(out totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             var pagering = Pagination.CreateLink(page, totalrow, pageSize);
 
             var jsonResult = new
@@ -89,7 +89,7 @@ namespace PELDAREN.Web.Controllers
                 virtualPath += "/";
             }
             var baseUrl = string.Format("{0}://{1}{2}", Request.Url.Scheme, Request.Url.Authority, virtualPath);
-            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamOperationsUsingSp(ref totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize,job_position,exam_type, srcValue, propertyOrder, isDescending);
+            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamOperationsUsingSp(out totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize,job_position,exam_type, srcValue, propertyOrder, isDescending);
             ViewBag.Pagination = Pagination.CreateLink(page, totalrow, pageSize);
             ViewBag.WfStatus = wfStatus;
             ViewBag.srcValue = srcValue;
@@ -115,7 +115,7 @@ namespace PELDAREN.Web.Controllers
                 virtualPath += "/";
             }
             var baseUrl = string.Format("{0}://{1}{2}", Request.Url.Scheme, Request.Url.Authority, virtualPath);
-            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamOperationsUsingSp(ref totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize,job_position,exam_type, srcValue, propertyOrder, isDescending);
+            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamOperationsUsingSp(out totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize,job_position,exam_type, srcValue, propertyOrder, isDescending);
             var pagering = Pagination.CreateLink(page, totalrow, pageSize);
 
             var jsonResult = new

@@ -263,7 +263,7 @@ namespace PELDAREN.Web.Controllers
             var total_row = 0;
 
             log_date = log_date == string.Empty ? string.Empty : log_date.Substring(6, 4) + log_date.Substring(3, 2) + log_date.Substring(0, 2);
-            List<TrxLogViewModel> model_data = TrxLogDAL.GetLogByDateUserNameWithStoredProcedure(ref total_row, log_date, user_name, page_index, page_size, property_order, is_descending);
+            List<TrxLogViewModel> model_data = TrxLogDAL.GetLogByDateUserNameWithStoredProcedure(out total_row, log_date, user_name, page_index, page_size, property_order, is_descending);
 
             var splitter = new string[] { "|||" };
             foreach (var item in model_data)

@@ -49,7 +49,7 @@ namespace PELDAREN.Web.Controllers
 
             // The total row count is filled in through the ref argument and drives the page links
             // below.
-            var getArrData = await SpWfSelectExamByStatusForUserInternalDAL.GetDataUploadScanUsingSp(ref total_row, baseUrl, appCode,
+            var getArrData = await SpWfSelectExamByStatusForUserInternalDAL.GetDataUploadScanUsingSp(out total_row, baseUrl, appCode,
                                                                                         wfStatus, page, pageSize, srcValue,
                                                                                         propertyOrder, isDescending);
 
@@ -79,7 +79,7 @@ namespace PELDAREN.Web.Controllers
             if (appUrl != "/") appUrl += "/";
             var baseUrl = string.Format("{0}://{1}{2}", req.Url.Scheme, req.Url.Authority, appUrl);
 
-            var getArrData = await SpWfSelectExamByStatusForUserInternalDAL.GetDataUploadScanUsingSp(ref total_row, baseUrl, appCode,
+            var getArrData = await SpWfSelectExamByStatusForUserInternalDAL.GetDataUploadScanUsingSp(out total_row, baseUrl, appCode,
                                                                                         wfStatus, page, pageSize, srcValue,
                                                                                         propertyOrder, isDescending);
             var linkPage = Pagination.CreateLink(page, total_row, pageSize);

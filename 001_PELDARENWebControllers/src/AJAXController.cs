@@ -41,7 +41,7 @@ namespace PELDAREN.Web.Controllers
             var baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, pathToAppVirtualPath);
 
 
-            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(ref totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(out totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             ViewBag.Pagination = Pagination.CreateLink(page, totalRows, pageSize);
             ViewBag.WfStatus = wfStatus;
@@ -65,7 +65,7 @@ namespace PELDAREN.Web.Controllers
 
             var baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, pathToAppVirtualPath);
 
-            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(ref totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(out totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             string pagination = Pagination.CreateLink(page, totalRows, pageSize);
             var result = new { aircraftList, totalRows, pagination };
@@ -88,7 +88,7 @@ namespace PELDAREN.Web.Controllers
 
             var baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, pathToAppVirtualPath);
 
-            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(ref totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(out totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             ViewBag.Pagination = Pagination.CreateLink(page, totalRows, pageSize);
             ViewBag.WfStatus = wfStatus;
@@ -113,7 +113,7 @@ namespace PELDAREN.Web.Controllers
 
             var baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, pathToAppVirtualPath);
 
-            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(ref totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(out totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             string pagination = Pagination.CreateLink(page, totalRows, pageSize);
             var result = new { aircraftList, totalRows, pagination };
@@ -154,7 +154,7 @@ namespace PELDAREN.Web.Controllers
 
             var baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, pathToAppVirtualPath);
 
-            List<SpWfSelectTrxOrganizationViewModel> organizationList = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(ref totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxOrganizationViewModel> organizationList = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             ViewBag.Pagination = Pagination.CreateLink(page, totalRows, pageSize);
             ViewBag.WfStatus = wfStatus;
@@ -178,7 +178,7 @@ namespace PELDAREN.Web.Controllers
 
             var baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, pathToAppVirtualPath);
 
-            List<SpWfSelectTrxOrganizationViewModel> organizationList = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(ref totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxOrganizationViewModel> organizationList = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             string pagination = Pagination.CreateLink(page, totalRows, pageSize);
             var result = new { organizationList, totalRows, pagination };

@@ -400,7 +400,7 @@ namespace PELDAREN.Web.Controllers
                 var userLogin = db.t_mst_user_login.Find(curId);
                 user = new UserViewModel
                 {
-                    Id = userLogin.Id,
+                    Id = userLogin.Id.ToString(),
                     UserName = userLogin.UserName,
                     IsActive = userLogin.IsActive.Value,
                 };
@@ -692,7 +692,7 @@ namespace PELDAREN.Web.Controllers
 						var userLogin = db.t_mst_user_login.Find( curId );
 						userGet = new UserViewModel
 						{
-							Id = userLogin.Id,
+							Id = userLogin.Id.ToString(),
 							UserName = userLogin.UserName,
 							IsActive = userLogin.IsActive.Value,
 							isSA = user.is_sa
@@ -805,7 +805,7 @@ namespace PELDAREN.Web.Controllers
                         var userLogin = db.t_mst_user_login.Find(curId);
                         userGet = new UserViewModel
                         {
-                            Id = userLogin.Id,
+                            Id = userLogin.Id.ToString(),
                             UserName = userLogin.UserName,
                             IsActive = userLogin.IsActive.Value,
                             isSA = user.is_sa

@@ -108,7 +108,7 @@ namespace PELDAREN.Web.Controllers
                     usr.email = model.email;
                     usr.first_name = model.first_name;
                     usr.is_email_verified = 1;
-                    usr.is_active = 1;
+                    usr.is_active = true;
                     usr.id_user_created = "00000000-0000-0000-0000-000000000000";
                     usr.dt_created_utc = DateTime.UtcNow;
 

@@ -43,7 +43,7 @@ namespace PELDAREN.Web.Controllers
             {
                 lookupVal = MstLookupDAL.GetListSidebarByUsername(User.Identity.Name).Select(a => a.id_lookup).FirstOrDefault();
 
-                model = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdWfStatusUsingSp(ref totalRow, baseUrl, User.Identity.Name, lookupVal, page, pageSize, "", "CreateDate", true);
+                model = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdWfStatusUsingSp(out totalRow, baseUrl, User.Identity.Name, lookupVal, page, pageSize, "", "CreateDate", true);
 
                 ViewBag.MenuParent = "LicenseStatusExt";
             }
@@ -53,7 +53,7 @@ namespace PELDAREN.Web.Controllers
                 lookupVal = MstLookupDAL.GetListSidebarInternalByUsername(User.Identity.Name).Select(a => a.id_lookup).FirstOrDefault();
                 string appCode = Session["appCode"] as string;
 
-                model = SpWfSelectTrxLicenseForUserInternalDAL.GetDataLicenseByIdWfStatusUsingSp(ref totalRow, baseUrl, appCode, lookupVal, page, pageSize, "", "InvoiceDate", false);
+                model = SpWfSelectTrxLicenseForUserInternalDAL.GetDataLicenseByIdWfStatusUsingSp(out totalRow, baseUrl, appCode, lookupVal, page, pageSize, "", "InvoiceDate", false);
 
                 ViewBag.IsInternal = true;
 
@@ -94,14 +94,14 @@ namespace PELDAREN.Web.Controllers
             {
                 lookupVal = MstLookupDAL.GetListSidebarByUsername(User.Identity.Name).Select(a => a.id_lookup).FirstOrDefault();
 
-                model = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(ref totalRow, baseUrl, User.Identity.Name, lookupVal, page, pageSize, "", "address", true);
+                model = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out totalRow, baseUrl, User.Identity.Name, lookupVal, page, pageSize, "", "address", true);
             }
             else
             {
                 lookupVal = MstLookupDAL.GetListSidebarInternalByUsername(User.Identity.Name).Select(a => a.id_lookup).FirstOrDefault();
                 string appCode = Session["appCode"] as string;
 
-                model = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(ref totalRow, baseUrl, User.Identity.Name, lookupVal, page, pageSize, "", "address", true);
+                model = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out totalRow, baseUrl, User.Identity.Name, lookupVal, page, pageSize, "", "address", true);
             }
 
 
@@ -137,14 +137,14 @@ namespace PELDAREN.Web.Controllers
             {
                 lookupVal = MstLookupDAL.GetListSidebarByUsername(User.Identity.Name).Select(a => a.id_lookup).FirstOrDefault();
 
-                model = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(ref totalRow, baseUrl, User.Identity.Name, lookupVal, page, pageSize, "", "created_date", true);
+                model = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(out totalRow, baseUrl, User.Identity.Name, lookupVal, page, pageSize, "", "created_date", true);
             }
             else
             {
                 lookupVal = MstLookupDAL.GetListSidebarInternalByUsername(User.Identity.Name).Select(a => a.id_lookup).FirstOrDefault();
                 string appCode = Session["appCode"] as string;
 
-                model = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(ref totalRow, baseUrl, appCode, lookupVal, page, pageSize, "", "created_date", true);
+                model = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(out totalRow, baseUrl, appCode, lookupVal, page, pageSize, "", "created_date", true);
             }
 
 
@@ -187,7 +187,7 @@ namespace PELDAREN.Web.Controllers
             string sopTypexx = sop_type;
             string idJobxx = id_job;
 
-            List<MstApplicantViewModel> model = MstApplicantDAL.GetApplicantWhoCantCreateCurrentSop(ref total, sop_type, id_job, orgId, page, pageSize, srcValue);
+            List<MstApplicantViewModel> model = MstApplicantDAL.GetApplicantWhoCantCreateCurrentSop(out total, sop_type, id_job, orgId, page, pageSize, srcValue);
             ViewBag.Pagination = Pagination.CreateLink(page, total, pageSize);
 
             return View("_NewAplicantList", model);
@@ -197,7 +197,7 @@ namespace PELDAREN.Web.Controllers
         {
             string orgId = Session["orgId"] as string;
             int totalRow = 0;
-            List<MstApplicantViewModel> model = MstApplicantDAL.GetApplicantWhoCantCreateCurrentSop(ref totalRow, sop_type, id_job, orgId, page, pageSize, srcValue);
+            List<MstApplicantViewModel> model = MstApplicantDAL.GetApplicantWhoCantCreateCurrentSop(out totalRow, sop_type, id_job, orgId, page, pageSize, srcValue);
             string pagination = Pagination.CreateLink(page, totalRow, pageSize);
 
             var result = new { model, total = totalRow, pagination };
@@ -334,7 +334,7 @@ namespace PELDAREN.Web.Controllers
                 decimal total_price = 0;
 
 
-                var org = ctx.t_mst_organization.Where(x => x.id_org == id_org).FirstOrDefault();
+                var org = ctx.t_mst_organization.Where(a => a.id_org == id_org).FirstOrDefault();
                 if (org != null)
                     pic_name = org.org_name;
 
@@ -453,7 +453,7 @@ namespace PELDAREN.Web.Controllers
         {
             using (var ctx = new DbEntities())
             {
-                var model = ctx.t_trx_license_invoice.Where(x => x.id_trx_lic_invoice == license_invoice_id).FirstOrDefault();
+                var model = ctx.t_trx_license_invoice.Where(a => a.id_trx_lic_invoice == license_invoice_id).FirstOrDefault();
 
                 if (model != null)
                 {

@@ -154,7 +154,7 @@ namespace PELDAREN.Web.Controllers
             viewModel.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             viewModel.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
             viewModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
-            var emailResult = MstEmailDAL.DeliveredEmailToUser(viewModel);
+            MstEmailDAL.DeliveredEmailToUser(viewModel);
 
             return viewModel;
         }
@@ -172,7 +172,7 @@ namespace PELDAREN.Web.Controllers
             viewModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             viewModel.UrlPath = Url.Action("Login", "Account", null, Request.Url.Scheme);
 
-            var emailResult = MstEmailDAL.RevisedEmailToUser(viewModel);
+            MstEmailDAL.RevisedEmailToUser(viewModel);
 
             return viewModel;
         }

@@ -205,7 +205,7 @@ namespace PELDAREN.Web.Controllers
             email.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
             email.PdfPath = Url.Action("GetPDFReport", "Reports", new { id = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
 
-            var result = MstEmailDAL.DeliveredEmailToUser(email);
+            MstEmailDAL.DeliveredEmailToUser(email);
             return email;
         }
 
@@ -222,7 +222,7 @@ namespace PELDAREN.Web.Controllers
             email.PdfPath = Url.Action("GetPDFReport", "Reports", new { id = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             email.UrlPath = Url.Action("Login", "Account", null, Request.Url.Scheme);
 
-            var result = MstEmailDAL.RevisedEmailToUser(email);
+            MstEmailDAL.RevisedEmailToUser(email);
             return email;
         }
     }
