@@ -2,12 +2,7 @@ using System.Web.Mvc;
 using System.Threading.Tasks;
 using System.Web;
 using PELDAREN.DAL;
-using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
-using PELDAREN.Web.Helpers;
-using PELDAREN.Reports;
-using PELDAREN.Helpers.Validations;
-using BotDetect.Web.Mvc;
 
 namespace PELDAREN.Web.Controllers
 {
@@ -15,7 +10,7 @@ namespace PELDAREN.Web.Controllers
     /// Every action here requires a signed-in user.
     /// </summary>
     [Authorize]
-    public class ApplicantController : Controller
+    public partial class ApplicantController : Controller
     {
         #region "Technical"
         /// <summary>
