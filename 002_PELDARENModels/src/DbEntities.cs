@@ -199,6 +199,12 @@ namespace PELDAREN.Models
         public virtual DbSet<t_trx_lic_technical_note> t_trx_lic_technical_note { get; set; }
         public virtual DbSet<t_trx_lic_epc> t_trx_lic_epc { get; set; }
         public virtual DbSet<t_mst_lic_epc> t_mst_lic_epc { get; set; }
+        public virtual DbSet<t_map_org_applicant> t_map_org_applicant { get; set; }
+        public virtual DbSet<t_map_user_org> t_map_user_org { get; set; }
+        public virtual DbSet<t_mst_doc_category_confluent_ddl> t_mst_doc_category_confluent_ddl { get; set; }
+        public virtual DbSet<t_mst_exm_theory> t_mst_exm_theory { get; set; }
+        public virtual DbSet<t_mst_req_flying_privileges> t_mst_req_flying_privileges { get; set; }
+        public virtual DbSet<t_sa_role> t_sa_role { get; set; }
     
         /// <summary>
         /// Runs the procedure with no arguments, so its scope is whatever the procedure itself

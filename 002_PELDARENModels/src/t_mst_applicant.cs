@@ -71,6 +71,14 @@ namespace PELDAREN.Models
         public Nullable<System.DateTime> created_date { get; set; }
         public string updated_by { get; set; }
         public Nullable<System.DateTime> updated_date { get; set; } 
+        public string email { get; set; }
+        public string name { get; set; }
+        public Nullable<int> is_email_verified { get; set; }
+        public string id_user_created { get; set; }
+        public Nullable<System.DateTime> dt_created_utc { get; set; }
+        public string id_user_modified { get; set; }
+        public Nullable<System.DateTime> dt_modified_utc { get; set; }
+        public string radio_phone_number { get; set; }
         public virtual ICollection<t_log_mst_applicant> t_log_mst_applicant { get; set; }
         public virtual ICollection<t_mst_applicant_doc> t_mst_applicant_doc { get; set; }
         /// <summary>

@@ -60,6 +60,7 @@ namespace PELDAREN.Models
         public Nullable<System.DateTime> created_date { get; set; }
         public string updated_by { get; set; }
         public Nullable<System.DateTime> updated_date { get; set; }
+        public Nullable<bool> IsActive { get; set; }
     
         public virtual ICollection<t_mst_maping_user_claim> t_mst_maping_user_claim { get; set; }
         public virtual ICollection<t_mst_maping_user_login> t_mst_maping_user_login { get; set; }

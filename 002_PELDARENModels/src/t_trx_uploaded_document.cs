@@ -33,6 +33,7 @@ namespace PELDAREN.Models
         public Nullable<System.DateTime> created_date { get; set; }
         public string updated_by { get; set; }
         public Nullable<System.DateTime> updated_date { get; set; }
+        public Nullable<bool> is_doc_revised { get; set; }
     
         public virtual t_mst_lookup t_mst_lookup { get; set; }
         public virtual t_trx_license t_trx_license { get; set; }

@@ -1,0 +1,20 @@
+namespace PELDAREN.Models
+{
+    using System;
+    
+    public partial class t_mst_lic_epc
+    {
+        public string id_mst_lic_epc { get; set; }
+        public string id_mst_license { get; set; }
+        public string id_license_type { get; set; }
+        public string id_sop_type { get; set; }
+        public Nullable<short> level { get; set; }
+        public Nullable<System.DateTime> date_of_exam { get; set; }
+        public Nullable<System.DateTime> expiry_date { get; set; }
+        public Nullable<bool> is_active { get; set; }
+        public string created_by { get; set; }
+        public Nullable<System.DateTime> created_date { get; set; }
+        public string updated_by { get; set; }
+        public Nullable<System.DateTime> updated_date { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+namespace PELDAREN.Models
+{
+    using System;
+    using System.Collections.Generic;
+    
+    public partial class t_mst_mapping_org_type_job
+    {
+        public string id_mapping_org_type_job { get; set; }
+        public string id_org_type { get; set; }
+        public string id_job { get; set; }
+        public Nullable<bool> is_active { get; set; }
+        public string created_by { get; set; }
+        public Nullable<System.DateTime> created_date { get; set; }
+        public string updated_by { get; set; }
+        public Nullable<System.DateTime> updated_date { get; set; }
+    
+        public virtual t_mst_lookup t_mst_lookup { get; set; }
+    }
+}

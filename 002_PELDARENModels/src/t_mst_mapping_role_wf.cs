@@ -1,0 +1,22 @@
+namespace PELDAREN.Models
+{
+    using System;
+    using System.Collections.Generic;
+    
+    public partial class t_mst_mapping_role_wf
+    {
+        public string id_mapping_role_wf { get; set; }
+        public System.Guid id_role { get; set; }
+        public string id_sop_type { get; set; }
+        public string id_wf_activity { get; set; }
+        public Nullable<bool> is_active { get; set; }
+        public string created_by { get; set; }
+        public Nullable<System.DateTime> created_date { get; set; }
+        public string updated_by { get; set; }
+        public Nullable<System.DateTime> updated_date { get; set; }
+    
+        public virtual t_mst_lookup t_mst_lookup { get; set; }
+        public virtual t_mst_lookup t_mst_lookup1 { get; set; }
+        public virtual t_mst_role t_mst_role { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+namespace PELDAREN.Models
+{
+    using System;
+    
+    public partial class t_mst_mapping_sop_medical_class
+    {
+        public string id_mst_mapping_sop_medical_class { get; set; }
+        public string id_sop_type { get; set; }
+        public string id_medical_class { get; set; }
+        public Nullable<int> order_data { get; set; }
+        public Nullable<bool> is_active { get; set; }
+        public string created_by { get; set; }
+        public Nullable<System.DateTime> created_date { get; set; }
+        public string updated_by { get; set; }
+        public Nullable<System.DateTime> updated_date { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+namespace PELDAREN.Models
+{
+    using System;
+    using System.Collections.Generic;
+    
+    public partial class t_mst_mapping_sop_wf
+    {
+        public string id_mapping_sop_wf { get; set; }
+        public string id_sop_type { get; set; }
+        public string wf_name { get; set; }
+        public string form_url { get; set; }
+        public Nullable<bool> is_active { get; set; }
+        public string created_by { get; set; }
+        public Nullable<System.DateTime> created_date { get; set; }
+        public string updated_by { get; set; }
+        public Nullable<System.DateTime> updated_date { get; set; }
+    
+        public virtual t_mst_lookup t_mst_lookup { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+namespace PELDAREN.Models
+{
+    using System;
+    using System.Collections.Generic;
+    
+    public partial class t_trx_license_notes
+    {
+        public string id_trx_lic_notes { get; set; }
+        public string id_trx_license { get; set; }
+        public Nullable<bool> is_draft { get; set; }
+        public string notes { get; set; }
+        public string wf_sn { get; set; }
+        public Nullable<bool> is_active { get; set; }
+        public string created_by { get; set; }
+        public Nullable<System.DateTime> created_date { get; set; }
+        public string updated_by { get; set; }
+        public Nullable<System.DateTime> updated_date { get; set; }
+    
+        public virtual t_trx_license t_trx_license { get; set; }
+    }
+}
