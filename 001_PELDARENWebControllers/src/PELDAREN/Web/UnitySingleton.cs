@@ -1,5 +1,5 @@
 using PELDAREN.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Web;
 
 namespace PELDAREN.Web
