@@ -1,7 +1,9 @@
 using PELDAREN.Models;
 using System;
+using System.Configuration;
 using System.Linq;
 using System.Net;
+using System.Net.Configuration;
 using System.Net.Mail;
 using System.Web;
 
@@ -93,6 +95,11 @@ namespace PELDAREN.Services
                     // Convert.ToInt32 turns a null port into 0 and throws FormatException on
                     // non-numeric text.
                     smtp.Port = Convert.ToInt32(email_server_port);
+                    // Mono's SmtpClient doesn't take the delivery method and pickup folder from
+                    // system.net/mailSettings; set them from there, so the message goes where Web.config says.
+                    var smtpSettings = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+                    smtp.DeliveryMethod = smtpSettings.DeliveryMethod;
+                    smtp.PickupDirectoryLocation = smtpSettings.SpecifiedPickupDirectory.PickupDirectoryLocation;
                     smtp.Send(mailMessage);
                 }
             }
