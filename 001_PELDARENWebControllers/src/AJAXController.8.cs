@@ -7,12 +7,8 @@ using PELDAREN.DAL;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using Newtonsoft.Json.Linq;
-using System.Web.Http;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using PELDAREN.Reports;
 using Newtonsoft.Json.Serialization;
 using System.Data.Entity;
 
@@ -53,7 +49,7 @@ namespace PELDAREN.Web.Controllers
 
             // The total row count is filled in through the ref argument and drives the page links
             // below.
-            var getArrData = await SpWfSelectExamByStatusForUserInternalDAL.GetDataUploadScanUsingSp(ref total_row, baseUrl, appCode,
+            var getArrData = await SpWfSelectExamByStatusForUserInternalDAL.GetDataUploadScanUsingSp(out total_row, baseUrl, appCode,
                                                                                         wfStatus, page, pageSize, srcValue,
                                                                                         propertyOrder, isDescending);
 
@@ -83,7 +79,7 @@ namespace PELDAREN.Web.Controllers
             if (appUrl != "/") appUrl += "/";
             var baseUrl = string.Format("{0}://{1}{2}", req.Url.Scheme, req.Url.Authority, appUrl);
 
-            var getArrData = await SpWfSelectExamByStatusForUserInternalDAL.GetDataUploadScanUsingSp(ref total_row, baseUrl, appCode,
+            var getArrData = await SpWfSelectExamByStatusForUserInternalDAL.GetDataUploadScanUsingSp(out total_row, baseUrl, appCode,
                                                                                         wfStatus, page, pageSize, srcValue,
                                                                                         propertyOrder, isDescending);
             var linkPage = Pagination.CreateLink(page, total_row, pageSize);

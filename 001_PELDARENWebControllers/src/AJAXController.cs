@@ -1,7 +1,6 @@
 using PELDAREN.DAL;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity.Owin;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +9,6 @@ using System.Web.Mvc;
 using System.Data.Entity;
 using System.Globalization;
 using PELDAREN.Helpers;
-using BotDetect.Web.Mvc;
 
 namespace PELDAREN.Web.Controllers
 {
@@ -43,7 +41,7 @@ namespace PELDAREN.Web.Controllers
             var baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, pathToAppVirtualPath);
 
 
-            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(ref totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(out totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             ViewBag.Pagination = Pagination.CreateLink(page, totalRows, pageSize);
             ViewBag.WfStatus = wfStatus;
@@ -67,7 +65,7 @@ namespace PELDAREN.Web.Controllers
 
             var baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, pathToAppVirtualPath);
 
-            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(ref totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(out totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             string pagination = Pagination.CreateLink(page, totalRows, pageSize);
             var result = new { aircraftList, totalRows, pagination };
@@ -90,7 +88,7 @@ namespace PELDAREN.Web.Controllers
 
             var baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, pathToAppVirtualPath);
 
-            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(ref totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(out totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             ViewBag.Pagination = Pagination.CreateLink(page, totalRows, pageSize);
             ViewBag.WfStatus = wfStatus;
@@ -115,7 +113,7 @@ namespace PELDAREN.Web.Controllers
 
             var baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, pathToAppVirtualPath);
 
-            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(ref totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxAircraftViewModel> aircraftList = SpWfSelectTrxAircraftForUserExternalDAL.GetAllData(out totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             string pagination = Pagination.CreateLink(page, totalRows, pageSize);
             var result = new { aircraftList, totalRows, pagination };
@@ -156,7 +154,7 @@ namespace PELDAREN.Web.Controllers
 
             var baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, pathToAppVirtualPath);
 
-            List<SpWfSelectTrxOrganizationViewModel> organizationList = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(ref totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxOrganizationViewModel> organizationList = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             ViewBag.Pagination = Pagination.CreateLink(page, totalRows, pageSize);
             ViewBag.WfStatus = wfStatus;
@@ -180,7 +178,7 @@ namespace PELDAREN.Web.Controllers
 
             var baseUrl = string.Format("{0}://{1}{2}", request.Url.Scheme, request.Url.Authority, pathToAppVirtualPath);
 
-            List<SpWfSelectTrxOrganizationViewModel> organizationList = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(ref totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxOrganizationViewModel> organizationList = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out totalRows, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             string pagination = Pagination.CreateLink(page, totalRows, pageSize);
             var result = new { organizationList, totalRows, pagination };

@@ -1,10 +1,7 @@
 using PELDAREN.DAL;
-using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
 using System;
 using System.Configuration;
@@ -19,6 +16,7 @@ namespace PELDAREN.Web.Controllers
 {
     public partial class AccountController : Controller
     {
+        [HttpPost]
         [AllowAnonymous]
         public async Task<ActionResult> CompleteRegister(UserViewModel model)
         {

@@ -1,25 +1,16 @@
 using PELDAREN.DAL;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using System;
 using System.Net;
 using System.Web.Mvc;
 using System.Threading.Tasks;
-using PELDAREN.Helpers;
-using BotDetect.Web;
 
 namespace PELDAREN.Web.Controllers
 {
     [Authorize]
-    public class ApplicantController : Controller
+    public partial class ApplicantController : Controller
     {
-        // GET: Applicant
-        public async Task<ActionResult> Index()
-        {
-            return await Task.Run(() => View());
-        }
-
         // GET: ApplicantForm
         public async Task<ActionResult> ApplicantForm(string id)
         {

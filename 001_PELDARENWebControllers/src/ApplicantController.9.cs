@@ -1,8 +1,4 @@
 using PELDAREN.DAL;
-using PELDAREN.Filter;
-using PELDAREN.Helper;
-using PELDAREN.Report;
-using BotDetect.Web.Mvc;
 using PELDAREN.ViewModels;
 using System;
 using System.Threading.Tasks;
@@ -12,7 +8,7 @@ using System.Web.Mvc;
 namespace PELDAREN.Web.Controllers
 {
     [Authorize]
-    public class ApplicantController : Controller
+    public partial class ApplicantController : Controller
     {     
         public async Task<ActionResult> Create()
         {

@@ -9,8 +9,6 @@ using System.Linq;
 using System.Web.Mvc;
 using System.Data.Entity;
 using PELDAREN.Services;
-using PELDAREN.Reports;
-using BotDetect.Web.Mvc;
 
 namespace PELDAREN.Web.Controllers
 {
@@ -156,7 +154,7 @@ namespace PELDAREN.Web.Controllers
             viewModel.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             viewModel.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
             viewModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
-            var emailResult = MstEmailDAL.DeliveredEmailToUser(viewModel);
+            MstEmailDAL.DeliveredEmailToUser(viewModel);
 
             return viewModel;
         }
@@ -174,7 +172,7 @@ namespace PELDAREN.Web.Controllers
             viewModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             viewModel.UrlPath = Url.Action("Login", "Account", null, Request.Url.Scheme);
 
-            var emailResult = MstEmailDAL.RevisedEmailToUser(viewModel);
+            MstEmailDAL.RevisedEmailToUser(viewModel);
 
             return viewModel;
         }
