@@ -1,9 +1,7 @@
 using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Web.ViewModels;
 using PELDAREN.ViewModels;
 using PELDAREN.DAL;
-using BotDetect.Web.UI.Mvc;
 using System;
 using System.Collections.Generic;
 using System.Web;
@@ -12,11 +10,7 @@ using System.Data.Entity.SqlServer;
 using System.Data.Entity.Core.Objects;
 using PELDAREN.Services;
 using Newtonsoft.Json.Linq;
-using PELDAREN.ViewModels.Public;
 
-using PELDAREN.ViewModels.Public.TrxAccountCreation;
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 namespace PELDAREN.Web.Controllers
 {
     public partial class AJAXController : Controller
@@ -35,7 +29,7 @@ namespace PELDAREN.Web.Controllers
                 virtualPath += "/";
             }
             var baseUrl = string.Format("{0}://{1}{2}", Request.Url.Scheme, Request.Url.Authority, virtualPath);
-            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamUsingSp(ref totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamUsingSp(out totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             ViewBag.Pagination = Pagination.CreateLink(page, totalrow, pageSize);
             ViewBag.WfStatus = wfStatus;
             ViewBag.srcValue = srcValue;
@@ -61,7 +55,7 @@ namespace PELDAREN.Web.Controllers
                 virtualPath += "/";
             }
             var baseUrl = string.Format("{0}://{1}{2}", Request.Url.Scheme, Request.Url.Authority, virtualPath);
-            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamUsingSp(ref totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamUsingSp(out totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             var pagering = Pagination.CreateLink(page, totalrow, pageSize);
 
             var jsonResult = new
@@ -95,7 +89,7 @@ namespace PELDAREN.Web.Controllers
                 virtualPath += "/";
             }
             var baseUrl = string.Format("{0}://{1}{2}", Request.Url.Scheme, Request.Url.Authority, virtualPath);
-            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamOperationsUsingSp(ref totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize,job_position,exam_type, srcValue, propertyOrder, isDescending);
+            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamOperationsUsingSp(out totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize,job_position,exam_type, srcValue, propertyOrder, isDescending);
             ViewBag.Pagination = Pagination.CreateLink(page, totalrow, pageSize);
             ViewBag.WfStatus = wfStatus;
             ViewBag.srcValue = srcValue;
@@ -121,7 +115,7 @@ namespace PELDAREN.Web.Controllers
                 virtualPath += "/";
             }
             var baseUrl = string.Format("{0}://{1}{2}", Request.Url.Scheme, Request.Url.Authority, virtualPath);
-            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamOperationsUsingSp(ref totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize,job_position,exam_type, srcValue, propertyOrder, isDescending);
+            var UserList = SpWfSelectExamByStatusForUserInternalDAL.GetDataPrintExamOperationsUsingSp(out totalrow, baseUrl, id_user_applicant, wfStatus, page, pageSize,job_position,exam_type, srcValue, propertyOrder, isDescending);
             var pagering = Pagination.CreateLink(page, totalrow, pageSize);
 
             var jsonResult = new

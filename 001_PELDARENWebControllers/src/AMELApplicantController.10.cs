@@ -7,10 +7,7 @@ using PELDAREN.ViewModels;
 using PELDAREN.Services;
 using System.Data.Entity;
 using System.Threading.Tasks;
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
 using PELDAREN.DAL;
-using PELDAREN.Helpers.Extensions;
 using PELDAREN.Helpers;
 
 namespace PELDAREN.Web.Controllers
@@ -206,78 +203,6 @@ namespace PELDAREN.Web.Controllers
                 ViewBag.UploadDocumentForm = true;
                 return View();
             }
-        }
-
-        protected async Task<AMELFormViewModel> MapingRenewalInitial(string p_sn, string p_id_trx_license)
-        {
-            AMELFormViewModel model = new AMELFormViewModel();
-            ViewBag.IsNew = false;
-            ViewBag.IsApproval = false;
-            ViewBag.isCustomer = true;
-            ViewBag.UploadDocumentForm = false;
-
-            using (PELDARENEntities db = new PELDARENEntities())
-            {
-                model.TrxLicenseViewModel = await db.TrxLicense.Where(a => a.id_trx_license == p_id_trx_license)
-                .Select(a => new TrxLicenseViewModel
-                {
-                    id_trx_license = a.id_trx_license,
-                    no_sn = a.no_sn,
-                    id_application_status = a.id_application_status,
-                    id_sop_type = a.id_sop_type,
-                    tgl_efektif_mulai_berlaku_lisensi = a.tgl_efektif_mulai_berlaku_lisensi
-                }).FirstOrDefaultAsync();
-
-                model.MstLicenseHolderViewModel = await db.TrxLicense
-                 .Where(a => a.id_trx_license == p_id_trx_license)
-                 .Join(db.MstLicenseHolder,
-                         a => a.IdLicenseHolder,
-                         b => b.IdLicenseHolder,
-                         (a, b) => new { b }
-                 ).Select(c => new MstLicenseHolderViewModel
-                 {
-                     id_pegawai_perusahaan = c.b.id_pegawai_perusahaan,
-                     nama_perusahaan = c.b.nama_perusahaan,
-                     id_jabatan = c.b.id_jabatan,
-                     jenis_kelamin = c.b.jenis_kelamin,
-                     alamat_penagihan_1 = c.b.alamat_penagihan_1,
-                     alamat_penagihan_3 = c.b.alamat_penagihan_3,
-                     alamat_penagihan_2 = c.b.alamat_penagihan_2,
-                     kode_pos_penagihan = c.b.kode_pos_penagihan,
-                     id_provinsi_penagihan = c.b.id_provinsi_penagihan,
-                     id_kota_penagihan = c.b.id_kota_penagihan,
-                     id_kecamatan_penagihan = c.b.id_kecamatan_penagihan,
-                     cellular_phone = c.b.cellular_phone,
-                     telephone = c.b.telephone,
-                     fax = c.b.fax,
-                     email = c.b.email
-                 }).FirstOrDefaultAsync();
-
-                model.TrxUploadedDocumentViewModel = await db.TrxLicense
-                    .Where(a => a.id_trx_license == p_id_trx_license)
-                    .Join(db.TrxUploadedDocument,
-                            a => new { a.id_trx_license, a.no_sn },
-                            b => new { b.id_trx_license, b.no_sn },
-                            (a, b) => new { b })
-                    .Join(db.MstDocUpload.Where(a => a.trx_category == WorkflowActGroup.ACT02WFD02.ToString()),
-                        c => c.b.id_document,
-                        d => d.id_document,
-                        (c, d) => new { d, c.b }
-                    ).Select(e => new TrxUploadedDocumentViewModel
-                    {
-                        url_file = e.b.url_file,
-                        id_document = e.b.id_document,
-                        file_name_original = e.b.file_name_original,
-                        id_trx_uploaded_doc = e.b.id_trx_uploaded_doc,
-                        file_name_on_disk = e.b.file_name_on_disk,
-                        MstDocUploadViewModel = new MstDocUploadViewModel
-                        {
-                            doc_name = e.d.doc_name
-                        }
-                    }).ToListAsync();
-            }
-
-            return model;
         }
     }
 }

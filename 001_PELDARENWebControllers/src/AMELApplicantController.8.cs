@@ -1,5 +1,3 @@
-using PELDAREN.Helpers;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using System;
@@ -11,22 +9,6 @@ namespace PELDAREN.Web.Controllers
 {
     public partial class AMELApplicantController : Controller
     {
-        //GET for Approval
-        public async Task<ActionResult> Approval(string p_sn,
-            string p_id_trx_license)
-        {
-            // Upload form is shown but the status and note panels start hidden.
-            ViewBag.documentUploadStatus = false;
-            ViewBag.UploadDocumentForm = true;
-            ViewBag.documentUploadNote = false;
-            ViewBag.CreateNote = false;
-
-            AMELFormViewModel amelApplicant = await GetLicenseAMELDetailBySnAndId(p_sn, p_id_trx_license);
-
-            amelApplicant.wf_activity_name = "ACTV";
-
-            return View("Approval", amelApplicant);
-        }
         //GET for Approval
         public async Task<ActionResult> ApprovalView(string p_sn,
             string p_id_trx_license)

@@ -16,13 +16,13 @@ using System.Web.Routing;
 using PELDAREN.DAL;
 using PELDAREN.Services;
 using System.IO;
-using BotDetect.Web.UI.Mvc;
 
 namespace PELDAREN.Web.Controllers
 {
     public partial class AccountController : Controller
     {
         
+        [HttpPost]
         public async Task<ActionResult> AddInternal(UserViewModel model)
         {
             ViewBag.IdOrg = new SelectList(string.Empty, "Value", "Text");
