@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using PELDAREN.DAL;
+using PELDAREN.Models;
+using Xunit;
+
+namespace PELDAREN.Tests
+{
+    public class LookupDALTests
+    {
+        static string NewId() { return Guid.NewGuid().ToString(); }
+
+        static t_mst_lookup Lookup(string id, string group, string value, bool active)
+        {
+            return new t_mst_lookup { id_lookup = id, lookup_group = group, lookup_value = value, is_active = active };
+        }
+
+        [Fact]
+        public void AircraftCertificatesAreTheActiveOnesOfTheirGroupInIdOrder()
+        {
+            using (var db = new DbEntities())
+            {
+                db.t_mst_lookup.Add(Lookup("ACERT2", "Aircraft Certificate", "Airworthiness", true));
+                db.t_mst_lookup.Add(Lookup("ACERT1", "Aircraft Certificate", "Registration", true));
+                db.t_mst_lookup.Add(Lookup("ACERT3", "Aircraft Certificate", "Noise", false));
+                db.t_mst_lookup.Add(Lookup("ACERT0", "Aircraft Category", "Aeroplane", true));
+                db.SaveChanges();
+            }
+
+            var list = MstAircraftCertDAL.GetListAircraftCert();
+
+            Assert.Equal(new[] { "ACERT1", "ACERT2" }, list.Select(x => x.id_lookup).ToArray());
+            Assert.Equal("Registration", list[0].lookup_value);
+        }
+
+        [Fact]
+        public void LicenceHistoryJoinsLicencesToTheirActiveLicenceType()
+        {
+            string applicant = NewId(), type = NewId(), retired = NewId();
+            using (var db = new DbEntities())
+            {
+                db.t_mst_lookup.Add(Lookup(type, "License Type", "PPL", true));
+                db.t_mst_lookup.Add(Lookup(retired, "License Type", "Old", false));
+                db.t_mst_license.Add(new t_mst_license { id_mst_license = NewId(), id_applicant = applicant, id_license_type = type, license_no = "PPL-1" });
+                db.t_mst_license.Add(new t_mst_license { id_mst_license = NewId(), id_applicant = applicant, id_license_type = retired, license_no = "OLD-1" });
+                db.t_mst_license.Add(new t_mst_license { id_mst_license = NewId(), id_applicant = NewId(), id_license_type = type, license_no = "PPL-2" });
+                db.SaveChanges();
+            }
+
+            var types = MstLookupDAL.GetHisLicTypeByIdApplican(applicant);
+            var numbers = MstLookupDAL.GetHisLicTypeByIdApplicanLicType(applicant, type);
+
+            Assert.Equal("PPL", types.Single().lookup_value);
+            Assert.Equal("PPL-1", numbers.Single().lookup_value);
+            Assert.Empty(MstLookupDAL.GetHisLicTypeByIdApplicanLicType(applicant, retired));
+        }
+    }
+}
