@@ -15,6 +15,14 @@ namespace PELDAREN.Models
     public class UserContext : IdentityDbContext<MstUser, MstRole, Guid, MstUserLogin, MstUserRole, MstUserClaim>
     {
         /// <summary>
+        /// The tables come from 002_PELDARENModels/sql/schema.sql, so EF must not create or check the database.
+        /// </summary>
+        static UserContext()
+        {
+            Database.SetInitializer<UserContext>(null);
+        }
+
+        /// <summary>
         /// "UserContext" names the connection string to read from configuration.
         /// </summary>
         public UserContext()
