@@ -6,7 +6,6 @@ using System.Web.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
-using PELDAREN.Reports;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using Newtonsoft.Json;
@@ -37,7 +36,7 @@ namespace PELDAREN.Web.Controllers
 
             // TotalRow is passed by ref and filled by the DAL with the full match count, not the
             // page size; the pagination links below depend on it, so this call must come first.
-            List<SpWfSelectTrxOrganizationViewModel> list = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(ref TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxOrganizationViewModel> list = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             // Built from TotalRow after the query. Example: TotalRow 95 with pageSize 10 spans 10
             // pages.
@@ -71,7 +70,7 @@ namespace PELDAREN.Web.Controllers
             }
             var baseUrl = String.Format("{0}://{1}{2}", Request.Url.Scheme, Request.Url.Authority, path);
 
-            List<SpWfSelectTrxOrganizationViewModel> list = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(ref TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxOrganizationViewModel> list = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             String pagination = Pagination.CreateLink(page, TotalRow, pageSize);
             var returnObject = new
             {
@@ -81,50 +80,6 @@ namespace PELDAREN.Web.Controllers
             };
             // AllowGet is needed because MVC rejects JSON on GET by default.
             return Json(returnObject, JsonRequestBehavior.AllowGet);
-        }
-
-        // GET: AJAX
-        public async Task<JsonResult> GetOrganizationByType(string org_type)
-        {
-            var cons = ConfigurationServices.GetConfigurationByKeyValue(Parameter.CONNECTION_STRING);
-            // SelectList maps id_organization to Value and name to Text, so the client gets
-            // Value/Text pairs to fill the dropdown.
-            var dataList = new SelectList(await LookUpDAL.GetOrganizationByType(org_type, cons), "id_organization", "name");
-
-            return Json(dataList, JsonRequestBehavior.AllowGet);
-        }
-        /// <summary>
-        /// The region endpoints form a cascade: country to state, state to district, district to
-        /// sub-district, sub-district to village; each takes the parent id picked in the previous
-        /// dropdown.
-        /// </summary>
-        public async Task<JsonResult> GetAllStateByCountryId(string id_country)
-        {
-            var cons = ConfigurationServices.GetConfigurationByKeyValue(Parameter.CONNECTION_STRING);
-            var dataList = new SelectList(await LookUpDAL.GetDwhLkSelectStateByCountryIdAsync(cons, id_country), "id_state", "name");
-
-            return Json(dataList, JsonRequestBehavior.AllowGet);
-        }
-        public async Task<JsonResult> GetAllDistricByStateId(string id_state)
-        {
-            var cons = ConfigurationServices.GetConfigurationByKeyValue(Parameter.CONNECTION_STRING);
-            var dataList = new SelectList(await LookUpDAL.GetAllDistrictByStateId(id_state, cons), "id_district", "name");
-
-            return Json(dataList, JsonRequestBehavior.AllowGet);
-        }
-        public async Task<JsonResult> GetAllSubDistricByDistricId(string id_district)
-        {
-            var cons = ConfigurationServices.GetConfigurationByKeyValue(Parameter.CONNECTION_STRING);
-            var dataList = new SelectList(await LookUpDAL.GetAllSubdistrictByDistrictId(id_district, cons), "id_subdist", "name");
-
-            return Json(dataList, JsonRequestBehavior.AllowGet);
-        }
-        public async Task<JsonResult> GetAllVillageBySubdiscId(string id_subdist)
-        {
-            var cons = ConfigurationServices.GetConfigurationByKeyValue(Parameter.CONNECTION_STRING);
-            var dataList = new SelectList(await LookUpDAL.GetAllVillageBySubdistrictId(id_subdist, cons), "id_village", "name");
-
-            return Json(dataList, JsonRequestBehavior.AllowGet);
         }
 
         [CustomAuthorize]
@@ -147,7 +102,7 @@ namespace PELDAREN.Web.Controllers
 
             // The DAL is given the login name, so results are scoped to the signed-in user, not to
             // orgId.
-            List<SpWfSelectTrxLicenseViewModel> list = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdWfStatusUsingSp(ref TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+            List<SpWfSelectTrxLicenseViewModel> list = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdWfStatusUsingSp(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
 
             ViewBag.Pagination = Pagination.CreateLink(page, TotalRow, pageSize);
             ViewBag.WfStatus = wfStatus;
@@ -181,9 +136,9 @@ namespace PELDAREN.Web.Controllers
             // leaves list null and TotalRow 0, so the JSON carries a null List. A null menuParent
             // throws here because Equals is called on it.
             if (menuParent.Equals("LicenseStatusIn"))
-                list = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdWfStatusUsingSp(ref TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+                list = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdWfStatusUsingSp(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             else if (menuParent.Equals("TechnicalExternal"))
-                list = SpWfSelectTrxLicenseForUserInternalDAL.GetDataLicenseByIdTechnicalStatusUsingSp(ref TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+                list = SpWfSelectTrxLicenseForUserInternalDAL.GetDataLicenseByIdTechnicalStatusUsingSp(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             
             String pagination = Pagination.CreateLink(page, TotalRow, pageSize);
             var returnObject = new
