@@ -42,6 +42,7 @@ namespace Microsoft.Owin.Security
                 var ticket = FormsAuthentication.Decrypt(cookie.Value);
                 cookie.Value = FormsAuthentication.Encrypt(new FormsAuthenticationTicket(ticket.Version, ticket.Name,
                     ticket.IssueDate, ticket.Expiration, ticket.IsPersistent, CookieTicket.Write(identity), ticket.CookiePath));
+                cookie.HttpOnly = true;
                 http.Response.Cookies.Set(cookie);
             }
         }
@@ -50,13 +51,15 @@ namespace Microsoft.Owin.Security
         {
             if (authenticationTypes.Length > 0 && !authenticationTypes.Intersect(CookieTypes()).Any())
                 return;
-            http.Response.Cookies.Set(new HttpCookie(FormsAuthentication.FormsCookieName, "")
+            var cookie = new HttpCookie(FormsAuthentication.FormsCookieName, "")
             {
                 Expires = DateTime.Now.AddYears(-1),
                 Path = FormsAuthentication.FormsCookiePath,
-                Domain = FormsAuthentication.CookieDomain,
                 HttpOnly = true
-            });
+            };
+            if (!string.IsNullOrEmpty(FormsAuthentication.CookieDomain))
+                cookie.Domain = FormsAuthentication.CookieDomain;
+            http.Response.Cookies.Set(cookie);
         }
 
         private IEnumerable<string> CookieTypes()

@@ -45,10 +45,14 @@ namespace Microsoft.Owin.Host.SystemWeb
         {
         }
 
+        /// <summary>
+        /// Forms authentication sets a FormsIdentity only for a valid ticket. Only its Ticket is read: Mono's
+        /// FormsIdentity is no ClaimsIdentity, so its other members must not be called through the class.
+        /// </summary>
         private static void Authenticate(HttpContext context)
         {
             var forms = context.User == null ? null : context.User.Identity as FormsIdentity;
-            if (forms != null && forms.IsAuthenticated && !string.IsNullOrEmpty(forms.Ticket.UserData))
+            if (forms != null && !string.IsNullOrEmpty(forms.Ticket.UserData))
                 context.User = new System.Security.Claims.ClaimsPrincipal(CookieTicket.Read(forms.Ticket));
         }
 
