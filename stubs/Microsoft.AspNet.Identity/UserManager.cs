@@ -46,9 +46,6 @@ namespace Microsoft.AspNet.Identity
 
         public virtual async Task<IdentityResult> CreateAsync(TUser user, string password)
         {
-            var result = await ValidateUserAsync(user);
-            if (!result.Succeeded)
-                return result;
             if (password == null || password.Length < 6)
                 return IdentityResult.Failed("Passwords must be at least 6 characters.");
             await Part<IUserPasswordStore<TUser, TKey>>().SetPasswordHashAsync(user, PasswordHasher.HashPassword(password));

@@ -9,10 +9,5 @@ namespace Microsoft.Owin
         }
 
         public string Value { get; private set; }
-
-        public override string ToString()
-        {
-            return Value;
-        }
     }
 }
