@@ -1,0 +1,9 @@
+using System;
+
+namespace PELDAREN.ViewModels
+{
+    public class LicenseExamCertificateViewModel
+    {
+        public DateTime? license_date { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PELDAREN.ViewModels
+{
+    public class ListOfEnginering
+    {
+        public bool? is_history { get; set; }
+    }
+}

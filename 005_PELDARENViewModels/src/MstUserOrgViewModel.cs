@@ -1,0 +1,7 @@
+namespace PELDAREN.ViewModels
+{
+    public class MstUserOrgViewModel
+    {
+        public int id_user_group { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PELDAREN.ViewModels
+{
+    public class TheoryOfFlightViewModel
+    {
+        public string field_desc { get; set; }
+    }
+}
