@@ -74,5 +74,25 @@ namespace PELDAREN.ViewModels
         /// from the view.
         /// </summary>
         public List<TrxLicAircraftTypeRatingViewModel> TrxLicAircraftTypeRatingViewModel { get; set; }
+        public string license_no { get; set; }
+        public TrxLicenseViewModel ApproveApplicantViewModel { get; set; }
+        public List<TrxLicExamBasicCertificateViewModel> BasicKnowladgeCertificate { get; set; }
+        public List<TrxLicExamBasicCertificateViewModel> AircraftTypeRatingCertificate { get; set; }
+        public LicenseExamCertificateViewModel LicenseExamCertificateViewModel { get; set; }
+        public TrxLicenseMeasurementViewModel TrxLicenseMeasurementViewModel { get; set; }
+        public List<TrxLogViewModel> OpinionHistoryAct01ViewModel { get; set; }
+        public List<TrxLogViewModel> OpinionHistoryAct03ViewModel { get; set; }
+        public List<TrxLogViewModel> OpinionHistoryRespAct04ViewModel { get; set; }
+        public List<TrxLogViewModel> OpinionHistoryAct061ViewModel { get; set; }
+        public List<TrxLogViewModel> OpinionHistoryAct062ViewModel { get; set; }
+        public List<TrxLogViewModel> OpinionHistoryRespAct071ViewModel { get; set; }
+        public List<TrxLogViewModel> OpinionHistoryAct072ViewModel { get; set; }
+        public List<TrxLogViewModel> OpinionHistoryRespAct09ViewModel { get; set; }
+        public string LastDescription { get; set; }
+        public string LastAmendment { get; set; }
+        public DateTime? LastExamDate { get; set; }
+        public List<TheoryOfFlightViewModel> TheoryOfFlight { get; set; }
+        public string RequirementFlyingPrivileges2Desc { get; set; }
+        public List<RequirementFlyingPrivilegesViewModel> RequirementFlyingPrivileges3 { get; set; }
     }
 }

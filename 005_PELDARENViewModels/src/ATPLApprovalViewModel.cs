@@ -75,5 +75,6 @@ namespace PELDAREN.ViewModels
         public List<TrxLicAircraftTypeRatingViewModel> TrxLicAircraftTypeRatingViewModel { get; set; }
         #endregion ATPL Register Form View Model
 
+        public string MakeDecission { get; set; }
     }
 }

@@ -41,5 +41,6 @@ namespace PELDAREN.ViewModels
         public List<TrxLicInstrumentRatingViewModel> TrxLicInstrumentRatingViewModel { get; set; }
 
         public List<MstDocUploadViewModel> MstDocUploadViewModel { get; set; }
+        public TrxLicenseViewModel TrxLicenseViewModel { get; set; }
     }
 }

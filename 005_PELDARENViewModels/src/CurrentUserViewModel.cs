@@ -30,5 +30,11 @@ namespace PELDAREN.ViewModels
 
         [Display(Name = "Is Sa")]
         public bool is_sa { get; set; }
+        public string id_user { get; set; }
+        public string id_user_group { get; set; }
+        public string id_org_desc { get; set; }
+        public string agency { get; set; }
+        public string agencyCode { get; set; }
+        public bool is_active { get; set; }
     }   
 }

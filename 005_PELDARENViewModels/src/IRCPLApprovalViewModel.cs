@@ -29,5 +29,6 @@ namespace PELDAREN.ViewModels
         public List<TrxLicenseNotesViewModel> TrxLicenseNotesViewModel { get; set; }
         public TrxLicenseUploadViewModel TrxLicenseUploadViewModel { get; set; }
 
+        public MstDocUploadViewModel OldUploadedDocument { get; set; }
     }
 }

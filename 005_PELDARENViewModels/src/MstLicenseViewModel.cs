@@ -55,5 +55,10 @@ namespace PELDAREN.ViewModels
         public Nullable<System.DateTime> created_date { get; set; }
         public string updated_by { get; set; }
         public Nullable<System.DateTime> updated_date { get; set; }
+        public string license_category_name { get; set; }
+        public string license_type_name { get; set; }
+        public string name { get; set; }
+        public string slug { get; set; }
+        public string sop_amendment_no { get; set; }
     }
 }

@@ -73,5 +73,7 @@ namespace PELDAREN.ViewModels
         /// </summary>
         public MstLookupViewModel() { }
 
+        private Nullable<bool> _isLastUpdate;
+        public Nullable<bool> is_last_update { get { return _isLastUpdate; } set { _isLastUpdate = value; } }
     }
 }

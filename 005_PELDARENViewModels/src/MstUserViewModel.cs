@@ -1,3 +1,5 @@
+using System;
+
 namespace PELDAREN.ViewModels
 {
     public class MstUserViewModel
@@ -9,5 +11,8 @@ namespace PELDAREN.ViewModels
         public string phone_no { get; set; }
         public string id_org_type { get; set; }
         public string org_name { get; set; }
+        public string username { get; set; }
+        public string license_name { get; set; }
+        public DateTime? created_date { get; set; }
     }
 }

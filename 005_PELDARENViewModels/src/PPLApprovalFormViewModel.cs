@@ -49,5 +49,7 @@ namespace PELDAREN.ViewModels
         public TrxLicTechnicalNoteViewModel  TrxLicTechnicalNoteViewModel { get; set; }
 
 
+        public string id_code_process { get; set; }
+        public string notesComment { get; set; }
     }
 }

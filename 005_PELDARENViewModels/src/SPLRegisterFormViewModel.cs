@@ -90,5 +90,6 @@ namespace PELDAREN.ViewModels
         public string updated_by { get; set; }
 
         public Nullable<System.DateTime> updated_date { get; set; }
+        public string kode { get; set; }
     }
 }

@@ -121,5 +121,6 @@ namespace PELDAREN.ViewModels
         public string updated_by { get; set; }
 
         public Nullable<System.DateTime> updated_date { get; set; }
+        public string work_experience { get; set; }
     }
 }

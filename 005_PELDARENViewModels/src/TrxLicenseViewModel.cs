@@ -100,5 +100,10 @@ namespace PELDAREN.ViewModels
 
         [Display(Name = "Id Card")]
         public string id_card_accepted { get; set; }
+        public string id_license_category_name { get; set; }
+        public string id_license_type_name { get; set; }
+        public string sop_type_name { get; set; }
+        public string sop_amendment_no { get; set; }
+        public string sop_slug { get; set; }
     }
 }

@@ -22,5 +22,6 @@ namespace PELDAREN.ViewModels
         /// Held as a string, not a bool, so comparisons must use the stored text.
         /// </summary>
         public string is_visible { get; set; }
+        public string id_lookup { get; set; }
     }
 }

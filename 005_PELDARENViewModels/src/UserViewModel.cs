@@ -170,5 +170,59 @@ namespace PELDAREN.ViewModels
         public string is_image_user_exsist { get; set; }
         public string is_id_card_file_exsist { get; set; }
         public string is_letter_file_exsist { get; set; }
+        public bool IsActive { get; set; }
+        public bool isSA { get; set; }
+        public bool? isExternal { get; set; }
+        public string Nrp { get; set; }
+        public string Rank { get; set; }
+        public string CorpsCode { get; set; }
+        public string Position { get; set; }
+        public string Status { get; set; }
+        public string StatusCurrent { get; set; }
+        public string StatusName { get; set; }
+        public string Agency { get; set; }
+        public string AgencyCode { get; set; }
+        public string OrganizationName { get; set; }
+        public string titleDepan { get; set; }
+        public string titleBelakang { get; set; }
+        public string BirthPlace { get; set; }
+        public DateTime? BirthDate { get; set; }
+        public string BirthDateVw { get; set; }
+        public string Gender { get; set; }
+        public string Education { get; set; }
+        public string Religion { get; set; }
+        public string ReligionName { get; set; }
+        public string MaritalStatus { get; set; }
+        public string MaritalStatusName { get; set; }
+        public bool? IsDophiodho { get; set; }
+        public bool? istaspens { get; set; }
+        public bool? stapen { get; set; }
+        public string ProvidersCode { get; set; }
+        public string ProvidersName { get; set; }
+        public string SatkerCode { get; set; }
+        public string SatkerName { get; set; }
+        public string SatkerParentCode { get; set; }
+        public string SatkerParentName { get; set; }
+        public string HomeAddress { get; set; }
+        public string HomeTelp { get; set; }
+        public string HomeCity { get; set; }
+        public string HomeProvince { get; set; }
+        public string HomeCounty { get; set; }
+        public string HomeDorp { get; set; }
+        public string HomeVillage { get; set; }
+        public string HomeZipCode { get; set; }
+        public string OfficeAddress { get; set; }
+        public string OfficeTelp { get; set; }
+        public string OfficeProvince { get; set; }
+        public string OfficeCounty { get; set; }
+        public string OfficeDorp { get; set; }
+        public string OfficeVillage { get; set; }
+        public string OfficeZipCode { get; set; }
+        public string Npwp { get; set; }
+        public string NamaBank { get; set; }
+        public string NoRekBank { get; set; }
+        public DateTime? TglPengangkatan { get; set; }
+        public DateTime? TglPensiun { get; set; }
+        public System.Collections.Generic.List<RoleMappingModel> RoleMappingModels { get; set; } = new System.Collections.Generic.List<RoleMappingModel>();
     }
 }
