@@ -33,7 +33,7 @@ namespace PELDAREN.Web.Controllers
 
             //Basic KnowLadge Training
             var basic_knowladge = ExamTrainingType.BasicKnowladge;
-            model.BasicKnowladgeTraining = trainings.Where(training => training.id_exam_training_category == basic_knowladge).ToList();
+            model.BasicKnowladgeTraining = trainings.Where(training => training.id_type_basic_training == basic_knowladge).ToList();
             if (model.BasicKnowladgeTraining == null || model.BasicKnowladgeTraining.Count() == 0)
             {
                 model.BasicKnowladgeTraining = new List<TrxLicExamBasicTrainingViewModel>();
@@ -42,7 +42,7 @@ namespace PELDAREN.Web.Controllers
 
             //Aircraft Type Rating Training
             var aircraft = ExamTrainingType.AricraftType;
-            model.AircraftTypeRatingTraining = trainings.Where(training => training.id_exam_training_category == aircraft).ToList();
+            model.AircraftTypeRatingTraining = trainings.Where(training => training.id_type_basic_training == aircraft).ToList();
             if (model.AircraftTypeRatingTraining == null || model.AircraftTypeRatingTraining.Count() == 0)
             {
                 model.AircraftTypeRatingTraining = new List<TrxLicExamBasicTrainingViewModel>();
@@ -51,7 +51,7 @@ namespace PELDAREN.Web.Controllers
 
             //Recurrent
             var recurrent = ExamTrainingType.Recurrent;
-            model.RecurrentTraining = trainings.Where(training => training.id_exam_training_category == recurrent).ToList();
+            model.RecurrentTraining = trainings.Where(training => training.id_type_basic_training == recurrent).ToList();
             if (model.RecurrentTraining == null || model.RecurrentTraining.Count() == 0)
             {
                 model.RecurrentTraining = new List<TrxLicExamBasicTrainingViewModel>();

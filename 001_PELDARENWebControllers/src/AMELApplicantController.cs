@@ -19,13 +19,13 @@ namespace PELDAREN.Web.Controllers
         public async Task<ActionResult> ViewInitial(string p_sn, string p_id_trx_license)
         {
             AMELFormViewModel model = new AMELFormViewModel();
-            model.Apllicant = await ApplicantDAL.GetDataByIdAsync(UserHelper.GetCurrentUserId(User.Identity.Name));
+            model.Applicant = await ApplicantDAL.GetDataByIdAsync(UserHelper.GetCurrentUserId(User.Identity.Name));
             model.TrxLicenseViewModel = await TrxLicenseDAL.GetDataByIdAsync(p_id_trx_license);
-            model.BasicKnowladgeTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.BasicKnowladge);
-            model.AircraftTypeRatingTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.AricraftType);
-            model.RecurrentTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.Recurrent);
+            model.BasicKnowladgeTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.BasicKnowladge);
+            model.AircraftTypeRatingTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.AricraftType);
+            model.RecurrentTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.Recurrent);
             model.TrxLicAircraftTypeRatingViewModel = await TrxLicAircraftTypeRatingDAL.GetDataBySopTypeAndApplicantIdToTrxTypeRatingAsync(model.TrxLicenseViewModel.id_sop_type, model.TrxLicenseViewModel.id_applicant);
-            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_applicant, model.TrxLicenseViewModel.license_no);
+            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_applicant, model.TrxLicenseViewModel.license_no);
             model.ApproveApplicantViewModel = await TrxApproveApplicantDAL.GetLicenseByIdTrxLicesnseAndIsActiveAsync(model.TrxLicenseViewModel.id_trx_license);
             model.MstDocUploadViewModel = await TrxLicenseDAL.GetDataByLicenseCategoryToMstDocUploadAsync(model.TrxLicenseViewModel.id_license_category, null);
             return View(model);
@@ -35,21 +35,21 @@ namespace PELDAREN.Web.Controllers
         public async Task<ActionResult> ViewRenewal(string p_sn, string p_id_trx_license)
         {
             AMELFormViewModel model = new AMELFormViewModel();
-            model.Apllicant = await ApplicantDAL.GetDataByIdAsync(UserHelper.GetCurrentUserId(User.Identity.Name));
+            model.Applicant = await ApplicantDAL.GetDataByIdAsync(UserHelper.GetCurrentUserId(User.Identity.Name));
             model.TrxLicenseViewModel = await TrxLicenseDAL.GetDataByIdAsync(p_id_trx_license);
-            model.BasicKnowladgeTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.BasicKnowladge);
-            model.AircraftTypeRatingTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.AricraftType);
-            model.RecurrentTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.Recurrent);
+            model.BasicKnowladgeTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.BasicKnowladge);
+            model.AircraftTypeRatingTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.AricraftType);
+            model.RecurrentTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.Recurrent);
             model.TrxLicAircraftTypeRatingViewModel = await TrxLicAircraftTypeRatingDAL.GetDataBySopTypeAndApplicantIdToTrxTypeRatingAsync(model.TrxLicenseViewModel.id_sop_type, model.TrxLicenseViewModel.id_applicant);
-            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_applicant, model.TrxLicenseViewModel.license_no);
+            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_applicant, model.TrxLicenseViewModel.license_no);
             model.ApproveApplicantViewModel = await TrxApproveApplicantDAL.GetLicenseByIdTrxLicesnseAndIsActiveAsync(model.TrxLicenseViewModel.id_trx_license);
             model.MstDocUploadViewModel = await TrxLicenseDAL.GetDataByLicenseCategoryToMstDocUploadAsync(model.TrxLicenseViewModel.id_license_category, null);
 
 
-            var trxLicBasicCertificate = await TrxLicExamBasicCertificateDAL.GetDataByIdLicenseAndLicenseCategoryAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamCertificateType.BasicKnowladge);
-            model.BasicKnowladgeCertificate = trxLicBasicCertificate.Where(x => x.id_type_basic_certificate == ExamCertificateType.BasicKnowladge).ToList();
+            var trxLicBasicCertificate = await TrxLicExamBasicCertificateDAL.GetDataByIdLicenseAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamCertificateType.BasicKnowladge);
+            model.BasicKnowladgeCertificate = trxLicBasicCertificate.Where(x => x.id_basic_certificate == ExamCertificateType.BasicKnowladge).ToList();
 
-            model.AircraftTypeRatingCertificate = trxLicBasicCertificate.Where(x => x.id_type_basic_certificate == ExamCertificateType.AricraftType).ToList();
+            model.AircraftTypeRatingCertificate = trxLicBasicCertificate.Where(x => x.id_basic_certificate == ExamCertificateType.AricraftType).ToList();
 
 
             return View(model);
@@ -58,8 +58,8 @@ namespace PELDAREN.Web.Controllers
         public async Task<ActionResult> Register(string id_applicant, string id_sop_type)
         {
             AMELFormViewModel model = new AMELFormViewModel();
-            ApplicantViewModel applicant = await ApplicantDAL.GetDataByIdAsync(id_applicant);
-            model.Apllicant = applicant;
+            MstApplicantViewModel applicant = await ApplicantDAL.GetDataByIdAsync(id_applicant);
+            model.Applicant = applicant;
             MstLicenseViewModel MstLicenseViewModel = await MstLicenseDAL.GetDataBySopTypeAsync(id_sop_type);
             model.TrxLicenseViewModel = new TrxLicenseViewModel();
             model.TrxLicenseViewModel.id_license_category = MstLicenseViewModel.id_license_category;
@@ -311,17 +311,17 @@ namespace PELDAREN.Web.Controllers
         public async Task<ActionResult> ApprovalAct01(string p_sn, string p_id_trx_license)
         {
             AMELFormViewModel model = new AMELFormViewModel();
-            model.Apllicant = await ApplicantDAL.GetDataByIdAsync(UserHelper.GetCurrentUserId(User.Identity.Name));
+            model.Applicant = await ApplicantDAL.GetDataByIdAsync(UserHelper.GetCurrentUserId(User.Identity.Name));
             model.TrxLicenseViewModel = await TrxLicenseDAL.GetDataByIdAsync(p_id_trx_license);
-            model.BasicKnowladgeTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.BasicKnowladge);
-            model.AircraftTypeRatingTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.AricraftType);
-            model.RecurrentTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.Recurrent);
+            model.BasicKnowladgeTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.BasicKnowladge);
+            model.AircraftTypeRatingTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.AricraftType);
+            model.RecurrentTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.Recurrent);
             model.TrxLicAircraftTypeRatingViewModel = await TrxLicAircraftTypeRatingDAL.GetDataBySopTypeAndApplicantIdToTrxTypeRatingAsync(model.TrxLicenseViewModel.id_sop_type, model.TrxLicenseViewModel.id_applicant);
-            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_applicant, model.TrxLicenseViewModel.license_no);
+            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_applicant, model.TrxLicenseViewModel.license_no);
             model.MstDocUploadViewModel = await TrxLicenseDAL.GetDataByLicenseCategoryToMstDocUploadAsync(model.TrxLicenseViewModel.id_license_category, null);
-            var trxLicBasicCertificate = await TrxLicExamBasicCertificateDAL.GetDataByIdLicenseAndLicenseCategoryAsync(model.Apllicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamCertificateType.BasicKnowladge);
-            model.BasicKnowladgeCertificate = trxLicBasicCertificate.Where(x => x.id_type_basic_certificate == ExamCertificateType.BasicKnowladge).ToList();
-            model.AircraftTypeRatingCertificate = trxLicBasicCertificate.Where(x => x.id_type_basic_certificate == ExamCertificateType.AricraftType).ToList();
+            var trxLicBasicCertificate = await TrxLicExamBasicCertificateDAL.GetDataByIdLicenseAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamCertificateType.BasicKnowladge);
+            model.BasicKnowladgeCertificate = trxLicBasicCertificate.Where(x => x.id_basic_certificate == ExamCertificateType.BasicKnowladge).ToList();
+            model.AircraftTypeRatingCertificate = trxLicBasicCertificate.Where(x => x.id_basic_certificate == ExamCertificateType.AricraftType).ToList();
             model.ApproveApplicantViewModel = await TrxApproveApplicantDAL.GetLicenseByIdTrxLicesnseAndIsActiveAsync(model.TrxLicenseViewModel.id_trx_license);
             //------------------------- [ END CEK ] -------------------------
 
@@ -343,7 +343,7 @@ namespace PELDAREN.Web.Controllers
             model.OpinionHistoryRespAct09ViewModel = await TrxOpinionHistoryDAL.GetDataByIdTrxLicenseAndTrxActionLogTypeAsync(model.TrxLicenseViewModel.id_trx_license, TrxActionLogType.Act09);
             model.TrxLicenseMeasurementViewModel = await TrxLicenseMeasurementDAL.GetDataByIdTrxLicenseAsync(model.TrxLicenseViewModel.id_trx_license);
 
-            model.LastDescription = string.Format("Kepada Yth PJ Permohonan Surat Keterangan Ujian {0} dari {1}", model.TrxLicenseViewModel.sop_type_name, model.Apllicant.name);
+            model.LastDescription = string.Format("Kepada Yth PJ Permohonan Surat Keterangan Ujian {0} dari {1}", model.TrxLicenseViewModel.sop_type_name, model.Applicant.full_name);
             model.LastAmendment = model.TrxLicenseViewModel.sop_amendment_no;
 
 

@@ -26,7 +26,7 @@ namespace PELDAREN.Web.Controllers
         [HttpPost]
         [ValidateInput(false)]
         [ValidateAntiForgeryToken]
-        public async Task<ActionResult> EditUser(UserProfileViewModel model)
+        public async Task<ActionResult> EditUser(UserViewModel model)
         {
             ViewBag.IsProfile = "True";
 

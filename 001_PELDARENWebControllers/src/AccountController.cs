@@ -406,15 +406,15 @@ namespace PELDAREN.Web.Controllers
                 user = new UserViewModel
                 {
                     Id = userLogin.Id,
-                    UserName = userLogin.UserName,
+                    username = userLogin.UserName,
                     IsActive = userLogin.IsActive.Value,
                 };
 
                 var userInternal = db.t_mst_user.FirstOrDefault(x => x.id_login == curId);
                 if (userInternal != null)
                 {
-                    user.Email = userLogin.Email;
-                    user.Name = userInternal.fullname;
+                    user.email = userLogin.Email;
+                    user.full_name = userInternal.fullname;
                     user.Nrp = userInternal.nrp;
                     user.BirthPlace = userInternal.birth_place;
                     user.BirthDate = userInternal.birth_date;
@@ -647,7 +647,7 @@ namespace PELDAREN.Web.Controllers
                     if (result.Success == true)
                     {
                         ModelState.Clear();
-                        if (model.IsApproved == true)
+                        if (model.is_approved == true)
                             return RedirectToAction("ListUserApproval", "Account");
                         else
                             return RedirectToAction("ListUserOrganization", "Account");
@@ -709,22 +709,22 @@ namespace PELDAREN.Web.Controllers
         {
             if (ModelState.IsValid)
             {
-                var user = new ApplicationUser { UserName = model.UserName, Email = model.Email };
+                var user = new ApplicationUser { UserName = model.username, Email = model.email };
                 var result = await UserManager.CreateAsync(user, Settings.AppDefaultPasswordUser);
                 if (result.Succeeded)
                 {
                     PELDAREN.Reports.WebReports.UserManagementWebRpt.Add(new ViewModels.UserViewModel
                     {
                         Id = user.Id.ToGuid(),
-                        UserName = model.UserName,
-                        Email = model.Email,
-                        Name = model.Name,
+                        username = model.username,
+                        email = model.email,
+                        full_name = model.full_name,
                         Rank = model.Rank,
                         CorpsCode = model.CorpsCode ?? "-",
                         Nrp = model.Nrp,
                         Position = model.Position,
                         Status = model.Status,
-                        IsExternal = model.IsExternal,
+                        isExternal = model.isExternal,
                         Agency = model.Agency,
                         AgencyCode = model.AgencyCode
                     });
@@ -802,7 +802,7 @@ namespace PELDAREN.Web.Controllers
 						userGet = new UserViewModel
 						{
 							Id = userLogin.Id,
-							UserName = userLogin.UserName,
+							username = userLogin.UserName,
 							IsActive = userLogin.IsActive.Value,
 							isSA = user.is_sa
 						};
@@ -810,8 +810,8 @@ namespace PELDAREN.Web.Controllers
 						var userInternal = db.t_mst_user.FirstOrDefault( x => x.id_login == curId );
 						if ( userInternal != null )
 						{
-							userGet.Email = userLogin.Email;
-							userGet.Name = userInternal.fullname;
+							userGet.email = userLogin.Email;
+							userGet.full_name = userInternal.fullname;
 							userGet.Nrp = userInternal.nrp;
 							userGet.BirthPlace = userInternal.birth_place;
 							userGet.BirthDate = userInternal.birth_date;
@@ -915,7 +915,7 @@ namespace PELDAREN.Web.Controllers
                         userGet = new UserViewModel
                         {
                             Id = userLogin.Id,
-                            UserName = userLogin.UserName,
+                            username = userLogin.UserName,
                             IsActive = userLogin.IsActive.Value,
                             isSA = user.is_sa
                         };
@@ -923,8 +923,8 @@ namespace PELDAREN.Web.Controllers
                         var userInternal = db.t_mst_user.FirstOrDefault(x => x.id_login == curId);
                         if (userInternal != null)
                         {
-                            userGet.Email = userLogin.Email;
-                            userGet.Name = userInternal.fullname;
+                            userGet.email = userLogin.Email;
+                            userGet.full_name = userInternal.fullname;
                             userGet.Nrp = userInternal.nrp;
                             userGet.BirthPlace = userInternal.birth_place;
                             userGet.BirthDate = userInternal.birth_date;

@@ -17,7 +17,7 @@ namespace PELDAREN.Web.Controllers
     {
         [HttpPost]
         [ValidateAntiForgeryToken]
-        public async Task<ActionResult> Create(msApplicantViewModel model)
+        public async Task<ActionResult> Create(MstApplicantFormViewModel model)
         {
             // A name that no longer resolves to a user is sent to logout before anything is read
             // from the form.

@@ -19,7 +19,7 @@ namespace PELDAREN.Web.Controllers
     {
         #region EPC
 
-        public async Task<ActionResult> SaveSubmitEPC(LicenseFullViewModel model)
+        public async Task<ActionResult> SaveSubmitEPC(MstApplicantTechnicalFormViewModel model)
         {
             string idTrxLicense = model.License.id_trx_license;
             string sopAbbr = "I";

@@ -87,9 +87,9 @@ namespace PELDAREN.Web.Controllers
                     mst_applicant.id_applicant = id_app;
 
 
-                    mst_applicant.email = model.email;
-                    mst_applicant.identity_number = model.identity_no;
-                    mst_applicant.name = model.first_name;
+                    mst_applicant.email = model.email_address;
+                    mst_applicant.identity_number = model.identity_number;
+                    mst_applicant.name = model.fullname;
 
                     mst_applicant.photo_file = model.photo_file;
                     mst_applicant.is_email_verified = 0;
@@ -111,11 +111,11 @@ namespace PELDAREN.Web.Controllers
 
                     t_mst_user usr = new t_mst_user();
                     usr.id_user = Guid.NewGuid().ToString();
-                    usr.username = model.email;
+                    usr.username = model.email_address;
                     usr.hashed_password = hashPassword;
                     usr.salt = tempPass;
-                    usr.email = model.email;
-                    usr.first_name = model.first_name;
+                    usr.email = model.email_address;
+                    usr.first_name = model.fullname;
                     usr.is_email_verified = 1;
                     usr.is_active = 1;
                     usr.id_user_created = "00000000-0000-0000-0000-000000000000";
@@ -197,19 +197,19 @@ namespace PELDAREN.Web.Controllers
                         t_mst_applicant namerow = dbCon.t_mst_applicant.Where(x => x.id_applicant==model.id_applicant).Single();
 
 
-                        namerow.identity_number = model.identity_no;
-                        namerow.email = model.email;
-                        namerow.name = model.first_name;
+                        namerow.identity_number = model.identity_number;
+                        namerow.email = model.email_address;
+                        namerow.name = model.fullname;
                         namerow.photo_file = model.photo_file;
                        
                         namerow.id_user_modified = userViewModel.id_user;
                         namerow.dt_modified_utc = DateTime.UtcNow;
 
-                        var existedemail = dbCon.t_mst_user.FirstOrDefault(x => x.email == model.email);
+                        var existedemail = dbCon.t_mst_user.FirstOrDefault(x => x.email == model.email_address);
                         if (existedemail != null)
                         {
-                            existedemail.email = model.email;
-                            existedemail.first_name = model.first_name;
+                            existedemail.email = model.email_address;
+                            existedemail.first_name = model.fullname;
                         }
 
                         try
