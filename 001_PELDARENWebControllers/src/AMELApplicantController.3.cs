@@ -100,17 +100,17 @@ namespace PELDAREN.Web.Controllers
                         //proses checklist
                         var cntValidatedDocument = 0;
                         // Uploaded documents are matched to posted checklist rows by
-                        // id_mst_doc_upload. A document with no posted row gets the default
+                        // id_trx_uploaded_doc. A document with no posted row gets the default
                         // is_satisfied value and no remark.
                         var lstTrxUploadedDocument = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(resData.TrxLicenseViewModel.id_trx_license);
 
                         foreach (var doc in lstTrxUploadedDocument)
                         {
                             //update is_satisfied;
-                            var isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).Select(a => a.is_satisfied).FirstOrDefault();
+                            var isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
                             // If more than one posted row shares a master id, only the first one's
                             // value is used.
-                            var txtRemark = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).Select(a => a.doc_remark).FirstOrDefault();
+                            var txtRemark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             var entDoc = ctx.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
 
@@ -303,8 +303,8 @@ namespace PELDAREN.Web.Controllers
                         foreach (var doc in lstTrxUploadedDocument)
                         {
                             //update is_satisfied;
-                            var isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).Select(a => a.is_satisfied).FirstOrDefault();
-                            var txtRemark = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).Select(a => a.doc_remark).FirstOrDefault();
+                            var isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            var txtRemark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             var entDoc = ctx.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
 

@@ -158,8 +158,8 @@ namespace PELDAREN.Web.Controllers
                         {
                             // With no posted entry for this position, FirstOrDefault yields the
                             // default value, and that is written as the document's verdict.
-                            var is_satisfied = model.MstDocUploadViewModel.Where(a => a.trx_uploaded_doc_sn == sn).Select(a => a.is_satisfied).FirstOrDefault();
-                            var doc_remark = model.MstDocUploadViewModel.Where(a => a.trx_uploaded_doc_sn == sn).Select(a => a.doc_remark).FirstOrDefault();
+                            var is_satisfied = model.MstDocUploadViewModel.Where(a => a.order_doc == sn).Select(a => a.is_satisfied).FirstOrDefault();
+                            var doc_remark = model.MstDocUploadViewModel.Where(a => a.order_doc == sn).Select(a => a.doc_remark).FirstOrDefault();
 
                             var uploaded_doc = _db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             uploaded_doc.is_satisfied = is_satisfied;

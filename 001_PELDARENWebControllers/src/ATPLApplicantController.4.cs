@@ -108,8 +108,8 @@ namespace PELDAREN.Web.Controllers
                         {
                             // Documents without a matching posted row get null for both the rating
                             // and the remark, so their stored rating is cleared to null.
-                            bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).Select(a => a.is_satisfied).FirstOrDefault();
-                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).Select(a => a.doc_remark).FirstOrDefault();
+                            bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             t_trx_uploaded_document trx_doc = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             trx_doc.is_satisfied = is_satisfied;

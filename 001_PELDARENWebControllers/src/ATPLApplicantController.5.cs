@@ -112,11 +112,11 @@ namespace PELDAREN.Web.Controllers
                             // Satisfaction and remark are matched by document type id; if two
                             // posted rows share a type, the first wins, and a missing row gives
                             // null.
-                            bool? docIsSatisfy = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload)
+                            bool? docIsSatisfy = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc)
                                                      .Select(a => a.is_satisfied)
                                                     .FirstOrDefault();
 
-                            string docIsSatisfyRemarks = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload)
+                            string docIsSatisfyRemarks = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc)
                                                      .Select(a => a.doc_remark)
                                                     .FirstOrDefault();
 

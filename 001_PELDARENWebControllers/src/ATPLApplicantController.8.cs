@@ -104,11 +104,11 @@ namespace PELDAREN.Web.Controllers
                         int i = 0;
                         foreach (var doc in TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(result.TrxLicenseViewModel.id_trx_license))
                         {
-                            // Documents are matched to posted rows by id_mst_doc_upload. If a
+                            // Documents are matched to posted rows by id_trx_uploaded_doc. If a
                             // document has no posted row, is_satisfied becomes null and no remark
                             // is added.
-                            bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.mst_doc_upload.id_mst_doc_upload).Select(a => a.is_satisfied).FirstOrDefault();
-                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.mst_doc_upload.id_mst_doc_upload).Select(a => a.doc_remark).FirstOrDefault();
+                            bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
 
                             // This reloads the document through the Db context so the change is

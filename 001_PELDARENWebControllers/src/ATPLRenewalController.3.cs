@@ -112,7 +112,7 @@ namespace PELDAREN.Web.Controllers
                     // are keyed by position as "[0].File", "[1].File" and so on.
                     foreach (MstDocUploadViewModel mdc in model.MstDocUploadViewModel)
                     {
-                        var OldUploadedDocument = result.MstDocUploadViewModel.Where(p => p.id_mst_doc_upload == model.MstDocUploadViewModel[i].id_mst_doc_upload).FirstOrDefault();
+                        var OldUploadedDocument = result.MstDocUploadViewModel.Where(p => p.id_trx_uploaded_doc == model.MstDocUploadViewModel[i].id_trx_uploaded_doc).FirstOrDefault();
                         // Only documents the reviewer marked unsatisfied are replaced; satisfied
                         // ones keep their stored file.
                         if (OldUploadedDocument.is_satisfied == false)

@@ -118,9 +118,9 @@ namespace PELDAREN.Web.Controllers
                         {                                                      
                             // A document with no matching entry in the posted list gets null here,
                             // so its satisfied flag is cleared to null rather than left as it was.
-                            bool? is_satisfy = (model.MstDocUploadViewModel.Where(a => a.id_mst_doc == doc.id_mst_doc).Select(a => a.is_satisfied).FirstOrDefault());
+                            bool? is_satisfy = (model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault());
                             // A null remark adds no log row, while an empty string still adds one.
-                            string remarks = (model.MstDocUploadViewModel.Where(a => a.id_mst_doc == doc.id_mst_doc).Select(a => a.doc_remark).FirstOrDefault());
+                            string remarks = (model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault());
 
                             var local_model = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             local_model.is_satisfied = is_satisfy;

@@ -102,8 +102,8 @@ namespace PELDAREN.Web.Controllers {
                         {
                             // If the posted list holds the same document type twice, only the
                             // first entry's status and remark are used.
-                            bool? docStatus = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_type == doc.id_mst_doc_type).Select(a => a.is_satisfied).FirstOrDefault();
-                            string docRemark = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_type == doc.id_mst_doc_type).Select(a => a.doc_remark).FirstOrDefault();
+                            bool? docStatus = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            string docRemark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             t_trx_uploaded_document updateDoc = dbe.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             updateDoc.is_satisfied = docStatus;

@@ -190,18 +190,18 @@ namespace PELDAREN.Web.Controllers
                             
                         }
 
-                        // Posted document rows are matched by their 1-based Order against the
+                        // Posted document rows are matched by their 1-based order_doc against the
                         // position of each stored document in the list, so both must be in the
                         // same order. For example, the third stored document takes the entry with
-                        // Order 3.
+                        // order_doc 3.
                         int i = 0;
                         var list = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(result.TrxLicenseViewModel.id_trx_license);
                         foreach (var doc in list)
                         {
-                            // When no entry has the matching Order, is_satisfied becomes null and
+                            // When no entry has the matching order_doc, is_satisfied becomes null and
                             // no remark is added for that document.
-                            bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.Order == i + 1).Select(a => a.is_satisfied).FirstOrDefault();
-                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.Order == i + 1).Select(a => a.doc_remark).FirstOrDefault();
+                            bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.order_doc == i + 1).Select(a => a.is_satisfied).FirstOrDefault();
+                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.order_doc == i + 1).Select(a => a.doc_remark).FirstOrDefault();
 
                             t_trx_uploaded_document doc_row = (from x in db.t_trx_uploaded_document where x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc select x).FirstOrDefault();
                             doc_row.is_satisfied = is_satisfied;

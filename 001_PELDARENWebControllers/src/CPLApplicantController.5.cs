@@ -102,11 +102,11 @@ namespace PELDAREN.Web.Controllers
                         foreach (var doc in dataUploadedDoc)
                         {
                             // Each stored upload takes its satisfied flag and remark from the
-                            // posted row with the same id_doc_upload. With no matching row,
+                            // posted row with the same id_trx_uploaded_doc. With no matching row,
                             // FirstOrDefault gives null for both, so the flag is cleared and no
                             // remark is added.
-                            bool? docSatisfy = model.MstDocUploadViewModel.Where(a => a.id_doc_upload == doc.id_doc_upload).Select(a => a.is_satisfied).FirstOrDefault();
-                            string docRemark = model.MstDocUploadViewModel.Where(a => a.id_doc_upload == doc.id_doc_upload).Select(a => a.doc_remark).FirstOrDefault();
+                            bool? docSatisfy = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            string docRemark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
                             var existingDoc = Db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             existingDoc.is_satisfied = docSatisfy;
                             existingDoc.updated_by = User.Identity.Name;

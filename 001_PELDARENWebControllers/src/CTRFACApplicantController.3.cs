@@ -59,8 +59,8 @@ namespace PELDAREN.Web.Controllers
                         var docList = DAL.TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(model.TrxLicenseViewModel.id_trx_license);
                         foreach (var doc in docList)
                         {
-                            var satisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload.Equals(doc.id_mst_doc_upload)).Select(a => a.is_satisfied).FirstOrDefault();
-                            var docRemark = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload.Equals(doc.id_mst_doc_upload)).Select(a => a.doc_remark).FirstOrDefault();
+                            var satisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc.Equals(doc.id_trx_uploaded_doc)).Select(a => a.is_satisfied).FirstOrDefault();
+                            var docRemark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc.Equals(doc.id_trx_uploaded_doc)).Select(a => a.doc_remark).FirstOrDefault();
 
                             var docUpload = ctx.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             docUpload.is_satisfied = satisfied;

@@ -71,8 +71,8 @@ namespace PELDAREN.Web.Controllers
                         var listDoc = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(model.TrxLicenseViewModel.id_trx_license);
                         foreach (TrxUploadedDocumentViewModel doc in listDoc)
                         {
-                            bool? valSatisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
-                            string valRemark = model.MstDocUploadViewModel.Where(a => a.id_mst_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
+                            bool? valSatisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            string valRemark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             var dataDoc = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc)
                                 .FirstOrDefault();

@@ -83,12 +83,12 @@ namespace PELDAREN.Web.Controllers
                         foreach (TrxUploadedDocumentViewModel doc in listTrxUploadDoc)
                         {
                             bool? IsSatisfied = model.MstDocUploadViewModel
-                                    .Where(a => a.id_doc_upload == doc.id_doc_upload)
+                                    .Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc)
                                     .Select(a => a.is_satisfied)
                                     .FirstOrDefault();
 
                             string remarkDesc = model.MstDocUploadViewModel
-                                .Where(a => a.id_doc_upload == doc.id_doc_upload)
+                                .Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc)
                                 .Select(a => a.doc_remark)
                                 .FirstOrDefault();
 

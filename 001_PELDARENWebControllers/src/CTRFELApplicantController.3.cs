@@ -58,8 +58,8 @@ namespace PELDAREN.Web.Controllers
                         var trxDocList = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(model.TrxLicenseViewModel.id_trx_license);
                         foreach (var doc in trxDocList)
                         {
-                            var isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).Select(a => a.is_satisfied).FirstOrDefault();
-                            var checkedRemark = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).Select(a => a.doc_remark).FirstOrDefault();
+                            var isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            var checkedRemark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             var trxDoc = dbContext.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             trxDoc.is_satisfied = isSatisfied;

@@ -66,8 +66,8 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> trx_upload_doc_form = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(model.TrxLicenseViewModel.id_trx_license);
                         foreach (var doc in trx_upload_doc_form)
                         {
-                            bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.id == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
-                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.id == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
+                            bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             t_trx_uploaded_document trx_doc = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             trx_doc.is_satisfied = is_satisfied;

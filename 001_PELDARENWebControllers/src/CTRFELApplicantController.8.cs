@@ -64,8 +64,8 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> listTrxUploadedDoc = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(model.TrxLicenseViewModel.id_trx_license);
                         foreach (TrxUploadedDocumentViewModel doc in listTrxUploadedDoc)
                         {
-                            bool? isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_doc == doc.id_mst_doc).Select(a => a.is_satisfied).FirstOrDefault();
-                            string docRemark = model.MstDocUploadViewModel.Where(a => a.id_mst_doc == doc.id_mst_doc).Select(a => a.doc_remark).FirstOrDefault();
+                            bool? isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            string docRemark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             t_trx_uploaded_document trxUploadDoc = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             trxUploadDoc.is_satisfied = isSatisfied;

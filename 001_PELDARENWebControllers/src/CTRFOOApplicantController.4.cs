@@ -98,9 +98,9 @@ namespace PELDAREN.Web.Controllers
                         {
                             // A document with no matching entry in the posted list gets null here,
                             // so its satisfied flag is cleared rather than left unchanged.
-                            Nullable<bool> is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_document == doc.id_mst_document)
+                            Nullable<bool> is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc)
                                 .Select(a => a.is_satisfied).FirstOrDefault();
-                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.id_mst_document == doc.id_mst_document)
+                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc)
                                 .Select(a => a.doc_remark).FirstOrDefault();
 
                             t_trx_uploaded_document uploaded_doc = dbEnt.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();

@@ -182,7 +182,7 @@ namespace PELDAREN.Web.Controllers
                     {
                         // This looks up the item at index i by its id; with duplicate ids it
                         // returns the first match, not necessarily the item at i.
-                        var OldUploadedDocument = model.MstDocUploadViewModel.Where(p => p.id_mst_doc_upload == model.MstDocUploadViewModel[i].id_mst_doc_upload).FirstOrDefault();
+                        var OldUploadedDocument = model.MstDocUploadViewModel.Where(p => p.id_trx_uploaded_doc == model.MstDocUploadViewModel[i].id_trx_uploaded_doc).FirstOrDefault();
                         var belongsToLicense = currentInfo.MstDocUploadViewModel != null && currentInfo.MstDocUploadViewModel.Any(c => c.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc);
                         // Only documents the reviewer marked unsatisfactory, and which belong to
                         // this licence's snapshot, can be replaced.

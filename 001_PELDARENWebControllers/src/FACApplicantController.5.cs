@@ -109,8 +109,8 @@ namespace PELDAREN.Web.Controllers
 
 
 
-                            bool? isCheck = model.MstDocUploadViewModel.Where(a => a.ls_doc_id == doc.id_mst_lic_doc).Select(a => a.is_satisfied).FirstOrDefault();
-                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.ls_doc_id == doc.id_mst_lic_doc).Select(a => a.doc_remark).FirstOrDefault();
+                            bool? isCheck = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             t_trx_uploaded_document trxDoc = dbt.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             trxDoc.is_satisfied = isCheck;

@@ -120,11 +120,11 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> documentList = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(approvalViewModel.TrxLicenseViewModel.id_trx_license);
                         foreach (var doc in documentList)
                         {
-                            // Document checks are matched by id_mst_doc_upload from the posted
+                            // Document checks are matched by id_trx_uploaded_doc from the posted
                             // list; a document with no posted entry gets is_satisfied null, which
                             // overwrites any earlier value.
-                            bool? isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).Select(a => a.is_satisfied).FirstOrDefault();
-                            string remarks = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).Select(a => a.doc_remark).FirstOrDefault();
+                            bool? isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            string remarks = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             // FirstOrDefault returns null if the document row no longer exists,
                             // and the next line would then throw.
@@ -236,7 +236,7 @@ namespace PELDAREN.Web.Controllers
 
             model.TrxLicenseNotesViewModel = TrxLicenseNotesDAL.GetListTrxLicenseNotesByLicenseId(id_trx_license);
             model.TrxWfViewModel = TrxWfDAL.GetTrxWfBySn(sn);
-            // The join variant supplies the master document list whose id_mst_doc_upload values
+            // The join variant supplies the master document list whose id_trx_uploaded_doc values
             // the POST uses to match posted checks.
             model.MstDocUploadViewModel = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseIdWithJoin(id_trx_license);
             model.TrxLicMedicalCertificateViewModel = TrxLicMedicalCertificateDAL.GetListTrxLicMedicalCertificateByLicenseId(id_trx_license);

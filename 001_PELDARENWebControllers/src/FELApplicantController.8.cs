@@ -123,7 +123,7 @@ namespace PELDAREN.Web.Controllers
                         //update Uploaded Document
                         for (var i = 0; i < model.MstDocUploadViewModel.Count(); ++i)
                         {
-                            var OldUploadedDocument = viewModel.MstDocUploadViewModel.Where(x => x.mst_document_name == model.MstDocUploadViewModel[i].mst_document_name).FirstOrDefault();
+                            var OldUploadedDocument = viewModel.MstDocUploadViewModel.Where(x => x.id_trx_uploaded_doc == model.MstDocUploadViewModel[i].id_trx_uploaded_doc).FirstOrDefault();
 
                             if (OldUploadedDocument.is_satisfied == false)
                             {

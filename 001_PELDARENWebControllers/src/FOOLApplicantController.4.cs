@@ -96,8 +96,8 @@ namespace PELDAREN.Web.Controllers
                             // Posted document entries are matched by master document id. A
                             // document with no posted entry gets null for is_satisfied and no
                             // remark.
-                            bool? isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).Select(a => a.is_satisfied).FirstOrDefault();
-                            string remarks = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).Select(a => a.doc_remark).FirstOrDefault();
+                            bool? isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            string remarks = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             t_trx_uploaded_document trxUploadedDocument = dbEntity.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             trxUploadedDocument.is_satisfied = isSatisfied;

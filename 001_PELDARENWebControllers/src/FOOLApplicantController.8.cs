@@ -71,8 +71,8 @@ namespace PELDAREN.Web.Controllers
                         foreach(var item in trxDocList)
                         {
                             // get satisfy & remark
-                            var satisfy = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == item.id_trx_uploaded_doc && a.doc_name == item.doc_name).Select(a => a.is_satisfied).FirstOrDefault();
-                            var remark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == item.id_trx_uploaded_doc && a.doc_name == item.doc_name).Select(a => a.doc_remark).FirstOrDefault();
+                            var satisfy = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == item.id_trx_uploaded_doc && a.id_doc_category == item.id_doc_category).Select(a => a.is_satisfied).FirstOrDefault();
+                            var remark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == item.id_trx_uploaded_doc && a.id_doc_category == item.id_doc_category).Select(a => a.doc_remark).FirstOrDefault();
 
                             // update uploaded doc
                             var updUploadedDoc = entity.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == item.id_trx_uploaded_doc).FirstOrDefault();

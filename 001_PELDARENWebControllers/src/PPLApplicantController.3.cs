@@ -122,8 +122,8 @@ namespace PELDAREN.Web.Controllers
                         var result_upd = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(model.TrxLicenseViewModel.id_trx_license);
                         foreach (var item in result_upd)
                         {
-                            var is_satisfied = model.MstDocUploadViewModel.Where(a => a.doc_id == item.doc_id).Select(a => a.is_satisfied).FirstOrDefault();
-                            var doc_remark = model.MstDocUploadViewModel.Where(a => a.doc_id == item.doc_id).Select(a => a.doc_remark).FirstOrDefault();
+                            var is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == item.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            var doc_remark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == item.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
                             var doc = dbe.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == item.id_trx_uploaded_doc).FirstOrDefault();
                             doc.is_satisfied = is_satisfied;
                             doc.updated_by = User.Identity.Name;

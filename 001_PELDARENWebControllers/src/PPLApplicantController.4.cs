@@ -110,8 +110,8 @@ namespace PELDAREN.Web.Controllers
                             // Documents are matched by master document id, not by
                             // uploaded-document id; a document with no matching form row gets the
                             // default value for is_satisfied and no remark.
-                            var isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_doc_upload).Select(a => a.is_satisfied).FirstOrDefault();
-                            var remark = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_doc_upload).Select(a => a.doc_remark).FirstOrDefault();
+                            var isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            var remark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             t_trx_uploaded_document trx_upload_doc = context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             trx_upload_doc.is_satisfied = isSatisfied;

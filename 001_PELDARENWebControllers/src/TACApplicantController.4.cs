@@ -74,11 +74,11 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> trxUploadedDocumentViewModel = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(model.TrxLicenseViewModel.id_trx_license);
                         foreach (var doc in trxUploadedDocumentViewModel)
                         {
-                            bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).
+                            bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).
                                                         Select(a => a.is_satisfied).
                                                         FirstOrDefault();
 
-                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.id_mst_doc_upload == doc.id_mst_doc_upload).
+                            string doc_remark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).
                                                         Select(a => a.doc_remark).
                                                         FirstOrDefault();
 

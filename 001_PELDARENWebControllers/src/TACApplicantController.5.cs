@@ -63,8 +63,8 @@ namespace PELDAREN.Web.Controllers
                         foreach (var docs in trxDocument)
                         {
                             //is_satisfied                            
-                            bool? isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_trx_doc_type == docs.id_mst_trx_doc_type).Select(a => a.is_satisfied).FirstOrDefault();
-                            string sDocremarks = model.MstDocUploadViewModel.Where(a => a.id_mst_trx_doc_type == docs.id_mst_trx_doc_type).Select(a => a.doc_remark).FirstOrDefault();
+                            bool? isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == docs.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            string sDocremarks = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == docs.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
                             var doc = dbs.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == docs.id_trx_uploaded_doc).FirstOrDefault();
                             doc.is_satisfied = isSatisfied;
                             doc.updated_by = User.Identity.Name;

@@ -71,10 +71,10 @@ namespace PELDAREN.Web.Controllers
                         foreach (var doc in docs)
                         {
                             // Posted rows are matched to stored documents by the pair
-                            // (id_license_doc, id_license_doc_spec). A document with no posted row
+                            // (id_trx_uploaded_doc, id_doc_category). A document with no posted row
                             // gets the default is_satisfied value and no remark.
-                            var satisfied = model.MstDocUploadViewModel.Where(a => a.id_license_doc == doc.id_license_doc && a.id_license_doc_spec == doc.id_license_doc_spec).Select(a => a.is_satisfied).FirstOrDefault();
-                            var remark = model.MstDocUploadViewModel.Where(a => a.id_license_doc == doc.id_license_doc && a.id_license_doc_spec == doc.id_license_doc_spec).Select(a => a.doc_remark).FirstOrDefault();
+                            var satisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc && a.id_doc_category == doc.id_doc_category).Select(a => a.is_satisfied).FirstOrDefault();
+                            var remark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc && a.id_doc_category == doc.id_doc_category).Select(a => a.doc_remark).FirstOrDefault();
 
                             var data = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             data.is_satisfied = satisfied;

@@ -86,12 +86,12 @@ namespace PELDAREN.Web.Controllers
                         int row = 0;
                         var docs = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(result.TrxLicenseViewModel.id_trx_license);
                         // Each stored document takes is_satisfied and the remark from the posted
-                        // row with the same id_mst_docupload_lic; with no matching row,
+                        // row with the same id_trx_uploaded_doc; with no matching row,
                         // FirstOrDefault gives the type's default and no remark is added.
                         foreach(var doc in docs)
                         {
-                            var is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_mst_docupload_lic == doc.id_mst_docupload_lic).Select(a => a.is_satisfied).FirstOrDefault();
-                            var doc_remark = model.MstDocUploadViewModel.Where(a => a.id_mst_docupload_lic == doc.id_mst_docupload_lic).Select(a => a.doc_remark).FirstOrDefault();
+                            var is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                            var doc_remark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
 
                             var trx_licdoc = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                             trx_licdoc.is_satisfied = is_satisfied;
