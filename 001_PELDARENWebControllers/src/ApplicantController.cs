@@ -16,18 +16,9 @@ using System.IO;
 namespace PELDAREN.Web.Controllers
 {
     [Authorize]
-    public class ApplicantController : Controller
+    public partial class ApplicantController : Controller
     {
         private DbEntities db = new DbEntities();
-        [Authorize]
-        public async Task<ActionResult> Index(int? page)
-        {
-            CurrentUserViewModel userViewModel = UserManagementDAL.GetCurrentUser(User.Identity.Name);
-            if (Request.IsAjaxRequest())
-                return PartialView("_MainDataList", userViewModel);
-            return View(userViewModel);
-        }
-
         [Authorize]
         public JsonResult GetDataJson(string IdJob = "", string srcValue = "", int pageIndex = 1, int pageSize = 10)
         {
@@ -117,7 +108,7 @@ namespace PELDAREN.Web.Controllers
                     usr.email = model.email_address;
                     usr.first_name = model.fullname;
                     usr.is_email_verified = 1;
-                    usr.is_active = 1;
+                    usr.is_active = true;
                     usr.id_user_created = "00000000-0000-0000-0000-000000000000";
                     usr.dt_created_utc = DateTime.UtcNow;
 
