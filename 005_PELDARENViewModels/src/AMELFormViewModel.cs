@@ -94,5 +94,7 @@ namespace PELDAREN.ViewModels
         public List<TheoryOfFlightViewModel> TheoryOfFlight { get; set; }
         public string RequirementFlyingPrivileges2Desc { get; set; }
         public List<RequirementFlyingPrivilegesViewModel> RequirementFlyingPrivileges3 { get; set; }
+        public NavigationViewModel NavigationViewModel { get; set; } = new NavigationViewModel();
+        public List<TrxUploadedDocumentViewModel> TrxUploadedDocumentViewModel { get; set; }
     }
 }

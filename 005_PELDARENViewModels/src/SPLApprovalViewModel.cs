@@ -25,5 +25,7 @@ namespace PELDAREN.ViewModels
         public List<MstDocUploadViewModel> MstDocUploadViewModel { get; set; }
         public TrxLicenseUploadViewModel TrxLicenseUploadViewModel { get; set; }
         public List<TrxLicenseNotesViewModel> TrxLicenseNotesViewModel { get; set; }
+        public List<TrxUploadedDocumentViewModel> TrxUploadedDocumentViewModel { get; set; }
+        public TrxLogEmailViewModel TrxLogEmailViewModel { get; set; } = new TrxLogEmailViewModel();
     }
 }

@@ -91,5 +91,7 @@ namespace PELDAREN.ViewModels
 
         public Nullable<System.DateTime> updated_date { get; set; }
         public string kode { get; set; }
+        public string url_file { get; set; }
+        public string file_name_on_disk { get; set; }
     }
 }

@@ -105,5 +105,26 @@ namespace PELDAREN.ViewModels
         public string sop_type_name { get; set; }
         public string sop_amendment_no { get; set; }
         public string sop_slug { get; set; }
+        public string id_application_status { get; set; }
+        public string user_role_id { get; set; }
+        public string id_app_type { get; set; }
+        public string id_license_last { get; set; }
+        public string oss_ref_no { get; set; }
+        public string issued_by { get; set; }
+        public string issued_position { get; set; }
+        public PartnershipsViewModel PartnershipsViewModel { get; set; } = new PartnershipsViewModel();
+        public HeritageViewModel HeritageViewModel { get; set; } = new HeritageViewModel();
+        public LoanViewModel LoanViewModel { get; set; } = new LoanViewModel();
+        public System.Collections.Generic.List<TrxLicenseReportViewModel> TrxLicenseVoucherViewModelList { get; set; }
+        public System.Collections.Generic.List<TrxLicenseReportViewModel> TrxLicenseReintegrationDtlViewModelList { get; set; }
+        public System.Collections.Generic.List<TrxLicenseReportViewModel> TrxLicensePartnershipsDtlViewModelList { get; set; }
+        public System.Collections.Generic.List<TrxLicenseReportViewModel> TrxLicenseHolidayDtlViewModelList { get; set; }
+        public System.Collections.Generic.List<TrxLicenseReportViewModel> TrxLicenseHeritageReportDtlViewModelList { get; set; }
+        public System.Collections.Generic.List<TrxLicenseReportViewModel> TrxLicenseInserviceTrainingDtlViewModelList { get; set; }
+        public System.Collections.Generic.List<TrxLicenseReportViewModel> TrxLicenseWcDtlViewModelList { get; set; }
+        public System.Collections.Generic.List<TrxLicenseReportViewModel> TrxLicenseMaternityDtlViewModelList { get; set; }
+        public System.Collections.Generic.List<TrxLicenseReportViewModel> TrxLicenseLoanReportDtlViewModelList { get; set; }
+        public System.Collections.Generic.List<TrxLicenseReportViewModel> TrxLicenseOtherDtlViewModelList { get; set; }
+        public System.Collections.Generic.List<TrxLicenseReportViewModel> TrxLicensePostDtlViewModelList { get; set; }
     }
 }

@@ -25,5 +25,7 @@ namespace PELDAREN.ViewModels
         public DateTime? created_date { get; set; }
         public string updated_by { get; set; }
         public DateTime? updated_date { get; set; }
+        public string url_file { get; set; }
+        public string file_name_on_disk { get; set; }
     }
 }

@@ -26,5 +26,6 @@ namespace PELDAREN.ViewModels
         public DateTime created_dt { get; set; }
         public string updated_by { get; set; }
         public DateTime? updated_dt { get; set; }
+        public string oss_ref_no { get; set; }
     }
 }

@@ -145,5 +145,6 @@ namespace PELDAREN.ViewModels
         public string Code { get; set; }
 
         public DateTime? created_date { get; set; }
+        public string Password { get; set; }
     }
 }

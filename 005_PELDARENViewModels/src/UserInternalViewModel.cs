@@ -94,6 +94,8 @@ namespace PELDAREN.ViewModels
         public string is_image_user_exsist { get; set; }
         #endregion
 
+        public string CorpsCode { get; set; }
+        public bool? IsExternal { get; set; }
     }
 
 

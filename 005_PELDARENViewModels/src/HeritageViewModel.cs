@@ -1,0 +1,7 @@
+namespace PELDAREN.ViewModels
+{
+    public class HeritageViewModel
+    {
+        public TrxLicenseReportViewModel TrxLicenseHeritageReportViewModel { get; set; } = new TrxLicenseReportViewModel();
+    }
+}

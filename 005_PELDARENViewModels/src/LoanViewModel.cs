@@ -1,0 +1,7 @@
+namespace PELDAREN.ViewModels
+{
+    public class LoanViewModel
+    {
+        public TrxLicenseReportViewModel TrxLicenseLoanReportViewModel { get; set; } = new TrxLicenseReportViewModel();
+    }
+}

@@ -1,0 +1,7 @@
+namespace PELDAREN.ViewModels
+{
+    public class PartnershipsViewModel
+    {
+        public TrxLicenseReportViewModel TrxLicensePartnershipsReportViewModel { get; set; } = new TrxLicenseReportViewModel();
+    }
+}

@@ -1,0 +1,7 @@
+namespace PELDAREN.ViewModels
+{
+    public class TrxLogEmailViewModel
+    {
+        public string remark { get; set; }
+    }
+}
