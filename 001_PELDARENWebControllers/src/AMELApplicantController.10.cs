@@ -61,16 +61,16 @@ namespace PELDAREN.Web.Controllers
         {
 
             TrxUploadedDocumentViewModel doc = new TrxUploadedDocumentViewModel();
-            doc.id_document = model.id_document;
+            doc.id_doc_category = model.id_doc_category;
             doc.url_file = model.url_file;
             doc.file_name_on_disk = model.file_name_on_disk;
-            doc.file_name_original = model.file_name_original;
+            doc.doc_file_name = model.doc_file_name;
             SPLApprovalViewModel modelO = (SPLApprovalViewModel)TempData["approval_data"];
             if (modelO.TrxUploadedDocumentViewModel == null)
             {
                 modelO.TrxUploadedDocumentViewModel = new List<TrxUploadedDocumentViewModel>();
             }
-            modelO.TrxUploadedDocumentViewModel.RemoveAll(a => a.MstDocUploadViewModel.id_trx_uploaded_doc == doc.id_trx_uploaded_doc);
+            modelO.TrxUploadedDocumentViewModel.RemoveAll(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc);
             modelO.TrxUploadedDocumentViewModel.Add(doc);
             ViewBag.UploadDocumentForm = false;
             ViewBag.ActionMenu = false;
@@ -100,7 +100,7 @@ namespace PELDAREN.Web.Controllers
         public ActionResult DocumentUploadRemove(TrxUploadedDocumentViewModel doc)
         {
             SPLApprovalViewModel model = (SPLApprovalViewModel)TempData["approval_data"];
-            model.TrxUploadedDocumentViewModel.RemoveAll(a => a.MstDocUploadViewModel.id_trx_uploaded_doc == doc.id_trx_uploaded_doc);
+            model.TrxUploadedDocumentViewModel.RemoveAll(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc);
             ViewBag.UploadDocumentForm = false;
             ViewBag.ActionMenu = false;
             ViewBag.RemarkLog = false;

@@ -363,7 +363,7 @@ namespace PELDAREN.Web.Controllers
                             AMELFormViewModel cmodel = await GetLicenseAMELDetailBySnAndId(null, model.TrxLicenseViewModel.id_license_last);
                             cmodelWf = TrxWfDAL.GetTableTrxWfBySn(cmodel.TrxWfViewModel.sn);
 
-                            model.TrxLicenseViewModel.no_lic = cmodel.TrxLicenseViewModel.no_lic;
+                            model.TrxLicenseViewModel.license_no = cmodel.TrxLicenseViewModel.license_no;
                             model.TrxLicenseViewModel.issued_position = cmodel.TrxLicenseViewModel.issued_position;
                             model.TrxLicenseViewModel.issued_by = cmodel.TrxLicenseViewModel.issued_by;
                             model.TrxLicenseViewModel.lic_issued_date = cmodel.TrxLicenseViewModel.lic_issued_date;

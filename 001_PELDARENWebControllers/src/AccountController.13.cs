@@ -72,7 +72,7 @@ namespace PELDAREN.Web.Controllers
                 if (ModelState.IsValid)
                 {
                     string pass = SecurityHelper.DecryptString(model.Password);
-                    string mail = model.Email;
+                    string mail = model.email;
                     var re = await UserManagementDAL.ApproveUserAsync(model);
                     return RedirectToAction("UserApproval");
                 }

@@ -93,28 +93,28 @@ namespace PELDAREN.Web.Controllers
             {
                 var dto = await PELDAREN.DAL.BLL.Implementations.UserManagementBLL.IsExistSiacUserLogin(new PELDAREN.ViewModels.RESTCallViewModels.ModelInput.SiacLogInCRequestBodyModel
                 {
-                    username = model.UserName,
-                    password = model.Password
+                    username = model.username,
+                    password = model.password
                 });
                 if (dto != null)
                 {
                     if (dto.authentic)
                     {
-                        var user = new ApplicationUser { UserName = model.Email, Email = model.Email };
-                        var result = await UserManager.CreateAsync(user, model.Password);
+                        var user = new ApplicationUser { UserName = model.email, Email = model.email };
+                        var result = await UserManager.CreateAsync(user, model.password);
                         if (result.Succeeded)
                         {
                             PELDAREN.Reports.WebReports.UserManagementWebRpt.Add(new ViewModels.UserViewModel
                             {
                                 Id = new Guid(user.Id),
-                                UserName = model.UserName,
-                                Email = model.Email,
-                                Name = PELDAREN.Helpers.Common.UCWords(dto.nama),
+                                username = model.username,
+                                email = model.email,
+                                full_name = PELDAREN.Helpers.Common.UCWords(dto.nama),
                                 Rank = dto.pangkat,
                                 CorpsCode = model.CorpsCode,
                                 Nrp = dto.nrp ?? "-",
                                 Position = dto.jabatanStruktural,
-                                IsExternal = model.IsExternal
+                                isExternal = model.IsExternal
                             });
                             
                             var resultMapping = PELDAREN.DAL.BLL.Implementations.UserManagementBLL.AddUserMapping(
