@@ -21,7 +21,7 @@ namespace PELDAREN.Web.Controllers
         [HttpPost]
         [ValidateInput(false)]
         [ValidateAntiForgeryToken]
-        public async Task<ActionResult> EditUser(UserViewModel model)
+        public async Task<ActionResult> EditUser(UserProfileViewModel model)
         {
             ViewBag.IsProfile = "True";
 

@@ -1,0 +1,6 @@
+namespace PELDAREN.ViewModels
+{
+    public class UserProfileViewModel : UserViewModel
+    {
+    }
+}
