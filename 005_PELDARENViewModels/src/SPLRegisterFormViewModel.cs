@@ -90,5 +90,8 @@ namespace PELDAREN.ViewModels
         public string updated_by { get; set; }
 
         public Nullable<System.DateTime> updated_date { get; set; }
+        public string kode { get; set; }
+        public string url_file { get; set; }
+        public string file_name_on_disk { get; set; }
     }
 }
