@@ -193,7 +193,7 @@ namespace PELDAREN.Web.Controllers
             ViewBag.UploadDocumentForm = true;
             ViewBag.RemarkLog = true;
             // Approve and revise are offered on this step; reject is not.
-            ViewBag.WFActions = WorkflowAction.GetWFActions(is_submit_Y: true, is_submit_N: false, is_submit_R: true);
+            ViewBag.WFActions = WorkflowAction.GetWFActions(true, false, true);
             ViewBag.AircraftOrSIM = new SelectList(MstLookupDAL.GetAirSimTypeList(), "id_lookup", "lookup_value");
             var viewModel = GetLicenseATPLRenewalDetailBySnAndId(p_sn, p_id_trx_license);
             // Marks the view model as the ACT02 activity for the shared RenewalApproval view.

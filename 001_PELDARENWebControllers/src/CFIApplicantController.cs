@@ -250,7 +250,7 @@ namespace PELDAREN.Web.Controllers
             ViewBag.Logs = true;
             ViewBag.UploadDocumentForm = true;
             ViewBag.activity_id = "ACT01";
-            ViewBag.WFActions = WorkflowAction.GetWFActions(allow_process: true, allow_revision: false, status_kode: true);
+            ViewBag.WFActions = WorkflowAction.GetWFActions(true, false, true);
 
             CFIApprovalViewModel lvm = GetLicenseDetailBySnAndIdTrxLicense(p_sn, p_id_trx_license);
 
@@ -276,7 +276,7 @@ namespace PELDAREN.Web.Controllers
                 bool approve = Request.Form["action_Y"] != null ? true : false;
                 bool reject = Request.Form["action_N"] != null ? true : false;
                 bool revise = Request.Form["action_R"] != null ? true : false;
-                string action_kode = WorkflowAction.GetWFActions(allow_process: approve, allow_revision: reject, status_kode: revise).Select(a => a.kode).FirstOrDefault();
+                string action_kode = WorkflowAction.GetWFActions(approve, reject, revise).Select(a => a.kode).FirstOrDefault();
 
                 //Set document status
                 string wf_id_status = null;
@@ -383,7 +383,7 @@ namespace PELDAREN.Web.Controllers
             ViewBag.Logs = true;
             ViewBag.UploadDocumentForm = true;
             ViewBag.RemarkLog = true;
-            ViewBag.WFActions = WorkflowAction.GetWFActions(allow_process: true, allow_revision: false, status_kode: true);
+            ViewBag.WFActions = WorkflowAction.GetWFActions(true, false, true);
 
             CFIApprovalViewModel lvm = GetLicenseDetailBySnAndIdTrxLicense(p_sn, p_id_trx_license);
             lvm.wf_activity_name = "ACT02";
@@ -401,7 +401,7 @@ namespace PELDAREN.Web.Controllers
                 bool approve = Request.Form["action_Y"] != null ? true : false;
                 bool reject = Request.Form["action_N"] != null ? true : false;
                 bool revise = Request.Form["action_R"] != null ? true : false;
-                string action_kode = WorkflowAction.GetWFActions(allow_process: approve, allow_revision: reject, status_kode: revise).Select(a => a.kode).FirstOrDefault();
+                string action_kode = WorkflowAction.GetWFActions(approve, reject, revise).Select(a => a.kode).FirstOrDefault();
 
                 //Set document status
                 string wf_id_status = null;
@@ -499,7 +499,7 @@ namespace PELDAREN.Web.Controllers
             ViewBag.RemarkLog = false;
             ViewBag.documentUploadStatus = false;
 
-            List<WorkflowAction> ls = WorkflowAction.GetWFActions(allow_process: true, allow_revision: true, status_kode: false);
+            List<WorkflowAction> ls = WorkflowAction.GetWFActions(true, true, false);
             ls[0].name = "Approved";
             ViewBag.WFActions = ls;
 
@@ -519,7 +519,7 @@ namespace PELDAREN.Web.Controllers
                 bool approve = Request.Form["action_Y"] != null ? true : false;
                 bool reject = Request.Form["action_N"] != null ? true : false;
                 bool revise = Request.Form["action_R"] != null ? true : false;
-                string action_kode = WorkflowAction.GetWFActions(allow_process: approve, allow_revision: reject, status_kode: revise).Select(a => a.kode).FirstOrDefault();
+                string action_kode = WorkflowAction.GetWFActions(approve, reject, revise).Select(a => a.kode).FirstOrDefault();
 
                 //Set document status
                 string wf_id_status = null;

@@ -25,7 +25,7 @@ namespace PELDAREN.Web.Controllers
             ViewBag.Logs = true;
             ViewBag.UploadDocumentForm = true;
             ViewBag.RemarkLog = true;
-            ViewBag.WFActions = WorkflowAction.GetWFActions(isApproveAllowed: true, isRejectAllowed: false, isReviseAllowed: true);
+            ViewBag.WFActions = WorkflowAction.GetWFActions(true, false, true);
             ViewBag.AircraftOrSIM = new SelectList(MstLookupDAL.GetAirSimTypeList(), "id_lookup", "lookup_value");
             ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
             #endregion

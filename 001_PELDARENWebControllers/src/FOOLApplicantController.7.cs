@@ -116,7 +116,7 @@ namespace PELDAREN.Web.Controllers
             ViewBag.UploadDocumentForm = true;
             ViewBag.documentUploadNote = false;
             ViewBag.RemarkLog = false;
-            ViewBag.WFActions = WorkflowAction.GetWFActions(isApprove: true, isReject: true, withPayment: false);
+            ViewBag.WFActions = WorkflowAction.GetWFActions(true, true, false);
             // The first action returned for approve is relabelled "Approved" for this stage.
             ViewBag.WFActions[0].name = "Approved";
             ViewBag.AircraftOrSIM = new SelectList(MstLookupDAL.GetAirSimTypeList(), "id_lookup", "lookup_value");

@@ -242,7 +242,7 @@ namespace PELDAREN.Web.Controllers
             {
                 ViewBag.Logs = true;
                 ViewBag.UploadDocumentForm = true;
-                ViewBag.WFActions = WorkflowAction.GetWFActions(yes: true, no: false, revised: true);
+                ViewBag.WFActions = WorkflowAction.GetWFActions(true, false, true);
                 ViewBag.AircraftOrSIM = new SelectList(MstLookupDAL.GetAirSimTypeList(), "id_lookup", "lookup_value");
 
                 // GET USED DATA AIRCRAFT (LICENSE TYPE; OPERATING, POSSESSING & PROPRIETORSHIP LICENSE)
@@ -278,7 +278,7 @@ namespace PELDAREN.Web.Controllers
                 var revised = (Request.Form["action_R"] == null) ? false : true;
 
                 // DETERMINE ACTION WORKFLOW
-                var wf_actions = WorkflowAction.GetWFActions(yes: yes, no: no, revised: revised);
+                var wf_actions = WorkflowAction.GetWFActions(yes, no, revised);
                 string wf_action_kode = wf_actions.Select(a => a.kode).FirstOrDefault();
                 string wf_status = null;
                 

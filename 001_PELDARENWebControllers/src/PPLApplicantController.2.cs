@@ -27,8 +27,8 @@ namespace PELDAREN.Web.Controllers
 
             ViewBag.Logs = true;
             ViewBag.UploadDocumentForm = true;
-            // Completed-activity actions, with approve and reject kept and pass left out.
-            ViewBag.WFActions = WorkflowAction.GetWFActions(isActCompleted: true, ignoreApprReject: false, ignorePass: true);
+            // Approve and revise are offered on this step; reject is not.
+            ViewBag.WFActions = WorkflowAction.GetWFActions(true, false, true);
             ViewBag.AircraftOrSIM = new SelectList(MstLookupDAL.GetAirSimTypeList(), "id_lookup", "lookup_value");
             viewModel.wf_activity_name = "ACT01";
             ViewBag.activity_id = "ACT01";

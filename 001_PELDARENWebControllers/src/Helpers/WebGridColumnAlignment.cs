@@ -1,0 +1,8 @@
+namespace PELDAREN.Helpers
+{
+    public enum WebGridColumnAlignment
+    {
+        Left,
+        Center
+    }
+}
