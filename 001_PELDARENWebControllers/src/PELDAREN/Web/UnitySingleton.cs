@@ -16,7 +16,7 @@ namespace PELDAREN.Web
             Container = new UnityContainer();
             Container.RegisterType<IBatchService, BatchService>();
             Container.RegisterType<IReportService, ReportService>();
-            Container.RegisterType<IEmailService, EmailService>();
+            Container.RegisterType<IEmailService, Services.EmailService>();
             Container.RegisterType<INotifService, NotifService>();
         }
     }

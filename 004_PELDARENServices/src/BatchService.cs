@@ -1,0 +1,6 @@
+namespace PELDAREN.Services
+{
+    public class BatchService : IBatchService
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PELDAREN.Services
+{
+    public class ReportService : IReportService
+    {
+    }
+}
