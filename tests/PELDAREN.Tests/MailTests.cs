@@ -14,7 +14,6 @@ namespace PELDAREN.Tests
         public void SendEmail2PutsTheMessageInThePickupFolder()
         {
             // The SMTP rows SendEmail2 reads; a pickup folder takes no SSL.
-            TestConfig.Keep();
             using (var db = new DbEntities())
             {
                 foreach (var row in new[] { new[] { "SMTP_CREDENTIAL_USER_ACCOUNT", "noreply" }, new[] { "SMTP_CREDENTIAL_USER_PASSWORD", "" },
@@ -26,7 +25,6 @@ namespace PELDAREN.Tests
                 }
                 db.SaveChanges();
             }
-            TestConfig.Keep();
             var smtp = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
             string pickup = smtp.SpecifiedPickupDirectory.PickupDirectoryLocation;
             if (Directory.Exists(pickup)) Directory.Delete(pickup, true);
