@@ -19,7 +19,7 @@ namespace PELDAREN.Web.Controllers
         {
             // Check if user has not logged in
             if ((Session["appCode"] == null) || ((string)Session["appCode"] == ""))
-                return RedirectToAction(nameof(AccountController.Logout), "Account");
+                return RedirectToAction(nameof(AccountController.LogOut), "Account");
 
             int totalRow = 0;
             // Internal lists are scoped by the session appCode, which the check above requires to
@@ -53,7 +53,7 @@ namespace PELDAREN.Web.Controllers
         {
             // Check if user has not logged in
             if ((Session["appCode"] == null) || ((string)Session["appCode"] == ""))
-                RedirectToAction(nameof(AccountController.Logout), "Account");
+                RedirectToAction(nameof(AccountController.LogOut), "Account");
 
             // Filled by the stored-procedure call through ref with the full match count, not the
             // page size, so pagination can span all pages.
@@ -93,7 +93,7 @@ namespace PELDAREN.Web.Controllers
         {
             // Check if user has not logged in
             if ((Session["appCode"] == null) || ((string)Session["appCode"] == ""))
-                return RedirectToAction(nameof(AccountController.Logout), "Account");
+                return RedirectToAction(nameof(AccountController.LogOut), "Account");
 
             int totalRow = 0;
             string appCode = Session["appCode"] as string;
@@ -130,7 +130,7 @@ namespace PELDAREN.Web.Controllers
         {
             // Check if user has not logged in
             if ((Session["orgId"] == null) || ((string)Session["orgId"] == ""))
-                return RedirectToAction(nameof(AccountController.Logout), "Account");
+                return RedirectToAction(nameof(AccountController.LogOut), "Account");
 
             int totalRow = 0;
             // External callers are identified by the session orgId rather than appCode, though the

@@ -15,6 +15,17 @@ namespace PELDAREN.Web.Controllers
 {
     public partial class AMELApplicantController : Controller
     {
+        /// <summary>
+        /// The role name (t_mst_role.role_name, e.g. Enumerations.Role.KABID) of the signed-in user's profile; null
+        /// when the user has no role.
+        /// </summary>
+        private string currentUserRoleId()
+        {
+            var user = UserManagementDAL.GetCurrentUser(User.Identity.Name);
+            var role = user == null ? null : MstRoleDAL.GetDataById(user.id_role);
+            return role == null ? null : role.role_name;
+        }
+
         [CustomAuthorize]
         public async Task<ActionResult> ViewInitial(string p_sn, string p_id_trx_license)
         {

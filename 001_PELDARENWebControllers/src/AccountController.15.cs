@@ -38,16 +38,16 @@ namespace PELDAREN.Web.Controllers
                     await MstOrganizationDAL.GetDataByType(userViewModel.org_type), "id_lookup", "lookup_value");
             if (userViewModel.id_nationality != null)
                 ViewBag.IdState = new SelectList(
-                    await ApplicantManageDAL.GetAllStateByCountryIdAsync((int)userViewModel.id_nationality), "id_state", "state_name");
+                    await ApplicantManageDAL.GetAllStateByCountryIdAsync(userViewModel.id_nationality), "id_state", "state_name");
             if (userViewModel.id_state != null)
                 ViewBag.IdDistrict = new SelectList(
-                    await ApplicantManageDAL.GetAllDistricByStateIdAsync((int)userViewModel.id_state), "id_district", "district_name");
+                    await ApplicantManageDAL.GetAllDistricByStateIdAsync(userViewModel.id_state), "id_district", "district_name");
             if (userViewModel.id_district != null)
                 ViewBag.IdSubdisctrict = new SelectList(
-                    await ApplicantManageDAL.GetAllSubDistricByDistricIdAsync((int)userViewModel.id_district), "id_subdist", "subdist_name");
+                    await ApplicantManageDAL.GetAllSubDistricByDistricIdAsync(userViewModel.id_district), "id_subdist", "subdist_name");
             if (userViewModel.id_subdist != null)
                 ViewBag.IdVillage = new SelectList(
-                    await ApplicantManageDAL.GetAllVillageBySubdiscIdAsync((int)userViewModel.id_subdist), "id_village", "village_name");
+                    await ApplicantManageDAL.GetAllVillageBySubdiscIdAsync(userViewModel.id_subdist), "id_village", "village_name");
 
             return View("CompleteRegister", userViewModel);
         }

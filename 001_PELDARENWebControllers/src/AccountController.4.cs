@@ -20,7 +20,7 @@ namespace PELDAREN.Web.Controllers
         {
             if (id != null)
             {
-                var data = await UserManagementDAL.GetUserByIdAsync(id);
+                var data = await UserManagementDAL.GetUserByIdAsync(id.ToString());
                 if (data != null)
                 {
                     ViewBag.IdOrg = new SelectList(string.Empty, "Value", "Text");

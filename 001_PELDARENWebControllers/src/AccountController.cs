@@ -8,7 +8,7 @@ using System.Web.Mvc;
 using Microsoft.AspNet.Identity;
 using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin.Security;
-using PELDAREN.Web.Models;
+using ApplicationUser = PELDAREN.ViewModels.MstUser;
 using PELDAREN.ViewModels;
 using System.Net;
 using PELDAREN.Models;
@@ -84,58 +84,16 @@ namespace PELDAREN.Web.Controllers
             base.Dispose(disposing);
         }
 
-        [HttpPost]
-        [ValidateAntiForgeryToken]
-        [Authorize]
-        public async Task<ActionResult> AddInternal(UserInternalViewModel model)
+        /// <summary>Signs the request's user in and out of the sign-in cookie.</summary>
+        private IAuthenticationManager AuthenticationManager
         {
-            if (ModelState.IsValid)
-            {
-                var dto = await PELDAREN.DAL.BLL.Implementations.UserManagementBLL.IsExistSiacUserLogin(new PELDAREN.ViewModels.RESTCallViewModels.ModelInput.SiacLogInCRequestBodyModel
-                {
-                    username = model.username,
-                    password = model.password
-                });
-                if (dto != null)
-                {
-                    if (dto.authentic)
-                    {
-                        var user = new ApplicationUser { UserName = model.email, Email = model.email };
-                        var result = await UserManager.CreateAsync(user, model.password);
-                        if (result.Succeeded)
-                        {
-                            PELDAREN.Reports.WebReports.UserManagementWebRpt.Add(new ViewModels.UserViewModel
-                            {
-                                Id = new Guid(user.Id),
-                                username = model.username,
-                                email = model.email,
-                                full_name = PELDAREN.Helpers.Common.UCWords(dto.nama),
-                                Rank = dto.pangkat,
-                                CorpsCode = model.CorpsCode,
-                                Nrp = dto.nrp ?? "-",
-                                Position = dto.jabatanStruktural,
-                                isExternal = model.IsExternal
-                            });
-                            
-                            var resultMapping = PELDAREN.DAL.BLL.Implementations.UserManagementBLL.AddUserMapping(
-                                new PELDAREN.ViewModels.RESTCallViewModels.ModelInput.SiacSetUserMappingModel {
-                                    user_id = user.Id.ToGuid().ToString().ToUpper(),
-                                    master_user_id = PELDAREN.Helpers.Common.SiacClientCredential.masterUserId,
-                                    master_org_id = PELDAREN.Helpers.Common.SiacClientCredential.masterOrgId,
-                                    master_poi_id = PELDAREN.Helpers.Common.SiacClientCredential.masterPOIId,
-                                    agency_id = PELDAREN.Helpers.Common.SiacAgencies.PELDAREN
-                                }).Result;
+            get { return HttpContext.GetOwinContext().Authentication; }
+        }
 
-                            return RedirectToAction("Confirm", "MessageBoard");
-                        }
-						AddErrors(result);
-                    }
-					else ModelState.AddModelError("UserName", "Invalid or not authenticated user");
-                }
-				else ModelState.AddModelError("", "error accessing service");
-            }
-
-			return View(model);
+        private void AddErrors(IdentityResult result)
+        {
+            foreach (var error in result.Errors)
+                ModelState.AddModelError("", error);
         }
 
         //
@@ -245,7 +203,7 @@ namespace PELDAREN.Web.Controllers
                                                                                     (!String.IsNullOrEmpty(model.AppGroupCode) ? "," : "") + model.AppGroupCode));
 
 
-                            model.Id = user.Id.ToGuid();
+                            model.Id = user.Id;
                             model.Email = string.IsNullOrEmpty(model.Email) && isLogInSiac.Result.mail == null ? model.UserName + "@directory.example" :
                                             (string.IsNullOrEmpty(isLogInSiac.Result.mail) && isLogInSiac.Result.mail == null ? (isLogInSiac.Result.mail.ToLower() == model.Email.ToLower() ? model.Email : model.Email) : model.Email);
                             user.Email = model.Email;
@@ -490,7 +448,7 @@ namespace PELDAREN.Web.Controllers
                 var user = PELDAREN.DAL.UserManagementDAL.GetCurrentUser(User.Identity.Name);
                 if (user != null)
                 {
-                    var isRoleBoth = UserManager.GetRoles(model.Id).Count > 1 ? true : false;
+                    var isRoleBoth = UserManager.GetRoles(Guid.Parse(model.Id)).Count > 1 ? true : false;
 
                     if (user.is_sa || !isRoleBoth)
                     {
@@ -517,49 +475,6 @@ namespace PELDAREN.Web.Controllers
             ViewBag.ContentSubHeader = "Maintain User Interface";
             List<BreadcrumbUiModel> breadcrumbList = new List<BreadcrumbUiModel>();
             breadcrumbList.Add(new BreadcrumbUiModel { link = "", name = "Mengubah Profil", is_active = true });
-
-            ViewBag.Breadcrumb = breadcrumbList;
-            return View(model);
-        }
-
-        //
-        // POST: /Account/EditUser
-        [HttpPost]
-        [ValidateAntiForgeryToken]
-        [Authorize]
-        public async Task<ActionResult> EditUser(UserViewModel model)
-        {
-            if (ModelState.IsValid)
-            {
-                var user = PELDAREN.DAL.UserManagementDAL.GetCurrentUser(User.Identity.Name);
-                if (user != null)
-                {
-                    var result = PELDAREN.Reports.WebReports.UserManagementWebRpt.Update(model);
-                    if (result.Success == true)
-                    {
-                        ModelState.Clear();
-                        if (model.is_approved == true)
-                            return RedirectToAction("ListUserApproval", "Account");
-                        else
-                            return RedirectToAction("ListUserOrganization", "Account");
-                    }
-                    else
-                    {
-                        ModelState.AddModelError("", "error update data User " + result.Message);
-                    }
-                }
-                else return RedirectToAction("Logout", "Account");
-            }
-
-            ViewBag.Rank = await CommonViewModel.GetRank().SelectListReferences("SC_RANK", model.Rank);
-            ViewBag.Position = await CommonViewModel.GetPosition().SelectListReferences("SC_POSITION", model.Position);
-            ViewBag.Education = await CommonViewModel.GetEducation().SelectListReferences("SC_EDUCATION", model.Education);
-            ViewBag.Gender = await CommonViewModel.GetGender().SelectListReferences("SC_GENDER", model.Gender);
-
-            ViewBag.ContentHeader = "Ubah User";
-            ViewBag.ContentSubHeader = "Maintain User Interface";
-            List<BreadcrumbUiModel> breadcrumbList = new List<BreadcrumbUiModel>();
-            breadcrumbList.Add(new BreadcrumbUiModel { link = "", name = "Ubah User", is_active = true });
 
             ViewBag.Breadcrumb = breadcrumbList;
             return View(model);
@@ -606,7 +521,7 @@ namespace PELDAREN.Web.Controllers
                 {
                     PELDAREN.Reports.WebReports.UserManagementWebRpt.Add(new ViewModels.UserViewModel
                     {
-                        Id = user.Id.ToGuid(),
+                        Id = user.Id.ToString(),
                         username = model.username,
                         email = model.email,
                         full_name = model.full_name,
@@ -756,17 +671,17 @@ namespace PELDAREN.Web.Controllers
 							userGet.NoRekBank = userInternal.no_rek_bank;
 						}
 
-						var roleMappingList = db.t_mst_maping_user_role.Where( x => x.UserId == userGet.Id ).ToList();
+						var roleMappingList = db.t_mst_maping_user_role.Where( x => x.UserId == curId ).ToList();
 						foreach (var rol in roleMappingList)
 						{
 							var santri = db.t_sa_role.FirstOrDefault( x => x.id == rol.RoleId );
 
 							userGet.RoleMappingModels.Add( new RoleMappingModel
 							{
-								RoleId = new Guid( rol.RoleId ),
+								RoleId = rol.RoleId,
 								RoleName = santri != null ? santri.role_name : null,
-								OrgId = rol.OrgId,
-								OrgName = rol.OrgName
+								OrgId = userInternal?.id_org,
+								OrgName = userInternal?.t_mst_organization?.org_name
 							} );
 						}
 					}
@@ -869,17 +784,17 @@ namespace PELDAREN.Web.Controllers
                             userGet.NoRekBank = userInternal.no_rek_bank;
                         }
 
-                        var roleMappingList = db.t_mst_maping_user_role.Where(x => x.UserId == userGet.Id).ToList();
+                        var roleMappingList = db.t_mst_maping_user_role.Where(x => x.UserId == curId).ToList();
                         foreach(var rol in roleMappingList)
                         {
                             var santri = db.t_sa_role.FirstOrDefault(x => x.id == rol.RoleId);
 
                             userGet.RoleMappingModels.Add(new RoleMappingModel
                             {
-                                RoleId = new Guid(rol.RoleId),
+                                RoleId = rol.RoleId,
                                 RoleName = santri != null ? santri.role_name : null,
-                                OrgId = rol.OrgId,
-                                OrgName = rol.OrgName
+                                OrgId = userInternal?.id_org,
+                                OrgName = userInternal?.t_mst_organization?.org_name
                             });
                         }
                     }
@@ -1035,28 +950,6 @@ namespace PELDAREN.Web.Controllers
         {
             var pagedList = PELDAREN.Reports.WebReports.UserManagementWebRpt.GetUserManagementAppList(id_org, srcValue, pageIndex, pageSize, propertyOrder, isDesc);
             return Json(pagedList, JsonRequestBehavior.AllowGet);
-        }
-        
-        [Authorize]
-        public async Task<ActionResult> GetUserApproval(string id_org, string username)
-        {
-            var user = PELDAREN.DAL.UserManagementDAL.GetCurrentUser(User.Identity.Name);
-            if (!User.IsInRole("administrator"))
-                return new HttpStatusCodeResult(HttpStatusCode.Forbidden);
-            if (user == null)
-                return RedirectToAction("Logout", "Account");
-
-
-            ViewBag.ContentHeader = "User Yang Akan Mendaftar";
-            ViewBag.ContentSubHeader = "Manage User Interface";
-            List<BreadcrumbUiModel> breadcrumbList = new List<BreadcrumbUiModel>();
-            breadcrumbList.Add(new BreadcrumbUiModel { link = "Account/ListUserApproval", name = "List User Permintaan", is_active = true });
-            breadcrumbList.Add(new BreadcrumbUiModel { link = "", name = "User Akan Mendaftar", is_active = false });
-
-            ViewBag.Breadcrumb = breadcrumbList;
-
-            ViewBag.UserNeedApprovalData = await PELDAREN.DAL.BLL.Implementations.UserManagementBLL.GetUserApprovalIntegrationSiac(username);
-            return View();
         }
     }
 }

@@ -15,6 +15,12 @@ namespace PELDAREN.ViewModels
     /// </summary>
     public class MstUser : IdentityUser<Guid, MstUserLogin, MstUserRole, MstUserClaim>
     {
+        /// <summary>A new account gets its own id (the store does not make one).</summary>
+        public MstUser()
+        {
+            Id = Guid.NewGuid();
+        }
+
         public async Task<ClaimsIdentity> GenerateUserIdentityAsync(UserManager<MstUser, Guid> manager)
         {
             // Note the authenticationType must match the one defined in CookieAuthenticationOptions.AuthenticationType

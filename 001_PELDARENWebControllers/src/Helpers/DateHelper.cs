@@ -13,6 +13,12 @@ namespace PELDAREN.Helpers
             return date.HasValue ? date.Value.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) : string.Empty;
         }
 
+        /// <summary>A date in the Indonesian short form, e.g. 05/03/2024; no date gives an empty string.</summary>
+        public static string ToShortDateInaString(this DateTime? date)
+        {
+            return date.HasValue ? date.Value.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture) : string.Empty;
+        }
+
         /// <summary>1 gives "Jan", 12 gives "Dec".</summary>
         public static string MonthNumberToText(int month)
         {
