@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.AspNet.Identity.UserManager<TUser, TKey> (package Microsoft.AspNet.Identity.Core): creates
 // and changes users through the store, hashes and checks passwords, adds claims and roles, counts failed sign-ins and
-// builds the claims identity of a signed-in user (id, name, roles and the user's stored claims).
+// builds the claims identity of a signed-in user (id, name, identity provider, roles and the user's stored claims).
 // A user needs a user name that no other user has; a password needs at least 6 characters.
 using System;
 using System.Collections.Generic;
@@ -123,6 +123,8 @@ namespace Microsoft.AspNet.Identity
             var identity = new ClaimsIdentity(authenticationType);
             identity.AddClaim(new Claim(ClaimTypes.NameIdentifier, Convert.ToString(user.Id, CultureInfo.InvariantCulture)));
             identity.AddClaim(new Claim(ClaimTypes.Name, user.UserName));
+            // MVC's anti-forgery tokens of a signed-in user need the id and the identity provider.
+            identity.AddClaim(new Claim("http://schemas.microsoft.com/accesscontrolservice/2010/07/claims/identityprovider", "ASP.NET Identity"));
             var roles = Store as IUserRoleStore<TUser, TKey>;
             if (roles != null)
                 foreach (string role in await roles.GetRolesAsync(user))
