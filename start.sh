@@ -12,7 +12,7 @@ if ! alive "$RUN/fastcgi.pid"; then
   cat > "$RUN/fastcgi.sh" <<EOS
 #!/bin/bash
 cd "$WEB"
-exec fastcgi-mono-server4 /applications=/:$WEB /socket=tcp:127.0.0.1:9000 /logfile=$RUN/fastcgi.log
+exec fastcgi-mono-server4 /applications=/:$WEB,/Siac:$ROOT/stubs/Siac /socket=tcp:127.0.0.1:9000 /logfile=$RUN/fastcgi.log
 EOS
   chmod +x "$RUN/fastcgi.sh"
   nohup "$RUN/fastcgi.sh" >>"$RUN/fastcgi.out" 2>&1 &
