@@ -1,9 +1,11 @@
 #!/bin/bash
-# Builds the site, then starts PostgreSQL (creating and loading the database when absent), fastcgi-mono-server4
-# and nginx. A second run leaves running servers alone. The site is at http://127.0.0.1:8080/.
+# Builds the site and the workflow service stand-in, then starts PostgreSQL (creating and loading the database when
+# absent), fastcgi-mono-server4 (serving both) and nginx. A second run leaves running servers alone. The site is at
+# http://127.0.0.1:8080/, the workflow service at http://127.0.0.1:8080/WorkflowService/PELDAREN_V2.asmx.
 set -e
 source "$(dirname "$0")/build/env.sh"
 dotnet build "$WEB/PELDAREN.Web.csproj" -nologo -v q >/dev/null
+dotnet build "$WFS/WorkflowService.csproj" -nologo -v q >/dev/null
 pg_start
 db_create peldaren
 
@@ -12,7 +14,7 @@ if ! alive "$RUN/fastcgi.pid"; then
   cat > "$RUN/fastcgi.sh" <<EOS
 #!/bin/bash
 cd "$WEB"
-exec fastcgi-mono-server4 /applications=/:$WEB /socket=tcp:127.0.0.1:9000 /logfile=$RUN/fastcgi.log
+exec fastcgi-mono-server4 /applications=/:$WEB,/WorkflowService:$WFS /socket=tcp:127.0.0.1:9000 /logfile=$RUN/fastcgi.log
 EOS
   chmod +x "$RUN/fastcgi.sh"
   nohup "$RUN/fastcgi.sh" >>"$RUN/fastcgi.out" 2>&1 &

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="WorkflowService.PELDAREN_V2, WorkflowService" %>
