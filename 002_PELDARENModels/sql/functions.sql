@@ -12,14 +12,22 @@
 -- caller passes (Session appCode), the applicant's list the records the user created. An empty status or search
 -- value selects every row.
 
--- A licence with what the worklists show of it and its open step.
-CREATE VIEW v_wf_trx_license AS
-SELECT l.id_trx_license, l.reg_no, a.emp_no, a.applicant_nik, l.id_sop_type, o.org_name, lt.lookup_value,
+-- A licence (or a technical change of one, t_trx_license_technical) with what the worklists show of it and its open
+-- step; technical changes go through no workflow.
+CREATE VIEW v_wf_license_row AS
+SELECT l.id_trx_license, l.technical, l.reg_no, a.emp_no, a.applicant_nik, l.id_sop_type, o.org_name, lt.lookup_value,
        it.lookup_value AS val_identity_type, a.identity_number, a.fullname, a.id_job, j.job_name, c.country_name,
        CASE WHEN i.is_paid THEN 'Paid' WHEN i.is_paid = false THEN 'Unpaid' END AS payment_status,
        i.invoice_no AS invoice_number, i.created_date AS invoice_date, l.lic_expired_date, l.id_wf_status,
-       l.created_date, l.created_by, w.sn, w.dest_user, w.form_link
-FROM t_trx_license l
+       l.created_date, l.created_by, w.sn, w.dest_user, w.form_link,
+       CASE WHEN EXISTS (SELECT 1 FROM t_trx_lic_written_exam e WHERE e.id_trx_license = l.id_trx_license
+                         AND e.is_active IS NOT FALSE) THEN 1 ELSE 0 END AS is_exam
+FROM (SELECT id_trx_license, false AS technical, id_applicant, id_license_type, id_sop_type, reg_no, lic_expired_date,
+             id_wf_status, created_date, created_by, is_active FROM t_trx_license
+      UNION ALL
+      SELECT t.id_trx_license, true, t.id_applicant, t.id_license_type, t.id_sop_type, x.reg_no, x.lic_expired_date,
+             t.id_wf_status, t.created_date, t.created_by, t.is_active
+      FROM t_trx_license_technical t LEFT JOIN t_trx_license x ON x.id_trx_license = t.id_trx_license) l
 LEFT JOIN t_mst_applicant a ON a.id_applicant = l.id_applicant
 LEFT JOIN t_mst_organization o ON o.id_org = a.id_org
 LEFT JOIN t_mst_lookup lt ON lt.id_lookup = l.id_license_type
@@ -28,12 +36,14 @@ LEFT JOIN t_mst_job j ON j.id_job = a.id_job
 LEFT JOIN t_mst_loc_country c ON c.id_country = a.id_nationality
 LEFT JOIN LATERAL (SELECT v.is_paid, v.invoice_no, v.created_date FROM t_trx_license_invoice_dtl d
                    JOIN t_trx_license_invoice v ON v.id_trx_lic_invoice = d.id_trx_lic_invoice
-                   WHERE d.id_trx_license = l.id_trx_license AND v.is_active IS NOT FALSE
+                   WHERE d.id_trx_license = l.id_trx_license AND v.is_active IS NOT FALSE AND NOT l.technical
                    ORDER BY v.created_date DESC LIMIT 1) i ON true
 LEFT JOIN LATERAL (SELECT s.sn, s.dest_user, s.form_link FROM t_trx_wf s
-                   WHERE s.id_tx = l.id_trx_license AND s.table_name = 't_trx_license' AND s.is_active
+                   WHERE s.id_tx = l.id_trx_license AND s.table_name = 't_trx_license' AND s.is_active AND NOT l.technical
                    ORDER BY s.created_dt DESC LIMIT 1) w ON true
 WHERE l.is_active IS NOT FALSE;
+
+CREATE VIEW v_wf_trx_license AS SELECT * FROM v_wf_license_row WHERE NOT technical;
 
 -- The open step of any record, for the organisation and aircraft lists.
 CREATE FUNCTION wf_open_step(p_id_tx text) RETURNS t_trx_wf LANGUAGE sql STABLE AS $$
@@ -68,9 +78,7 @@ RETURNS TABLE (id_trx_license text, reg_no text, emp_no text, applicant_nik text
 LANGUAGE sql STABLE AS $$
     SELECT v.id_trx_license, v.reg_no, v.emp_no, v.applicant_nik, v.id_sop_type, v.org_name, v.lookup_value,
            v.val_identity_type, v.identity_number, v.fullname, v.job_name, v.country_name, v.payment_status,
-           v.invoice_number, v.lic_expired_date, v.id_wf_status, v.form_link, v.created_date,
-           CASE WHEN EXISTS (SELECT 1 FROM t_trx_lic_written_exam e WHERE e.id_trx_license = v.id_trx_license
-                             AND e.is_active IS NOT FALSE) THEN 1 ELSE 0 END, v.invoice_date
+           v.invoice_number, v.lic_expired_date, v.id_wf_status, v.form_link, v.created_date, v.is_exam, v.invoice_date
     FROM v_wf_trx_license v
     WHERE v.dest_user = p_app_group AND wf_matches(v.id_wf_status, p_id_wf_status)
       AND wf_searches(p_search_value, v.fullname, v.reg_no, v.identity_number, v.invoice_number)
@@ -117,6 +125,42 @@ LANGUAGE sql STABLE AS $$
            CASE WHEN v.dest_user = p_username THEN v.form_link END, v.created_date, v.lookup_value
     FROM v_wf_trx_license v
     WHERE v.created_by = p_username AND wf_matches(v.id_wf_status, p_id_wf_status)
+$$;
+
+-- Technical changes of licences (ApplicantController.Technical...): no workflow; internal staff see every change of the
+-- status with its approval page, the applicant their own, with the revision page while it is sent back (WFS03).
+CREATE FUNCTION sp_wf_select_trx_licensetechnical_by_status_for_user_internal(p_app_group text, p_id_wf_status text,
+    p_search_value text)
+RETURNS TABLE (id_trx_license text, reg_no text, emp_no text, applicant_nik text, id_sop_type text, org_name text,
+               lookup_value text, val_identity_type text, identity_number text, fullname text, job_name text,
+               country_name text, payment_status text, invoice_number text, lic_expired_date timestamp, id_wf_status text,
+               form_link text, created_date timestamp, is_exam int4, invoice_date timestamp)
+LANGUAGE sql STABLE AS $$
+    SELECT v.id_trx_license, v.reg_no, v.emp_no, v.applicant_nik, v.id_sop_type, v.org_name, v.lookup_value,
+           v.val_identity_type, v.identity_number, v.fullname, v.job_name, v.country_name, v.payment_status,
+           v.invoice_number, v.lic_expired_date, v.id_wf_status,
+           'http://{0}/Applicant/TechnicalApprovalAct01?p_id_trx_license=' || v.id_trx_license, v.created_date, v.is_exam,
+           v.invoice_date
+    FROM v_wf_license_row v
+    WHERE v.technical AND wf_matches(v.id_wf_status, p_id_wf_status)
+      AND wf_searches(p_search_value, v.fullname, v.reg_no, v.identity_number)
+$$;
+
+CREATE FUNCTION sp_wf_select_trx_licensetechnical_by_status_for_user_external(p_username text, p_id_wf_status text,
+    p_search_value text)
+RETURNS TABLE (id_trx_license text, reg_no text, emp_no text, applicant_nik text, id_sop_type text, org_name text,
+               lookup_value text, val_identity_type text, identity_number text, fullname text, job_name text,
+               country_name text, payment_status text, invoice_number text, lic_expired_date timestamp, id_wf_status text,
+               form_link text, created_date timestamp)
+LANGUAGE sql STABLE AS $$
+    SELECT v.id_trx_license, v.reg_no, v.emp_no, v.applicant_nik, v.id_sop_type, v.org_name, v.lookup_value,
+           v.val_identity_type, v.identity_number, v.fullname, v.job_name, v.country_name, v.payment_status,
+           v.invoice_number, v.lic_expired_date, v.id_wf_status,
+           CASE WHEN v.id_wf_status = 'WFS03' THEN 'http://{0}/Applicant/TechnicalRevise?p_id_trx_license=' || v.id_trx_license END,
+           v.created_date
+    FROM v_wf_license_row v
+    WHERE v.technical AND v.created_by = p_username AND wf_matches(v.id_wf_status, p_id_wf_status)
+      AND wf_searches(p_search_value, v.fullname, v.reg_no, v.identity_number)
 $$;
 
 -- Exam lists of a group: licences with a written exam (the exam print list, with its result) or with a basic
