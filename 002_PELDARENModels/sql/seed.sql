@@ -29,56 +29,58 @@ FROM t_mst_user u JOIN t_mst_user_login l ON l."Id" = u.id_login
 WHERE l."IdUserType" = 'USRIN'
   AND NOT EXISTS (SELECT 1 FROM t_mst_approval_group_member m WHERE m.id_approval_group = 'AG01' AND m.id_user = u.id_user);
 
--- The workflow of each SOP type the controllers handle: its approval pages (ApprovalActNN of the controller) in the
--- order the controller's pages expect (where an approval leaves the status for an exam, ACT07 records the exam's result
--- before printing), and the page where a revision sends the applicant. The workflow service stand-in reads these rows:
--- t_mst_mapping_sop_wf names the workflow (controller-SOP) with the revision page, t_mst_wf_activity holds the steps
--- (ids in step order, wf_process_name the activity code), t_mst_mapping_sop_approval the group of each step.
--- In form URLs "{0}" is the site, "{1}" the step's sn, "{2}" the record id.
-CREATE TEMP TABLE wf_def (sop text, ctl text, acts text, revise text, query text);
+-- The workflow of each SOP type (reference data section) whose controller has approval pages: the pages (the
+-- controller's ApprovalActNN, or as named) in the order the controller expects them (where its approval leaves the
+-- status for another step, ACT07 records that step's result before printing), and the page where a revision sends the
+-- applicant. The workflow service stand-in reads these rows: t_mst_mapping_sop_wf names the workflow (controller-SOP)
+-- with the revision page, t_mst_wf_activity holds the steps (ids in step order, wf_process_name the activity code),
+-- t_mst_mapping_sop_approval the group of each step. In form URLs "{0}" is the site, "{1}" the step's sn, "{2}" the
+-- record id; page and query default to ApprovalAct and p_sn={1}&p_id_trx_license={2}.
+CREATE TEMP TABLE wf_def (sop text, ctl text, acts text, revise text, page text, query text);
 INSERT INTO wf_def VALUES
-    ('WL01', 'ATPLApplicant', '01 02 03 07 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL02', 'SPLApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL03', 'PPLApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL04', 'SPPLApplicant', '01 02 03 07 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL05', 'CPLApplicant', '01 02 03 07 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL06', 'CPLApplicant', '01 02 03 04 05 06', 'RenewalRevise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL07', 'IRPPLApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL08', 'IRCPLApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL09', 'CTRPApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL10', 'CTRFACApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL11', 'FELApplicant', '01 02 03 07 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL12', 'FELApplicant', '01 02 03 04 05 06', 'RenewalRevise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL13', 'CTRFELApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL14', 'FACApplicant', '01 02 03 07 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL15', 'FACApplicant', '01 02 03 04 05 06', 'RenewalRevise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL16', 'CTRFOOApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL17', 'FOOLApplicant', '01 02 03 07 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL18', 'FOOLApplicant', '01 02 03 04 05 06', 'RenewalRevise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL19', 'EPLApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL20', 'RLEApplicant', '01 02 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL21', 'BCEApplicant', '01 02 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL22', 'BCIApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL23', 'TACApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL24', 'LOAApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL25', 'LOAApplicant', '01 02 03 04 05 06', 'RenewalRevise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL26', 'CCRPApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL27', 'RPTKAApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL28', 'RPTKAApproval', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL29', 'ValidasiApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL30', 'WTIApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL31', 'AuthenticationLetter', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL34', 'CFIApplicant', '01 02 03 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL35', 'AMELApplicant', '01 02 03 07 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL38', 'AMELApplicant', '01 02 03 07 04 05 06', 'RenewalRevise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('WL39', 'AMELApplicant', '01 02 04 05 06', 'Revise', 'p_sn={1}&p_id_trx_license={2}'),
-    ('AS01', 'ISNUAAircraft', '01', NULL, 'p_sn={1}&p_id_trx_aircraft={2}'),
-    ('AS02', 'PPPPUAircraft', '01 02 03 04 05 06 07 08', NULL, 'p_sn={1}&p_id_trx_license={2}'),
-    ('AS03', 'PPPUAircraft', '01', NULL, 'p_sn={1}&p_id_trx_license={2}'),
-    ('AS04', 'PSNAAircraft', '01 02 03', NULL, 'p_sn={1}&p_id_trx_license={2}'),
-    ('AS05', 'ERSAircraft', '01 02', NULL, 'p_sn={1}&p_id_trx_license={2}'),
-    ('AS06', 'AlterationMajorAirCraft', '01', NULL, 'sn={1}&id_trx_license={2}'),
-    ('OL01', 'PAOCOrganization', '11 12 13 14 15 21 22 23 25 31 32 33 34 35 41 42 43 44 45', NULL, 'p_id_trx_org={2}');
+    ('WL01', 'SPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL03', 'PPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL07', 'PPLApplicant', '01 02 03 04 05 06', 'RenewalRevise', NULL, NULL),
+    ('WL08', 'SPPLApplicant', '01 02 03 07 04 05 06', 'Revise', NULL, NULL),
+    ('WL06', 'CPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL09', 'CPLApplicant', '01 02 03 07 04 05 06', 'RenewalRevise', NULL, NULL),
+    ('WL10', 'IRPPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL11', 'IRCPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL13', 'ATPLApplicant', '01 02 03 07 04 05 06', 'Revise', NULL, NULL),
+    ('WL14', 'ATPLRenewal', '01 02 03 04 05 06', 'RenewalRevise', 'RenewalApprovalAct', NULL),
+    ('WL12', 'FELApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL16', 'FELApplicant', '01 02 03 07 04 05 06', 'RenewalRevise', NULL, NULL),
+    ('WL18', 'FOOLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL17', 'FOOLApplicant', '01 02 03 07 04 05 06', 'RenewalRevise', NULL, NULL),
+    ('WL15', 'FACApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL19', 'FACApplicant', '01 02 03 07 04 05 06', 'RenewalRevise', NULL, NULL),
+    ('WL35', 'AMELApplicant', '01 02 03 07 04 05 06', 'Revise', NULL, NULL),
+    ('WL38', 'AMELApplicant', '01 02 03 07 04 05 06', 'RenewalRevise', NULL, NULL),
+    ('WL39', 'AMELApplicant', '01 02 04 05 06', 'RenewalRevise', NULL, NULL),
+    ('WL33', 'CFIApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL34', 'CFIApplicant', '01 02 03 04 05 06', 'RenewalRevise', NULL, NULL),
+    ('WL20', 'EPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL24', 'LOAApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL25', 'LOAApplicant', '01 02 03 04 05 06', 'RenewalRevise', NULL, NULL),
+    ('WL23', 'TACApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL21', 'TACApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL26', 'RLEApplicant', '01 02 04 05 06', 'Revise', NULL, NULL),
+    ('WL27', 'BCEApplicant', '01 02 04 05 06', 'Revise', NULL, NULL),
+    ('WL28', 'BCIApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL29', 'CCRPApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL31', 'WTIApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL30', 'CTRPApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL32', 'CTRFACApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL36', 'CTRFELApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL37', 'CTRFOOApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL40', 'RPTKAApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL41', 'RPTKAApproval', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL42', 'ValidasiApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL43', 'ValidasiApplicant', '01 02 03 04 05 06', 'RenewalRevise', NULL, NULL),
+    ('WL44', 'AuthenticationLetter', '01 02 03 04 05 06', 'Revise', NULL, NULL),
+    ('WL46', 'PPPPUAircraft', '01 02 03 04 05 06 07 08', NULL, NULL, NULL),
+    ('WL47', 'PSNAAircraft', '01 02 03', NULL, NULL, NULL),
+    ('OL01', 'PAOCOrganization', '11 12 13 14 15 21 22 23 25 31 32 33 34 35 41 42 43 44 45', NULL, NULL, 'p_id_trx_org={2}');
 
 INSERT INTO t_mst_mapping_sop_wf (id_mapping_sop_wf, id_sop_type, wf_name, form_url, is_active, created_by, created_date)
 SELECT 'MSW-' || sop, sop, ctl || '-' || sop, 'http://{0}/' || ctl || '/' || revise || '?p_sn={1}&p_id_trx_license={2}',
@@ -86,7 +88,9 @@ SELECT 'MSW-' || sop, sop, ctl || '-' || sop, 'http://{0}/' || ctl || '/' || rev
 FROM wf_def;
 
 INSERT INTO t_mst_wf_activity (id_wf_activity, id_sop_type, form_url, description, wf_process_name)
-SELECT d.sop || '-' || lpad(a.n::text, 2, '0'), d.sop, 'http://{0}/' || d.ctl || '/ApprovalAct' || a.nn || '?' || d.query,
+SELECT d.sop || '-' || lpad(a.n::text, 2, '0'), d.sop,
+       'http://{0}/' || d.ctl || '/' || coalesce(d.page, 'ApprovalAct') || a.nn || '?'
+           || coalesce(d.query, 'p_sn={1}&p_id_trx_license={2}'),
        coalesce(n.description, 'Phase ' || left(a.nn, 1) || ' step ' || right(a.nn, 1)), 'ACT' || a.nn
 FROM wf_def d
 CROSS JOIN LATERAL unnest(string_to_array(d.acts, ' ')) WITH ORDINALITY AS a(nn, n)
