@@ -226,5 +226,152 @@ namespace PELDAREN.DAL
                 return data;
             }
         }
+
+        /// <summary>
+        /// The applicant with the names of its lookups, job, organisation and address parts; null
+        /// when the id is unknown.
+        /// </summary>
+        public static MstApplicantViewModel GetApplicantById(string id_applicant)
+        {
+            using (var db = new DbEntities())
+            {
+                var row = db.t_mst_applicant.Where(a => a.id_applicant == id_applicant).Select(a => new
+                {
+                    a.height,
+                    a.weight,
+                    a.photo_file,
+                    data = new MstApplicantViewModel
+                    {
+                        id_applicant = a.id_applicant,
+                        identity_type = a.t_mst_lookup1.lookup_value,
+                        nik = a.emp_no,
+                        id_card = a.identity_number,
+                        full_name = a.fullname,
+                        job_id = a.id_job,
+                        job_name = a.t_mst_job.job_name,
+                        place_of_birth = a.place_of_birth,
+                        date_of_birth = a.birth_date,
+                        gender = a.t_mst_lookup2.lookup_value,
+                        address = a.address,
+                        address_rt = a.address_rt,
+                        address_rw = a.address_rw,
+                        state_name = a.t_mst_loc_state.state_name,
+                        district_name = a.t_mst_loc_district.district_name,
+                        subdist_name = a.t_mst_loc_subdistrict.subdist_name,
+                        village_name = a.t_mst_loc_village.village_name,
+                        nationality_name = a.t_mst_loc_country.country_name,
+                        company_name = a.t_mst_organization.org_name,
+                        hair_color = a.t_mst_lookup3.lookup_value,
+                        eye_color = a.t_mst_lookup4.lookup_value,
+                        radio_telephone_number = a.radio_telephone_number
+                    }
+                }).FirstOrDefault();
+
+                if (row == null)
+                    return null;
+
+                // Numbers, the date text and the photo are turned into text after the query.
+                row.data.height = row.height.ToString();
+                row.data.weight = row.weight.ToString();
+                row.data.date_of_birth_text = DateHelper.Display(row.data.date_of_birth);
+                row.data.photo_file = row.photo_file == null ? null : Convert.ToBase64String(row.photo_file);
+                return row.data;
+            }
+        }
+
+        /// <summary>
+        /// The applicant of a technical licence record.
+        /// </summary>
+        public static MstApplicantViewModel GetApplicantByIdLicenseTechnical(string id_trx_license)
+        {
+            string id_applicant;
+            using (var db = new DbEntities())
+            {
+                id_applicant = db.t_trx_license_technical.Where(a => a.id_trx_license == id_trx_license).Select(a => a.id_applicant).FirstOrDefault();
+            }
+            return GetApplicantById(id_applicant);
+        }
+
+        /// <summary>
+        /// The applicant's own columns for the edit form; null when the id is unknown.
+        /// </summary>
+        public static MstApplicantFormViewModel GetDataById(string id_applicant)
+        {
+            using (var db = new DbEntities())
+            {
+                return db.t_mst_applicant.Where(a => a.id_applicant == id_applicant).Select(a => new MstApplicantFormViewModel
+                {
+                    id_applicant = a.id_applicant,
+                    id_org_type = a.id_org_type,
+                    id_org = a.id_org,
+                    applicant_nik = a.applicant_nik,
+                    emp_no = a.emp_no,
+                    id_job = a.id_job,
+                    fullname = a.fullname,
+                    id_gender = a.id_gender,
+                    place_of_birth = a.place_of_birth,
+                    birth_date = a.birth_date,
+                    id_identity_type = a.id_identity_type,
+                    identity_number = a.identity_number,
+                    id_nationality = a.id_nationality,
+                    id_state = a.id_state,
+                    id_district = a.id_district,
+                    id_subdist = a.id_subdist,
+                    id_village = a.id_village,
+                    id_hair_color = a.id_hair_color,
+                    id_eyes_color = a.id_eyes_color,
+                    height = a.height,
+                    weight = a.weight,
+                    address = a.address,
+                    address_rt = a.address_rt,
+                    address_rw = a.address_rw,
+                    phone_number = a.phone_number,
+                    email_address = a.email_address,
+                    radio_phone_number = a.radio_phone_number,
+                    npwp_number = a.npwp_number,
+                    pos_code = a.pos_code,
+                    photo_file = a.photo_file,
+                    is_active = a.is_active,
+                    created_by = a.created_by,
+                    created_date = a.created_date,
+                    updated_by = a.updated_by,
+                    updated_date = a.updated_date
+                }).FirstOrDefault();
+            }
+        }
+
+        /// <summary>
+        /// The organisation's active applicants (a null is_active counts as active) whose name
+        /// contains srcValue, in name order; an empty srcValue lists them all.
+        /// </summary>
+        public static List<MstApplicantViewModel> GetAllApplicant(string srcValue, string id_org)
+        {
+            List<MstApplicantViewModel> data;
+            using (var db = new DbEntities())
+            {
+                var query = db.t_mst_applicant.Where(a => a.id_org == id_org && a.is_active != false);
+                if (!string.IsNullOrEmpty(srcValue))
+                    query = query.Where(a => a.fullname.Contains(srcValue));
+
+                data = query.OrderBy(a => a.fullname).Select(a => new MstApplicantViewModel
+                {
+                    id_applicant = a.id_applicant,
+                    identity_type = a.t_mst_lookup1.lookup_value,
+                    nik = a.emp_no,
+                    id_card = a.identity_number,
+                    full_name = a.fullname,
+                    job_id = a.id_job,
+                    job_name = a.t_mst_job.job_name,
+                    date_of_birth = a.birth_date,
+                    nationality_name = a.t_mst_loc_country.country_name
+                }).ToList();
+            }
+
+            foreach (var item in data)
+            {
+                item.date_of_birth_text = DateHelper.Display(item.date_of_birth);
+            }
+            return data;
+        }
     }
 }

@@ -71,6 +71,49 @@ namespace PELDAREN.DAL
             return lookups;
         }
 
+        /// <summary>
+        /// The text of one lookup; null when the id is unknown.
+        /// </summary>
+        public static string GetLookupValueByIdLookup(string id_lookup)
+        {
+            using (DbEntities db = new DbEntities())
+            {
+                return db.t_mst_lookup.Where(a => a.id_lookup == id_lookup).Select(a => a.lookup_value).FirstOrDefault();
+            }
+        }
 
+        public static string GetLookupAbbrByIdLookup(string id_lookup)
+        {
+            using (DbEntities db = new DbEntities())
+            {
+                return db.t_mst_lookup.Where(a => a.id_lookup == id_lookup).Select(a => a.lookup_abbr).FirstOrDefault();
+            }
+        }
+
+        /// <summary>
+        /// The active SOP type of the licence type that carries the given abbreviation (for
+        /// example "I" for the initial issue), found through the licence hierarchy; null when the
+        /// licence type has none.
+        /// </summary>
+        public static MstLookupViewModel GetLookupByLookupAbbr(string lookup_abbr, string id_license_type)
+        {
+            using (DbEntities db = new DbEntities())
+            {
+                return (from lk in db.t_mst_lookup
+                        join hl_st in db.t_mst_hl_sop_type on lk.id_lookup equals hl_st.id_sop_type
+                        join hl_lt in db.t_mst_hl_license_type on hl_st.id_hl_lic_type equals hl_lt.id_hl_lic_type
+                        where hl_lt.id_license_type == id_license_type
+                        && lk.lookup_abbr == lookup_abbr
+                        && lk.is_active == true
+                        && hl_st.is_active == true
+                        select new MstLookupViewModel
+                        {
+                            id_lookup = lk.id_lookup,
+                            lookup_group = lk.lookup_group,
+                            lookup_abbr = lk.lookup_abbr,
+                            lookup_value = lk.lookup_value
+                        }).FirstOrDefault();
+            }
+        }
     }
 }

@@ -108,5 +108,101 @@ namespace PELDAREN.DAL
 
             return returnValue;
         }
+
+        /// <summary>
+        /// The "license type exam" entry of a licence type: its lookup_abbr holds the licence
+        /// type id, and its id is the lookup_group of that licence's exam types.
+        /// </summary>
+        public static MstLookupViewModel GetLookupGroupByExamType(string id_license_type)
+        {
+            using (DbEntities db = new DbEntities())
+            {
+                return db.t_mst_lookup
+                         .Where(a => a.lookup_group == "license type exam" && a.lookup_abbr == id_license_type && a.is_active == true)
+                         .Select(a => new MstLookupViewModel { id_lookup = a.id_lookup, lookup_value = a.lookup_value })
+                         .FirstOrDefault();
+            }
+        }
+
+        public static List<MstLookupViewModel> GetExamTypeList(string lookup_group)
+        {
+            return GetLookupListByGroup(lookup_group);
+        }
+
+        public static List<MstLookupViewModel> GetLicenseTypeTAC(string id_applicant)
+        {
+            // Every TAC licence type is offered; whether the applicant holds the licence it
+            // builds on is asked per type (GetLicenseTACByIdApplicantAndLicenseType).
+            return GetLookupListByGroup("license type tac");
+        }
+
+        /// <summary>
+        /// Licence types of a licence category, through the licence hierarchy (each type once).
+        /// </summary>
+        public static List<MstLookupViewModel> GetLicenseTypeByLicenseCategory(string id_license_category)
+        {
+            using (DbEntities db = new DbEntities())
+            {
+                return db.t_mst_lookup
+                         .Where(a => a.is_active == true
+                                  && db.t_mst_hl_license_type.Any(lt => lt.id_license_type == a.id_lookup && lt.is_active == true
+                                        && db.t_mst_hl_license_category.Any(lc => lc.id_hl_lic_category == lt.id_hl_lic_category && lc.id_license_category == id_license_category)))
+                         .OrderBy(a => a.id_lookup)
+                         .Select(a => new MstLookupViewModel { id_lookup = a.id_lookup, lookup_value = a.lookup_value })
+                         .ToList();
+            }
+        }
+
+        public static List<MstLookupViewModel> GetLicenseTypeByCategoryLicense(string id_license_category)
+        {
+            return GetLicenseTypeByLicenseCategory(id_license_category);
+        }
+
+        /// <summary>
+        /// Licence types a job gives access to (t_mst_job_access).
+        /// </summary>
+        public static List<MstLookupViewModel> GetLicenseTypeByJobId(string id_job)
+        {
+            using (DbEntities db = new DbEntities())
+            {
+                return db.t_mst_lookup
+                         .Where(a => a.is_active == true
+                                  && db.t_mst_job_access.Any(ja => ja.id_job == id_job && ja.is_active == true
+                                        && db.t_mst_hl_license_type.Any(lt => lt.id_hl_lic_type == ja.id_hl_lic_type && lt.id_license_type == a.id_lookup)))
+                         .OrderBy(a => a.id_lookup)
+                         .Select(a => new MstLookupViewModel { id_lookup = a.id_lookup, lookup_value = a.lookup_value })
+                         .ToList();
+            }
+        }
+
+        public static List<MstLookupViewModel> GetSOPTypeByLicenseType(string id_license_type)
+        {
+            using (DbEntities db = new DbEntities())
+            {
+                return db.t_mst_lookup
+                         .Where(a => a.is_active == true
+                                  && db.t_mst_hl_sop_type.Any(st => st.id_sop_type == a.id_lookup && st.is_active == true
+                                        && db.t_mst_hl_license_type.Any(lt => lt.id_hl_lic_type == st.id_hl_lic_type && lt.id_license_type == id_license_type)))
+                         .OrderBy(a => a.id_lookup)
+                         .Select(a => new MstLookupViewModel { id_lookup = a.id_lookup, lookup_value = a.lookup_value })
+                         .ToList();
+            }
+        }
+
+        /// <summary>
+        /// The licence category a licence type stands under; null when it stands under none.
+        /// </summary>
+        public static MstLookupViewModel GetLicenseCategoryByLicenseType(string id_license_type)
+        {
+            using (DbEntities db = new DbEntities())
+            {
+                return (from lk in db.t_mst_lookup
+                        join lc in db.t_mst_hl_license_category on lk.id_lookup equals lc.id_license_category
+                        join lt in db.t_mst_hl_license_type on lc.id_hl_lic_category equals lt.id_hl_lic_category
+                        where lt.id_license_type == id_license_type
+                        select new MstLookupViewModel { id_lookup = lk.id_lookup, lookup_value = lk.lookup_value })
+                        .FirstOrDefault();
+            }
+        }
     }
 }

@@ -118,5 +118,19 @@ namespace PELDAREN.DAL
 
             return data;
         }
+
+        /// <summary>
+        /// Active aircraft types for the type-rating dropdowns, keyed by id_mst_aircraft_type like
+        /// the other rating lists, in name order.
+        /// </summary>
+        public static List<MstLookupViewModel> GetAircraftRattingList()
+        {
+            using (DbEntities db = new DbEntities())
+            {
+                return db.t_mst_aircraft_type.Where(a => a.is_active == 1).OrderBy(a => a.aircraft_type)
+                    .Select(a => new MstLookupViewModel { id_lookup = a.id_mst_aircraft_type, lookup_value = a.aircraft_type })
+                    .ToList();
+            }
+        }
     }
 }

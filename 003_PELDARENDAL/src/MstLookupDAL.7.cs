@@ -130,5 +130,22 @@ namespace PELDAREN.DAL
             return listReturn;
         }
         #endregion
+
+        #region ACR Lookup
+        /// <summary>
+        /// Aircraft class ratings (ids ACRxx; t_mst_aircraft_type.group_category refers to them).
+        /// </summary>
+        public static List<MstLookupViewModel> GetAircraftClassRattingList()
+        {
+            return GetLookupListByGroup("aircraft class rating");
+        }
+        #endregion
+
+        #region VAL Lookup
+        public static List<MstLookupViewModel> GetTypeValidation()
+        {
+            return GetLookupListByGroup("validation type");
+        }
+        #endregion
     }
 }

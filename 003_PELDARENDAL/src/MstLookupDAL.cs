@@ -27,10 +27,11 @@ namespace PELDAREN.DAL
 
                 results = spresult.Select(a => new MstLookupViewModel()
                 {
-                    id_lookup = a.id_lookup,
+                    id_lookup = a.id_wf_value,
                     lookup_value = a.lookup_value,
                     lookup_group = type,
-                    is_last_update = a.is_last_update,
+                    lookup_order = a.order_data,
+                    count_data = a.count_data,
                 }).OrderBy(a => a.lookup_order).ToList();
             }
 
@@ -52,16 +53,30 @@ namespace PELDAREN.DAL
 
                 results = spresult.Select(a => new MstLookupViewModel()
                 {
-                    id_lookup = a.id_lookup,
+                    id_lookup = a.id_wf_value,
                     lookup_value = a.lookup_value,
                     lookup_group = type,
-                    is_last_update = a.is_last_update,
+                    lookup_order = a.order_data,
+                    count_data = a.count_data,
                 }).OrderBy(a => a.lookup_order).ToList();
             }
 
             TaskCompletionSource<List<MstLookupViewModel>> tcs = new TaskCompletionSource<List<MstLookupViewModel>>();
             tcs.SetResult(results);
             return tcs.Task;
+        }
+
+        /// <summary>
+        /// The workflow statuses of the user's sidebar, in sidebar order; id_lookup is the status id.
+        /// </summary>
+        public static List<MstLookupViewModel> GetListSidebarByUsername(string username)
+        {
+            return GetLookupSidebar(username).Result;
+        }
+
+        public static List<MstLookupViewModel> GetListSidebarInternalByUsername(string username)
+        {
+            return GetLookupSidebarInternal(username).Result;
         }
         #endregion
 
@@ -141,6 +156,10 @@ namespace PELDAREN.DAL
             }
             tcs.SetResult(lst);
             return tcs.Task;
+        }
+        public static Task<List<MstLookupViewModel>> GetAircraftCategoryType()
+        {
+            return Task.FromResult(GetLookupListByGroup("category aircraft"));
         }
         public static Task<List<MstLookupViewModel>> GetManufacturer()
         {

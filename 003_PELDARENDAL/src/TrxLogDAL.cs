@@ -6,6 +6,7 @@ using System.Linq.Expressions;
 using System.Reflection;
 using System.Threading.Tasks;
 using PELDAREN.Models;
+using PELDAREN.Helpers;
 
 namespace PELDAREN.DAL
 {
@@ -48,9 +49,35 @@ namespace PELDAREN.DAL
             return data;
         }
 
+        /// <summary>
+        /// The log of one licence application, oldest first, with the message split into its
+        /// activity and workflow parts (LogStatus.MessageFormat).
+        /// </summary>
+        public static List<TrxLogViewModel> GetListTrxLogByTrxLicense(string id_trx_license)
+        {
+            var data = new List<TrxLogViewModel>();
+            using (var dbEntity = new DbEntities())
+            {
+                data = dbEntity.t_trx_log.Where(a => a.id_tx == id_trx_license).OrderBy(a => a.created_dt).Select(a => new TrxLogViewModel
+                {
+                    id = a.id,
+                    id_tx = a.id_tx,
+                    user_name = a.created_by,
+                    message = a.message,
+                    createdDate = a.created_dt
+                }).ToList();
+            }
 
-
-
+            var splitter = new string[] { "|||" };
+            foreach (var item in data)
+            {
+                string[] split_message = (item.message ?? string.Empty).Split(splitter, StringSplitOptions.None);
+                item.activity = split_message[0];
+                item.workflow = split_message.Length > 1 ? split_message[1] : null;
+                item.date = DateHelper.Display(item.createdDate);
+            }
+            return data;
+        }
     }
 
 }
