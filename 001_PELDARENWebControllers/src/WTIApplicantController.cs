@@ -57,7 +57,7 @@ namespace PELDAREN.Web.Controllers
             model.Applicant             = MstApplicantDAL.GetApplicantById(id_applicant);
             model.TrxLicWrittenExamViewModel = new TrxLicWrittenExamViewModel();
             model.MstDocUploadViewModel = MstLookupDAL.GetDocListByLookupId(id_sop_type);
-            model.TrxLicWrittenExamResultViewModel = TrxLicWrittenExamResultDAL.GetListTrxLicWrittenExamResultWithJoinByIdSopType(id_sop_type);
+            model.TrxLicWrittenExamResultViewModel = TrxLicWrittenExamResultDAL.GetListTrxLicWrittenExamResultWithJoinByIdSopType(id_sop_type, null);
 
             ViewBag.license_type_exam = MstLookupDAL.GetLicenseTypeExamList();
 

@@ -29,6 +29,61 @@ namespace PELDAREN.DAL
                 updated_by = a.updated_by,
                 updated_date = a.updated_date
             };
+        /// <summary>
+        /// The active medical certificates of a licence application with its SOP type; med_certi_no
+        /// holds the SOP type's medical class mapping, whose class names the certificate.
+        /// </summary>
+        public static List<TrxLicMedicalCertificateViewModel> GetListTrxLicMedicalCertificateByLicenseId(String id_trx_license)
+        {
+            List<TrxLicMedicalCertificateViewModel> view = new List<TrxLicMedicalCertificateViewModel>();
+            using (var cln = new DbEntities())
+            {
+                view = ByLicenseId(cln, id_trx_license).OrderBy(a => a.from_date).ToList();
+            }
+            return view;
+        }
+
+        /// <summary>
+        /// The certificate of the application that is valid longest; null when it has none.
+        /// </summary>
+        public static TrxLicMedicalCertificateViewModel GetTrxLicMedicalCertificateByLicenseId(String id_trx_license)
+        {
+            TrxLicMedicalCertificateViewModel item = null;
+            using (var cln = new DbEntities())
+            {
+                item = ByLicenseId(cln, id_trx_license).OrderByDescending(a => a.until_date).FirstOrDefault();
+            }
+            return item;
+        }
+
+        static IQueryable<TrxLicMedicalCertificateViewModel> ByLicenseId(DbEntities cln, String id_trx_license)
+        {
+            return from a in cln.t_trx_lic_medical_certificate
+                   join l in cln.t_trx_license on a.id_trx_license equals l.id_trx_license
+                   join m in cln.t_mst_mapping_sop_medical_class on a.med_certi_no equals m.id_mst_mapping_sop_medical_class into ms
+                   from m in ms.DefaultIfEmpty()
+                   join c in cln.t_mst_lookup on m.id_medical_class equals c.id_lookup into cs
+                   from c in cs.DefaultIfEmpty()
+                   where a.id_trx_license == id_trx_license && a.is_active == true
+                   select new TrxLicMedicalCertificateViewModel
+                   {
+                       id_trx_lic_med_certi = a.id_trx_lic_med_certi,
+                       id_trx_license = a.id_trx_license,
+                       id_sop_type = l.id_sop_type,
+                       med_certi_no = a.med_certi_no,
+                       med_certi_name = c.lookup_value,
+                       med_val = c.lookup_value,
+                       from_date = a.from_date,
+                       until_date = a.until_date,
+                       is_history = a.is_history,
+                       is_active = a.is_active,
+                       created_by = a.created_by,
+                       created_date = a.created_date,
+                       updated_by = a.updated_by,
+                       updated_date = a.updated_date
+                   };
+        }
+
         public static List<TrxLicMedicalCertificateViewModel> GetListTrxLicMedicalCertificateTechnicalByLicenseId(String id_trx_license)
         {
             List<TrxLicMedicalCertificateViewModel> view = new List<TrxLicMedicalCertificateViewModel>();
