@@ -37,16 +37,17 @@ namespace PELDAREN.DAL
         }
 
         /// <summary>
-        /// The certificate exams of the licence issued from application id_trx_license, as history
-        /// rows; the attendance number, which only the application keeps, comes from its row for the
-        /// same certificate.
+        /// The certificate exams of an issued licence, as history rows. Callers pass the id_trx_license
+        /// of TrxLicenseDAL's "MstLicenseToTrx" licences, which is the issued licence's id_mst_license.
+        /// The attendance number, which only the application keeps, comes from the row for the same
+        /// certificate on the application the licence was issued from.
         /// </summary>
-        public static List<TrxLicExamBasicCertificateViewModel> GetListMstLicExamBasicCertificateToTrxByJoinLookupLicenseId(string id_trx_license)
+        public static List<TrxLicExamBasicCertificateViewModel> GetListMstLicExamBasicCertificateToTrxByJoinLookupLicenseId(string id_mst_license)
         {
             List<TrxLicExamBasicCertificateViewModel> list = new List<TrxLicExamBasicCertificateViewModel>();
             using (var db = new DbEntities())
             {
-                list = ToTrx(db, db.t_mst_license.Where(l => l.id_trx_license == id_trx_license)).ToList();
+                list = ToTrx(db, db.t_mst_license.Where(l => l.id_mst_license == id_mst_license)).ToList();
             }
             return list;
         }

@@ -41,7 +41,7 @@ namespace PELDAREN.Tests
                 db.SaveChanges();
             }
 
-            var row = TrxLicBasicCertificateDAL.GetListMstLicExamBasicCertificateToTrxByJoinLookupLicenseId(trx).Single();
+            var row = TrxLicBasicCertificateDAL.GetListMstLicExamBasicCertificateToTrxByJoinLookupLicenseId(mst).Single();
 
             Assert.Equal("E-9", row.exam_number);
             Assert.Equal("ATT-77", row.exam_attandance_number);
