@@ -90,7 +90,7 @@ namespace PELDAREN.Web.Controllers
 
         public ActionResult GetOldLicenseByIdApplicanAndLicenseType(string id_applicant, string id_license_type)
         {
-            List<MstLookupViewModel> mstlookups = MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(id_applicant, id_license_type);
+            List<MstLookupViewModel> mstlookups = MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(id_applicant, id_license_type, null);
             return Json(mstlookups, JsonRequestBehavior.AllowGet);
         }
 

@@ -63,7 +63,7 @@ namespace PELDAREN.Web.Controllers
 
             ViewBag.ExamTypeDrop = new SelectList(MstLookupDAL.GetExamTypeList(idExamType), "id_lookup", "lookup_value");
             ViewBag.license_name = new SelectList(MstLicenseDAL.GetReqLicenseTypeByLicenseType(idLicenseType), "id_lookup", "lookup_value");
-            ViewBag.license_number = new SelectList(MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(model.id_applicant, idLicenseType), "id_lookup", "lookup_value");
+            ViewBag.license_number = new SelectList(MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(model.id_applicant, idLicenseType, null), "id_lookup", "lookup_value");
 
             ViewData["SKILL01"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(id_sop_type, "SKILL01");
             ViewBag.DocUploadFileSize = MstParameterDAL.GetDataById("MAX_FILE_UPLOAD_SIZE").param_value;
