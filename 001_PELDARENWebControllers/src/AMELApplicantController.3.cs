@@ -204,7 +204,7 @@ namespace PELDAREN.Web.Controllers
             #endregion form section
 
             resData.TrxWfViewModel = await TrxWorkflowDAL.GetTrxWorkflowBySn(p_sn);
-            resData.TrxLicenseViewModel = TrxLicenseDAL.GetTrxLicenseById(p_id_trx_license, Session["appCode"] as string);
+            resData.TrxLicenseViewModel = TrxLicenseDAL.GetTrxLicenseById(p_id_trx_license);
 
             // user_role_id is only overwritten for KABID or ADMIN. Other roles keep whatever value
             // the DAL returned.
@@ -387,7 +387,7 @@ namespace PELDAREN.Web.Controllers
             #endregion form section
 
             resData.TrxWfViewModel = await TrxWorkflowDAL.GetTrxWorkflowBySn(p_sn);
-            resData.TrxLicenseViewModel = TrxLicenseDAL.GetTrxLicenseById(p_id_trx_license, Session["appCode"] as string);
+            resData.TrxLicenseViewModel = TrxLicenseDAL.GetTrxLicenseById(p_id_trx_license);
 
             if (currentUserRoleId() == Enumerations.Role.KABID)
             {
@@ -507,7 +507,7 @@ namespace PELDAREN.Web.Controllers
             #endregion form section
 
             resData.TrxWfViewModel = await TrxWorkflowDAL.GetTrxWorkflowBySn(p_sn);
-            resData.TrxLicenseViewModel = TrxLicenseDAL.GetTrxLicenseById(p_id_trx_license, Session["appCode"] as string);
+            resData.TrxLicenseViewModel = TrxLicenseDAL.GetTrxLicenseById(p_id_trx_license);
 
             if (currentUserRoleId() == Enumerations.Role.KABID)
             {

@@ -25,7 +25,7 @@ namespace PELDAREN.Web.Controllers
             model.AircraftTypeRatingTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.AricraftType);
             model.RecurrentTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.Recurrent);
             model.TrxLicAircraftTypeRatingViewModel = await TrxLicAircraftTypeRatingDAL.GetDataBySopTypeAndApplicantIdToTrxTypeRatingAsync(model.TrxLicenseViewModel.id_sop_type, model.TrxLicenseViewModel.id_applicant);
-            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_applicant, model.TrxLicenseViewModel.license_no);
+            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_type, model.TrxLicenseViewModel.license_no);
             model.ApproveApplicantViewModel = await TrxApproveApplicantDAL.GetLicenseByIdTrxLicesnseAndIsActiveAsync(model.TrxLicenseViewModel.id_trx_license);
             model.MstDocUploadViewModel = await TrxLicenseDAL.GetDataByLicenseCategoryToMstDocUploadAsync(model.TrxLicenseViewModel.id_license_category, null);
             return View(model);
@@ -41,7 +41,7 @@ namespace PELDAREN.Web.Controllers
             model.AircraftTypeRatingTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.AricraftType);
             model.RecurrentTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.Recurrent);
             model.TrxLicAircraftTypeRatingViewModel = await TrxLicAircraftTypeRatingDAL.GetDataBySopTypeAndApplicantIdToTrxTypeRatingAsync(model.TrxLicenseViewModel.id_sop_type, model.TrxLicenseViewModel.id_applicant);
-            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_applicant, model.TrxLicenseViewModel.license_no);
+            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_type, model.TrxLicenseViewModel.license_no);
             model.ApproveApplicantViewModel = await TrxApproveApplicantDAL.GetLicenseByIdTrxLicesnseAndIsActiveAsync(model.TrxLicenseViewModel.id_trx_license);
             model.MstDocUploadViewModel = await TrxLicenseDAL.GetDataByLicenseCategoryToMstDocUploadAsync(model.TrxLicenseViewModel.id_license_category, null);
 
@@ -82,7 +82,7 @@ namespace PELDAREN.Web.Controllers
             model.TrxLicAircraftTypeRatingViewModel = await TrxLicAircraftTypeRatingDAL.GetDataBySopTypeAndApplicantIdToTrxTypeRatingAsync(model.TrxLicenseViewModel.id_sop_type, model.TrxLicenseViewModel.id_applicant);
 
 
-            var LastLicense = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(applicant.id_applicant, model.TrxLicenseViewModel.id_applicant, model.TrxLicenseViewModel.license_no);
+            var LastLicense = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(applicant.id_applicant, model.TrxLicenseViewModel.id_license_type, model.TrxLicenseViewModel.license_no);
             if (LastLicense != null)
             {
                 model.TrxLicenseViewModel.aircraft_type_rating = LastLicense.TrxLicenseViewModel.aircraft_type_rating;
@@ -93,7 +93,7 @@ namespace PELDAREN.Web.Controllers
 
 
             model.MstDocUploadViewModel = await TrxLicenseDAL.GetDataByLicenseCategoryToMstDocUploadAsync(model.TrxLicenseViewModel.id_license_category, null);
-            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(applicant.id_applicant, model.TrxLicenseViewModel.id_applicant, model.TrxLicenseViewModel.license_no);
+            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(applicant.id_applicant, model.TrxLicenseViewModel.id_license_type, model.TrxLicenseViewModel.license_no);
 
             return View("Register", model);
         }
@@ -317,7 +317,7 @@ namespace PELDAREN.Web.Controllers
             model.AircraftTypeRatingTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.AricraftType);
             model.RecurrentTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.Recurrent);
             model.TrxLicAircraftTypeRatingViewModel = await TrxLicAircraftTypeRatingDAL.GetDataBySopTypeAndApplicantIdToTrxTypeRatingAsync(model.TrxLicenseViewModel.id_sop_type, model.TrxLicenseViewModel.id_applicant);
-            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_applicant, model.TrxLicenseViewModel.license_no);
+            model.LastExam = await TrxLicenseDAL.GetLastExamByIdApplicantAndLicenseTypeAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_type, model.TrxLicenseViewModel.license_no);
             model.MstDocUploadViewModel = await TrxLicenseDAL.GetDataByLicenseCategoryToMstDocUploadAsync(model.TrxLicenseViewModel.id_license_category, null);
             var trxLicBasicCertificate = await TrxLicExamBasicCertificateDAL.GetDataByIdLicenseAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamCertificateType.BasicKnowladge);
             model.BasicKnowladgeCertificate = trxLicBasicCertificate.Where(x => x.id_basic_certificate == ExamCertificateType.BasicKnowladge).ToList();
