@@ -150,65 +150,14 @@ namespace PELDAREN.DAL
                     roles = roles.Where(a => a.is_sa || roleWf.Any(w => w.id_role == a.Id));
                 else if (internalRoles == false)
                     roles = roles.Where(a => !a.is_sa && !roleWf.Any(w => w.id_role == a.Id));
-                return await roles
-                    .OrderBy(a => a.description)
-                    .Select(a => new MstRoleViewModel
-                    {
-                        Id = a.Id,
-                        role_name = a.role_name,
-                        Name = a.Name,
-                        description = a.description,
-                        is_active = a.is_active
-                    }).ToListAsync();
+                return await roles.OrderBy(a => a.description).Select(MstRoleDAL.ToViewModel).ToListAsync();
             }
         }
 
         /// <summary>The applicant's form (t_mst_applicant), or null when there is no such applicant.</summary>
-        public static async Task<MstApplicantFormViewModel> GetApplicantByIdAsync(string id_applicant)
+        public static Task<MstApplicantFormViewModel> GetApplicantByIdAsync(string id_applicant)
         {
-            using (var db = new DbEntities())
-            {
-                return await db.t_mst_applicant
-                    .Where(a => a.id_applicant == id_applicant)
-                    .Select(a => new MstApplicantFormViewModel
-                    {
-                        id_applicant = a.id_applicant,
-                        id_org_type = a.id_org_type,
-                        id_org = a.id_org,
-                        applicant_nik = a.applicant_nik,
-                        emp_no = a.emp_no,
-                        id_job = a.id_job,
-                        fullname = a.fullname,
-                        id_gender = a.id_gender,
-                        place_of_birth = a.place_of_birth,
-                        birth_date = a.birth_date,
-                        id_identity_type = a.id_identity_type,
-                        identity_number = a.identity_number,
-                        id_nationality = a.id_nationality,
-                        id_state = a.id_state,
-                        id_district = a.id_district,
-                        id_subdist = a.id_subdist,
-                        id_village = a.id_village,
-                        id_hair_color = a.id_hair_color,
-                        id_eyes_color = a.id_eyes_color,
-                        height = a.height,
-                        weight = a.weight,
-                        address = a.address,
-                        address_rt = a.address_rt,
-                        address_rw = a.address_rw,
-                        phone_number = a.phone_number,
-                        email_address = a.email_address,
-                        radio_phone_number = a.radio_phone_number,
-                        npwp_number = a.npwp_number,
-                        pos_code = a.pos_code,
-                        photo_file = a.photo_file,
-                        is_active = a.is_active,
-                        created_by = a.created_by,
-                        created_date = a.created_date,
-                        updated_by = a.updated_by,
-                        updated_date = a.updated_date
-                    }).FirstOrDefaultAsync();
-            }
+            return Task.FromResult(MstApplicantDAL.GetDataById(id_applicant));
         }
 
         /// <summary>The applicant's details page shows the same form read-only.</summary>

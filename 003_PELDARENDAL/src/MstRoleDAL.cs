@@ -11,7 +11,7 @@ namespace PELDAREN.DAL
 {
     public class MstRoleDAL
     {
-        private static readonly Expression<Func<t_mst_role, MstRoleViewModel>> ToViewModel = a => new MstRoleViewModel
+        internal static readonly Expression<Func<t_mst_role, MstRoleViewModel>> ToViewModel = a => new MstRoleViewModel
         {
             Id = a.Id,
             role_name = a.role_name,
