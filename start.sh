@@ -1,7 +1,8 @@
 #!/bin/bash
 # Builds the site and the workflow service stand-in, then starts PostgreSQL (creating and loading the database when
-# absent), fastcgi-mono-server4 (serving both) and nginx. A second run leaves running servers alone. The site is at
-# http://127.0.0.1:8080/, the workflow service at http://127.0.0.1:8080/WorkflowService/PELDAREN_V2.asmx.
+# absent), fastcgi-mono-server4 (serving both, and the user directory stand-in stubs/Siac) and nginx. A second run
+# leaves running servers alone. The site is at http://127.0.0.1:8080/, the workflow service at
+# http://127.0.0.1:8080/WorkflowService/PELDAREN_V2.asmx, the directory at http://127.0.0.1:8080/Siac/login.ashx.
 set -e
 source "$(dirname "$0")/build/env.sh"
 dotnet build "$WEB/PELDAREN.Web.csproj" -nologo -v q >/dev/null
