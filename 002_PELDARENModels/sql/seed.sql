@@ -6,3 +6,409 @@
 -- ===== Section: workflow definitions (activities, approval groups, SOP mappings) =====
 
 -- ===== Section: reference data (lookups, parameters, licence categories/types, SOP types, locations, prices, sequences) =====
+-- Every row of this section is written ON CONFLICT DO NOTHING: where another section already holds a row with the
+-- same key (a lookup both need), that row stands.
+
+-- Licence categories (lookup group "license category", t_mst_hl_license_category with the application each belongs
+-- to: APP01 personnel, APP02 aircraft, APP03 organisation), licence types ("license type", t_mst_hl_license_type),
+-- SOP types ("sop type", t_mst_hl_sop_type; lookup_abbr I initial, R renewal) and the register form of each SOP type
+-- (t_mst_mapping_form, the controller and action HomeController.GotoSopRegisterForm sends to). The hierarchy rows
+-- take the ids of what they place, e.g. t_mst_hl_sop_type WL03 places SOP type WL03.
+CREATE TEMP TABLE seed_category (id text, name text, app text);
+INSERT INTO seed_category VALUES
+    ('LCAT01', 'Personnel Licence', 'APP01'),
+    ('LCAT02', 'Organisation Certificate', 'APP03'),
+    ('LCAT03', 'Aircraft Certificate', 'APP02'),
+    ('LCAT04', 'Design and Production Organisation Approval', 'APP03');
+
+CREATE TEMP TABLE seed_type (id text, abbr text, name text, category text);
+INSERT INTO seed_type VALUES
+    ('LC01', 'SPL', 'Student Pilot Licence', 'LCAT01'),
+    ('LC02', 'PPL', 'Private Pilot Licence', 'LCAT01'),
+    ('LC03', 'SPPL', 'Sport Pilot Licence', 'LCAT01'),
+    ('LC04', 'CPL', 'Commercial Pilot Licence', 'LCAT01'),
+    ('LC05', 'IR', 'Instrument Rating', 'LCAT01'),
+    ('LC06', 'ATPL', 'Airline Transport Pilot Licence', 'LCAT01'),
+    ('LC07', 'FEL', 'Flight Engineer Licence', 'LCAT01'),
+    ('LC08', 'FOOL', 'Flight Operations Officer Licence', 'LCAT01'),
+    ('LC09', 'FAC', 'Flight Attendant Certificate', 'LCAT01'),
+    ('LC10', 'AMEL', 'Aircraft Maintenance Engineer Licence', 'LCAT01'),
+    ('LC11', 'CFI', 'Flight Instructor Rating', 'LCAT01'),
+    ('LC12', 'EPL', 'English Proficiency Level', 'LCAT01'),
+    ('LC13', 'LOA', 'Letter of Authorization', 'LCAT01'),
+    ('LC14', 'TAC', 'Temporary Airman Certificate', 'LCAT01'),
+    ('LC15', 'RLE', 'Rating Licence Endorsement', 'LCAT01'),
+    ('LC16', 'BCE', 'Basic Certificate Examination', 'LCAT01'),
+    ('LC17', 'BCI', 'Basic Certificate Instruction', 'LCAT01'),
+    ('LC18', 'CCRP', 'Competency Check Rating Pilot', 'LCAT01'),
+    ('LC19', 'WTI', 'Written Test Instrument', 'LCAT01'),
+    ('LC20', 'CTRP', 'Conversion Type Rating Pilot', 'LCAT01'),
+    ('LC21', 'CTRFAC', 'Conversion Type Rating Flight Attendant', 'LCAT01'),
+    ('LC22', 'CTRFEL', 'Conversion Type Rating Flight Engineer', 'LCAT01'),
+    ('LC23', 'CTRFOO', 'Conversion Type Rating Flight Operations Officer', 'LCAT01'),
+    ('LC24', 'RPTKA', 'Foreign Personnel Employment Plan', 'LCAT01'),
+    ('LC25', 'VAL', 'Licence Validation', 'LCAT01'),
+    ('LC26', 'AUTH', 'Authentication Letter', 'LCAT01'),
+    ('OC01', 'AOC', 'Air Operator Certificate', 'LCAT02'),
+    ('OC02', 'AMO', 'Approved Maintenance Organisation Certificate', 'LCAT02'),
+    ('OC03', 'ATO', 'Approved Training Organisation Certificate', 'LCAT02'),
+    ('OC04', 'DOA', 'Design Organisation Approval', 'LCAT04'),
+    ('AC01', 'DO', 'Aircraft Deregistration', 'LCAT03'),
+    ('AC02', 'PKPU', 'Aircraft Registration Certificate', 'LCAT03'),
+    ('AC03', 'PPP', 'Aircraft Import Approval', 'LCAT03'),
+    ('AC04', 'PPPPU', 'Aircraft Registration Mark Reservation', 'LCAT03'),
+    ('AC05', 'PSNA', 'Aircraft Nationality Mark Certificate', 'LCAT03'),
+    ('AC06', 'PSPPU', 'Certificate of Airworthiness', 'LCAT03');
+
+CREATE TEMP TABLE seed_sop (id text, abbr text, name text, type text, controller text, action text);
+INSERT INTO seed_sop VALUES
+    ('WL01', 'I', 'SPL Initial', 'LC01', 'SPLApplicant', 'Register'),
+    ('WL03', 'I', 'PPL Initial (Aircraft Category Rating)', 'LC02', 'PPLApplicant', 'Register'),
+    ('WL07', 'R', 'PPL Renewal', 'LC02', 'PPLApplicant', 'Renewal'),
+    ('WL08', 'I', 'SPPL Initial', 'LC03', 'SPPLApplicant', 'Register'),
+    ('WL06', 'I', 'CPL Initial', 'LC04', 'CPLApplicant', 'Register'),
+    ('WL09', 'R', 'CPL Renewal', 'LC04', 'CPLApplicant', 'Renewal'),
+    ('WL10', 'I', 'Instrument Rating on PPL', 'LC05', 'IRPPLApplicant', 'Register'),
+    ('WL11', 'C', 'Instrument Rating on CPL', 'LC05', 'IRCPLApplicant', 'Register'),
+    ('WL13', 'I', 'ATPL Initial', 'LC06', 'ATPLApplicant', 'Register'),
+    ('WL14', 'R', 'ATPL Renewal', 'LC06', 'ATPLRenewal', 'Renewal'),
+    ('WL12', 'I', 'FEL Initial', 'LC07', 'FELApplicant', 'Register'),
+    ('WL16', 'R', 'FEL Renewal', 'LC07', 'FELApplicant', 'Renewal'),
+    ('WL18', 'I', 'FOOL Initial', 'LC08', 'FOOLApplicant', 'Register'),
+    ('WL17', 'R', 'FOOL Renewal', 'LC08', 'FOOLApplicant', 'Renewal'),
+    ('WL15', 'I', 'FAC Initial', 'LC09', 'FACApplicant', 'Register'),
+    ('WL19', 'R', 'FAC Renewal', 'LC09', 'FACApplicant', 'Renewal'),
+    ('WL35', 'I', 'AMEL Initial', 'LC10', 'AMELApplicant', 'Register'),
+    ('WL38', 'R', 'AMEL Renewal', 'LC10', 'AMELApplicant', 'Renewal'),
+    ('WL39', 'N', 'AMEL Renewal without Change', 'LC10', 'AMELApplicant', 'NewForm'),
+    ('WL33', 'I', 'CFI Initial', 'LC11', 'CFIApplicant', 'Register'),
+    ('WL34', 'R', 'CFI Renewal', 'LC11', 'CFIApplicant', 'Renewal'),
+    ('WL20', 'I', 'English Proficiency Assessment', 'LC12', 'EPLApplicant', 'Register'),
+    ('WL24', 'I', 'LOA Initial', 'LC13', 'LOAApplicant', 'Register'),
+    ('WL25', 'R', 'LOA Renewal', 'LC13', 'LOAApplicant', 'Renewal'),
+    ('WL23', 'I', 'TAC Initial', 'LC14', 'TACApplicant', 'Register'),
+    ('WL21', 'R', 'TAC Renewal', 'LC14', 'TACApplicant', 'Renewal'),
+    ('WL26', 'I', 'RLE Initial', 'LC15', 'RLEApplicant', 'Register'),
+    ('WL27', 'I', 'BCE Initial', 'LC16', 'BCEApplicant', 'Register'),
+    ('WL28', 'I', 'BCI Initial', 'LC17', 'BCIApplicant', 'Register'),
+    ('WL29', 'I', 'CCRP Initial', 'LC18', 'CCRPApplicant', 'Register'),
+    ('WL31', 'I', 'WTI Initial', 'LC19', 'WTIApplicant', 'Register'),
+    ('WL30', 'I', 'CTRP Initial', 'LC20', 'CTRPApplicant', 'Register'),
+    ('WL32', 'I', 'CTR FAC Initial', 'LC21', 'CTRFACApplicant', 'Register'),
+    ('WL36', 'I', 'CTR FEL Initial', 'LC22', 'CTRFELApplicant', 'Register'),
+    ('WL37', 'I', 'CTR FOO Initial', 'LC23', 'CTRFOOApplicant', 'Register'),
+    ('WL40', 'I', 'RPTKA Application', 'LC24', 'RPTKAApplicant', 'Register'),
+    ('WL41', 'R', 'RPTKA Approval', 'LC24', 'RPTKAApproval', 'Register'),
+    ('WL42', 'I', 'Validation Initial', 'LC25', 'ValidasiApplicant', 'Register'),
+    ('WL43', 'R', 'Validation Renewal', 'LC25', 'ValidasiApplicant', 'Renewal'),
+    ('WL44', 'I', 'Authentication Letter', 'LC26', 'AuthenticationLetter', 'Register'),
+    ('OL01', 'I', 'Air Operator Certification', 'OC01', 'PAOCOrganization', 'Index'),
+    ('OL02', 'I', 'Maintenance Organisation Certification', 'OC02', 'PAMCOrganization', 'Index'),
+    ('OL03', 'I', 'Training Organisation Certification', 'OC03', 'TrainingCenterOrganization', 'Index'),
+    ('OL04', 'I', 'Design Organisation Approval', 'OC04', 'PSODPAOrganization', 'Register'),
+    ('WL45', 'I', 'Aircraft Deregistration', 'AC01', 'DOAirCraft', 'Register'),
+    ('WL05', 'I', 'Aircraft Registration', 'AC02', 'PKPUAircraft', 'Register'),
+    ('WL04', 'I', 'Aircraft Import', 'AC03', 'PPPAircraft', 'Register'),
+    ('WL46', 'I', 'Registration Mark Reservation', 'AC04', 'PPPPUAircraft', 'Register'),
+    ('WL47', 'I', 'Nationality Mark Certificate', 'AC05', 'PSNAAircraft', 'Register'),
+    ('WL02', 'I', 'Certificate of Airworthiness', 'AC06', 'PSPPUAircraft', 'Register');
+
+INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
+SELECT id, 'license category', NULL, name, true, 'system', now() FROM seed_category
+UNION ALL SELECT id, 'license type', abbr, name, true, 'system', now() FROM seed_type
+UNION ALL SELECT id, 'sop type', abbr, name, true, 'system', now() FROM seed_sop
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_hl_license_category (id_hl_lic_category, id_license_category, id_application, is_active, created_by, created_date)
+SELECT id, id, app, true, 'system', now() FROM seed_category ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_hl_license_type (id_hl_lic_type, id_hl_lic_category, id_license_type, is_active, created_by, created_date)
+SELECT id, category, id, true, 'system', now() FROM seed_type ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_hl_sop_type (id_hl_sop_type, id_hl_lic_type, id_sop_type, is_active, created_by, created_date)
+SELECT id, type, id, true, 'system', now() FROM seed_sop ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_mapping_form (id_form, id_hl_sop_type, form_activity_wf, form_name, form_title, form_controller,
+                                form_action, is_active, created_by, created_date)
+SELECT 'REG-' || id, id, NULL, action, name, controller, action, true, 'system', now() FROM seed_sop ON CONFLICT DO NOTHING;
+
+-- Licence prices, one per SOP type (the checkout bills each application with the first active price of its SOP
+-- type; id_sub_license is the state revenue code).
+INSERT INTO t_mst_license_price (id_mst_lic_price, id_sop_type, id_sub_license, per_lic_price, is_active, description,
+                                 lic_unit, created_by, created_date)
+SELECT 'PRC-' || s.id, s.id, '425' || substr(s.id, 3), CASE t.category WHEN 'LCAT01' THEN 250000 ELSE 1000000 END, true,
+       s.name, CASE t.category WHEN 'LCAT01' THEN 'per licence' ELSE 'per certificate' END, 'system', now()
+FROM seed_sop s JOIN seed_type t ON t.id = s.type ON CONFLICT DO NOTHING;
+
+-- Number sequences (the generators in functions.sql): one per licence type, TAC type, invoices and radio numbers,
+-- and the yearly registration numbers of each application.
+INSERT INTO t_mst_license_seq_number (id_mst_lic_seq_no, id_lic_type, lic_prefix_1, lic_prefix_2, lic_sequence_no,
+                                      lic_suffix_1, lic_suffix_2, is_active, created_by, created_date)
+SELECT 'SEQ-' || id, id, abbr, NULL, 0, NULL, NULL, true, 'system', now() FROM seed_type
+UNION ALL VALUES ('SEQ-TAC01', 'TAC01', 'TAC', 'PPL', 0, NULL, NULL, true, 'system', now()),
+    ('SEQ-TAC02', 'TAC02', 'TAC', 'CPL', 0, NULL, NULL, true, 'system', now()),
+    ('SEQ-TAC03', 'TAC03', 'TAC', 'ATPL', 0, NULL, NULL, true, 'system', now()),
+    ('SEQ-TAC04', 'TAC04', 'TAC', 'FOO', 0, NULL, NULL, true, 'system', now()),
+    ('SEQ-TAC05', 'TAC05', 'TAC', 'FAC', 0, NULL, NULL, true, 'system', now()),
+    ('SEQ-TAC06', 'TAC06', 'TAC', 'FE', 0, NULL, NULL, true, 'system', now()),
+    ('SEQ-INVOICE', 'INVOICE', 'INV', NULL, 0, NULL, NULL, true, 'system', now()),
+    ('SEQ-RADIO', 'RADIO', NULL, NULL, 0, NULL, NULL, true, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_license_seq_reg_number (id_mst_lic_seq_reg_no, id_reg_type, reg_prefix, reg_sequence_no, reg_year,
+                                          is_active, created_by, created_date)
+VALUES ('REG-APP01', 'APP01', 'REG-P', 0, extract(year FROM now()), true, 'system', now()),
+       ('REG-APP02', 'APP02', 'REG-A', 0, extract(year FROM now()), true, 'system', now()),
+       ('REG-APP03', 'APP03', 'REG-O', 0, extract(year FROM now()), true, 'system', now())
+ON CONFLICT DO NOTHING;
+
+-- The WTI SOP type goes with the pilot licences (sp_get_mapping_licensetypeandwti_by_licensetypeid).
+INSERT INTO t_mst_mapping_licensetype_wti (id_mapping_licensetype_wti, id_license_type, id_sop_type, is_active, created_by, created_date)
+VALUES ('WTI-LC02', 'LC02', 'WL31', true, 'system', now()), ('WTI-LC04', 'LC04', 'WL31', true, 'system', now()),
+       ('WTI-LC06', 'LC06', 'WL31', true, 'system', now())
+ON CONFLICT DO NOTHING;
+
+-- Jobs, the licence types each job may apply for (t_mst_job_access) and the jobs of each organisation type.
+-- JOB01/JOB06 fill the flight-crew technical form, JOB02/JOB07 the cabin-crew one (ApplicantController.Technical).
+INSERT INTO t_mst_job (id_job, job_name, description, is_active, created_by, created_date) VALUES
+    ('JOB01', 'Pilot', 'Flight crew', true, 'system', now()),
+    ('JOB02', 'Flight Attendant', 'Cabin crew', true, 'system', now()),
+    ('JOB03', 'Flight Operations Officer', 'Flight dispatch', true, 'system', now()),
+    ('JOB04', 'Aircraft Maintenance Engineer', 'Maintenance', true, 'system', now()),
+    ('JOB05', 'Flight Engineer', 'Flight crew', true, 'system', now()),
+    ('JOB06', 'Flight Instructor', 'Flight crew', true, 'system', now()),
+    ('JOB07', 'Cabin Crew Instructor', 'Cabin crew', true, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_job_access (id_access, id_job, id_hl_lic_type, is_active, created_by, created_date)
+SELECT j.job || '-' || t, j.job, t, true, 'system', now()
+FROM (VALUES ('JOB01', ARRAY['LC01', 'LC02', 'LC03', 'LC04', 'LC05', 'LC06', 'LC12', 'LC13', 'LC14', 'LC15', 'LC16',
+                             'LC17', 'LC18', 'LC19', 'LC20', 'LC24', 'LC25', 'LC26']),
+             ('JOB02', ARRAY['LC09', 'LC21', 'LC24']),
+             ('JOB03', ARRAY['LC08', 'LC23', 'LC24']),
+             ('JOB04', ARRAY['LC10', 'LC24']),
+             ('JOB05', ARRAY['LC07', 'LC22', 'LC24']),
+             ('JOB06', ARRAY['LC02', 'LC04', 'LC06', 'LC11', 'LC12', 'LC19']),
+             ('JOB07', ARRAY['LC09', 'LC21'])) j(job, types), unnest(j.types) t
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_mapping_org_type_job (id_mapping_org_type_job, id_org_type, id_job, is_active, created_by, created_date)
+SELECT o.org || '-' || j, o.org, j, true, 'system', now()
+FROM (VALUES ('ORG01', ARRAY['JOB01', 'JOB02', 'JOB03', 'JOB04', 'JOB05', 'JOB06', 'JOB07']),
+             ('ORG02', ARRAY['JOB04']),
+             ('ORG03', ARRAY['JOB01', 'JOB02', 'JOB06', 'JOB07'])) o(org, jobs), unnest(o.jobs) j
+ON CONFLICT DO NOTHING;
+
+-- The least time back (or ahead) each skill date of a form may reach (MstMappingSkillLessTimeDAL): for the SOP types
+-- of every controller that asks, the skills it asks for.
+INSERT INTO t_mst_mapping_skill_less_time (id_mapping_skill_less_time, id_sop_type, id_skill_type, less_years,
+                                           less_months, less_days, is_active, created_by, created_date)
+SELECT s.id || '-' || k, s.id, k, 0, CASE k WHEN 'SKILL01' THEN -12 WHEN 'SKILL10' THEN -36 ELSE -6 END, 0, true,
+       'system', now()
+FROM seed_sop s
+JOIN (VALUES ('ATPLApplicant', ARRAY['SKILL01']), ('ATPLRenewal', ARRAY['SKILL01', 'SKILL03', 'SKILL04']),
+             ('CCRPApplicant', ARRAY['SKILL02', 'SKILL03']), ('CFIApplicant', ARRAY['SKILL01']),
+             ('CPLApplicant', ARRAY['SKILL01', 'SKILL02', 'SKILL03', 'SKILL04']),
+             ('CTRFACApplicant', ARRAY['SKILL01', 'SKILL05', 'SKILL06', 'SKILL07']),
+             ('CTRFELApplicant', ARRAY['SKILL01', 'SKILL05', 'SKILL06', 'SKILL07']),
+             ('CTRFOOApplicant', ARRAY['SKILL01', 'SKILL06', 'SKILL07', 'SKILL08']),
+             ('CTRPApplicant', ARRAY['SKILL01', 'SKILL03', 'SKILL09']), ('EPLApplicant', ARRAY['SKILL10']),
+             ('FACApplicant', ARRAY['SKILL01', 'SKILL05', 'SKILL06', 'SKILL07']),
+             ('FELApplicant', ARRAY['SKILL01', 'SKILL05', 'SKILL06', 'SKILL07']),
+             ('FOOLApplicant', ARRAY['SKILL01', 'SKILL05', 'SKILL06', 'SKILL07', 'SKILL08']),
+             ('IRCPLApplicant', ARRAY['SKILL01', 'SKILL04']), ('IRPPLApplicant', ARRAY['SKILL01', 'SKILL04']),
+             ('PPLApplicant', ARRAY['SKILL01', 'SKILL02', 'SKILL03', 'SKILL04']), ('SPLApplicant', ARRAY['SKILL01']),
+             ('SPPLApplicant', ARRAY['SKILL01', 'SKILL02', 'SKILL03']), ('WTIApplicant', ARRAY['SKILL01'])) c(controller, skills)
+  ON c.controller = s.controller, unnest(c.skills) k
+ON CONFLICT DO NOTHING;
+
+-- The medical classes the licence forms offer (t_mst_mapping_sop_medical_class): class 1 for the professional
+-- licences, class 2 for the others.
+INSERT INTO t_mst_mapping_sop_medical_class (id_mst_mapping_sop_medical_class, id_sop_type, id_medical_class,
+                                             order_data, is_active, created_by, created_date)
+SELECT s.id || '-' || m.id, s.id, m.id, m.ord, true, 'system', now()
+FROM seed_sop s JOIN seed_type t ON t.id = s.type AND t.category = 'LCAT01',
+     (VALUES ('MED01', 1), ('MED02', 2)) m(id, ord)
+ON CONFLICT DO NOTHING;
+
+-- The documents the code names by id: the RPTKA approval letter and the WTI result.
+INSERT INTO t_mst_mapping_sop_document (id_mapping_sop_document, id_sop_type, id_doc_category, doc_order, is_mandatory,
+                                        custom_filter, is_active, created_by, created_date)
+VALUES ('WL40-UPL87', 'WL40', 'UPL87', 1, false, NULL, true, 'system', now()),
+       ('WL41-UPL87', 'WL41', 'UPL87', 1, false, NULL, true, 'system', now()),
+       ('WL31-UPL129', 'WL31', 'UPL129', 1, false, NULL, true, 'system', now())
+ON CONFLICT DO NOTHING;
+
+-- Lookup groups the code names (t_mst_lookup.lookup_group, spelled as the code spells them).
+INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
+SELECT v.id, v.grp, v.abbr, v.val, true, 'system', now() FROM (VALUES
+    ('APP01', 'application', NULL, 'Personnel Licensing'),
+    ('APP02', 'application', NULL, 'Aircraft Certification'),
+    ('APP03', 'application', NULL, 'Organisation Certification'),
+    ('ORG01', 'organization type', NULL, 'Air Operator'),
+    ('ORG02', 'organization type', NULL, 'Maintenance Organisation'),
+    ('ORG03', 'organization type', NULL, 'Training Organisation'),
+    ('ORG04', 'organization type', NULL, 'Civil Aviation Authority'),
+    ('GEN01', 'gender', 'M', 'Male'),
+    ('GEN02', 'gender', 'F', 'Female'),
+    ('IDT01', 'identity type', NULL, 'National Identity Card'),
+    ('IDT02', 'identity type', NULL, 'Passport'),
+    ('HAIR01', 'hair color', NULL, 'Black'),
+    ('HAIR02', 'hair color', NULL, 'Brown'),
+    ('HAIR03', 'hair color', NULL, 'Blond'),
+    ('EYE01', 'eye color', NULL, 'Black'),
+    ('EYE02', 'eye color', NULL, 'Brown'),
+    ('EYE03', 'eye color', NULL, 'Blue'),
+    ('MNT01', 'menu type', NULL, 'Menu'),
+    ('MNT02', 'menu type', NULL, 'Sub Menu'),
+    ('YN01', 'YesNoQuestion', 'Y', 'Yes'),
+    ('YN02', 'YesNoQuestion', 'N', 'No'),
+    ('AST01', 'air_sim type', NULL, 'Aircraft'),
+    ('AST02', 'air_sim type', NULL, 'Simulator'),
+    ('LVL01', 'lavel', NULL, '1'),
+    ('LVL02', 'lavel', NULL, '2'),
+    ('LVL03', 'lavel', NULL, '3'),
+    ('LVL04', 'lavel', NULL, '4'),
+    ('LVL05', 'lavel', NULL, '5'),
+    ('LVL06', 'lavel', NULL, '6'),
+    ('PPIC01', 'Position / PIC', NULL, 'Pilot in Command'),
+    ('PPIC02', 'Position / PIC', NULL, 'Second in Command'),
+    ('POS01', 'position', NULL, 'Captain'),
+    ('POS02', 'position', NULL, 'First Officer'),
+    ('POS03', 'position', NULL, 'Flight Engineer'),
+    ('PM01', 'position management', NULL, 'Accountable Manager'),
+    ('PM02', 'position management', NULL, 'Director of Operations'),
+    ('PM03', 'position management', NULL, 'Director of Maintenance'),
+    ('PM04', 'position management', NULL, 'Quality Manager'),
+    ('CTP01', 'Certification Team Designated Position', NULL, 'Team Leader'),
+    ('CTP02', 'Certification Team Designated Position', NULL, 'Team Member'),
+    ('ALT01', 'airlines type', NULL, 'Scheduled Passenger'),
+    ('ALT02', 'airlines type', NULL, 'Non-scheduled Passenger'),
+    ('ALT03', 'airlines type', NULL, 'Cargo'),
+    ('OPT01', 'operation type', NULL, 'Commercial Air Transport'),
+    ('OPT02', 'operation type', NULL, 'General Aviation'),
+    ('FOP01', 'facility operation', NULL, 'Line Maintenance'),
+    ('FOP02', 'facility operation', NULL, 'Base Maintenance'),
+    ('MF01', 'maintenance facility', NULL, 'Hangar'),
+    ('MF02', 'maintenance facility', NULL, 'Workshop'),
+    ('LOI01', 'letter intent', NULL, 'Letter of Intent'),
+    ('LOI02', 'letter intent', NULL, 'Pre-application Statement of Intent'),
+    ('APPLET01', 'application letter', NULL, 'Formal Application Letter'),
+    ('APPLET02', 'application letter', NULL, 'Application Letter Report'),
+    ('PA01', 'product aircraft', NULL, 'Aeroplane'),
+    ('PA02', 'product aircraft', NULL, 'Helicopter'),
+    ('PA03', 'product aircraft', NULL, 'Engine'),
+    ('PA04', 'product aircraft', NULL, 'Propeller'),
+    ('LTE01', 'license type exam', NULL, 'PPL Written Exam'),
+    ('LTE02', 'license type exam', NULL, 'CPL Written Exam'),
+    ('LTE03', 'license type exam', NULL, 'ATPL Written Exam'),
+    ('UDOC01', 'user document', NULL, 'Identity Card'),
+    ('UDOC02', 'user document', NULL, 'Letter of Assignment'),
+    ('TRS01', 'TAC Field Reissuance Sequal', NULL, 'Original Issuance'),
+    ('TRS02', 'TAC Field Reissuance Sequal', NULL, 'Reissuance'),
+    ('TVD01', 'TAC Valid For Days', NULL, '30'),
+    ('TVD02', 'TAC Valid For Days', NULL, '60'),
+    ('TVD03', 'TAC Valid For Days', NULL, '90'),
+    ('TAC01', 'TAC license type', 'LC02', 'TAC on Private Pilot Licence'),
+    ('TAC02', 'TAC license type', 'LC04', 'TAC on Commercial Pilot Licence'),
+    ('TAC03', 'TAC license type', 'LC06', 'TAC on Airline Transport Pilot Licence'),
+    ('TAC04', 'TAC license type', 'LC08', 'TAC on Flight Operations Officer Licence'),
+    ('TAC05', 'TAC license type', 'LC09', 'TAC on Flight Attendant Certificate'),
+    ('TAC06', 'TAC license type', 'LC07', 'TAC on Flight Engineer Licence'),
+    ('JOBAID01', 'Job Aid Phase 4', NULL, 'Operations Manual Review'),
+    ('JOBAID02', 'Job Aid Phase 4', NULL, 'Maintenance Programme Review'),
+    ('JOBAID03', 'Job Aid Phase 4', NULL, 'Training Programme Review'),
+    ('JOBAID04', 'Job Aid Phase 5', NULL, 'Demonstration Flight'),
+    ('JOBAID05', 'Job Aid Phase 5', NULL, 'Base Inspection'),
+    ('UPDOC01', 'organization document', NULL, 'Pre-application Documents'),
+    ('UPDOC02', 'organization document', NULL, 'Formal Application Documents'),
+    ('UPDOC03', 'organization document', NULL, 'Document Evaluation'),
+    ('UPDOC0401', 'organization document', NULL, 'Demonstration and Inspection Documents'),
+    ('UPDOC0402', 'organization document', NULL, 'Operations Specifications'),
+    ('UPDOC0403', 'organization document', NULL, 'Inspection Report'),
+    ('UPDOC0404', 'organization document', NULL, 'Corrective Action Plan'),
+    ('UPL87', 'document category', NULL, 'RPTKA Approval Letter'),
+    ('UPL129', 'document category', NULL, 'Written Test Instrument Result'),
+    ('STATUS05', 'application status', NULL, 'Revised'),
+    ('STATUS12', 'application status', NULL, 'Approved after Revision'),
+    ('VAL01', 'validation type', NULL, 'Validation'),
+    ('VAL02', 'validation type', NULL, 'Conversion'),
+    ('MED01', 'medical class', NULL, 'Class 1'),
+    ('MED02', 'medical class', NULL, 'Class 2'),
+    ('SKILL01', 'skill type', NULL, 'Medical Certificate'),
+    ('SKILL02', 'skill type', NULL, 'Proficiency Check'),
+    ('SKILL03', 'skill type', NULL, 'Instrument Rating Check'),
+    ('SKILL04', 'skill type', NULL, 'Type Rating'),
+    ('SKILL05', 'skill type', NULL, 'Crew Resource Management'),
+    ('SKILL06', 'skill type', NULL, 'Dangerous Goods'),
+    ('SKILL07', 'skill type', NULL, 'Aviation Security'),
+    ('SKILL08', 'skill type', NULL, 'Emergency Training'),
+    ('SKILL09', 'skill type', NULL, 'Competency Check'),
+    ('SKILL10', 'skill type', NULL, 'English Proficiency'),
+    ('RNK01', 'SC_RANK', NULL, 'Junior Inspector'),
+    ('RNK02', 'SC_RANK', NULL, 'Senior Inspector'),
+    ('SCP01', 'SC_POSITION', NULL, 'Inspector'),
+    ('SCP02', 'SC_POSITION', NULL, 'Head of Section'),
+    ('EDU01', 'SC_EDUCATION', NULL, 'Diploma'),
+    ('EDU02', 'SC_EDUCATION', NULL, 'Bachelor'),
+    ('EDU03', 'SC_EDUCATION', NULL, 'Master'),
+    ('SCG01', 'SC_GENDER', NULL, 'Male'),
+    ('SCG02', 'SC_GENDER', NULL, 'Female')
+) v(id, grp, abbr, val)
+ON CONFLICT DO NOTHING;
+
+-- Parameters the code reads (t_mst_parameter). Mail goes to the pickup folder Web.config names, so no SSL.
+INSERT INTO t_mst_parameter (id_parameter, param_value, param_description, is_active, created_by, created_date) VALUES
+    ('SMTP_SERVER', '127.0.0.1', 'Mail server (mail is written to the pickup folder of Web.config)', true, 'system', now()),
+    ('SMTP_PORT', '25', 'Mail server port', true, 'system', now()),
+    ('SMTP_IS_SSL_ENABLED', 'false', 'Whether mail goes over SSL', true, 'system', now()),
+    ('SMTP_CREDENTIAL_USER_ACCOUNT', 'noreply@peldaren.local', 'Mail account (and sender of queued mail)', true, 'system', now()),
+    ('SMTP_CREDENTIAL_USER_PASSWORD', '', 'Mail account password', true, 'system', now()),
+    ('MAX_FILE_UPLOAD_SIZE', '2', 'Largest document upload, in megabytes', true, 'system', now()),
+    ('PAYMENT_REQUEST', '/Home/Billing', 'Where the checkout sends a payment request', true, 'system', now()),
+    ('INVOICE_EXPIRED_DAYS', '7', 'Days an unpaid invoice stays open (sp_expired_invoice)', true, 'system', now())
+ON CONFLICT DO NOTHING;
+
+-- The mail sp_expired_license_by_email queues.
+INSERT INTO t_mst_email_template (code, mail_subject_template, mail_body_template, description, is_active, created_by, created_date)
+VALUES ('LICENSE_EXPIRED', 'License {license_no} has expired',
+        '<p>Dear {fullname},</p><p>your license {license_no} has expired. Please apply for its renewal.</p>',
+        'Sent once when a license expires', true, 'system', now())
+ON CONFLICT DO NOTHING;
+
+-- Countries, and a few states, districts, sub-districts and villages for the address cascades.
+INSERT INTO t_mst_loc_country (id_country, country_name, country_code, is_active, created_by, created_date) VALUES
+    ('ID', 'Indonesia', 'IDN', true, 'system', now()), ('SG', 'Singapore', 'SGP', true, 'system', now()),
+    ('MY', 'Malaysia', 'MYS', true, 'system', now()), ('AU', 'Australia', 'AUS', true, 'system', now()),
+    ('US', 'United States', 'USA', true, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_loc_state (id_state, id_country, state_name, state_code, is_active, gov_state_code, created_by, created_date) VALUES
+    ('31', 'ID', 'DKI Jakarta', 'JK', true, 31, 'system', now()), ('32', 'ID', 'Jawa Barat', 'JB', true, 32, 'system', now()),
+    ('51', 'ID', 'Bali', 'BA', true, 51, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_loc_district (id_district, id_state, district_name, district_code, is_active, gov_district_code,
+                                gov_state_code, created_by, created_date) VALUES
+    ('3171', '31', 'Jakarta Pusat', '3171', true, 3171, 31, 'system', now()),
+    ('3172', '31', 'Jakarta Utara', '3172', true, 3172, 31, 'system', now()),
+    ('3273', '32', 'Kota Bandung', '3273', true, 3273, 32, 'system', now()),
+    ('5171', '51', 'Kota Denpasar', '5171', true, 5171, 51, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_loc_subdistrict (id_subdist, id_district, subdist_name, subdist_code, is_active, gov_subdist_code,
+                                   gov_district_code, created_by, created_date) VALUES
+    ('317101', '3171', 'Gambir', '317101', true, 317101, 3171, 'system', now()),
+    ('317102', '3171', 'Sawah Besar', '317102', true, 317102, 3171, 'system', now()),
+    ('317201', '3172', 'Penjaringan', '317201', true, 317201, 3172, 'system', now()),
+    ('327301', '3273', 'Coblong', '327301', true, 327301, 3273, 'system', now()),
+    ('517101', '5171', 'Denpasar Selatan', '517101', true, 517101, 5171, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_loc_village (id_village, id_subdist, village_name, village_code, postal_code, is_active,
+                               gov_village_code, gov_subdist_code, created_by, created_date) VALUES
+    ('3171011001', '317101', 'Gambir', '3171011001', '10110', true, 3171011001, 317101, 'system', now()),
+    ('3171011002', '317101', 'Cideng', '3171011002', '10150', true, 3171011002, 317101, 'system', now()),
+    ('3171021001', '317102', 'Pasar Baru', '3171021001', '10710', true, 3171021001, 317102, 'system', now()),
+    ('3172011001', '317201', 'Penjaringan', '3172011001', '14440', true, 3172011001, 317201, 'system', now()),
+    ('3273011001', '327301', 'Dago', '3273011001', '40135', true, 3273011001, 327301, 'system', now()),
+    ('5171011001', '517101', 'Sanur', '5171011001', '80227', true, 5171011001, 517101, 'system', now())
+ON CONFLICT DO NOTHING;
+
+-- Aircraft types the type-rating lists offer (ACR13 is the group AJAXController asks for).
+INSERT INTO t_mst_aircraft_type (id_mst_aircraft_type, aircraft_type, icao_code, description, is_active, created_by,
+                                 creation_date, aircraft_category, group_category) VALUES
+    ('ACT-B737', 'Boeing 737-800', 'B738', 'Narrow-body jet', 1, 'system', now(), 'Aeroplane', 'ACR13'),
+    ('ACT-A320', 'Airbus A320', 'A320', 'Narrow-body jet', 1, 'system', now(), 'Aeroplane', 'ACR13'),
+    ('ACT-C172', 'Cessna 172', 'C172', 'Single-engine piston', 1, 'system', now(), 'Aeroplane', 'ACR01')
+ON CONFLICT DO NOTHING;
+DROP TABLE seed_category, seed_type, seed_sop;
