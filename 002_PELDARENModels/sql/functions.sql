@@ -145,29 +145,28 @@ BEGIN
     RETURN n;
 END $$;
 
--- Exam attendance numbers: <yyyymmdd of the exam>-<number of that day>, the day's number padded to the length of
--- format_number and counted over the written exams of the same SOP type on that day.
-CREATE FUNCTION peldaren_exam_day_count(p_id_sop_type text, p_exam_date timestamp) RETURNS int
+-- Exam attendance numbers: <yyyymmdd of the exam>-<number of that day>, the next number of the day over the written
+-- exams of the same SOP type.
+CREATE FUNCTION peldaren_next_attendance_number(p_id_sop_type text, p_exam_date timestamp) RETURNS int
 LANGUAGE sql AS $$
-    SELECT count(*)::int FROM t_trx_lic_written_exam w JOIN t_trx_license l ON l.id_trx_license = w.id_trx_license
-    WHERE l.id_sop_type = p_id_sop_type AND w.date_exam::date = p_exam_date::date AND w.is_active IS NOT FALSE;
+    SELECT COALESCE(max(substring(e.exam_attandance_number FROM '-([0-9]+)$')::int), 0) + 1
+    FROM t_trx_lic_written_exam e JOIN t_trx_license l ON l.id_trx_license = e.id_trx_license
+    WHERE l.id_sop_type = p_id_sop_type AND e.date_exam::date = p_exam_date::date;
 $$;
 
--- The attendance number of the licence's written exam: the next one of its exam day, kept on the exam.
+-- The attendance number of the licence's written exam, padded to the length of format_number and kept on the exam.
 CREATE FUNCTION "sp_generate_new_Attendant_Number"(p_id_trx_license text, p_format_number text) RETURNS text
 LANGUAGE plpgsql AS $$
-DECLARE w t_trx_lic_written_exam; sop text; last int; n text;
+DECLARE w t_trx_lic_written_exam; n text;
 BEGIN
     SELECT e.* INTO w FROM t_trx_lic_written_exam e WHERE e.id_trx_license = p_id_trx_license AND e.is_active IS NOT FALSE
     ORDER BY e.created_date DESC NULLS LAST LIMIT 1;
     IF NOT FOUND OR w.date_exam IS NULL THEN
         RETURN NULL;
     END IF;
-    SELECT id_sop_type INTO sop FROM t_trx_license WHERE id_trx_license = p_id_trx_license;
-    SELECT COALESCE(max(substring(e.exam_attandance_number FROM '-([0-9]+)$')::int), 0) INTO last
-    FROM t_trx_lic_written_exam e JOIN t_trx_license l ON l.id_trx_license = e.id_trx_license
-    WHERE l.id_sop_type = sop AND e.date_exam::date = w.date_exam::date;
-    n := to_char(w.date_exam, 'YYYYMMDD') || '-' || lpad((last + 1)::text, GREATEST(length(p_format_number), 1), '0');
+    n := to_char(w.date_exam, 'YYYYMMDD') || '-' || lpad(peldaren_next_attendance_number(
+             (SELECT id_sop_type FROM t_trx_license WHERE id_trx_license = p_id_trx_license), w.date_exam)::text,
+             GREATEST(length(p_format_number), 1), '0');
     UPDATE t_trx_lic_written_exam SET exam_attandance_number = n WHERE id_trx_lic_written_exam = w.id_trx_lic_written_exam;
     RETURN n;
 END $$;
@@ -175,13 +174,14 @@ END $$;
 -- How many written exams of the SOP type are set on the day.
 CREATE FUNCTION sp_count_data_exam(p_id_sop_type text, p_exam_date timestamp) RETURNS text
 LANGUAGE sql AS $$
-    SELECT peldaren_exam_day_count(p_id_sop_type, p_exam_date)::text;
+    SELECT count(*)::text FROM t_trx_lic_written_exam w JOIN t_trx_license l ON l.id_trx_license = w.id_trx_license
+    WHERE l.id_sop_type = p_id_sop_type AND w.date_exam::date = p_exam_date::date AND w.is_active IS NOT FALSE;
 $$;
 
--- The attendance number the licence would take on that exam day: the day's exams of its SOP type counted, plus one.
+-- The attendance number the licence would take on that exam day (three digits).
 CREATE FUNCTION sp_count_data_exam_and__attendant_number(p_id_trx_license text, p_exam_date timestamp) RETURNS text
 LANGUAGE sql AS $$
-    SELECT to_char(p_exam_date, 'YYYYMMDD') || '-' || lpad((peldaren_exam_day_count(l.id_sop_type, p_exam_date) + 1)::text, 3, '0')
+    SELECT to_char(p_exam_date, 'YYYYMMDD') || '-' || lpad(peldaren_next_attendance_number(l.id_sop_type, p_exam_date)::text, 3, '0')
     FROM t_trx_license l WHERE l.id_trx_license = p_id_trx_license AND p_exam_date IS NOT NULL;
 $$;
 
@@ -939,7 +939,7 @@ LANGUAGE sql IMMUTABLE AS $$
 $$;
 
 -- Deletes a licence that was registered and never submitted (a draft without workflow or invoice line), with its
--- rows and documents; returns the id of what it deleted, so the caller counts one row for a deleted licence.
+-- rows and documents; returns the id of the licence it deleted (no row when it deleted none).
 CREATE FUNCTION sp_cleanup_trx_license_by_id(p_id_trx_license text) RETURNS SETOF text
 LANGUAGE plpgsql AS $$
 DECLARE t text;
