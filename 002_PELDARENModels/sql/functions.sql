@@ -332,24 +332,33 @@ LANGUAGE sql AS $$
     ORDER BY m.parent_id IS NOT NULL, m.menu_order NULLS LAST, m.menu_title;
 $$;
 
--- The workflow statuses (lookup group "workflow status") with the number of the user's licences in each.
-CREATE FUNCTION sp_get_lookup_sidebar(p_username text)
-RETURNS TABLE (id_wf_value text, lookup_value text, order_data int4, count_data int4)
+-- The workflow statuses (lookup group "workflow status") with the number of licences in each that the user's list
+-- holds (peldaren_count_licenses); is_last_update says whether that number is still the one the user saw when last
+-- opening the list (t_trx_menu_history, which sp_insert_trx_menu_history writes).
+CREATE FUNCTION peldaren_sidebar(p_username text, p_internal bool)
+RETURNS TABLE (id_wf_value text, lookup_value text, order_data int4, count_data int4, id_lookup text, is_last_update bool)
 LANGUAGE sql AS $$
-    SELECT s.id_lookup, s.lookup_value, (row_number() OVER (ORDER BY s.id_lookup))::int,
-           peldaren_count_licenses(p_username, s.id_lookup, false)
-    FROM t_mst_lookup s WHERE s.lookup_group = 'workflow status' AND s.is_active IS NOT FALSE
-    ORDER BY s.id_lookup;
+    SELECT c.id_lookup, c.lookup_value, (row_number() OVER (ORDER BY c.id_lookup))::int, c.n, c.id_lookup,
+           c.n IS NOT DISTINCT FROM (SELECT h.total_data FROM t_trx_menu_history h
+                                     WHERE h.id_wf_status = c.id_lookup AND h.created_by = p_username
+                                     ORDER BY h.created_date DESC LIMIT 1)
+    FROM (SELECT s.id_lookup, s.lookup_value, peldaren_count_licenses(p_username, s.id_lookup, p_internal) AS n
+          FROM t_mst_lookup s WHERE s.lookup_group = 'workflow status' AND s.is_active IS NOT FALSE) c
+    ORDER BY c.id_lookup;
 $$;
 
--- The same for internal staff: every submitted licence in each status.
-CREATE FUNCTION sp_get_lookup_sidebar_internal(p_username text)
-RETURNS TABLE (id_wf_value text, lookup_value text, order_data int4, count_data int4)
+-- An external user's side bar: the user's own licences.
+CREATE FUNCTION sp_get_lookup_sidebar(p_username text)
+RETURNS TABLE (id_wf_value text, lookup_value text, order_data int4, count_data int4, id_lookup text, is_last_update bool)
 LANGUAGE sql AS $$
-    SELECT s.id_lookup, s.lookup_value, (row_number() OVER (ORDER BY s.id_lookup))::int,
-           peldaren_count_licenses(p_username, s.id_lookup, true)
-    FROM t_mst_lookup s WHERE s.lookup_group = 'workflow status' AND s.is_active IS NOT FALSE
-    ORDER BY s.id_lookup;
+    SELECT * FROM peldaren_sidebar(p_username, false);
+$$;
+
+-- Internal staff's side bar: every submitted licence.
+CREATE FUNCTION sp_get_lookup_sidebar_internal(p_username text)
+RETURNS TABLE (id_wf_value text, lookup_value text, order_data int4, count_data int4, id_lookup text, is_last_update bool)
+LANGUAGE sql AS $$
+    SELECT * FROM peldaren_sidebar(p_username, true);
 $$;
 
 -- The user's notification menu entries that open a status list of technical licences, with the number of technical

@@ -11,5 +11,7 @@ namespace PELDAREN.Models
         public string lookup_value { get; set; }
         public Nullable<int> order_data { get; set; }
         public Nullable<int> count_data { get; set; }
+        public string id_lookup { get; set; }
+        public Nullable<bool> is_last_update { get; set; }
     }
 }
