@@ -57,13 +57,13 @@ namespace PELDAREN.Web.Controllers
             model.Applicant             = MstApplicantDAL.GetApplicantById(id_applicant);
             model.TrxLicWrittenExamViewModel = new TrxLicWrittenExamViewModel();
             model.MstDocUploadViewModel = MstLookupDAL.GetDocListByLookupId(id_sop_type);
-            model.TrxLicWrittenExamResultViewModel = TrxLicWrittenExamResultDAL.GetListTrxLicWrittenExamResultWithJoinByIdSopType(id_sop_type);
+            model.TrxLicWrittenExamResultViewModel = TrxLicWrittenExamResultDAL.GetListTrxLicWrittenExamResultWithJoinByIdSopType(id_sop_type, null);
 
             ViewBag.license_type_exam = MstLookupDAL.GetLicenseTypeExamList();
 
             ViewBag.ExamTypeDrop = new SelectList(MstLookupDAL.GetExamTypeList(idExamType), "id_lookup", "lookup_value");
             ViewBag.license_name = new SelectList(MstLicenseDAL.GetReqLicenseTypeByLicenseType(idLicenseType), "id_lookup", "lookup_value");
-            ViewBag.license_number = new SelectList(MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(model.id_applicant, idLicenseType), "id_lookup", "lookup_value");
+            ViewBag.license_number = new SelectList(MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(model.id_applicant, idLicenseType, null), "id_lookup", "lookup_value");
 
             ViewData["SKILL01"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(id_sop_type, "SKILL01");
             ViewBag.DocUploadFileSize = MstParameterDAL.GetDataById("MAX_FILE_UPLOAD_SIZE").param_value;
