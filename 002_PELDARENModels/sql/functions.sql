@@ -548,14 +548,16 @@ LANGUAGE sql AS $$
     WHERE l."UserName" = p_username;
 $$;
 
--- The licences a user's lists count in a workflow status (t_trx_license.id_wf_status): an external user's own
--- (created_by), and for internal staff every licence that was submitted (its workflow started or it was invoiced).
+-- The licences a user's list of a workflow status holds (as the sp_wf_* worklists choose them): an external user's
+-- own (created_by); for internal staff those whose open workflow step (t_trx_wf) waits for one of the user's groups.
 CREATE FUNCTION peldaren_count_licenses(p_username text, p_id_wf_status text, p_internal bool) RETURNS int
 LANGUAGE sql AS $$
     SELECT count(*)::int FROM t_trx_license l
     WHERE l.id_wf_status = p_id_wf_status AND l.is_active IS NOT FALSE
-      AND CASE WHEN p_internal THEN EXISTS (SELECT 1 FROM t_trx_wf w WHERE w.id_tx = l.id_trx_license)
-                                    OR EXISTS (SELECT 1 FROM t_trx_license_invoice_dtl d WHERE d.id_trx_license = l.id_trx_license)
+      AND CASE WHEN p_internal THEN EXISTS (
+                   SELECT 1 FROM t_trx_wf w
+                   WHERE w.id_tx = l.id_trx_license AND w.table_name = 't_trx_license' AND w.is_active
+                     AND w.dest_user IN (SELECT g.group_code FROM sp_get_user_approval_group(p_username) g))
                ELSE l.created_by = p_username END;
 $$;
 
@@ -608,7 +610,7 @@ LANGUAGE sql AS $$
     SELECT * FROM peldaren_sidebar(p_username, false);
 $$;
 
--- Internal staff's side bar: every submitted licence.
+-- Internal staff's side bar: the licences waiting for the user's groups.
 CREATE FUNCTION sp_get_lookup_sidebar_internal(p_username text)
 RETURNS TABLE (id_wf_value text, lookup_value text, order_data int4, count_data int4, id_lookup text, is_last_update bool)
 LANGUAGE sql AS $$
