@@ -800,7 +800,7 @@ LANGUAGE sql AS $$
     SELECT m.license_no FROM t_mst_license m
     WHERE m.id_applicant = p_id_applicant AND m.is_active IS NOT FALSE
       AND m.id_license_type = COALESCE((SELECT NULLIF(k.lookup_abbr, '') FROM t_mst_lookup k
-                                        WHERE k.id_lookup = p_id_license_type AND k.lookup_group = 'TAC license type'),
+                                        WHERE k.id_lookup = p_id_license_type AND k.lookup_group = 'license type tac'),
                                        p_id_license_type)
     ORDER BY m.lic_issued_date DESC NULLS LAST LIMIT 1;
 $$;

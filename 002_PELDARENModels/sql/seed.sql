@@ -110,9 +110,9 @@ DROP TABLE wf_def;
 
 -- Licence categories (lookup group "license category", t_mst_hl_license_category with the application each belongs
 -- to: APP01 personnel, APP02 aircraft, APP03 organisation), licence types ("license type", t_mst_hl_license_type),
--- SOP types ("sop type", t_mst_hl_sop_type; lookup_abbr I initial, R renewal) and the register form of each SOP type
--- (t_mst_mapping_form, the controller and action HomeController.GotoSopRegisterForm sends to). The hierarchy rows
--- take the ids of what they place, e.g. t_mst_hl_sop_type WL03 places SOP type WL03.
+-- SOP types ("sop type", t_mst_hl_sop_type and t_mst_mapping_sop_category; lookup_abbr I initial, R renewal) and the
+-- register form of each SOP type (t_mst_mapping_form, the controller and action HomeController.GotoSopRegisterForm
+-- sends to). The hierarchy rows take the ids of what they place, e.g. t_mst_hl_sop_type WL03 places SOP type WL03.
 CREATE TEMP TABLE seed_category (id text, name text, app text);
 INSERT INTO seed_category VALUES
     ('LCAT01', 'Personnel Licence', 'APP01'),
@@ -223,6 +223,8 @@ INSERT INTO t_mst_hl_license_type (id_hl_lic_type, id_hl_lic_category, id_licens
 SELECT id, category, id, true, 'system', now() FROM seed_type ON CONFLICT DO NOTHING;
 INSERT INTO t_mst_hl_sop_type (id_hl_sop_type, id_hl_lic_type, id_sop_type, is_active, created_by, created_date)
 SELECT id, type, id, true, 'system', now() FROM seed_sop ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_mapping_sop_category (id_mapping_sop_category, id_sop_type, id_license_category, is_active, created_by, created_date)
+SELECT s.id, s.id, t.category, true, 'system', now() FROM seed_sop s JOIN seed_type t ON t.id = s.type ON CONFLICT DO NOTHING;
 INSERT INTO t_mst_mapping_form (id_form, id_hl_sop_type, form_activity_wf, form_name, form_title, form_controller,
                                 form_action, is_active, created_by, created_date)
 SELECT 'REG-' || id, id, NULL, action, name, controller, action, true, 'system', now() FROM seed_sop ON CONFLICT DO NOTHING;
@@ -391,9 +393,9 @@ SELECT v.id, v.grp, v.abbr, v.val, true, 'system', now() FROM (VALUES
     ('PA02', 'product aircraft', NULL, 'Helicopter'),
     ('PA03', 'product aircraft', NULL, 'Engine'),
     ('PA04', 'product aircraft', NULL, 'Propeller'),
-    ('LTE01', 'license type exam', NULL, 'PPL Written Exam'),
-    ('LTE02', 'license type exam', NULL, 'CPL Written Exam'),
-    ('LTE03', 'license type exam', NULL, 'ATPL Written Exam'),
+    ('LTE01', 'license type exam', 'LC02', 'PPL Written Exam'),
+    ('LTE02', 'license type exam', 'LC04', 'CPL Written Exam'),
+    ('LTE03', 'license type exam', 'LC06', 'ATPL Written Exam'),
     ('UDOC01', 'user document', NULL, 'Identity Card'),
     ('UDOC02', 'user document', NULL, 'Letter of Assignment'),
     ('TRS01', 'TAC Field Reissuance Sequal', NULL, 'Original Issuance'),
@@ -401,12 +403,12 @@ SELECT v.id, v.grp, v.abbr, v.val, true, 'system', now() FROM (VALUES
     ('TVD01', 'TAC Valid For Days', NULL, '30'),
     ('TVD02', 'TAC Valid For Days', NULL, '60'),
     ('TVD03', 'TAC Valid For Days', NULL, '90'),
-    ('TAC01', 'TAC license type', 'LC02', 'TAC on Private Pilot Licence'),
-    ('TAC02', 'TAC license type', 'LC04', 'TAC on Commercial Pilot Licence'),
-    ('TAC03', 'TAC license type', 'LC06', 'TAC on Airline Transport Pilot Licence'),
-    ('TAC04', 'TAC license type', 'LC08', 'TAC on Flight Operations Officer Licence'),
-    ('TAC05', 'TAC license type', 'LC09', 'TAC on Flight Attendant Certificate'),
-    ('TAC06', 'TAC license type', 'LC07', 'TAC on Flight Engineer Licence'),
+    ('TAC01', 'license type tac', 'LC02', 'TAC on Private Pilot Licence'),
+    ('TAC02', 'license type tac', 'LC04', 'TAC on Commercial Pilot Licence'),
+    ('TAC03', 'license type tac', 'LC06', 'TAC on Airline Transport Pilot Licence'),
+    ('TAC04', 'license type tac', 'LC08', 'TAC on Flight Operations Officer Licence'),
+    ('TAC05', 'license type tac', 'LC09', 'TAC on Flight Attendant Certificate'),
+    ('TAC06', 'license type tac', 'LC07', 'TAC on Flight Engineer Licence'),
     ('JOBAID01', 'Job Aid Phase 4', NULL, 'Operations Manual Review'),
     ('JOBAID02', 'Job Aid Phase 4', NULL, 'Maintenance Programme Review'),
     ('JOBAID03', 'Job Aid Phase 4', NULL, 'Training Programme Review'),
@@ -423,6 +425,11 @@ SELECT v.id, v.grp, v.abbr, v.val, true, 'system', now() FROM (VALUES
     ('UPL129', 'document category', NULL, 'Written Test Instrument Result'),
     ('STATUS05', 'application status', NULL, 'Revised'),
     ('STATUS12', 'application status', NULL, 'Approved after Revision'),
+    ('ACR01', 'aircraft class rating', NULL, 'Single-Engine Land'),
+    ('ACR02', 'aircraft class rating', NULL, 'Multi-Engine Land'),
+    ('ACR13', 'aircraft class rating', NULL, 'Multi-Engine Turbojet'),
+    ('CAT01', 'category aircraft', NULL, 'Aeroplane'),
+    ('CAT02', 'category aircraft', NULL, 'Helicopter'),
     ('VAL01', 'validation type', NULL, 'Validation'),
     ('VAL02', 'validation type', NULL, 'Conversion'),
     ('MED01', 'medical class', NULL, 'Class 1'),
@@ -503,7 +510,7 @@ INSERT INTO t_mst_loc_village (id_village, id_subdist, village_name, village_cod
     ('5171011001', '517101', 'Sanur', '5171011001', '80227', true, 5171011001, 517101, 'system', now())
 ON CONFLICT DO NOTHING;
 
--- Aircraft types the type-rating lists offer (ACR13 is the group AJAXController asks for).
+-- Aircraft types the type-rating lists offer, by aircraft class rating (ACR13 is the class AJAXController asks for).
 INSERT INTO t_mst_aircraft_type (id_mst_aircraft_type, aircraft_type, icao_code, description, is_active, created_by,
                                  creation_date, aircraft_category, group_category) VALUES
     ('ACT-B737', 'Boeing 737-800', 'B738', 'Narrow-body jet', 1, 'system', now(), 'Aeroplane', 'ACR13'),
