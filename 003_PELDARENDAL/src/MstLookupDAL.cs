@@ -27,11 +27,10 @@ namespace PELDAREN.DAL
 
                 results = spresult.Select(a => new MstLookupViewModel()
                 {
-                    id_lookup = a.id_wf_value,
+                    id_lookup = a.id_lookup,
                     lookup_value = a.lookup_value,
                     lookup_group = type,
-                    lookup_order = a.order_data,
-                    count_data = a.count_data,
+                    is_last_update = a.is_last_update,
                 }).OrderBy(a => a.lookup_order).ToList();
             }
 
@@ -53,11 +52,10 @@ namespace PELDAREN.DAL
 
                 results = spresult.Select(a => new MstLookupViewModel()
                 {
-                    id_lookup = a.id_wf_value,
+                    id_lookup = a.id_lookup,
                     lookup_value = a.lookup_value,
                     lookup_group = type,
-                    lookup_order = a.order_data,
-                    count_data = a.count_data,
+                    is_last_update = a.is_last_update,
                 }).OrderBy(a => a.lookup_order).ToList();
             }
 
