@@ -36,7 +36,7 @@ namespace PELDAREN.Web.Controllers
                         total_flying_hours = 0,
                         license_no = "",
                         notes = "",
-                        id_wf_status = (int)WorkflowStatus.NEW,
+                        id_wf_status = WorkflowStatus.NEW,
                         is_draft = true,
                         is_active = true,
                         created_by = User.Identity.Name,

@@ -222,5 +222,10 @@ namespace PELDAREN.Web.Controllers
 			TempData["revise_data"] = result;
 			return View(result);
 		}
+
+		private ErrorModel SetErrorMessage(string message)
+		{
+			return new ErrorModel { message = message };
+		}
 	}
 }

@@ -1,7 +1,6 @@
 using BotDetect.Web.UI.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
-using PELDAREN.Web.Extensions;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
 using System;

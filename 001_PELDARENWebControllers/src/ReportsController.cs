@@ -12,7 +12,6 @@ using PELDAREN.Services;
 using Gma.QrCodeNet.Encoding;
 using Gma.QrCodeNet.Encoding.Windows.Render;
 using System.Drawing;
-using Gma.QrCodeNet.Encoding.Windows.Forms;
 using System.Drawing.Imaging;
 using PELDAREN.Helpers;
 using System.Data.Entity;

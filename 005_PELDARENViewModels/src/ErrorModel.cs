@@ -2,5 +2,6 @@ namespace PELDAREN.ViewModels
 {
     public class ErrorModel
     {
+        public string message { get; set; }
     }
 }
