@@ -1,6 +1,7 @@
 using PELDAREN.DAL;
 using PELDAREN.Helpers;
 using PELDAREN.Models;
+using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using Microsoft.AspNet.Identity;
 using System;
@@ -391,6 +392,8 @@ namespace PELDAREN.Web.Controllers
                         registration_number = ctx.sp_generate_reg_aircraft_number(item.id_trx_license.ToString()).FirstOrDefault();
                     else if (item.id_application == "APP03")
                         registration_number = ctx.sp_generate_reg_organization_number(item.id_trx_license.ToString()).FirstOrDefault();
+
+                    ServiceInterface.StartWorkflow(item.wf_name, item.id_trx_license.ToString(), User.Identity.Name);
                 }
 
                 mod_invoice.total_price = total_price;
