@@ -429,6 +429,19 @@ FROM seed_sop s JOIN seed_type t ON t.id = s.type AND t.category = 'LCAT01',
      (VALUES ('MED01', 1), ('MED02', 2)) m(id, ord)
 ON CONFLICT DO NOTHING;
 
+-- The documents the pilot licence forms (PPL, SPL, SPPL, CPL, ATPL, IR) ask the applicant to upload.
+INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
+VALUES ('UPL01', 'document category', NULL, 'Identity Card', true, 'system', now()),
+       ('UPL02', 'document category', NULL, 'Medical Certificate', true, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_mapping_sop_document (id_mapping_sop_document, id_sop_type, id_doc_category, doc_order, is_mandatory,
+                                        custom_filter, is_active, created_by, created_date)
+SELECT s.id || '-' || d.id, s.id, d.id, d.ord, true, NULL, true, 'system', now()
+FROM seed_sop s, (VALUES ('UPL01', 1), ('UPL02', 2)) d(id, ord)
+WHERE s.controller IN ('PPLApplicant', 'SPLApplicant', 'SPPLApplicant', 'CPLApplicant', 'ATPLApplicant', 'ATPLRenewal',
+                       'IRPPLApplicant', 'IRCPLApplicant')
+ON CONFLICT DO NOTHING;
+
 -- The documents the code names by id: the RPTKA approval letter and the WTI result.
 INSERT INTO t_mst_mapping_sop_document (id_mapping_sop_document, id_sop_type, id_doc_category, doc_order, is_mandatory,
                                         custom_filter, is_active, created_by, created_date)
