@@ -969,7 +969,7 @@ namespace PELDAREN.Web.Controllers
             emailViewModel.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             emailViewModel.SenderEmail = System.Configuration.ConfigurationManager.AppSettings["SenderEmail"].ToString();
             emailViewModel.ImagePath = System.Configuration.ConfigurationManager.AppSettings["ImagePath"].ToString();
-            emailViewModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_lic = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            emailViewModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
 
             MstEmailDAL.DeliveredEmailToUser(emailViewModel);
             return emailViewModel;
@@ -986,7 +986,7 @@ namespace PELDAREN.Web.Controllers
             emailViewModel.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             emailViewModel.SenderEmail = System.Configuration.ConfigurationManager.AppSettings["SenderEmail"].ToString();
             emailViewModel.ImagePath = System.Configuration.ConfigurationManager.AppSettings["ImagePath"].ToString();
-            emailViewModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_lic = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            emailViewModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             emailViewModel.UrlPath = Url.Action("Login", "Account", null, Request.Url.Scheme);
 
             MstEmailDAL.RevisedEmailToUser(emailViewModel);

@@ -284,11 +284,24 @@ BEGIN
                      NULLIF(s.lic_suffix_1, ''), NULLIF(s.lic_suffix_2, ''));
 END $$;
 
--- The licence number of the licence's type.
+-- The licence number of a licence, asked for on its print step (AJAXController.GenerateLicenseNumber): a licence
+-- without one takes the next number of its type (a renewal keeps the number of the licence it renews). The licence is
+-- issued with it: the issue date, a delivery code for handing it over (the delivery-code report) and its master licence
+-- (sp_set_trx_to_mst_license).
 CREATE FUNCTION sp_generate_new_license_number(p_id_trx_license text) RETURNS text
-LANGUAGE sql AS $$
-    SELECT peldaren_next_license_number(id_license_type) FROM t_trx_license WHERE id_trx_license = p_id_trx_license;
-$$;
+LANGUAGE plpgsql AS $$
+DECLARE n text;
+BEGIN
+    SELECT COALESCE(NULLIF(license_no, ''), peldaren_next_license_number(id_license_type)) INTO n
+    FROM t_trx_license WHERE id_trx_license = p_id_trx_license;
+    IF n IS NOT NULL THEN
+        UPDATE t_trx_license SET license_no = n, lic_issued_date = COALESCE(lic_issued_date, localtimestamp),
+            delivery_code = COALESCE(delivery_code, upper(substr(md5(random()::text), 1, 10)))
+        WHERE id_trx_license = p_id_trx_license;
+        PERFORM sp_set_trx_to_mst_license(p_id_trx_license);
+    END IF;
+    RETURN n;
+END $$;
 
 -- The TAC number: the sequence of the TAC type the licence accepts (t_trx_lic_tac.id_license_type, TAC01..), else of
 -- the licence's own type.

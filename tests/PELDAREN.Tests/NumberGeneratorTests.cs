@@ -29,10 +29,11 @@ namespace PELDAREN.Tests
         [Fact]
         public void LicenceTacAndLoaNumbersFollowTheSequenceOfTheLicenceType()
         {
-            string ppl, tac, loa, baseLicence = NewId(), history = NewId();
+            string ppl, other, tac, loa, baseLicence = NewId(), history = NewId();
             using (var db = new DbEntities())
             {
                 ppl = License(db, "LC02", "WL03");
+                other = License(db, "LC02", "WL03");
                 tac = License(db, "LC14", "WL23");
                 db.t_trx_lic_tac.Add(new t_trx_lic_tac { id_trx_lic_tac = NewId(), id_trx_license = tac, id_license_type = "TAC01", is_active = true });
                 loa = License(db, "LC13", "WL24");
@@ -41,7 +42,15 @@ namespace PELDAREN.Tests
                 db.SaveChanges();
             }
 
-            TwoDifferent(MstLicenseSequenceNumberDAL.GetGenerateLicenseNumber(ppl), MstLicenseSequenceNumberDAL.GetGenerateLicenseNumber(ppl), "^PPL-[0-9]{6}$");
+            string number = MstLicenseSequenceNumberDAL.GetGenerateLicenseNumber(ppl);
+            TwoDifferent(number, MstLicenseSequenceNumberDAL.GetGenerateLicenseNumber(other), "^PPL-[0-9]{6}$");
+            // The licence is issued with its number (and a delivery code, and its master licence): asked again, it keeps it.
+            Assert.Equal(number, MstLicenseSequenceNumberDAL.GetGenerateLicenseNumber(ppl));
+            using (var db = new DbEntities())
+            {
+                Assert.NotNull(db.t_trx_license.Find(ppl).delivery_code);
+                Assert.Equal(number, db.t_mst_license.Single(a => a.id_trx_license == ppl).license_no);
+            }
             TwoDifferent(MstLicenseSequenceNumberDAL.GetGenerateTACLicenseNumber(tac), MstLicenseSequenceNumberDAL.GetGenerateTACLicenseNumber(tac), "^TAC-PPL-[0-9]{6}$");
             TwoDifferent(MstLicenseSequenceNumberDAL.GetGenerateLOALicenseNumber(loa, history), MstLicenseSequenceNumberDAL.GetGenerateLOALicenseNumber(loa, history), "^LOA-[0-9]{6}/CPL-000123$");
             // A licence whose type has no sequence gets the DAL's blank.

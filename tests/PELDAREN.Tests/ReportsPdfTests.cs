@@ -2,6 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using System.Web.Mvc;
+using PELDAREN.DAL;
+using PELDAREN.Models;
+using PELDAREN.Web.Controllers;
 using PdfSharp.Pdf.IO;
 using PELDAREN.Helpers;
 using PELDAREN.ViewModels;
@@ -9,7 +14,7 @@ using Xunit;
 
 namespace PELDAREN.Tests
 {
-    // ReportsController doesn't compile yet; the PDFs it serves are written here through ReportsPdf.
+    // The PDF reports: the exam report through ReportsPdf, the delivery-code report through ReportsController.
     public class ReportsPdfTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "peldaren-reports-" + Guid.NewGuid().ToString("N"));
@@ -41,21 +46,33 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
-        public void DeliveryCodeCarriesTheQrCodeImage()
+        public async Task DeliveryCodeReportOfAnIssuedLicenceCarriesItsQrCode()
         {
-            Directory.CreateDirectory(dir);
-            string png = Path.Combine(dir, "code.png"), pdf = Path.Combine(dir, "code.pdf");
-            // A 1x1 black PNG stands for the QR code image.
-            File.WriteAllBytes(png, Convert.FromBase64String(
-                "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGNgAAAAAgABSK+kcQAAAABJRU5ErkJggg=="));
-
-            ReportsPdf.DeliveriCode(new List<SpGetTrxLicenseForPrintDeliveryCodeViewModel>
+            string licence = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
             {
-                new SpGetTrxLicenseForPrintDeliveryCodeViewModel { reg_no = "REG-1", applicant_name = "Applicant", delivery_code = "DC-123" }
-            }, pdf, png).Wait();
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC02", id_sop_type = "WL03", reg_no = "REG-" + licence,
+                    id_wf_status = "WFS05", is_active = true, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            // The print step issues the licence (its number and delivery code).
+            MstLicenseSequenceNumberDAL.GetGenerateLicenseNumber(licence);
+            var controller = WebRequestFakes.Controller<ReportsController>("officer");
+            string site = controller.Http().server.root;
+            try
+            {
+                var result = await controller.GetPDFReport(licence);
 
-            Assert.Equal(1, PageCount(pdf));
-            Assert.Contains("/Subtype/Image", File.ReadAllText(pdf));
+                Assert.Equal("http://127.0.0.1:8080/Reports/" + licence + ".pdf", Assert.IsType<RedirectResult>(result).Url);
+                string pdf = Path.Combine(site, "Reports", licence + ".pdf");
+                Assert.Equal(1, PageCount(pdf));
+                Assert.Contains("/Subtype/Image", File.ReadAllText(pdf));
+                Assert.True(new FileInfo(Path.Combine(site, "Reports", licence + ".png")).Length > 100);
+            }
+            finally
+            {
+                Directory.Delete(site, true);
+            }
         }
     }
 }

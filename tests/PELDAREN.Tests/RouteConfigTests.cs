@@ -46,6 +46,13 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void DeliveryCodeReportLinkedByIdReachesItsLicence()
+        {
+            var data = Resolve("~/Reports/GetPDFReport/L-1");
+            Assert.Equal(new object[] { "Reports", "GetPDFReport", "L-1" }, new[] { data.Values["controller"], data.Values["action"], data.Values["id_trx_license"] });
+        }
+
+        [Fact]
         public void ErrorUrlReachesErrorControllerIndex()
         {
             var data = Resolve("~/Error");
