@@ -265,7 +265,7 @@ namespace PELDAREN.Web.Controllers
             model.id_applicant = id_applicant;
             model.Applicant = MstApplicantDAL.GetApplicantById(id_applicant);
 
-            return View("_InvoiceDeliveryCode");
+            return View("_InvoiceDeliveryCode", model);
         }
 
         [CustomAuthorize]

@@ -46,6 +46,18 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void BarcodeImageIsThePngOfTheQrCode()
+        {
+            var result = Assert.IsType<FileStreamResult>(new ReportsController().ViewBarcodeImage("APPL-1"));
+
+            var png = new System.Drawing.Bitmap(result.FileStream);
+            // Four-pixel modules with a quiet zone of four: a version 1 code is (21 + 8) * 4 pixels wide, dark at the
+            // top-left corner of its finder pattern and light in the quiet zone.
+            Assert.Equal(new object[] { "image/png", 116, 116 }, new object[] { result.ContentType, png.Width, png.Height });
+            Assert.Equal(new[] { 255, 0 }, new[] { (int)png.GetPixel(1, 1).R, (int)png.GetPixel(17, 17).R });
+        }
+
+        [Fact]
         public async Task DeliveryCodeReportOfAnIssuedLicenceCarriesItsQrCode()
         {
             string licence = Guid.NewGuid().ToString().ToUpper();
