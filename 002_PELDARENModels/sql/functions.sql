@@ -1266,7 +1266,8 @@ END $$;
 
 -- --- Rows that move ------------------------------------------------------------------------------------------------
 -- When a licence's new document is printed, the licences it renews or replaces (t_trx_license_his.id_trx_license_old,
--- a licence id or number) are set to is_history / is_active, with their rows and their master licence.
+-- a licence id, the id of its master licence as the renewal forms choose it, or a number) are set to is_history /
+-- is_active, with their rows and their master licence.
 CREATE FUNCTION sp_set_active_by_ishistory(p_id_trx_license text, p_is_history bool, p_is_active bool) RETURNS void
 LANGUAGE plpgsql AS $$
 DECLARE t text; olds text[]; ids text[];
@@ -1274,7 +1275,9 @@ BEGIN
     olds := ARRAY(SELECT id_trx_license_old FROM t_trx_license_his
                   WHERE id_trx_license = p_id_trx_license AND COALESCE(id_trx_license_old, '') <> '');
     ids := ARRAY(SELECT id_trx_license FROM t_trx_license
-                 WHERE (id_trx_license = ANY (olds) OR license_no = ANY (olds)) AND id_trx_license <> p_id_trx_license);
+                 WHERE (id_trx_license = ANY (olds) OR license_no = ANY (olds)
+                        OR id_trx_license IN (SELECT m.id_trx_license FROM t_mst_license m WHERE m.id_mst_license = ANY (olds)))
+                   AND id_trx_license <> p_id_trx_license);
     FOREACH t IN ARRAY peldaren_license_tables(false) LOOP
         IF EXISTS (SELECT 1 FROM information_schema.columns WHERE table_name = t AND column_name = 'is_history') THEN
             EXECUTE format('UPDATE %I SET is_history = $1, is_active = $2 WHERE id_trx_license = ANY ($3)', t)
@@ -1283,7 +1286,8 @@ BEGIN
     END LOOP;
     UPDATE t_trx_license SET is_active = p_is_active WHERE id_trx_license = ANY (ids);
     UPDATE t_mst_license SET is_active = p_is_active
-    WHERE id_trx_license = ANY (ids) OR (license_no = ANY (olds) AND id_trx_license IS DISTINCT FROM p_id_trx_license);
+    WHERE id_trx_license = ANY (ids) OR id_mst_license = ANY (olds)
+       OR (license_no = ANY (olds) AND id_trx_license IS DISTINCT FROM p_id_trx_license);
 END $$;
 
 -- Copies an approved technical licence (and its WTI licence) with its technical rows into the licence tables.

@@ -84,5 +84,30 @@ namespace PELDAREN.Tests
                 Assert.Equal("Updated|||Approved", db.t_trx_log.Single(a => a.id_tx == licence).message);
             }
         }
+
+        [Fact]
+        public void PrintingARenewalRetiresTheLicenceItRenews()
+        {
+            string old = Guid.NewGuid().ToString().ToUpper(), master = Guid.NewGuid().ToString().ToUpper(), renewal = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                foreach (var id in new[] { old, renewal })
+                    db.t_trx_license.Add(new t_trx_license { id_trx_license = id, id_license_type = "LC02", id_sop_type = id == old ? "WL03" : "WL07", id_applicant = applicant,
+                        license_no = "PPL-" + master, is_active = true, created_by = user, created_date = DateTime.Now });
+                db.t_mst_license.Add(new t_mst_license { id_mst_license = master, id_trx_license = old, id_applicant = applicant, license_no = "PPL-" + master, is_active = true });
+                // As PPLApplicantController.Renewal keeps the licence chosen on its form.
+                db.t_trx_license_his.Add(new t_trx_license_his { id_trx_license_his = Guid.NewGuid(), id_trx_license = renewal, id_trx_license_old = master, is_active = true });
+                db.SaveChanges();
+            }
+
+            WebRequestFakes.Controller<PPLApplicantController>("officer", appCode: "PEL").ApprovalAct04(null, renewal);
+
+            using (var db = new DbEntities())
+            {
+                Assert.False(db.t_mst_license.Find(master).is_active);
+                Assert.False(db.t_trx_license.Find(old).is_active);
+                Assert.True(db.t_trx_license.Find(renewal).is_active);
+            }
+        }
     }
 }
