@@ -39,17 +39,17 @@ namespace PELDAREN.Web.Controllers
             if (await UserValidation.UsernameIsExist(model.username) == true)
             {
                 ModelState.AddModelError("username", "your username is exist");
-                return View("AddInternal", model);
+                return View("AddUser", model);
             }
             if (await UserValidation.EmailIsExist(model.email) == true)
             {
                 ModelState.AddModelError("email", "your email is exist");
-                return View("AddInternal", model);
+                return View("AddUser", model);
             }
             if (await UserValidation.IsMailCorporate(model.email) == false)
             {
                 ModelState.AddModelError("email", "your email is not valid, please use corporate email");
-                return View("AddInternal", model);
+                return View("AddUser", model);
             }
 
             var user = new MstUser
@@ -162,7 +162,7 @@ namespace PELDAREN.Web.Controllers
                 var codee = await UserManager.GenerateEmailConfirmationTokenAsync(user.Id);
 
                 var get = codee;
-                var linkForConfirmEmail = Url.Action("ConfirmEmail", "Account",
+                var linkForConfirmEmail = Url.Action("FirstLogin", "Account",
                     new { userId = user.Id, code = get }, Request.Url.Scheme);
 
                 string senderMail = ConfigurationManager.AppSettings["SenderEmail"].ToString();

@@ -1327,7 +1327,7 @@ CREATE TABLE t_mst_user_login (
     created_date timestamp,
     updated_by text,
     updated_date timestamp,
-    "IsActive" bool,
+    "IsActive" bool DEFAULT true,
     PRIMARY KEY ("Id")
 );
 CREATE TABLE t_mst_wf_activity (

@@ -4,12 +4,16 @@
 -- ===== Section: users, roles, organisations and menus (sign-in) =====
 
 -- Two roles: the super-administrator (Identity name "administrator", role_name ADMIN = Enumerations.Role.ADMIN, is_sa)
--- and the external applicant. Accounts (t_mst_user_login, passwords hashed with PasswordHasher) with their role rows
+-- and the external applicant (Identity name "User", which AccountController's EditUser POST lets in with "SuperAdmin").
+-- The super-administrator also holds the roles "SuperAdmin" (EditUser POST) and "System Administrator" (AddUser), which
+-- show no menu of their own. Accounts (t_mst_user_login, passwords hashed with PasswordHasher) with their role rows
 -- and profiles (t_mst_user); README lists the user names and passwords. new.applicant has not confirmed his e-mail
 -- address yet, so signing in takes him to FirstLogin (his user name is his e-mail address, as FirstLogin needs).
 INSERT INTO t_mst_role ("Id", role_name, description, is_sa, is_active, created_by, created_date, updated_by, updated_date, "Name") VALUES
  ('11111111-0000-0000-0000-000000000001', 'ADMIN', 'Super Administrator', true, true, 'seed', now(), 'seed', now(), 'administrator'),
- ('11111111-0000-0000-0000-000000000002', 'APPLICANT', 'Applicant (external user)', false, true, 'seed', now(), 'seed', now(), 'applicant');
+ ('11111111-0000-0000-0000-000000000002', 'APPLICANT', 'Applicant (external user)', false, true, 'seed', now(), 'seed', now(), 'User'),
+ ('11111111-0000-0000-0000-000000000003', 'SUPERADMIN', 'Super Administrator (user editing)', true, true, 'seed', now(), 'seed', now(), 'SuperAdmin'),
+ ('11111111-0000-0000-0000-000000000004', 'SYSADMIN', 'System Administrator (user registration)', true, true, 'seed', now(), 'seed', now(), 'System Administrator');
 
 INSERT INTO t_mst_organization (id_org, id_org_type, org_code, org_name, is_active, created_by, created_date) VALUES
  ('ORG-PELDAREN', 'ORG04', 'PELDAREN', 'Licensing Directorate', true, 'seed', now()),
@@ -30,6 +34,8 @@ INSERT INTO t_mst_user_login ("Id", "IdUserType", "FullName", "UserName", "IsApp
 
 INSERT INTO t_mst_maping_user_role ("UserId", "RoleId", is_active, created_by, created_date, updated_by, updated_date) VALUES
  ('22222222-0000-0000-0000-000000000001', '11111111-0000-0000-0000-000000000001', true, 'seed', now(), 'seed', now()),
+ ('22222222-0000-0000-0000-000000000001', '11111111-0000-0000-0000-000000000003', true, 'seed', now(), 'seed', now()),
+ ('22222222-0000-0000-0000-000000000001', '11111111-0000-0000-0000-000000000004', true, 'seed', now(), 'seed', now()),
  ('22222222-0000-0000-0000-000000000002', '11111111-0000-0000-0000-000000000002', true, 'seed', now(), 'seed', now()),
  ('22222222-0000-0000-0000-000000000003', '11111111-0000-0000-0000-000000000002', true, 'seed', now(), 'seed', now());
 
@@ -78,7 +84,9 @@ INSERT INTO t_mst_menu (id_menu, menu_name, menu_title, menu_action, menu_contro
  ('44444444-0000-0000-0000-000000000016', 'SOPPosition', 'SOP positions', 'Index', 'SOPPosition', NULL, false, 16, true, true, 'seed', now()),
  ('44444444-0000-0000-0000-000000000017', 'Parameter', 'Application parameters', 'Index', 'Application', NULL, false, 17, true, true, 'seed', now()),
  ('44444444-0000-0000-0000-000000000018', 'Logging', 'Activity log', 'Logging', 'Home', NULL, false, 18, true, true, 'seed', now()),
- ('44444444-0000-0000-0000-000000000019', 'MyProfile', 'My profile', 'MyProfile', 'Account', NULL, false, 19, false, true, 'seed', now());
+ ('44444444-0000-0000-0000-000000000019', 'MyProfile', 'My profile', 'MyProfile', 'Account', NULL, false, 19, false, true, 'seed', now()),
+ ('44444444-0000-0000-0000-000000000020', 'AddUser', 'Register external user', 'AddUser', 'Account', NULL, false, 20, true, true, 'seed', now()),
+ ('44444444-0000-0000-0000-000000000021', 'AddExternal', 'Add external user', 'AddExternal', 'Account', NULL, false, 21, true, true, 'seed', now());
 
 INSERT INTO t_mst_mapping_role_menu (id_maping_role_id, id_role, id_menu) VALUES
  ('55555555-1000-0000-0000-000000000001', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0000-000000000001'),
@@ -104,7 +112,9 @@ INSERT INTO t_mst_mapping_role_menu (id_maping_role_id, id_role, id_menu) VALUES
  ('55555555-1000-0000-0000-000000000017', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0000-000000000017'),
  ('55555555-1000-0000-0000-000000000018', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0000-000000000018'),
  ('55555555-1000-0000-0000-000000000019', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0000-000000000019'),
- ('55555555-2000-0000-0000-000000000019', '11111111-0000-0000-0000-000000000002', '44444444-0000-0000-0000-000000000019');
+ ('55555555-2000-0000-0000-000000000019', '11111111-0000-0000-0000-000000000002', '44444444-0000-0000-0000-000000000019'),
+ ('55555555-1000-0000-0000-000000000020', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0000-000000000020'),
+ ('55555555-1000-0000-0000-000000000021', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0000-000000000021');
 
 
 -- ===== Section: workflow definitions (activities, approval groups, SOP mappings) =====
