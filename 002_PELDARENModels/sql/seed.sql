@@ -47,6 +47,10 @@ INSERT INTO t_mst_user (id_user, id_login, id_org_type, id_org, id_role, fullnam
  ('33333333-0000-0000-0000-000000000003', '22222222-0000-0000-0000-000000000003', 'ORG01', 'ORG-APPLICANT-01', '11111111-0000-0000-0000-000000000002',
   'New Applicant', 'new.applicant@peldaren.local', 'new.applicant@peldaren.local', true, true, 'seed', now());
 
+-- The example applicant's place in its organisation (user group 1), which ApplicantController.Details asks for.
+INSERT INTO t_map_user_org (id_user, id_org, id_user_group, is_default_org, is_active) VALUES
+ ('33333333-0000-0000-0000-000000000002', 'ORG-APPLICANT-01', '1', 1, 1);
+
 -- The applicants' approval group (APL), for the pages of an application that are the applicant's own: CustomAuthorize
 -- (Roles = "ACTR") lets the LOA revision pages through, (Roles = "ACTV") its view page, for the groups that
 -- t_mst_mapping_sop_approval maps to those codes. (The internal users act on the workflow steps through the workflow
