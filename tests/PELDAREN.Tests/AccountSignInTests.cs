@@ -58,7 +58,7 @@ namespace PELDAREN.Tests
             public override IPrincipal User { get; set; }
         }
 
-        class FakeAuthentication : IAuthenticationManager
+        internal class FakeAuthentication : IAuthenticationManager
         {
             public readonly List<ClaimsIdentity> SignedIn = new List<ClaimsIdentity>();
             public int SignOuts;

@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Specialized;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Net.Configuration;
+using System.Security.Principal;
+using System.Threading.Tasks;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using PELDAREN.Models;
+using PELDAREN.ViewModels;
+using PELDAREN.Web;
+using PELDAREN.Web.Controllers;
+using Xunit;
+
+namespace PELDAREN.Tests
+{
+    /// <summary>
+    /// The account jobs through AccountController as the program joins them: registration of an external user, his
+    /// approval and sign-in, an administrator's internal user, a profile's edit, a revision. The requests carry a form,
+    /// no files, a signed-in user and the site's routes (the mails' links).
+    /// </summary>
+    public class AccountAdministrationTests
+    {
+        internal const string ApplicantRole = "11111111-0000-0000-0000-000000000002";
+
+        class EmptyFiles : HttpFileCollectionBase
+        {
+            public override HttpPostedFileBase this[string name] => null;
+        }
+
+        internal class FormRequest : HttpRequestBase
+        {
+            public readonly NameValueCollection form = new NameValueCollection();
+            public override Uri Url => new Uri("http://peldaren.test/Account");
+            public override string ApplicationPath => "/";
+            public override NameValueCollection Form => form;
+            public override HttpFileCollectionBase Files => new EmptyFiles();
+            public override NameValueCollection ServerVariables => new NameValueCollection();
+        }
+
+        class PathResponse : AccountSignInTests.FakeResponse
+        {
+            public override string ApplyAppPathModifier(string virtualPath) => virtualPath;
+        }
+
+        internal class FormContext : AccountSignInTests.FakeContext
+        {
+            public readonly FormRequest request = new FormRequest();
+            readonly PathResponse response = new PathResponse();
+            public override HttpRequestBase Request => request;
+            public override HttpResponseBase Response => response;
+            public override object GetService(Type serviceType) => null;
+            public FormContext(string user) { User = new GenericPrincipal(new GenericIdentity(user), new string[0]); }
+        }
+
+        /// <summary>A controller of the request, with the site's routes for its links.</summary>
+        internal static T Controller<T>(T controller, HttpContextBase http) where T : Controller
+        {
+            var routes = new RouteCollection();
+            RouteConfig.RegisterRoutes(routes);
+            controller.ControllerContext = new ControllerContext(http, new RouteData(), controller);
+            controller.Url = new UrlHelper(new RequestContext(http, new RouteData()), routes);
+            return controller;
+        }
+
+        static AccountController Account(FormContext http)
+        {
+            var users = new AppUserManager(new AppUserStore(new UserContext()));
+            return Controller(new AccountController(users, new ApplicationSignInManager(users, new AccountSignInTests.FakeAuthentication())), http);
+        }
+
+        static UserViewModel Registration(string email)
+        {
+            return new UserViewModel { username = email, email = email, password = "Secret#123", full_name = "Rina Sari", phone_number = "0215550101",
+                org_type = "ORG01", id_org = "ORG-APPLICANT-01", id_gender = "GEN02", place_of_birth = "Bandung", date_of_birth = new DateTime(1990, 5, 3),
+                id_nationality = "ID", id_state = "31", id_district = "3171", id_subdist = "317101", id_village = "3171011001",
+                mobile_number = "08125550101", address = "Jl. Merdeka 1", pos_code = "10110" };
+        }
+
+        static t_mst_user_login Login(string name)
+        {
+            using (var db = new DbEntities())
+                return db.t_mst_user_login.Single(a => a.UserName == name);
+        }
+
+        static readonly string Pickup = ((SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp")).SpecifiedPickupDirectory.PickupDirectoryLocation;
+
+        public AccountAdministrationTests()
+        {
+            Directory.CreateDirectory(Pickup);
+        }
+
+        static string MailTo(string address)
+        {
+            return Directory.GetFiles(Pickup).Select(File.ReadAllText).Last(m => m.Contains("To: " + address));
+        }
+
+        [Fact]
+        public async Task ExternalUserRegistersIsApprovedAndSignsIn()
+        {
+            string email = "reg-" + Guid.NewGuid().ToString("N") + "@skyops.example";
+
+            // A free mail address is refused with the form's own message.
+            var refused = Account(new FormContext("admin"));
+            var form = Assert.IsType<ViewResult>(await refused.AddInternal(Registration(email.Replace("skyops.example", "gmail.com"))));
+            Assert.Equal("AddUser", form.ViewName);
+            Assert.Contains("corporate", refused.ModelState["email"].Errors.Single().ErrorMessage);
+
+            Assert.Equal("ListUserApproval", Assert.IsType<RedirectToRouteResult>(await Account(new FormContext("admin")).AddInternal(Registration(email))).RouteValues["action"]);
+            var login = Login(email);
+            Assert.Equal("USREX", login.IdUserType);
+            Assert.False(login.is_active.Value);
+            Assert.Contains("/Account/FirstLogin?userId=" + login.Id, MailTo(email));
+
+            // Completing the registration sends the account back for approval.
+            await Account(new FormContext(email)).CompleteRegister(Registration(email));
+            Assert.False(Login(email).IsApproved);
+
+            var approve = await Account(new FormContext("admin")).UserApprovalDetail(new UserApprovalViewModel { id_login = login.Id, id_role = Guid.Parse(ApplicantRole) }, "Approve", null, null);
+            Assert.Equal("UserApproval", Assert.IsType<RedirectToRouteResult>(approve).RouteValues["action"]);
+            login = Login(email);
+            Assert.True(login.IsApproved && login.is_active.Value);
+            using (var db = new DbEntities())
+                Assert.True(db.t_mst_maping_user_role.Any(a => a.UserId == login.Id && a.RoleId == new Guid(ApplicantRole)));
+
+            var signIn = await Account(new FormContext(email)).Login(new LoginViewModel { UserName = email, Password = "Secret#123" }, null);
+            Assert.Equal("MyProfile", Assert.IsType<RedirectToRouteResult>(signIn).RouteValues["action"]);
+        }
+
+        [Fact]
+        public async Task AdministratorAddsAnInternalUserToAnApprovalGroup()
+        {
+            string name = "officer-" + Guid.NewGuid().ToString("N");
+            var model = new UserInternalViewModel { username = "admin", email = name + "@peldaren.local", password = "Officer#2024", full_name = "Budi",
+                phone_number = "0215550200", org_type = "ORG04", id_org = "ORG-PELDAREN", id_gender = "GEN01", id_approval_group = "AG01" };
+
+            var taken = Account(new FormContext("admin"));
+            Assert.Equal("AddInternal", Assert.IsType<ViewResult>(await taken.InsertInternal(model)).ViewName);
+            Assert.Equal("your username is exist", taken.ModelState["username"].Errors.Single().ErrorMessage);
+
+            model.username = name;
+            Assert.IsType<RedirectToRouteResult>(await Account(new FormContext("admin")).InsertInternal(model));
+            var login = Login(name);
+            Assert.Equal("USRIN", login.IdUserType);
+            using (var db = new DbEntities())
+            {
+                var profile = db.t_mst_user.Single(a => a.id_login == login.Id);
+                Assert.Equal("ORG-PELDAREN", profile.id_org);
+                Assert.True(db.t_mst_approval_group_member.Any(a => a.id_user == profile.id_user && a.id_approval_group == "AG01"));
+            }
+        }
+
+        [Fact]
+        public async Task UserEditsHisProfileAndTheAccountIsActivated()
+        {
+            var user = await AccountSignInTests.NewUser(false, false);
+            var http = new FormContext(user.UserName);
+            http.Session["isSA"] = "false";
+            var model = new UserProfileViewModel { Id = user.Id.ToString(), email = user.Email, full_name = "Renamed", phone_number = "0215550999",
+                id_state = "32", id_district = "3273", address = "Jl. Dago 5", pos_code = "40135" };
+
+            var result = await Account(http).EditUser(model);
+
+            Assert.Equal("MyProfile", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            var login = Login(user.UserName);
+            Assert.Equal("Renamed", login.FullName);
+            Assert.True(login.is_active.Value && login.IsApproved && login.EmailConfirmed);
+            using (var db = new DbEntities())
+                Assert.Equal("3273", db.t_mst_user.Single(a => a.id_login == user.Id).id_district);
+        }
+
+        [Fact]
+        public async Task RevisionSendsTheAccountBackWithItsNote()
+        {
+            var user = await AccountSignInTests.NewUser(true, true);
+            var http = new FormContext("admin");
+            http.request.form["approved"] = "Revise";
+            http.request.form["revise_note"] = "Add your licence number";
+
+            await Account(http).UserApprovalAction(new UserApprovalViewModel { username = user.UserName });
+
+            var login = Login(user.UserName);
+            Assert.True(login.IsRevised);
+            Assert.False(login.IsApproved);
+            Assert.Equal("Add your licence number", login.ReviseNote);
+            Assert.Contains("/Account/ReviseLogin", MailTo(user.Email));
+        }
+    }
+}
