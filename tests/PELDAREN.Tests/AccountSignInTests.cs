@@ -77,7 +77,7 @@ namespace PELDAREN.Tests
                 Assert.True((await manager.CreateAsync(user, "Secret#123")).Succeeded);
             using (var db = new DbEntities())
             {
-                db.t_mst_user.Add(new t_mst_user { id_user = "U-" + name, id_login = user.Id, id_org = "ORG-" + name, id_role = id_role, fullname = name, is_active = true });
+                db.t_mst_user.Add(new t_mst_user { id_user = "U-" + name, id_login = user.Id, id_org = "ORG-" + name, id_role = id_role, fullname = name, email_address = user.Email, is_active = true });
                 db.SaveChanges();
             }
             return user;
