@@ -222,7 +222,7 @@ namespace PELDAREN.Web.Controllers
         [HttpPost]
         public ActionResult GetNewAircraft(string id_certification_type = null, string id_sop_type = null, string title_sop_type = null)
         {
-            string url = new UrlHelper(Request.RequestContext).Action("Register", "PSPPUApplicant", new { id_certification_type, id_sop_type, title_sop_type });
+            string url = new UrlHelper(Request.RequestContext).Action("Register", "PSPPUAircraft", new { id_certification_type, id_sop_type, title_sop_type });
             return Json(new { url });
         }
 
