@@ -35,7 +35,7 @@ namespace PELDAREN.Web.Controllers
                 {
                     int counter = 0;
                     String p_phase = PhaseStatus.PHASE4;
-                    string p_id_trx_org = System.Guid.NewGuid().ToString().ToUpper();
+                    string p_id_trx_org = model.TrxOrganizationViewModel.id_trx_org;
                     counter = 0;
                     foreach (var doc in model.ListOfMstOrganizationDocument)
                     {
@@ -87,10 +87,9 @@ namespace PELDAREN.Web.Controllers
         [CustomAuthorize]
         public ActionResult ApprovalAct41(string p_id_trx_org)
         {
-            p_id_trx_org = "5B53F3A8-21EF-4FD7-9FBA-7523AA7A160A";
             PAOCOrganizationViewModel model = new PAOCOrganizationViewModel();
             model = GetPAOCOrganizationDataPhase1(p_id_trx_org);
-            model.ListOfTrxOrganizationDoc = TrxOrganizationDocumentDAL.GetListTrxOrganizationDocumentByOrgIdWithJoin(p_id_trx_org, model.TrxOrganizationViewModel.id_phase, "UPDOC01");
+            model.ListOfTrxOrganizationDoc = TrxOrganizationDocumentDAL.GetListTrxOrganizationDocumentByOrgIdWithJoin(p_id_trx_org, model.TrxOrganizationViewModel.id_phase, "UPDOC0401");
 
             model.ListOfTrxOrganizationNotes = TrxOrganizationNotesDAL.GetListTrxOrganizationNotesByOrgId(p_id_trx_org);
             ViewBag.IsInformationDisable = true;
@@ -171,7 +170,7 @@ namespace PELDAREN.Web.Controllers
         {
             string p_id_phase = "OL01";
             String[] docName = {"UPDOC0402" };
-            string p_id_trx_org1 = "5B53F3A8-21EF-4FD7-9FBA-7523AA7A160A";
+            string p_id_trx_org1 = p_id_trx_org;
             PAOCOrganizationViewModel model = new PAOCOrganizationViewModel();
             model = GetPAOCOrganizationDataPhase4(p_id_trx_org1, p_id_phase, docName);
             model.ListJobAidApproval = TrxOrganizationJobAidDAL.GetLookUpForApprovalPhase4();

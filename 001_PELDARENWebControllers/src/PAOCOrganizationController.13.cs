@@ -19,7 +19,6 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct43(String p_id_trx_org)
         {
             String shared_var_phase = "OL01";
-            p_id_trx_org = "5B53F3A8-21EF-4FD7-9FBA-7523AA7A160A"; //Format Guid: 5b53f3a8-21ef-4fd7-9fba-7523aa7a160a
             PAOCOrganizationViewModel vm = GetPAOCOrganizationDataPhase4(p_id_trx_org, shared_var_phase, new string[] { "UPDOC0402", "UPDOC0403" });
             vm.ListJobAidApproval = TrxOrganizationJobAidDAL.GetJobAidApprovalData4(p_id_trx_org);
 
@@ -133,8 +132,8 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct44(String p_id_trx_org)
         {
             String shared_var_phase = "OL01";
-            p_id_trx_org = "5B53F3A8-21EF-4FD7-9FBA-7523AA7A160A"; //Format Guid: 5b53f3a8-21ef-4fd7-9fba-7523aa7a160a
             PAOCOrganizationViewModel vm = GetPAOCOrganizationDataPhase4(p_id_trx_org, shared_var_phase, new string[] { "UPDOC0402", "UPDOC0403", "UPDOC0404" });
+            vm.ListOfTrxOrganizationDoc = TrxOrganizationDocumentDAL.GetListTrxOrganizationDocumentByOrgIdWithJoin(p_id_trx_org, vm.TrxOrganizationViewModel.id_phase, "UPDOC0401");
             vm.ListJobAidApproval = TrxOrganizationJobAidDAL.GetLookUpForApprovalPhase4();
 
             ViewBag.IsInformationDisable = true;

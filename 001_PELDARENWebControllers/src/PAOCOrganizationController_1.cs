@@ -24,6 +24,7 @@ namespace PELDAREN.Web.Controllers
                 "UPDOC0404"
             });
             model.ListJobAidApproval = TrxOrganizationJobAidDAL.GetLookUpForApprovalPhase4();
+            model.ListOfTrxOrganizationDoc = TrxOrganizationDocumentDAL.GetListTrxOrganizationDocumentByOrgIdWithJoin(p_id_trx_org, model.TrxOrganizationViewModel.id_phase, "UPDOC0401");
 
             ViewBag.IsInformationDisable = true;
             ViewBag.IsAirlineTypeDetailDisable = true;
