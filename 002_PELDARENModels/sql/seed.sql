@@ -437,6 +437,32 @@ VALUES ('WL40-UPL87', 'WL40', 'UPL87', 1, false, NULL, true, 'system', now()),
        ('WL31-UPL129', 'WL31', 'UPL129', 1, false, NULL, true, 'system', now())
 ON CONFLICT DO NOTHING;
 
+-- The documents of the organisation and aircraft forms. For the air operator certificate (OL01) custom_filter names
+-- the group a page asks for: UPDOC01, UPDOC02, UPDOC03 and UPDOC0401 the applicant's uploads of phases 1 to 4;
+-- JOBAID01, APPLET02, JOBAID03 and UPDOC0402..UPDOC0404 the files the staff attach on the approval pages. The aircraft
+-- forms ask by SOP type alone (PKPU WL05, PPP WL04, PSPPU WL02).
+INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
+SELECT v.id, 'document category', NULL, v.val, true, 'system', now() FROM (VALUES
+    ('ODOC01', 'Pre-application Statement of Intent'), ('ODOC02', 'Company Profile'),
+    ('ODOC03', 'Operations Manual'), ('ODOC04', 'Maintenance Control Manual'), ('ODOC05', 'Compliance Statement'),
+    ('ODOC06', 'Demonstration Flight Plan'), ('ODOC07', 'Operations Specifications'), ('ODOC08', 'Inspection Report'),
+    ('ODOC09', 'Corrective Action Plan'), ('ODOC10', 'Pre-application Meeting Job Aid'),
+    ('ODOC11', 'Formal Application Acceptance Letter'), ('ODOC12', 'Document Evaluation Job Aid'),
+    ('ADOC01', 'Certificate of Ownership'), ('ADOC02', 'Bill of Sale'), ('ADOC03', 'Import Permit Application'),
+    ('ADOC04', 'Airworthiness Inspection Report')
+) v(id, val)
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_mapping_sop_document (id_mapping_sop_document, id_sop_type, id_doc_category, doc_order, is_mandatory,
+                                        custom_filter, is_active, created_by, created_date)
+SELECT v.sop || '-' || v.doc, v.sop, v.doc, v.ord, true, v.grp, true, 'system', now() FROM (VALUES
+    ('OL01', 'ODOC01', 1, 'UPDOC01'), ('OL01', 'ODOC02', 2, 'UPDOC01'), ('OL01', 'ODOC03', 1, 'UPDOC02'),
+    ('OL01', 'ODOC04', 2, 'UPDOC02'), ('OL01', 'ODOC05', 1, 'UPDOC03'), ('OL01', 'ODOC06', 1, 'UPDOC0401'),
+    ('OL01', 'ODOC07', 1, 'UPDOC0402'), ('OL01', 'ODOC08', 1, 'UPDOC0403'), ('OL01', 'ODOC09', 1, 'UPDOC0404'),
+    ('OL01', 'ODOC10', 1, 'JOBAID01'), ('OL01', 'ODOC11', 1, 'APPLET02'), ('OL01', 'ODOC12', 1, 'JOBAID03'),
+    ('WL05', 'ADOC01', 1, NULL), ('WL05', 'ADOC02', 2, NULL), ('WL04', 'ADOC03', 1, NULL), ('WL02', 'ADOC04', 1, NULL)
+) v(sop, doc, ord, grp)
+ON CONFLICT DO NOTHING;
+
 -- Lookup groups the code names (t_mst_lookup.lookup_group, spelled as the code spells them).
 INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
 SELECT v.id, v.grp, v.abbr, v.val, true, 'system', now() FROM (VALUES
@@ -478,8 +504,8 @@ SELECT v.id, v.grp, v.abbr, v.val, true, 'system', now() FROM (VALUES
     ('PM02', 'position management', NULL, 'Director of Operations'),
     ('PM03', 'position management', NULL, 'Director of Maintenance'),
     ('PM04', 'position management', NULL, 'Quality Manager'),
-    ('CTP01', 'Certification Team Designated Position', NULL, 'Team Leader'),
-    ('CTP02', 'Certification Team Designated Position', NULL, 'Team Member'),
+    ('CTP01', 'Certification Team Designated Position', NULL, 'Certification Project Manager'),
+    ('CTP02', 'Certification Team Designated Position', NULL, 'Certification team member'),
     ('ALT01', 'airlines type', NULL, 'Scheduled Passenger'),
     ('ALT02', 'airlines type', NULL, 'Non-scheduled Passenger'),
     ('ALT03', 'airlines type', NULL, 'Cargo'),
@@ -620,5 +646,11 @@ INSERT INTO t_mst_aircraft_type (id_mst_aircraft_type, aircraft_type, icao_code,
     ('ACT-B737', 'Boeing 737-800', 'B738', 'Narrow-body jet', 1, 'system', now(), 'Aeroplane', 'ACR13'),
     ('ACT-A320', 'Airbus A320', 'A320', 'Narrow-body jet', 1, 'system', now(), 'Aeroplane', 'ACR13'),
     ('ACT-C172', 'Cessna 172', 'C172', 'Single-engine piston', 1, 'system', now(), 'Aeroplane', 'ACR01')
+ON CONFLICT DO NOTHING;
+
+-- Aircraft manufacturers the aircraft forms offer.
+INSERT INTO t_mst_manufacturer (id_manufacturer, id_nationality, manufacturer_code, manufacturer_name, creation_date, is_active)
+VALUES ('MFR01', 'US', 'BOEING', 'The Boeing Company', now(), 1),
+       ('MFR02', 'ID', 'PTDI', 'PT Dirgantara Indonesia', now(), 1)
 ON CONFLICT DO NOTHING;
 DROP TABLE seed_category, seed_type, seed_sop;
