@@ -203,7 +203,7 @@ namespace PELDAREN.Web.Controllers
                 }
             }
             // Both paths end here, so the user never sees the form again with its errors.
-            return RedirectToAction("Aircraft", "Home");
+            return RedirectToAction("IndexAircraft", "Home");
         }
 
     }

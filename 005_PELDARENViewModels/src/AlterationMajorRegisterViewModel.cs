@@ -51,11 +51,7 @@ namespace PELDAREN.ViewModels
 
         public string Reference { get; set; }
 
-        /// <summary>
-        /// Date and date differ only by case. Model binding matches form keys case-insensitively,
-        /// so a posted "date" can match either one.
-        /// </summary>
-        public DateTime? Date { get; set; }
+        public DateTime? reference_date { get; set; }
 
         [Display(Name = "Number of Aircraft")]
         public int NoAircraft { get; set; }
