@@ -648,6 +648,17 @@ INSERT INTO t_mst_aircraft_type (id_mst_aircraft_type, aircraft_type, icao_code,
     ('ACT-C172', 'Cessna 172', 'C172', 'Single-engine piston', 1, 'system', now(), 'Aeroplane', 'ACR01')
 ON CONFLICT DO NOTHING;
 
+-- Who the aircraft approval page (ISNUAAircraft.ApprovalAct01) disposes an aircraft registration (WL05) to: the
+-- licensing group, whose members the page offers.
+INSERT INTO t_mst_mapping_aircraft_approval (id_mst_mapping_aircraft_approval, id_sop_type_aircarft, id_approval_group,
+                                             disposition, is_active, created_by, created_date)
+VALUES ('a1a1a1a1-0000-0000-0000-000000000005', 'WL05', 'AG01', 1, true, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_mapping_aircraft_approval_dtl (id_mst_map_aircraft_app_dtl, id_mst_mapping_aircraft_approval,
+                                                 id_approval_group, is_approved, is_active, created_by, created_date)
+VALUES ('a1a1a1a1-0000-0000-0001-000000000005', 'a1a1a1a1-0000-0000-0000-000000000005', 'AG01', true, true, 'system', now())
+ON CONFLICT DO NOTHING;
+
 -- Aircraft manufacturers the aircraft forms offer.
 INSERT INTO t_mst_manufacturer (id_manufacturer, id_nationality, manufacturer_code, manufacturer_name, creation_date, is_active)
 VALUES ('MFR01', 'US', 'BOEING', 'The Boeing Company', now(), 1),
