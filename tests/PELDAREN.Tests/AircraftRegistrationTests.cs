@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Security.Principal;
+using System.Text;
+using System.Threading.Tasks;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using PELDAREN.Models;
+using PELDAREN.ViewModels;
+using PELDAREN.Web.Controllers;
+using Xunit;
+
+namespace PELDAREN.Tests
+{
+    /// <summary>
+    /// The aircraft forms as a browser posts them: MVC's binder makes the model from the form fields (and checks it),
+    /// the action reads the uploaded files from the request.
+    /// </summary>
+    public class AircraftRegistrationTests
+    {
+        internal class FakeFile : HttpPostedFileBase
+        {
+            readonly string name;
+            readonly byte[] data;
+            public FakeFile(string name, string text) { this.name = name; data = Encoding.UTF8.GetBytes(text); }
+            public override string FileName => name;
+            public override int ContentLength => data.Length;
+            public override Stream InputStream => new MemoryStream(data);
+        }
+
+        internal class FakeFiles : HttpFileCollectionBase
+        {
+            public FakeFiles(params FakeFile[] files)
+            {
+                for (int i = 0; i < files.Length; i++)
+                    BaseAdd("[" + i + "].File", files[i]);
+            }
+            public override HttpPostedFileBase this[string name] => (HttpPostedFileBase)BaseGet(name);
+            public override string[] AllKeys => BaseGetAllKeys();
+            public override int Count => AllKeys.Length;
+            public override System.Collections.IEnumerator GetEnumerator() { return AllKeys.GetEnumerator(); }
+        }
+
+        internal class FakeRequest : HttpRequestBase
+        {
+            readonly NameValueCollection form;
+            readonly FakeFiles files;
+            public FakeRequest(NameValueCollection form, FakeFiles files) { this.form = form; this.files = files; }
+            public override NameValueCollection Form => form;
+            public override HttpFileCollectionBase Files => files;
+        }
+
+        internal class FakePost : AccountSignInTests.FakeContext
+        {
+            public HttpRequestBase Posted;
+            public override HttpRequestBase Request => Posted;
+        }
+
+        /// <summary>The controller signed in as the user of the organisation, the form and files posted to it; returns
+        /// the model MVC's binder makes of the form.</summary>
+        internal static T Post<T>(Controller controller, string user, string org, string form, params FakeFile[] files)
+        {
+            var fields = new NameValueCollection();
+            foreach (var pair in form.Split('&').Where(p => p.Length > 0))
+                fields.Add(pair.Substring(0, pair.IndexOf('=')), pair.Substring(pair.IndexOf('=') + 1));
+            var http = new FakePost { Posted = new FakeRequest(fields, new FakeFiles(files)), User = new GenericPrincipal(new GenericIdentity(user), null) };
+            http.Session["orgId"] = org;
+            controller.ControllerContext = new ControllerContext(http, new RouteData(), controller);
+            var binding = new ModelBindingContext
+            {
+                ModelMetadata = ModelMetadataProviders.Current.GetMetadataForType(null, typeof(T)),
+                ValueProvider = new NameValueCollectionValueProvider(fields, CultureInfo.InvariantCulture),
+                ModelState = controller.ModelState
+            };
+            return (T)new DefaultModelBinder().BindModel(controller.ControllerContext, binding);
+        }
+
+        internal static string NewId() { return Guid.NewGuid().ToString().ToUpper(); }
+
+        const string Aircraft = "TrxAircraftViewModel.id_manufacturer=MFR01&TrxAircraftViewModel.id_product_type=PA01&TrxAircraftViewModel.id_category_type=CAT01"
+            + "&TrxAircraftViewModel.id_sop_type_aircraft=WL05&MstAircraftDetailsViewModel.TotEng=2&MstAircraftDetailsViewModel.NumOfSeat=189";
+
+        [Fact]
+        public async Task NewAircraftIsRegisteredWithItsDocumentsAndDisposedToTheLicensingGroup()
+        {
+            string user = NewId(), org = NewId();
+            var form = Aircraft + "&TrxAircraftViewModel.type_name=B737-8&TrxAircraftDocViewModel[0].id_doc_category=ADOC01&TrxAircraftDocViewModel[1].id_doc_category=ADOC02"
+                + "&TrxAircraftOtherDocViewModel[0].doc_file_name=Delivery note";
+            var controller = new ISNUAAircraftController();
+            var result = await controller.Register(Post<ISNUAViewModel>(controller, user, org, form, new FakeFile("owner.pdf", "owner"), new FakeFile("sale.pdf", "sale")));
+
+            Assert.Equal("IndexAircraft", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            string id;
+            using (var db = new DbEntities())
+            {
+                var aircraft = db.t_trx_aircraft.Single(a => a.created_by == user);
+                id = aircraft.id_trx_aircraft;
+                Assert.Equal(new[] { org, "WL05", "B737-8", "WFS01" }, new[] { aircraft.id_org, aircraft.id_sop_type_aircraft, aircraft.type_name, aircraft.id_wf_status });
+                Assert.Equal(new[] { "owner.pdf", "sale.pdf" }, db.t_trx_aircraft_doc.Where(d => d.id_trx_aircraft == id).OrderBy(d => d.id_doc_category).Select(d => d.doc_file_name).ToArray());
+                Assert.Equal(189, db.t_trx_aircraft_details.Single(d => d.id_trx_aircraft == id).number_of_seats);
+                Assert.Single(db.t_trx_aircraft_doc_other.Where(d => d.id_trx_aircraft == id));
+            }
+
+            // The licensing group approves: the page's disposition row names the member the registration goes to.
+            string doc = DocIds(id)[0];
+            var approval = new ISNUAAircraftController();
+            var model = Post<ISNUAViewModel>(approval, "admin", "ORG-PELDAREN", Aircraft + "&TrxAircraftViewModel.type_name=B737-8&TrxAircraftViewModel.id_trx_aircraft=" + id
+                + "&TrxAircraftViewModel.approved_code=PEL&TrxWfViewModel.sn=&notes=Checked&action_Y=Y"
+                + "&MstMappingAircraftApprovalDtlViewModel[0].id_approval_group=AG01&MstMappingAircraftApprovalDtlViewModel[0].group_code=PEL"
+                + "&MstMappingAircraftApprovalDtlViewModel[0].TrxAircraftApprovalViewModel.id_user=33333333-0000-0000-0000-000000000001"
+                + "&TrxAircraftDocViewModel[0].id_trx_aircraft_doc=" + doc + "&TrxAircraftDocViewModel[0].is_satisfied=true&TrxAircraftDocViewModel[0].doc_remark=Verified");
+            Assert.IsType<RedirectToRouteResult>(await approval.ApprovalAct01(model));
+            using (var db = new DbEntities())
+            {
+                Assert.Equal("33333333-0000-0000-0000-000000000001", db.t_trx_aircraft.Single(a => a.id_trx_aircraft == id).approved_by);
+                Assert.Equal("AG01", db.t_trx_aircraft_approval.Single(a => a.id_trx_aircraft == id).id_approval_group);
+                Assert.True(db.t_trx_aircraft_doc.Single(d => d.id_trx_aircraft_doc == doc).is_satisfied);
+                Assert.Equal("Checked", db.t_trx_aircraft_notes.Single(n => n.id_trx_aircraft == id).notes);
+            }
+        }
+
+        static string[] DocIds(string id)
+        {
+            using (var db = new DbEntities())
+                return db.t_trx_aircraft_doc.Where(d => d.id_trx_aircraft == id).OrderBy(d => d.id_doc_category).Select(d => d.id_trx_aircraft_doc).ToArray();
+        }
+
+        [Fact]
+        public async Task AnAircraftWithoutTypeNameIsShownAgainWithTheMessage()
+        {
+            var controller = new ISNUAAircraftController();
+            controller.TempData["register_data"] = new ISNUAViewModel { MstOrganizationViewModel = new MstOrganizationViewModel() };
+
+            var result = await controller.Register(Post<ISNUAViewModel>(controller, NewId(), NewId(), Aircraft + "&TrxAircraftOtherDocViewModel[0].doc_file_name="));
+
+            Assert.IsType<ViewResult>(result);
+            Assert.Equal("The Type Name field is required.", controller.ModelState["TrxAircraftViewModel.type_name"].Errors.Single().ErrorMessage);
+        }
+
+        [Fact]
+        public void UploadedFilesFillTheDocumentSlotsInTheirOrder()
+        {
+            string user = NewId();
+            var controller = new PSPPUAircraftController();
+            var form = "MstDocUploadViewModel[0].id_doc_category=ADOC04&MstDocUploadViewModel[0].doc_file_name=inspection.pdf"
+                + "&MstDocUploadViewModel[1].id_doc_category=ADOC01&MstDocUploadViewModel[1].doc_file_size=7";
+
+            controller.Register(Post<PSPPURegisterFormViewModel>(controller, user, NewId(), form, new FakeFile("a.pdf", "first"), new FakeFile("b.pdf", "second!")));
+
+            using (var db = new DbEntities())
+            {
+                var id = db.t_trx_aircraft.Single(a => a.created_by == user).id_trx_aircraft;
+                var docs = db.t_trx_aircraft_doc.Where(d => d.id_trx_aircraft == id).OrderBy(d => d.id_doc_category).ToList();
+                Assert.Equal(new[] { "ADOC01", "ADOC04" }, docs.Select(d => d.id_doc_category).ToArray());
+                Assert.Equal("second!", Encoding.UTF8.GetString(docs[0].doc_file_data));
+                Assert.Equal(7, docs[0].doc_file_size);
+                Assert.Equal("inspection.pdf", docs[1].doc_file_name);
+            }
+        }
+
+        [Fact]
+        public void TheMajorAlterationFormBinds()
+        {
+            var controller = new AlterationMajorAirCraftController();
+            var model = Post<AlterationMajorRegisterViewModel>(controller, NewId(), NewId(), "date=1 May 2027&place=Jakarta&id_manufacturer=MFR02");
+
+            Assert.Equal("1 May 2027", model.date);
+            Assert.Equal("MFR02", model.id_manufacturer);
+        }
+    }
+}

@@ -1,0 +1,125 @@
+using System.Linq;
+using System.Web.Mvc;
+using PELDAREN.DAL;
+using PELDAREN.Models;
+using PELDAREN.ViewModels;
+using PELDAREN.Web.Controllers;
+using PELDAREN.Web.Controllers.Organization;
+using Xunit;
+using static PELDAREN.Tests.AircraftRegistrationTests;
+
+namespace PELDAREN.Tests
+{
+    /// <summary>
+    /// The organisation certificates as their forms post them (see AircraftRegistrationTests.Post); the air operator
+    /// certificate (OL01) asks for the documents seed.sql maps to it, one group per phase.
+    /// </summary>
+    public class OrganizationCertificateTests
+    {
+        const string Staff = "admin";
+
+        static string Apply(string user)
+        {
+            var controller = new PAOCOrganizationController();
+            var form = "TrxOrganizationViewModel.id_sop_type=OL01&TrxOrganizationInitialCerViewModel.porpose_startup_date=2027-03-01"
+                + "&TrxOrganizationInitialCerViewModel.porpose_type_operation=OPT01&TrxOrganizationInitialCerViewModel.main_base=Jakarta"
+                + "&TrxOrganizationInitialCerViewModel.ListOfTrxOrganizationAircraftType[0].id_aircraft_type="
+                + "&TrxOrganizationInitialCerViewModel.ListOfTrxOrganizationAircraftType[1].id_aircraft_type=ACT-B737"
+                + "&ListOfMstOrganizationDocument[0].id_doc_category=ODOC01&ListOfMstOrganizationDocument[1].id_doc_category=ODOC02";
+            controller.Register1(Post<PAOCOrganizationViewModel>(controller, user, NewId(), form, new FakeFile("intent.pdf", "intent"), new FakeFile("profile.pdf", "profile")));
+            using (var db = new DbEntities())
+                return db.t_trx_organization.Single(o => o.created_by == user).id_trx_org;
+        }
+
+        static void Approve(System.Func<PAOCOrganizationController, PAOCOrganizationViewModel, ActionResult> action, string org, string phase, string doc, string notes)
+        {
+            var controller = new PAOCOrganizationController();
+            var model = Post<PAOCOrganizationViewModel>(controller, Staff, "ORG-PELDAREN", "TrxOrganizationViewModel.id_trx_org=" + org + "&TrxOrganizationViewModel.id_phase=" + phase
+                + "&Notes=" + notes + "&ListOfTrxOrganizationDoc[0].id_trx_org_doc=" + doc + "&ListOfTrxOrganizationDoc[0].is_satisfied=true&ListOfTrxOrganizationDoc[0].doc_remark=Complete");
+            action(controller, model);
+        }
+
+        [Fact]
+        public void AnAirOperatorCertificateIsAppliedForAndItsFirstPhaseClosed()
+        {
+            string user = NewId();
+            string org = Apply(user);
+
+            string doc;
+            using (var db = new DbEntities())
+            {
+                var application = db.t_trx_organization.Single(o => o.id_trx_org == org);
+                Assert.Equal(new[] { "OL01", "PH01", "ACT11" }, new[] { application.id_sop_type, application.id_phase, application.id_wf_status });
+                Assert.Equal("Jakarta", db.t_trx_organization_initial_cer.Single(c => c.id_trx_org == org).main_base);
+                Assert.Equal("ACT-B737", db.t_trx_organization_aircraft_type.Single(a => a.id_trx_org == org).id_aircraft_type);
+                var docs = db.t_trx_organization_doc.Where(d => d.id_trx_org == org).OrderBy(d => d.id_doc_category).ToList();
+                Assert.Equal(new[] { "intent.pdf", "profile.pdf" }, docs.Select(d => d.doc_file_name).ToArray());
+                doc = docs[0].id_trx_org_doc;
+            }
+
+            Approve((c, m) => c.ApprovalAct15(m), org, "PH01", doc, "Pre-application closed");
+
+            using (var db = new DbEntities())
+            {
+                Assert.Equal("PH02", db.t_trx_organization.Single(o => o.id_trx_org == org).id_phase);
+                Assert.True(db.t_trx_organization_doc.Single(d => d.id_trx_org_doc == doc).is_satisfied);
+                Assert.Equal("Complete", db.t_trx_organization_doc_remark.Single(r => r.id_trx_org_doc == doc).doc_remark);
+                Assert.Equal("Pre-application closed", db.t_trx_organization_notes.Single(n => n.id_trx_org == org).notes);
+            }
+        }
+
+        [Fact]
+        public void PhaseFourDocumentsAreFiledUnderTheApplicationAndReviewed()
+        {
+            string user = NewId();
+            string org = Apply(user);
+            using (var db = new DbEntities())
+            {
+                db.t_trx_organization.Single(o => o.id_trx_org == org).id_phase = "PH03";
+                db.SaveChanges();
+            }
+            Approve((c, m) => c.ApprovalAct35(m), org, "PH03", "", "Phase 3 closed");
+
+            var applicant = new PAOCOrganizationController();
+            applicant.Register4(Post<PAOCOrganizationViewModel>(applicant, user, NewId(), "TrxOrganizationViewModel.id_trx_org=" + org
+                + "&ListOfMstOrganizationDocument[0].id_doc_category=ODOC06", new FakeFile("demo-flight.pdf", "plan")));
+
+            var page = (PAOCOrganizationViewModel)Assert.IsType<ViewResult>(new PAOCOrganizationController().ApprovalAct41(org)).Model;
+            var doc = page.ListOfTrxOrganizationDoc.Single();
+            Assert.Equal("Demonstration Flight Plan", doc.label_name);
+
+            Approve((c, m) => c.ApprovalAct44(m), org, "PH04", doc.id_trx_org_doc, "Corrective actions closed");
+            using (var db = new DbEntities())
+                Assert.True(db.t_trx_organization_doc.Single(d => d.id_trx_org_doc == doc.id_trx_org_doc && d.id_trx_org == org).is_satisfied);
+        }
+
+        [Fact]
+        public void AMaintenanceOrganisationDraftWaitsForCheckout()
+        {
+            string user = NewId();
+            var controller = new PSORBOrganizationController();
+
+            var result = controller.Register(Post<PSORBOrganizationViewModel>(controller, user, NewId(), "TrxOrganizationViewModel.id_sop_type=OL02"));
+
+            Assert.Equal("Home", Assert.IsType<RedirectToRouteResult>(result).RouteValues["controller"]);
+            using (var db = new DbEntities())
+            {
+                var draft = db.t_trx_organization.Single(o => o.created_by == user);
+                Assert.Equal(new[] { "OL02", "WFS01" }, new[] { draft.id_sop_type, draft.id_wf_status });
+                Assert.True(draft.is_draft);
+            }
+        }
+
+        [Fact]
+        public void TheDirectoryTakesANewOrganisation()
+        {
+            string id = NewId();
+            var controller = new OrganizationController();
+
+            controller.Create(Post<t_mst_organization>(controller, Staff, "ORG-PELDAREN", "id_org=" + id + "&org_name=Example Maintenance&id_org_type=ORG02&id_country=ID"));
+
+            using (var db = new DbEntities())
+                Assert.Equal("Example Maintenance", db.t_mst_organization.Single(o => o.id_org == id).org_name);
+        }
+    }
+}
