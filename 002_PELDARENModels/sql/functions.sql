@@ -284,11 +284,24 @@ BEGIN
                      NULLIF(s.lic_suffix_1, ''), NULLIF(s.lic_suffix_2, ''));
 END $$;
 
--- The licence number of the licence's type.
+-- The licence number of a licence, asked for on its print step (AJAXController.GenerateLicenseNumber): a licence
+-- without one takes the next number of its type (a renewal keeps the number of the licence it renews). The licence is
+-- issued with it: the issue date, a delivery code for handing it over (the delivery-code report) and its master licence
+-- (sp_set_trx_to_mst_license).
 CREATE FUNCTION sp_generate_new_license_number(p_id_trx_license text) RETURNS text
-LANGUAGE sql AS $$
-    SELECT peldaren_next_license_number(id_license_type) FROM t_trx_license WHERE id_trx_license = p_id_trx_license;
-$$;
+LANGUAGE plpgsql AS $$
+DECLARE n text;
+BEGIN
+    SELECT COALESCE(NULLIF(license_no, ''), peldaren_next_license_number(id_license_type)) INTO n
+    FROM t_trx_license WHERE id_trx_license = p_id_trx_license;
+    IF n IS NOT NULL THEN
+        UPDATE t_trx_license SET license_no = n, lic_issued_date = COALESCE(lic_issued_date, localtimestamp),
+            delivery_code = COALESCE(delivery_code, upper(substr(md5(random()::text), 1, 10)))
+        WHERE id_trx_license = p_id_trx_license;
+        PERFORM sp_set_trx_to_mst_license(p_id_trx_license);
+    END IF;
+    RETURN n;
+END $$;
 
 -- The TAC number: the sequence of the TAC type the licence accepts (t_trx_lic_tac.id_license_type, TAC01..), else of
 -- the licence's own type.
@@ -1253,7 +1266,8 @@ END $$;
 
 -- --- Rows that move ------------------------------------------------------------------------------------------------
 -- When a licence's new document is printed, the licences it renews or replaces (t_trx_license_his.id_trx_license_old,
--- a licence id or number) are set to is_history / is_active, with their rows and their master licence.
+-- a licence id, the id of its master licence as the renewal forms choose it, or a number) are set to is_history /
+-- is_active, with their rows and their master licence.
 CREATE FUNCTION sp_set_active_by_ishistory(p_id_trx_license text, p_is_history bool, p_is_active bool) RETURNS void
 LANGUAGE plpgsql AS $$
 DECLARE t text; olds text[]; ids text[];
@@ -1261,7 +1275,9 @@ BEGIN
     olds := ARRAY(SELECT id_trx_license_old FROM t_trx_license_his
                   WHERE id_trx_license = p_id_trx_license AND COALESCE(id_trx_license_old, '') <> '');
     ids := ARRAY(SELECT id_trx_license FROM t_trx_license
-                 WHERE (id_trx_license = ANY (olds) OR license_no = ANY (olds)) AND id_trx_license <> p_id_trx_license);
+                 WHERE (id_trx_license = ANY (olds) OR license_no = ANY (olds)
+                        OR id_trx_license IN (SELECT m.id_trx_license FROM t_mst_license m WHERE m.id_mst_license = ANY (olds)))
+                   AND id_trx_license <> p_id_trx_license);
     FOREACH t IN ARRAY peldaren_license_tables(false) LOOP
         IF EXISTS (SELECT 1 FROM information_schema.columns WHERE table_name = t AND column_name = 'is_history') THEN
             EXECUTE format('UPDATE %I SET is_history = $1, is_active = $2 WHERE id_trx_license = ANY ($3)', t)
@@ -1270,7 +1286,8 @@ BEGIN
     END LOOP;
     UPDATE t_trx_license SET is_active = p_is_active WHERE id_trx_license = ANY (ids);
     UPDATE t_mst_license SET is_active = p_is_active
-    WHERE id_trx_license = ANY (ids) OR (license_no = ANY (olds) AND id_trx_license IS DISTINCT FROM p_id_trx_license);
+    WHERE id_trx_license = ANY (ids) OR id_mst_license = ANY (olds)
+       OR (license_no = ANY (olds) AND id_trx_license IS DISTINCT FROM p_id_trx_license);
 END $$;
 
 -- Copies an approved technical licence (and its WTI licence) with its technical rows into the licence tables.
