@@ -1,79 +1,36 @@
 using System;
-using System.Collections.Specialized;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Security.Principal;
 using System.Text;
 using System.Threading.Tasks;
-using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
 using PELDAREN.Web.Controllers;
 using Xunit;
+using static PELDAREN.Tests.WebRequestFakes;
 
 namespace PELDAREN.Tests
 {
     /// <summary>
     /// The aircraft forms as a browser posts them: MVC's binder makes the model from the form fields (and checks it),
-    /// the action reads the uploaded files from the request.
+    /// the action reads the uploaded files from the request (WebRequestFakes).
     /// </summary>
     public class AircraftRegistrationTests
     {
-        internal class FakeFile : HttpPostedFileBase
+        /// <summary>The form and files posted to the controller (made by WebRequestFakes.Controller); returns the model
+        /// MVC's binder makes of the form.</summary>
+        internal static T Post<T>(Controller controller, string form, params FakeFile[] files)
         {
-            readonly string name;
-            readonly byte[] data;
-            public FakeFile(string name, string text) { this.name = name; data = Encoding.UTF8.GetBytes(text); }
-            public override string FileName => name;
-            public override int ContentLength => data.Length;
-            public override Stream InputStream => new MemoryStream(data);
-        }
-
-        internal class FakeFiles : HttpFileCollectionBase
-        {
-            public FakeFiles(params FakeFile[] files)
-            {
-                for (int i = 0; i < files.Length; i++)
-                    BaseAdd("[" + i + "].File", files[i]);
-            }
-            public override HttpPostedFileBase this[string name] => (HttpPostedFileBase)BaseGet(name);
-            public override string[] AllKeys => BaseGetAllKeys();
-            public override int Count => AllKeys.Length;
-            public override System.Collections.IEnumerator GetEnumerator() { return AllKeys.GetEnumerator(); }
-        }
-
-        internal class FakeRequest : HttpRequestBase
-        {
-            readonly NameValueCollection form;
-            readonly FakeFiles files;
-            public FakeRequest(NameValueCollection form, FakeFiles files) { this.form = form; this.files = files; }
-            public override NameValueCollection Form => form;
-            public override HttpFileCollectionBase Files => files;
-        }
-
-        internal class FakePost : AccountSignInTests.FakeContext
-        {
-            public HttpRequestBase Posted;
-            public override HttpRequestBase Request => Posted;
-        }
-
-        /// <summary>The controller signed in as the user of the organisation, the form and files posted to it; returns
-        /// the model MVC's binder makes of the form.</summary>
-        internal static T Post<T>(Controller controller, string user, string org, string form, params FakeFile[] files)
-        {
-            var fields = new NameValueCollection();
+            var request = controller.Http().request;
             foreach (var pair in form.Split('&').Where(p => p.Length > 0))
-                fields.Add(pair.Substring(0, pair.IndexOf('=')), pair.Substring(pair.IndexOf('=') + 1));
-            var http = new FakePost { Posted = new FakeRequest(fields, new FakeFiles(files)), User = new GenericPrincipal(new GenericIdentity(user), null) };
-            http.Session["orgId"] = org;
-            controller.ControllerContext = new ControllerContext(http, new RouteData(), controller);
+                request.form.Add(pair.Substring(0, pair.IndexOf('=')), pair.Substring(pair.IndexOf('=') + 1));
+            for (int i = 0; i < files.Length; i++)
+                request.files["[" + i + "].File"] = files[i];
             var binding = new ModelBindingContext
             {
                 ModelMetadata = ModelMetadataProviders.Current.GetMetadataForType(null, typeof(T)),
-                ValueProvider = new NameValueCollectionValueProvider(fields, CultureInfo.InvariantCulture),
+                ValueProvider = new NameValueCollectionValueProvider(request.form, CultureInfo.InvariantCulture),
                 ModelState = controller.ModelState
             };
             return (T)new DefaultModelBinder().BindModel(controller.ControllerContext, binding);
@@ -90,8 +47,8 @@ namespace PELDAREN.Tests
             string user = NewId(), org = NewId();
             var form = Aircraft + "&TrxAircraftViewModel.type_name=B737-8&TrxAircraftDocViewModel[0].id_doc_category=ADOC01&TrxAircraftDocViewModel[1].id_doc_category=ADOC02"
                 + "&TrxAircraftOtherDocViewModel[0].doc_file_name=Delivery note";
-            var controller = new ISNUAAircraftController();
-            var result = await controller.Register(Post<ISNUAViewModel>(controller, user, org, form, new FakeFile("owner.pdf", "owner"), new FakeFile("sale.pdf", "sale")));
+            var controller = Controller<ISNUAAircraftController>(user, org);
+            var result = await controller.Register(Post<ISNUAViewModel>(controller, form, new FakeFile("owner.pdf", "owner"), new FakeFile("sale.pdf", "sale")));
 
             Assert.Equal("IndexAircraft", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
             string id;
@@ -107,8 +64,8 @@ namespace PELDAREN.Tests
 
             // The licensing group approves: the page's disposition row names the member the registration goes to.
             string doc = DocIds(id)[0];
-            var approval = new ISNUAAircraftController();
-            var model = Post<ISNUAViewModel>(approval, "admin", "ORG-PELDAREN", Aircraft + "&TrxAircraftViewModel.type_name=B737-8&TrxAircraftViewModel.id_trx_aircraft=" + id
+            var approval = Controller<ISNUAAircraftController>("admin", "ORG-PELDAREN");
+            var model = Post<ISNUAViewModel>(approval, Aircraft + "&TrxAircraftViewModel.type_name=B737-8&TrxAircraftViewModel.id_trx_aircraft=" + id
                 + "&TrxAircraftViewModel.approved_code=PEL&TrxWfViewModel.sn=&notes=Checked&action_Y=Y"
                 + "&MstMappingAircraftApprovalDtlViewModel[0].id_approval_group=AG01&MstMappingAircraftApprovalDtlViewModel[0].group_code=PEL"
                 + "&MstMappingAircraftApprovalDtlViewModel[0].TrxAircraftApprovalViewModel.id_user=33333333-0000-0000-0000-000000000001"
@@ -132,10 +89,10 @@ namespace PELDAREN.Tests
         [Fact]
         public async Task AnAircraftWithoutTypeNameIsShownAgainWithTheMessage()
         {
-            var controller = new ISNUAAircraftController();
+            var controller = Controller<ISNUAAircraftController>(NewId(), NewId());
             controller.TempData["register_data"] = new ISNUAViewModel { MstOrganizationViewModel = new MstOrganizationViewModel() };
 
-            var result = await controller.Register(Post<ISNUAViewModel>(controller, NewId(), NewId(), Aircraft + "&TrxAircraftOtherDocViewModel[0].doc_file_name="));
+            var result = await controller.Register(Post<ISNUAViewModel>(controller, Aircraft + "&TrxAircraftOtherDocViewModel[0].doc_file_name="));
 
             Assert.IsType<ViewResult>(result);
             Assert.Equal("The Type Name field is required.", controller.ModelState["TrxAircraftViewModel.type_name"].Errors.Single().ErrorMessage);
@@ -145,11 +102,11 @@ namespace PELDAREN.Tests
         public void UploadedFilesFillTheDocumentSlotsInTheirOrder()
         {
             string user = NewId();
-            var controller = new PSPPUAircraftController();
+            var controller = Controller<PSPPUAircraftController>(user, NewId());
             var form = "MstDocUploadViewModel[0].id_doc_category=ADOC04&MstDocUploadViewModel[0].doc_file_name=inspection.pdf"
                 + "&MstDocUploadViewModel[1].id_doc_category=ADOC01&MstDocUploadViewModel[1].doc_file_size=7";
 
-            controller.Register(Post<PSPPURegisterFormViewModel>(controller, user, NewId(), form, new FakeFile("a.pdf", "first"), new FakeFile("b.pdf", "second!")));
+            controller.Register(Post<PSPPURegisterFormViewModel>(controller, form, new FakeFile("a.pdf", "first"), new FakeFile("b.pdf", "second!")));
 
             using (var db = new DbEntities())
             {
@@ -165,8 +122,8 @@ namespace PELDAREN.Tests
         [Fact]
         public void TheMajorAlterationFormBinds()
         {
-            var controller = new AlterationMajorAirCraftController();
-            var model = Post<AlterationMajorRegisterViewModel>(controller, NewId(), NewId(), "date=1 May 2027&place=Jakarta&id_manufacturer=MFR02");
+            var controller = Controller<AlterationMajorAirCraftController>(NewId(), NewId());
+            var model = Post<AlterationMajorRegisterViewModel>(controller, "date=1 May 2027&place=Jakarta&id_manufacturer=MFR02");
 
             Assert.Equal("1 May 2027", model.date);
             Assert.Equal("MFR02", model.id_manufacturer);

@@ -7,6 +7,7 @@ using PELDAREN.Web.Controllers;
 using PELDAREN.Web.Controllers.Organization;
 using Xunit;
 using static PELDAREN.Tests.AircraftRegistrationTests;
+using static PELDAREN.Tests.WebRequestFakes;
 
 namespace PELDAREN.Tests
 {
@@ -20,21 +21,21 @@ namespace PELDAREN.Tests
 
         static string Apply(string user)
         {
-            var controller = new PAOCOrganizationController();
+            var controller = Controller<PAOCOrganizationController>(user, NewId());
             var form = "TrxOrganizationViewModel.id_sop_type=OL01&TrxOrganizationInitialCerViewModel.porpose_startup_date=2027-03-01"
                 + "&TrxOrganizationInitialCerViewModel.porpose_type_operation=OPT01&TrxOrganizationInitialCerViewModel.main_base=Jakarta"
                 + "&TrxOrganizationInitialCerViewModel.ListOfTrxOrganizationAircraftType[0].id_aircraft_type="
                 + "&TrxOrganizationInitialCerViewModel.ListOfTrxOrganizationAircraftType[1].id_aircraft_type=ACT-B737"
                 + "&ListOfMstOrganizationDocument[0].id_doc_category=ODOC01&ListOfMstOrganizationDocument[1].id_doc_category=ODOC02";
-            controller.Register1(Post<PAOCOrganizationViewModel>(controller, user, NewId(), form, new FakeFile("intent.pdf", "intent"), new FakeFile("profile.pdf", "profile")));
+            controller.Register1(Post<PAOCOrganizationViewModel>(controller, form, new FakeFile("intent.pdf", "intent"), new FakeFile("profile.pdf", "profile")));
             using (var db = new DbEntities())
                 return db.t_trx_organization.Single(o => o.created_by == user).id_trx_org;
         }
 
         static void Approve(System.Func<PAOCOrganizationController, PAOCOrganizationViewModel, ActionResult> action, string org, string phase, string doc, string notes)
         {
-            var controller = new PAOCOrganizationController();
-            var model = Post<PAOCOrganizationViewModel>(controller, Staff, "ORG-PELDAREN", "TrxOrganizationViewModel.id_trx_org=" + org + "&TrxOrganizationViewModel.id_phase=" + phase
+            var controller = Controller<PAOCOrganizationController>(Staff, "ORG-PELDAREN");
+            var model = Post<PAOCOrganizationViewModel>(controller, "TrxOrganizationViewModel.id_trx_org=" + org + "&TrxOrganizationViewModel.id_phase=" + phase
                 + "&Notes=" + notes + "&ListOfTrxOrganizationDoc[0].id_trx_org_doc=" + doc + "&ListOfTrxOrganizationDoc[0].is_satisfied=true&ListOfTrxOrganizationDoc[0].doc_remark=Complete");
             action(controller, model);
         }
@@ -80,8 +81,8 @@ namespace PELDAREN.Tests
             }
             Approve((c, m) => c.ApprovalAct35(m), org, "PH03", "", "Phase 3 closed");
 
-            var applicant = new PAOCOrganizationController();
-            applicant.Register4(Post<PAOCOrganizationViewModel>(applicant, user, NewId(), "TrxOrganizationViewModel.id_trx_org=" + org
+            var applicant = Controller<PAOCOrganizationController>(user, NewId());
+            applicant.Register4(Post<PAOCOrganizationViewModel>(applicant, "TrxOrganizationViewModel.id_trx_org=" + org
                 + "&ListOfMstOrganizationDocument[0].id_doc_category=ODOC06", new FakeFile("demo-flight.pdf", "plan")));
 
             var page = (PAOCOrganizationViewModel)Assert.IsType<ViewResult>(new PAOCOrganizationController().ApprovalAct41(org)).Model;
@@ -97,9 +98,9 @@ namespace PELDAREN.Tests
         public void AMaintenanceOrganisationDraftWaitsForCheckout()
         {
             string user = NewId();
-            var controller = new PSORBOrganizationController();
+            var controller = Controller<PSORBOrganizationController>(user, NewId());
 
-            var result = controller.Register(Post<PSORBOrganizationViewModel>(controller, user, NewId(), "TrxOrganizationViewModel.id_sop_type=OL02"));
+            var result = controller.Register(Post<PSORBOrganizationViewModel>(controller, "TrxOrganizationViewModel.id_sop_type=OL02"));
 
             Assert.Equal("Home", Assert.IsType<RedirectToRouteResult>(result).RouteValues["controller"]);
             using (var db = new DbEntities())
@@ -114,9 +115,9 @@ namespace PELDAREN.Tests
         public void TheDirectoryTakesANewOrganisation()
         {
             string id = NewId();
-            var controller = new OrganizationController();
+            var controller = Controller<OrganizationController>(Staff, "ORG-PELDAREN");
 
-            controller.Create(Post<t_mst_organization>(controller, Staff, "ORG-PELDAREN", "id_org=" + id + "&org_name=Example Maintenance&id_org_type=ORG02&id_country=ID"));
+            controller.Create(Post<t_mst_organization>(controller, "id_org=" + id + "&org_name=Example Maintenance&id_org_type=ORG02&id_country=ID"));
 
             using (var db = new DbEntities())
                 Assert.Equal("Example Maintenance", db.t_mst_organization.Single(o => o.id_org == id).org_name);
