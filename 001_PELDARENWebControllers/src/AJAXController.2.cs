@@ -21,7 +21,7 @@ namespace PELDAREN.Web.Controllers
         /// </summary>
         [CustomAuthorize]
         // GET: AJAX
-        public ActionResult GetOrganizationByWfStatusInternal(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "address", bool isDescending = true)
+        public ActionResult GetOrganizationByWfStatusInternal(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "main_base", bool isDescending = true)
         {
             string orgId = Session["orgId"] as string;
             int TotalRow = 0;
@@ -57,7 +57,7 @@ namespace PELDAREN.Web.Controllers
         /// </summary>
         [CustomAuthorize]
         // GET: AJAX
-        public JsonResult GetOrganizationByWfStatusInternalReturnJson(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "address", bool isDescending = true)
+        public JsonResult GetOrganizationByWfStatusInternalReturnJson(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "main_base", bool isDescending = true)
         {
             string orgId = Session["orgId"] as string;
             int TotalRow = 0;

@@ -26,7 +26,7 @@ namespace PELDAREN.Web.Controllers
         #region Renew Pagination
 
         [CustomAuthorize]
-        public ActionResult GetAircraftByWfStatusExternal(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "created_by", bool isDescending = true)
+        public ActionResult GetAircraftByWfStatusExternal(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "created_date", bool isDescending = true)
         {
             string orgId = Session["orgId"] as string;
             int totalRows = 0;
@@ -51,7 +51,7 @@ namespace PELDAREN.Web.Controllers
         }
 
         [CustomAuthorize]
-        public JsonResult GetAircraftByWfStatusExternalReturnJson(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "created_by", bool isDescending = true)
+        public JsonResult GetAircraftByWfStatusExternalReturnJson(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "created_date", bool isDescending = true)
         {
             int totalRows = 0;
             string orgId = Session["orgId"] as string;
@@ -74,7 +74,7 @@ namespace PELDAREN.Web.Controllers
         }
 
         [CustomAuthorize]
-        public ActionResult GetAircraftByWfStatusInternal(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "created_by", bool isDescending = true)
+        public ActionResult GetAircraftByWfStatusInternal(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "created_date", bool isDescending = true)
         {
             string orgId = Session["orgId"] as string;
             int totalRows = 0;
@@ -99,7 +99,7 @@ namespace PELDAREN.Web.Controllers
         }
 
         [CustomAuthorize]
-        public JsonResult GetAircraftByWfStatusInternalReturnJson(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "created_by", bool isDescending = true)
+        public JsonResult GetAircraftByWfStatusInternalReturnJson(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "created_date", bool isDescending = true)
         {
             int totalRows = 0;
             string orgId = Session["orgId"] as string;
@@ -140,7 +140,7 @@ namespace PELDAREN.Web.Controllers
         }
 
         [CustomAuthorize]
-        public ActionResult GetOrganizationByWfStatusExternal(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "address", bool isDescending = true)
+        public ActionResult GetOrganizationByWfStatusExternal(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "main_base", bool isDescending = true)
         {
             string orgId = Session["orgId"] as string;
             int totalRows = 0;
@@ -164,7 +164,7 @@ namespace PELDAREN.Web.Controllers
         }
 
         [CustomAuthorize]
-        public JsonResult GetOrganizationByWfStatusExternalReturnJson(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "address", bool isDescending = true)
+        public JsonResult GetOrganizationByWfStatusExternalReturnJson(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "main_base", bool isDescending = true)
         {
             string orgId = Session["orgId"] as string;
             int totalRows = 0;

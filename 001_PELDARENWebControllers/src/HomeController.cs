@@ -95,14 +95,14 @@ namespace PELDAREN.Web.Controllers
             {
                 lookupVal = MstLookupDAL.GetListSidebarByUsername(User.Identity.Name).Select(a => a.id_lookup).FirstOrDefault();
 
-                model = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out totalRow, baseUrl, User.Identity.Name, lookupVal, page, pageSize, "", "address", true);
+                model = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out totalRow, baseUrl, User.Identity.Name, lookupVal, page, pageSize, "", "main_base", true);
             }
             else
             {
                 lookupVal = MstLookupDAL.GetListSidebarInternalByUsername(User.Identity.Name).Select(a => a.id_lookup).FirstOrDefault();
                 string appCode = Session["appCode"] as string;
 
-                model = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out totalRow, baseUrl, User.Identity.Name, lookupVal, page, pageSize, "", "address", true);
+                model = SpWfSelectTrxOrganizationForUserExternalDAL.GetAllData(out totalRow, baseUrl, User.Identity.Name, lookupVal, page, pageSize, "", "main_base", true);
             }
 
 

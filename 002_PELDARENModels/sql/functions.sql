@@ -483,6 +483,8 @@ LANGUAGE sql AS $$
     WHERE r.created_by = p_username AND r.is_draft IS TRUE AND r.is_active IS NOT FALSE
       AND (COALESCE(p_id_org, '') = '' OR r.org IS NULL OR r.org = p_id_org)
       AND NOT EXISTS (SELECT 1 FROM t_trx_wf w WHERE w.id_tx = r.id)
+      -- only what can be invoiced: an SOP type with a price (some aircraft forms store no SOP type)
+      AND EXISTS (SELECT 1 FROM t_mst_license_price p WHERE p.id_sop_type = r.id_sop_type AND p.is_active IS NOT FALSE)
       AND (p_with_invoiced OR NOT EXISTS (SELECT 1 FROM t_trx_license_invoice_dtl d
                                           WHERE d.id_trx_license = r.id AND d.is_active IS NOT FALSE))
     ORDER BY r.created_date, r.id;

@@ -23,7 +23,7 @@ namespace PELDAREN.DAL
         /// <param name="isDescending">parameter for paging</param>
         /// <returns></returns>
         public static List<SpWfSelectTrxOrganizationViewModel> GetAllData(out int totalRow, string hostUrl, string group_code,string id_wf,int page, int pageSize
-            , string srcValue = "", string propertyOrder = "address", bool isDescending = true)
+            , string srcValue = "", string propertyOrder = "main_base", bool isDescending = true)
         {
             List<SpWfSelectTrxOrganizationViewModel> listResult = new List<SpWfSelectTrxOrganizationViewModel>();
 
