@@ -15,17 +15,20 @@ namespace PELDAREN.DAL
     public class MstLicenseDAL
     {
         /// <summary>
-        /// The applicant's active licences of a licence type, narrowed to those issued under an SOP
-        /// type when one is given (null: any type, any SOP type); the latest issued first.
+        /// The applicant's active licences of a licence type: the one given, else that of the SOP
+        /// type in the licence hierarchy (both null: any type). A renewal names its own SOP type, while
+        /// the licence it renews was issued under another SOP type of the same licence type, so the
+        /// SOP type only stands for its licence type. The latest issued first.
         /// </summary>
         public static List<MstLookupViewModel> GetOldLicenseByIdApplicanAndLicenseType(string id_applicant, string id_license_type, string id_sop_type)
         {
+            if (id_license_type == null && id_sop_type != null)
+                id_license_type = MstHierarchyLicenseDAL.GetDataBySopType(id_sop_type)?.id_license_type;
             using (var db = new DbEntities())
             {
                 return db.t_mst_license
                     .Where(a => a.id_applicant == id_applicant && a.is_active == true
-                             && (id_license_type == null || a.id_license_type == id_license_type)
-                             && (id_sop_type == null || a.id_sop_type == id_sop_type))
+                             && (id_license_type == null || a.id_license_type == id_license_type))
                     .OrderByDescending(a => a.created_date)
                     .Select(a => new MstLookupViewModel { id_lookup = a.id_mst_license, lookup_value = a.license_no })
                     .ToList();

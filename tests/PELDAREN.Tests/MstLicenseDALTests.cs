@@ -11,28 +11,29 @@ namespace PELDAREN.Tests
         static string NewId() { return Guid.NewGuid().ToString(); }
 
         [Fact]
-        public void OldLicencesAreTheApplicantsActiveOnesOfTheTypeAndSopTypeLatestFirst()
+        public void OldLicencesAreTheApplicantsActiveOnesOfTheTypeTheSopTypeBelongsToLatestFirst()
         {
-            string applicant = NewId(), type = NewId(), sop = NewId(), otherSop = NewId();
+            // FEL (LC07): initial WL12, renewal WL16 (seed.sql); a renewal finds the licence its initial issued.
+            string applicant = NewId();
             using (var db = new DbEntities())
             {
-                Action<string, string, bool, int> add = (no, s, active, day) => db.t_mst_license.Add(new t_mst_license
+                Action<string, string, string, bool, int> add = (no, type, s, active, day) => db.t_mst_license.Add(new t_mst_license
                 {
                     id_mst_license = no + applicant, id_applicant = applicant, id_license_type = type, id_sop_type = s,
                     license_no = no, is_active = active, created_date = new DateTime(2024, 1, day)
                 });
-                add("N1", sop, true, 1);
-                add("N2", sop, true, 3);
-                add("N3", otherSop, true, 2);
-                add("N4", sop, false, 4);
+                add("N1", "LC07", "WL12", true, 1);
+                add("N2", "LC07", "WL12", true, 3);
+                add("N3", "LC07", "WL16", true, 2);
+                add("N4", "LC07", "WL12", false, 4);
+                add("N5", "LC08", "WL18", true, 5);
                 db.SaveChanges();
             }
 
-            Assert.Equal(new[] { "N2", "N1" }, MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(applicant, type, sop).Select(a => a.lookup_value));
-            Assert.Equal("N2" + applicant, MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(applicant, type, sop)[0].id_lookup);
-            Assert.Equal(new[] { "N2", "N3", "N1" }, MstLicenseDAL.GetOldLicenseRenewalByIdApplicanAndLicenseType(applicant, type).Select(a => a.lookup_value));
-            Assert.Equal(new[] { "N3" }, MstLicenseDAL.GetOldLicenseRenewalByIdApplicanAndSopType(applicant, otherSop).Select(a => a.lookup_value));
-            Assert.Empty(MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(NewId(), type, null));
+            Assert.Equal(new[] { "N2", "N3", "N1" }, MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(applicant, "LC07", "WL16").Select(a => a.lookup_value));
+            Assert.Equal("N2" + applicant, MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(applicant, "LC07", "WL16")[0].id_lookup);
+            Assert.Equal(new[] { "N2", "N3", "N1" }, MstLicenseDAL.GetOldLicenseRenewalByIdApplicanAndSopType(applicant, "WL16").Select(a => a.lookup_value));
+            Assert.Empty(MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(NewId(), "LC07", null));
         }
 
         [Fact]
