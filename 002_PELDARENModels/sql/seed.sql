@@ -217,6 +217,8 @@ DROP TABLE wf_def;
 -- SOP types ("sop type", t_mst_hl_sop_type and t_mst_mapping_sop_category; lookup_abbr I initial, R renewal) and the
 -- register form of each SOP type (t_mst_mapping_form, the controller and action HomeController.GotoSopRegisterForm
 -- sends to). The hierarchy rows take the ids of what they place, e.g. t_mst_hl_sop_type WL03 places SOP type WL03.
+-- A conversion type rating (CTR FAC, FEL, FOO) is an SOP type of the licence type it adds a rating to: its form
+-- reads the applicant's licence of that type.
 CREATE TEMP TABLE seed_category (id text, name text, app text);
 INSERT INTO seed_category VALUES
     ('LCAT01', 'Personnel Licence', 'APP01'),
@@ -246,9 +248,6 @@ INSERT INTO seed_type VALUES
     ('LC18', 'CCRP', 'Competency Check Rating Pilot', 'LCAT01'),
     ('LC19', 'WTI', 'Written Test Instrument', 'LCAT01'),
     ('LC20', 'CTRP', 'Conversion Type Rating Pilot', 'LCAT01'),
-    ('LC21', 'CTRFAC', 'Conversion Type Rating Flight Attendant', 'LCAT01'),
-    ('LC22', 'CTRFEL', 'Conversion Type Rating Flight Engineer', 'LCAT01'),
-    ('LC23', 'CTRFOO', 'Conversion Type Rating Flight Operations Officer', 'LCAT01'),
     ('LC24', 'RPTKA', 'Foreign Personnel Employment Plan', 'LCAT01'),
     ('LC25', 'VAL', 'Licence Validation', 'LCAT01'),
     ('LC26', 'AUTH', 'Authentication Letter', 'LCAT01'),
@@ -297,9 +296,9 @@ INSERT INTO seed_sop VALUES
     ('WL29', 'I', 'CCRP Initial', 'LC18', 'CCRPApplicant', 'Register'),
     ('WL31', 'I', 'WTI Initial', 'LC19', 'WTIApplicant', 'Register'),
     ('WL30', 'I', 'CTRP Initial', 'LC20', 'CTRPApplicant', 'Register'),
-    ('WL32', 'I', 'CTR FAC Initial', 'LC21', 'CTRFACApplicant', 'Register'),
-    ('WL36', 'I', 'CTR FEL Initial', 'LC22', 'CTRFELApplicant', 'Register'),
-    ('WL37', 'I', 'CTR FOO Initial', 'LC23', 'CTRFOOApplicant', 'Register'),
+    ('WL32', 'I', 'CTR FAC Initial', 'LC09', 'CTRFACApplicant', 'Register'),
+    ('WL36', 'I', 'CTR FEL Initial', 'LC07', 'CTRFELApplicant', 'Register'),
+    ('WL37', 'I', 'CTR FOO Initial', 'LC08', 'CTRFOOApplicant', 'Register'),
     ('WL40', 'I', 'RPTKA Application', 'LC24', 'RPTKAApplicant', 'Register'),
     ('WL41', 'R', 'RPTKA Approval', 'LC24', 'RPTKAApproval', 'Register'),
     ('WL42', 'I', 'Validation Initial', 'LC25', 'ValidasiApplicant', 'Register'),
@@ -383,12 +382,12 @@ INSERT INTO t_mst_job_access (id_access, id_job, id_hl_lic_type, is_active, crea
 SELECT j.job || '-' || t, j.job, t, true, 'system', now()
 FROM (VALUES ('JOB01', ARRAY['LC01', 'LC02', 'LC03', 'LC04', 'LC05', 'LC06', 'LC12', 'LC13', 'LC14', 'LC15', 'LC16',
                              'LC17', 'LC18', 'LC19', 'LC20', 'LC24', 'LC25', 'LC26']),
-             ('JOB02', ARRAY['LC09', 'LC21', 'LC24']),
-             ('JOB03', ARRAY['LC08', 'LC23', 'LC24']),
+             ('JOB02', ARRAY['LC09', 'LC24']),
+             ('JOB03', ARRAY['LC08', 'LC24']),
              ('JOB04', ARRAY['LC10', 'LC24']),
-             ('JOB05', ARRAY['LC07', 'LC22', 'LC24']),
+             ('JOB05', ARRAY['LC07', 'LC24']),
              ('JOB06', ARRAY['LC02', 'LC04', 'LC06', 'LC11', 'LC12', 'LC19']),
-             ('JOB07', ARRAY['LC09', 'LC21'])) j(job, types), unnest(j.types) t
+             ('JOB07', ARRAY['LC09'])) j(job, types), unnest(j.types) t
 ON CONFLICT DO NOTHING;
 INSERT INTO t_mst_mapping_org_type_job (id_mapping_org_type_job, id_org_type, id_job, is_active, created_by, created_date)
 SELECT o.org || '-' || j, o.org, j, true, 'system', now()
@@ -435,6 +434,20 @@ INSERT INTO t_mst_mapping_sop_document (id_mapping_sop_document, id_sop_type, id
 VALUES ('WL40-UPL87', 'WL40', 'UPL87', 1, false, NULL, true, 'system', now()),
        ('WL41-UPL87', 'WL41', 'UPL87', 1, false, NULL, true, 'system', now()),
        ('WL31-UPL129', 'WL31', 'UPL129', 1, false, NULL, true, 'system', now())
+ON CONFLICT DO NOTHING;
+-- The documents the personnel licence forms of these controllers ask the applicant to upload.
+INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
+VALUES ('UPL01', 'document category', NULL, 'Identity Card', true, 'system', now()),
+       ('UPL02', 'document category', NULL, 'Medical Certificate', true, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_mapping_sop_document (id_mapping_sop_document, id_sop_type, id_doc_category, doc_order, is_mandatory,
+                                        custom_filter, is_active, created_by, created_date)
+SELECT s.id || '-' || d.id, s.id, d.id, d.ord, true, NULL, true, 'system', now()
+FROM seed_sop s, (VALUES ('UPL01', 1), ('UPL02', 2)) d(id, ord)
+WHERE s.controller IN ('FELApplicant', 'FACApplicant', 'FOOLApplicant', 'CTRFACApplicant', 'CTRFELApplicant',
+                       'CTRFOOApplicant', 'CTRPApplicant', 'CCRPApplicant', 'CFIApplicant', 'EPLApplicant', 'RLEApplicant',
+                       'BCEApplicant', 'BCIApplicant', 'TACApplicant', 'LOAApplicant', 'ValidasiApplicant', 'WTIApplicant',
+                       'AMELApplicant', 'AuthenticationLetter', 'RPTKAApplicant', 'RPTKAApproval')
 ON CONFLICT DO NOTHING;
 
 -- Lookup groups the code names (t_mst_lookup.lookup_group, spelled as the code spells them).
