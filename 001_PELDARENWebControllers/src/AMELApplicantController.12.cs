@@ -95,8 +95,8 @@ namespace PELDAREN.Web.Controllers
 
             // Basic Certificate
             model.BasicCertificateExam = new List<BCEFormViewModel>();
-            // One basic certificate entry is built per earlier licence with the same SOP type,
-            // licence type and applicant, so an applicant with none gets an empty list.
+            // One basic certificate entry is built per earlier licence of the licence type and
+            // applicant, so an applicant with none gets an empty list.
             List<TrxLicenseViewModel> licenses = TrxLicenseDAL.GetListMstLicenseToTrxByIdSopTypeAndIdApplicant(model.TrxLicenseViewModel.id_sop_type, model.TrxLicenseViewModel.id_license_type, model.TrxLicenseViewModel.id_applicant);
             foreach (TrxLicenseViewModel license in licenses)
             {
@@ -113,8 +113,7 @@ namespace PELDAREN.Web.Controllers
 
             // Last Exam
             model.LastExam = new RLEFormViewModel();
-            // The last exam is the most recent licence for the same SOP type, licence type and
-            // applicant.
+            // The last exam is the applicant's most recent licence of the licence type.
             model.LastExam.TrxLicenseViewModel = TrxLicenseDAL.GetTheLastMstLicenseToTrxByIdSopTypeAndIdApplicant(model.TrxLicenseViewModel.id_sop_type, model.TrxLicenseViewModel.id_license_type, model.TrxLicenseViewModel.id_applicant);
             // Certificates with their type ratings are gathered over all of the applicant's
             // licences of this SOP and licence type, not only this one.

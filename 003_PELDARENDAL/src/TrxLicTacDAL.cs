@@ -31,8 +31,9 @@ namespace PELDAREN.DAL
         }
 
         /// <summary>
-        /// The TAC of the applicant's most recent application of this licence type and SOP type that
-        /// has one, so that a renewal starts from it; null when there is none.
+        /// The TAC of the applicant's most recent application of this licence type that has one, so
+        /// that a renewal (its own SOP type) starts from the TAC its initial issued; null when there
+        /// is none.
         /// </summary>
         public static TrxLicTacViewModel GetTrxLicenseByIdApplicanAndLicenseType(string id_applicant, string id_license_type, string id_sop_type)
         {
@@ -41,7 +42,7 @@ namespace PELDAREN.DAL
             {
                 item = (from a in db.t_trx_lic_tac
                         join b in db.t_trx_license on a.id_trx_license equals b.id_trx_license
-                        where b.id_applicant == id_applicant && b.id_license_type == id_license_type && b.id_sop_type == id_sop_type && a.is_active == true
+                        where b.id_applicant == id_applicant && b.id_license_type == id_license_type && a.is_active == true
                         orderby b.created_date descending
                         select new TrxLicTacViewModel
                         {

@@ -196,11 +196,15 @@ namespace PELDAREN.DAL
             }
         }
 
+        /// <summary>
+        /// The applicant's last licence of the licence type, whichever SOP type issued it: an exam
+        /// form (BCI, RLE, AMEL) reads the exams that other SOP types of its licence type issued.
+        /// </summary>
         public static TrxLicenseViewModel GetTheLastMstLicenseToTrxByIdSopTypeAndIdApplicant(string id_sop_type, string id_license_type, string id_applicant)
         {
             using (var db = new DbEntities())
             {
-                return MstLicenses(db, id_applicant).Where(a => a.id_sop_type == id_sop_type && a.id_license_type == id_license_type)
+                return MstLicenses(db, id_applicant).Where(a => a.id_license_type == id_license_type)
                     .OrderByDescending(a => a.created_date).FirstOrDefault();
             }
         }
@@ -209,14 +213,14 @@ namespace PELDAREN.DAL
         {
             using (var db = new DbEntities())
             {
-                return MstLicenses(db, id_applicant).Where(a => a.id_sop_type == id_sop_type && a.id_license_type == id_license_type)
+                return MstLicenses(db, id_applicant).Where(a => a.id_license_type == id_license_type)
                     .OrderByDescending(a => a.created_date).ToList();
             }
         }
 
         /// <summary>
-        /// The latest issue of each licence number the applicant holds for the SOP and licence
-        /// type, so a licence issued again shows once; null when there is none.
+        /// The latest issue of each licence number the applicant holds of the licence type, so a
+        /// licence issued again shows once; null when there is none.
         /// </summary>
         public static List<TrxLicenseViewModel> GetTheLastMstLicenseToTrxByIdSopTypeAndIdApplicantList(string id_sop_type, string id_license_type, string id_applicant)
         {

@@ -11,20 +11,21 @@ namespace PELDAREN.Tests
         static string NewId() { return Guid.NewGuid().ToString(); }
 
         [Fact]
-        public void TheLastIssuedLicenceIsTheNewestActiveOneAndTheListHoldsEachNumberOnce()
+        public void TheLastIssuedLicenceIsTheNewestActiveOneOfTheTypeAndTheListHoldsEachNumberOnce()
         {
+            // B-1 was issued under another SOP type of the licence type (an earlier exam).
             string applicant = NewId(), type = NewId(), sop = NewId();
             using (var db = new DbEntities())
             {
-                Action<string, string, bool, int> add = (id, no, active, day) => db.t_mst_license.Add(new t_mst_license
+                Action<string, string, bool, int, string> add = (id, no, active, day, s) => db.t_mst_license.Add(new t_mst_license
                 {
-                    id_mst_license = id, id_applicant = applicant, id_license_type = type, id_sop_type = sop,
+                    id_mst_license = id, id_applicant = applicant, id_license_type = type, id_sop_type = s,
                     license_no = no, is_active = active, created_date = new DateTime(2024, 2, day)
                 });
-                add(applicant + "1", "A-1", true, 1);
-                add(applicant + "2", "B-1", true, 2);
-                add(applicant + "3", "A-1", true, 3);
-                add(applicant + "4", "C-1", false, 4);
+                add(applicant + "1", "A-1", true, 1, sop);
+                add(applicant + "2", "B-1", true, 2, NewId());
+                add(applicant + "3", "A-1", true, 3, sop);
+                add(applicant + "4", "C-1", false, 4, sop);
                 db.SaveChanges();
             }
 
