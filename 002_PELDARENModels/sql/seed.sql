@@ -219,6 +219,7 @@ DROP TABLE wf_def;
 -- sends to). The hierarchy rows take the ids of what they place, e.g. t_mst_hl_sop_type WL03 places SOP type WL03.
 -- A conversion type rating (CTR FAC, FEL, FOO) is an SOP type of the licence type it adds a rating to: its form
 -- reads the applicant's licence of that type.
+-- So are the AMEL exams (BCE, BCI, RLE): AMEL and its exam forms read the applicant's last exam of the AMEL type.
 CREATE TEMP TABLE seed_category (id text, name text, app text);
 INSERT INTO seed_category VALUES
     ('LCAT01', 'Personnel Licence', 'APP01'),
@@ -242,9 +243,6 @@ INSERT INTO seed_type VALUES
     ('LC12', 'EPL', 'English Proficiency Level', 'LCAT01'),
     ('LC13', 'LOA', 'Letter of Authorization', 'LCAT01'),
     ('LC14', 'TAC', 'Temporary Airman Certificate', 'LCAT01'),
-    ('LC15', 'RLE', 'Rating Licence Endorsement', 'LCAT01'),
-    ('LC16', 'BCE', 'Basic Certificate Examination', 'LCAT01'),
-    ('LC17', 'BCI', 'Basic Certificate Instruction', 'LCAT01'),
     ('LC18', 'CCRP', 'Competency Check Rating Pilot', 'LCAT01'),
     ('LC19', 'WTI', 'Written Test Instrument', 'LCAT01'),
     ('LC20', 'CTRP', 'Conversion Type Rating Pilot', 'LCAT01'),
@@ -290,9 +288,9 @@ INSERT INTO seed_sop VALUES
     ('WL25', 'R', 'LOA Renewal', 'LC13', 'LOAApplicant', 'Renewal'),
     ('WL23', 'I', 'TAC Initial', 'LC14', 'TACApplicant', 'Register'),
     ('WL21', 'R', 'TAC Renewal', 'LC14', 'TACApplicant', 'Renewal'),
-    ('WL26', 'I', 'RLE Initial', 'LC15', 'RLEApplicant', 'Register'),
-    ('WL27', 'I', 'BCE Initial', 'LC16', 'BCEApplicant', 'Register'),
-    ('WL28', 'I', 'BCI Initial', 'LC17', 'BCIApplicant', 'Register'),
+    ('WL26', 'I', 'RLE Initial', 'LC10', 'RLEApplicant', 'Register'),
+    ('WL27', 'I', 'BCE Initial', 'LC10', 'BCEApplicant', 'Register'),
+    ('WL28', 'I', 'BCI Initial', 'LC10', 'BCIApplicant', 'Register'),
     ('WL29', 'I', 'CCRP Initial', 'LC18', 'CCRPApplicant', 'Register'),
     ('WL31', 'I', 'WTI Initial', 'LC19', 'WTIApplicant', 'Register'),
     ('WL30', 'I', 'CTRP Initial', 'LC20', 'CTRPApplicant', 'Register'),
@@ -380,8 +378,7 @@ INSERT INTO t_mst_job (id_job, job_name, description, is_active, created_by, cre
 ON CONFLICT DO NOTHING;
 INSERT INTO t_mst_job_access (id_access, id_job, id_hl_lic_type, is_active, created_by, created_date)
 SELECT j.job || '-' || t, j.job, t, true, 'system', now()
-FROM (VALUES ('JOB01', ARRAY['LC01', 'LC02', 'LC03', 'LC04', 'LC05', 'LC06', 'LC12', 'LC13', 'LC14', 'LC15', 'LC16',
-                             'LC17', 'LC18', 'LC19', 'LC20', 'LC24', 'LC25', 'LC26']),
+FROM (VALUES ('JOB01', ARRAY['LC01', 'LC02', 'LC03', 'LC04', 'LC05', 'LC06', 'LC12', 'LC13', 'LC14', 'LC18', 'LC19', 'LC20', 'LC24', 'LC25', 'LC26']),
              ('JOB02', ARRAY['LC09', 'LC24']),
              ('JOB03', ARRAY['LC08', 'LC24']),
              ('JOB04', ARRAY['LC10', 'LC24']),
@@ -435,6 +432,34 @@ VALUES ('WL40-UPL87', 'WL40', 'UPL87', 1, false, NULL, true, 'system', now()),
        ('WL41-UPL87', 'WL41', 'UPL87', 1, false, NULL, true, 'system', now()),
        ('WL31-UPL129', 'WL31', 'UPL129', 1, false, NULL, true, 'system', now())
 ON CONFLICT DO NOTHING;
+-- The basic certificates of the AMEL exams (ids PELDAREN.Helpers.ExamCertificateType; the BCE form preselects the one
+-- whose abbreviation is its SOP type) and the certificates each exam SOP type asks for.
+INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
+VALUES ('EBC01', 'basic certificate', 'WL27', 'Basic Knowledge', true, 'system', now()),
+       ('EBC02', 'basic certificate', 'WL26', 'Aircraft Type', true, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_mapping_basic_sertificate (id_mapping_basic_sertificate, id_sop_type, id_basic_sertificate, doc_order,
+                                             is_active, created_by, created_date)
+VALUES ('WL27-EBC01', 'WL27', 'EBC01', 1, true, 'system', now()), ('WL27-EBC02', 'WL27', 'EBC02', 2, true, 'system', now()),
+       ('WL28-EBC01', 'WL28', 'EBC01', 1, true, 'system', now()), ('WL28-EBC02', 'WL28', 'EBC02', 2, true, 'system', now()),
+       ('WL26-EBC02', 'WL26', 'EBC02', 1, true, 'system', now())
+ON CONFLICT DO NOTHING;
+-- The written test (WTI) is the CPL's, and a CPL applicant holds a PPL (t_mst_mapping_req_license_type); its subjects.
+INSERT INTO t_mst_mapping_req_license_type (id_mapping_req_license_type, id_license_category, id_license_type, id_sop_type,
+                                            id_req_license_type, is_active, created_by, created_date)
+VALUES ('REQ-WL31', 'LCAT01', 'LC19', 'WL31', 'LC04', true, 'system', now()),
+       ('REQ-LC04', 'LCAT01', 'LC04', NULL, 'LC02', true, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
+VALUES ('SUBJ01', 'written exam subject', NULL, 'Air Law', true, 'system', now()),
+       ('SUBJ02', 'written exam subject', NULL, 'Meteorology', true, 'system', now()),
+       ('SUBJ03', 'written exam subject', NULL, 'Air Navigation', true, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_mapping_sop_subject (id_mapping_sop_subject, id_sop_type, id_subject, order_data, is_active, created_by,
+                                       created_date)
+VALUES ('WL31-SUBJ01', 'WL31', 'SUBJ01', 1, true, 'system', now()), ('WL31-SUBJ02', 'WL31', 'SUBJ02', 2, true, 'system', now()),
+       ('WL31-SUBJ03', 'WL31', 'SUBJ03', 3, true, 'system', now())
+ON CONFLICT DO NOTHING;
 -- The documents the personnel licence forms of these controllers ask the applicant to upload.
 INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
 VALUES ('UPL01', 'document category', NULL, 'Identity Card', true, 'system', now()),
@@ -476,12 +501,13 @@ SELECT v.id, v.grp, v.abbr, v.val, true, 'system', now() FROM (VALUES
     ('YN02', 'YesNoQuestion', 'N', 'No'),
     ('AST01', 'air_sim type', NULL, 'Aircraft'),
     ('AST02', 'air_sim type', NULL, 'Simulator'),
-    ('LVL01', 'lavel', NULL, '1'),
-    ('LVL02', 'lavel', NULL, '2'),
-    ('LVL03', 'lavel', NULL, '3'),
-    ('LVL04', 'lavel', NULL, '4'),
-    ('LVL05', 'lavel', NULL, '5'),
-    ('LVL06', 'lavel', NULL, '6'),
+    -- English proficiency levels: the EPL form posts the level's id as its number (t_trx_lic_epc.level).
+    ('1', 'lavel', NULL, '1'),
+    ('2', 'lavel', NULL, '2'),
+    ('3', 'lavel', NULL, '3'),
+    ('4', 'lavel', NULL, '4'),
+    ('5', 'lavel', NULL, '5'),
+    ('6', 'lavel', NULL, '6'),
     ('PPIC01', 'Position / PIC', NULL, 'Pilot in Command'),
     ('PPIC02', 'Position / PIC', NULL, 'Second in Command'),
     ('POS01', 'position', NULL, 'Captain'),
