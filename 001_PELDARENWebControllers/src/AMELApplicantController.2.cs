@@ -276,7 +276,12 @@ namespace PELDAREN.Web.Controllers
         [CustomAuthorize]
         public async Task<ActionResult> ApprovalAct02(string p_sn, string p_id_trx_license)
         {
-            return View();
+            // The step's POST reads the workflow step and the application from TempData.
+            ViewBag.WFActions = WorkflowAction.GetWFActions(true, false, true);
+            AMELFormViewModel model = await GetLicenseAMELDetailBySnAndId(p_sn, p_id_trx_license);
+            model.wf_activity_name = "ACT02";
+            TempData["approval_data"] = model;
+            return View(model);
         }
         #endregion
     }

@@ -115,7 +115,10 @@ namespace PELDAREN.Web.Controllers
         [CustomAuthorize]
         public async Task<ActionResult> ApprovalAct06(string p_sn, string p_id_trx_license)
         {
-            return View("~/Views/Home/Approval/Act06/Index.cshtml", await MapingRenewalInitial(p_sn, p_id_trx_license));
+            // The step's POST reads the workflow step and the application from TempData.
+            AMELFormViewModel model = await MapingRenewalInitial(p_sn, p_id_trx_license);
+            TempData["approval_data"] = model;
+            return View("~/Views/Home/Approval/Act06/Index.cshtml", model);
         }
 
         [HttpPost]
@@ -190,7 +193,11 @@ namespace PELDAREN.Web.Controllers
         [CustomAuthorize]
         public async Task<ActionResult> ApprovalAct07(string p_sn, string p_id_trx_license)
         {
-            return View("~/Views/Home/Approval/Act07/Index.cshtml", await MapingRenewalInitial(p_sn, p_id_trx_license));
+            ViewBag.WFActions = WorkflowAction.GetWFActions(true, false, true);
+            // The step's POST reads the workflow step and the application from TempData.
+            AMELFormViewModel model = await MapingRenewalInitial(p_sn, p_id_trx_license);
+            TempData["approval_data"] = model;
+            return View("~/Views/Home/Approval/Act07/Index.cshtml", model);
         }
 
         [HttpPost]
@@ -330,7 +337,7 @@ namespace PELDAREN.Web.Controllers
                 Session["new_id_trx_license"] = approvalData.TrxLicenseViewModel.id_trx_license;
             }
 
-            AMELFormViewModel model = await GetLicenseAMELDetailBySnAndId(sn, id_trx_license);
+            AMELFormViewModel model = await GetLicenseAMELRenewalDetailBySnAndId(sn, id_trx_license);
             model.TrxWfViewModel.oss_ref_no = model.TrxLicenseViewModel.oss_ref_no;
 
             switch (model.TrxLicenseViewModel.id_app_type)

@@ -30,8 +30,8 @@ namespace PELDAREN.Web.Controllers
         public async Task<ActionResult> ViewInitial(string p_sn, string p_id_trx_license)
         {
             AMELFormViewModel model = new AMELFormViewModel();
-            model.Applicant = await ApplicantDAL.GetDataByIdAsync(UserHelper.GetCurrentUserId(User.Identity.Name));
             model.TrxLicenseViewModel = await TrxLicenseDAL.GetDataByIdAsync(p_id_trx_license);
+            model.Applicant = await ApplicantDAL.GetDataByIdAsync(model.TrxLicenseViewModel.id_applicant);
             model.BasicKnowladgeTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.BasicKnowladge);
             model.AircraftTypeRatingTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.AricraftType);
             model.RecurrentTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.Recurrent);
@@ -46,8 +46,8 @@ namespace PELDAREN.Web.Controllers
         public async Task<ActionResult> ViewRenewal(string p_sn, string p_id_trx_license)
         {
             AMELFormViewModel model = new AMELFormViewModel();
-            model.Applicant = await ApplicantDAL.GetDataByIdAsync(UserHelper.GetCurrentUserId(User.Identity.Name));
             model.TrxLicenseViewModel = await TrxLicenseDAL.GetDataByIdAsync(p_id_trx_license);
+            model.Applicant = await ApplicantDAL.GetDataByIdAsync(model.TrxLicenseViewModel.id_applicant);
             model.BasicKnowladgeTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.BasicKnowladge);
             model.AircraftTypeRatingTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.AricraftType);
             model.RecurrentTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.Recurrent);
@@ -322,8 +322,8 @@ namespace PELDAREN.Web.Controllers
         public async Task<ActionResult> ApprovalAct01(string p_sn, string p_id_trx_license)
         {
             AMELFormViewModel model = new AMELFormViewModel();
-            model.Applicant = await ApplicantDAL.GetDataByIdAsync(UserHelper.GetCurrentUserId(User.Identity.Name));
             model.TrxLicenseViewModel = await TrxLicenseDAL.GetDataByIdAsync(p_id_trx_license);
+            model.Applicant = await ApplicantDAL.GetDataByIdAsync(model.TrxLicenseViewModel.id_applicant);
             model.BasicKnowladgeTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.BasicKnowladge);
             model.AircraftTypeRatingTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.AricraftType);
             model.RecurrentTraining = await TrxLicExamBasicTrainingDAL.GetDataByIdApplicantAndLicenseCategoryAsync(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_license_category, ExamTrainingType.Recurrent);
@@ -363,6 +363,10 @@ namespace PELDAREN.Web.Controllers
             {
                 model.LastExamDate = model.LicenseExamCertificateViewModel.license_date;
             }
+            // The step's POST reads the workflow step and the application from TempData.
+            model.TrxWfViewModel = TrxWfDAL.GetTrxWfBySn(p_sn);
+            ViewBag.WFActions = WorkflowAction.GetWFActions(true, false, true);
+            TempData["approval_data"] = model;
 
 
 
