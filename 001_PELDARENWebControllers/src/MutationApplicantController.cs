@@ -119,12 +119,14 @@ namespace PELDAREN.Web.Controllers
             {
                 MutationApplicant model = new MutationApplicant();
                 var trx = new { id_trx_mutation = id_trx_mutation };
+                // EF cannot translate the Session indexer inside the query: read it first.
+                string new_id_org = Session["orgId"].ToString();
 
                 using (var entities = new DbEntities())
                 {
                     model = (from o in entities.t_mst_organization
                              join ot in entities.t_mst_lookup on o.id_org_type equals ot.id_lookup
-                             join al in entities.t_trx_applicant_mutation on new { old_id_org = o.id_org, new_id_org = Session["orgId"].ToString() } equals new { old_id_org = al.id_org_old, new_id_org = al.id_org_new }
+                             join al in entities.t_trx_applicant_mutation on new { old_id_org = o.id_org, new_id_org = new_id_org } equals new { old_id_org = al.id_org_old, new_id_org = al.id_org_new }
                              join l in entities.t_mst_license on al.id_last_mst_license equals l.id_mst_license into ls
                              from l in ls.DefaultIfEmpty()
                              where al.id_trx_mutation == trx.id_trx_mutation
