@@ -439,7 +439,8 @@ FROM seed_sop s JOIN seed_type t ON t.id = s.type AND t.category = 'LCAT01',
      (VALUES ('MED01', 1), ('MED02', 2)) m(id, ord)
 ON CONFLICT DO NOTHING;
 
--- The documents the pilot licence forms (PPL, SPL, SPPL, CPL, ATPL, IR) ask the applicant to upload.
+-- The documents the personnel licence forms (pilot licences, the other licences, their exams and letters) ask the
+-- applicant to upload.
 INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
 VALUES ('UPL01', 'document category', NULL, 'Identity Card', true, 'system', now()),
        ('UPL02', 'document category', NULL, 'Medical Certificate', true, 'system', now())
@@ -449,7 +450,10 @@ INSERT INTO t_mst_mapping_sop_document (id_mapping_sop_document, id_sop_type, id
 SELECT s.id || '-' || d.id, s.id, d.id, d.ord, true, NULL, true, 'system', now()
 FROM seed_sop s, (VALUES ('UPL01', 1), ('UPL02', 2)) d(id, ord)
 WHERE s.controller IN ('PPLApplicant', 'SPLApplicant', 'SPPLApplicant', 'CPLApplicant', 'ATPLApplicant', 'ATPLRenewal',
-                       'IRPPLApplicant', 'IRCPLApplicant')
+                       'IRPPLApplicant', 'IRCPLApplicant', 'FELApplicant', 'FACApplicant', 'FOOLApplicant', 'CTRFACApplicant',
+                       'CTRFELApplicant', 'CTRFOOApplicant', 'CTRPApplicant', 'CCRPApplicant', 'CFIApplicant', 'EPLApplicant',
+                       'RLEApplicant', 'BCEApplicant', 'BCIApplicant', 'TACApplicant', 'LOAApplicant', 'ValidasiApplicant',
+                       'WTIApplicant', 'AMELApplicant', 'AuthenticationLetter', 'RPTKAApplicant', 'RPTKAApproval')
 ON CONFLICT DO NOTHING;
 
 -- The documents the code names by id: the RPTKA approval letter and the WTI result.
@@ -486,20 +490,6 @@ INSERT INTO t_mst_mapping_sop_subject (id_mapping_sop_subject, id_sop_type, id_s
                                        created_date)
 VALUES ('WL31-SUBJ01', 'WL31', 'SUBJ01', 1, true, 'system', now()), ('WL31-SUBJ02', 'WL31', 'SUBJ02', 2, true, 'system', now()),
        ('WL31-SUBJ03', 'WL31', 'SUBJ03', 3, true, 'system', now())
-ON CONFLICT DO NOTHING;
--- The documents the personnel licence forms of these controllers ask the applicant to upload.
-INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
-VALUES ('UPL01', 'document category', NULL, 'Identity Card', true, 'system', now()),
-       ('UPL02', 'document category', NULL, 'Medical Certificate', true, 'system', now())
-ON CONFLICT DO NOTHING;
-INSERT INTO t_mst_mapping_sop_document (id_mapping_sop_document, id_sop_type, id_doc_category, doc_order, is_mandatory,
-                                        custom_filter, is_active, created_by, created_date)
-SELECT s.id || '-' || d.id, s.id, d.id, d.ord, true, NULL, true, 'system', now()
-FROM seed_sop s, (VALUES ('UPL01', 1), ('UPL02', 2)) d(id, ord)
-WHERE s.controller IN ('FELApplicant', 'FACApplicant', 'FOOLApplicant', 'CTRFACApplicant', 'CTRFELApplicant',
-                       'CTRFOOApplicant', 'CTRPApplicant', 'CCRPApplicant', 'CFIApplicant', 'EPLApplicant', 'RLEApplicant',
-                       'BCEApplicant', 'BCIApplicant', 'TACApplicant', 'LOAApplicant', 'ValidasiApplicant', 'WTIApplicant',
-                       'AMELApplicant', 'AuthenticationLetter', 'RPTKAApplicant', 'RPTKAApproval')
 ON CONFLICT DO NOTHING;
 
 -- Lookup groups the code names (t_mst_lookup.lookup_group, spelled as the code spells them).
