@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web.Mvc;
+using PELDAREN.Models;
+using PELDAREN.ViewModels;
+using PELDAREN.Web.Controllers;
+using Xunit;
+
+namespace PELDAREN.Tests
+{
+    // A conversion type rating (CTR FAC, WL32) through CTRFACApplicantController: the register form of the licence the
+    // applicant holds (as CTR FEL and CTR FOO).
+    public class CTRFACApplicantControllerTests
+    {
+        [Fact]
+        public void RegisterStartsFromTheHeldFacLicenceAndKeepsItAsTheOldOne()
+        {
+            string applicant = Guid.NewGuid().ToString().ToUpper(), issued = Guid.NewGuid().ToString().ToUpper(), user = Guid.NewGuid().ToString("N") + "@example.org";
+            using (var db = new DbEntities())
+            {
+                db.t_mst_applicant.Add(new t_mst_applicant { id_applicant = applicant, fullname = "Maya Sari", is_active = true });
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = issued, id_license_category = "LCAT01", id_license_type = "LC09", id_sop_type = "WL15",
+                    id_applicant = applicant, license_no = "FAC-" + issued, is_active = true, created_date = DateTime.Now });
+                db.t_trx_lic_aircraft_type_rating.Add(new t_trx_lic_aircraft_type_rating { id_trx_type_rating = Guid.NewGuid().ToString(), id_trx_license = issued,
+                    type_rating_name = "A320", is_active = true });
+                db.SaveChanges();
+                db.sp_set_trx_to_mst_license(issued);
+            }
+            var controller = WebRequestFakes.Controller<CTRFACApplicantController>(user);
+
+            var model = (CTRFACRegisterFormViewModel)Assert.IsType<ViewResult>(controller.Register(applicant, "WL32")).Model;
+            controller.Register(model);
+
+            using (var db = new DbEntities())
+            {
+                string master = db.t_mst_license.Single(a => a.id_trx_license == issued).id_mst_license;
+                Assert.Equal(master, model.id_mst_license);
+                var licence = db.t_trx_license.Single(a => a.id_applicant == applicant && a.id_sop_type == "WL32");
+                Assert.Equal(new object[] { "LC09", "FAC-" + issued }, new object[] { licence.id_license_type, licence.license_no });
+                Assert.Equal(master, db.t_trx_license_his.Single(a => a.id_trx_license == licence.id_trx_license).id_trx_license_old);
+                var rating = db.t_trx_lic_aircraft_type_rating.Single(a => a.id_trx_license == licence.id_trx_license);
+                Assert.Equal(new object[] { "A320", true }, new object[] { rating.type_rating_name, rating.is_history });
+            }
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web.Mvc;
+using PELDAREN.Models;
+using PELDAREN.Services;
+using PELDAREN.ViewModels;
+using PELDAREN.Web.Controllers;
+using Xunit;
+
+namespace PELDAREN.Tests
+{
+    // The FEL application (initial WL12) through FELApplicantController, the register form shape of the other licences
+    // with rating lists (FAC, FOOL, their renewals), over the workflow service stand-in that test.sh starts.
+    public class FELApplicantControllerTests
+    {
+        readonly string applicant = Guid.NewGuid().ToString().ToUpper(), user = Guid.NewGuid().ToString("N") + "@example.org";
+
+        public FELApplicantControllerTests()
+        {
+            using (var db = new DbEntities())
+            {
+                db.t_mst_applicant.Add(new t_mst_applicant { id_applicant = applicant, fullname = "Dewi Lestari", is_active = true });
+                db.SaveChanges();
+            }
+        }
+
+        [Fact]
+        public void RegisterStoresTheDraftWithItsListsAndTheDocumentOfEachRow()
+        {
+            var controller = WebRequestFakes.Controller<FELApplicantController>(user);
+            controller.Http().request.files["[0].File"] = new WebRequestFakes.FakeFile("id.pdf", "identity card");
+            controller.Http().request.files["[1].File"] = new WebRequestFakes.FakeFile("medical.pdf", "medical");
+            var model = new FELRegisterFormViewModel
+            {
+                id_license_category = "LCAT01", id_license_type = "LC07", id_sop_type = "WL12", id_applicant = applicant, total_flying_hours = 1500,
+                MstDocUploadViewModel = new List<MstDocUploadViewModel> { new MstDocUploadViewModel { id_doc_category = "UPL01" }, new MstDocUploadViewModel { id_doc_category = "UPL02" } },
+                TrxLicAircraftTypeRatingViewModel = new List<TrxLicAircraftTypeRatingViewModel> { new TrxLicAircraftTypeRatingViewModel { type_rating_name = "B737" } },
+                TrxLicCompetencyCheckViewModel = new List<TrxLicCompetencyCheckViewModel> { new TrxLicCompetencyCheckViewModel { rating = "B737" } },
+                TrxLicRecurrentTypeOfAircraftViewModel = new List<TrxLicRecurrentTypeOfAircraftViewModel> { new TrxLicRecurrentTypeOfAircraftViewModel { rating = "B737" } },
+                TrxLicMedicalCertificateViewModel = new List<TrxLicMedicalCertificateViewModel> { new TrxLicMedicalCertificateViewModel { med_certi_no = "MED-1" } }
+            };
+
+            controller.Register(model);
+
+            using (var db = new DbEntities())
+            {
+                var licence = db.t_trx_license.Single(a => a.id_applicant == applicant);
+                Assert.Equal(new object[] { "WL12", "WFS01", true, 1500 }, new object[] { licence.id_sop_type, licence.id_wf_status, licence.is_draft, licence.total_flying_hours });
+                Assert.Equal("B737", db.t_trx_lic_aircraft_type_rating.Single(a => a.id_trx_license == licence.id_trx_license).type_rating_name);
+                Assert.Equal(1, db.t_trx_lic_competency_check.Count(a => a.id_trx_license == licence.id_trx_license));
+                Assert.Equal(1, db.t_trx_lic_recurrent_type_of_aircraft.Count(a => a.id_trx_license == licence.id_trx_license));
+                Assert.Equal(new[] { "UPL01:id.pdf", "UPL02:medical.pdf" }, db.t_trx_uploaded_document.Where(a => a.id_trx_license == licence.id_trx_license)
+                    .OrderBy(a => a.id_doc_category).ToList().Select(a => a.id_doc_category + ":" + a.doc_file_name));
+            }
+        }
+
+        [Fact]
+        public void TheApprovalOfAnInitialLicenceSendsItToPrintWithItsIssueDate()
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC07", id_sop_type = "WL12", id_applicant = applicant,
+                    id_wf_status = "WFS02", is_draft = true, is_active = true, created_by = user, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            string sn = ServiceInterface.StartWorkflow("FELApplicant-WL12", licence, user);
+            using (WebRequestFakes.Current("officer"))
+            {
+                ServiceInterface.DoActionWorkflow("Y", sn, "PEL");
+                ServiceInterface.DoActionWorkflow("Y", OpenStep(licence), "PEL");
+                sn = OpenStep(licence);
+                var controller = WebRequestFakes.Controller<FELApplicantController>("officer", appCode: "PEL");
+                var model = (FELApprovalViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct03(sn, licence)).Model;
+                model.Notes = "Approved";
+                controller.Http().request.form["action_Y"] = "Y";
+
+                controller.ApprovalAct03(model);
+            }
+
+            using (var db = new DbEntities())
+            {
+                var row = db.t_trx_license.Find(licence);
+                Assert.Equal("WFS05", row.id_wf_status);
+                Assert.NotNull(row.lic_issued_date);
+                Assert.Equal("ACT04", db.t_trx_wf.Single(a => a.id_tx == licence && a.is_active == true).activity_name);
+            }
+        }
+
+        static string OpenStep(string licence)
+        {
+            using (var db = new DbEntities())
+                return db.t_trx_wf.Single(a => a.id_tx == licence && a.is_active == true).sn;
+        }
+    }
+}
