@@ -1,0 +1,132 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using System.Web.Mvc;
+using PELDAREN.Models;
+using PELDAREN.ViewModels;
+using PELDAREN.Web.Controllers;
+using Xunit;
+using static PELDAREN.Tests.WebRequestFakes;
+
+namespace PELDAREN.Tests
+{
+    /// <summary>
+    /// The aircraft forms as a browser posts them: MVC's binder makes the model from the form fields (and checks it),
+    /// the action reads the uploaded files from the request (WebRequestFakes).
+    /// </summary>
+    public class AircraftRegistrationTests
+    {
+        /// <summary>The form and files posted to the controller (made by WebRequestFakes.Controller); returns the model
+        /// MVC's binder makes of the form.</summary>
+        internal static T Post<T>(Controller controller, string form, params FakeFile[] files)
+        {
+            var request = controller.Http().request;
+            foreach (var pair in form.Split('&').Where(p => p.Length > 0))
+                request.form.Add(pair.Substring(0, pair.IndexOf('=')), pair.Substring(pair.IndexOf('=') + 1));
+            for (int i = 0; i < files.Length; i++)
+                request.files["[" + i + "].File"] = files[i];
+            var binding = new ModelBindingContext
+            {
+                ModelMetadata = ModelMetadataProviders.Current.GetMetadataForType(null, typeof(T)),
+                ValueProvider = new NameValueCollectionValueProvider(request.form, CultureInfo.InvariantCulture),
+                ModelState = controller.ModelState
+            };
+            return (T)new DefaultModelBinder().BindModel(controller.ControllerContext, binding);
+        }
+
+        internal static string NewId() { return Guid.NewGuid().ToString().ToUpper(); }
+
+        const string Aircraft = "TrxAircraftViewModel.id_manufacturer=MFR01&TrxAircraftViewModel.id_product_type=PA01&TrxAircraftViewModel.id_category_type=CAT01"
+            + "&TrxAircraftViewModel.id_sop_type_aircraft=WL05&MstAircraftDetailsViewModel.TotEng=2&MstAircraftDetailsViewModel.NumOfSeat=189";
+
+        [Fact]
+        public async Task NewAircraftIsRegisteredWithItsDocumentsAndDisposedToTheLicensingGroup()
+        {
+            string user = NewId(), org = NewId();
+            var form = Aircraft + "&TrxAircraftViewModel.type_name=B737-8&TrxAircraftDocViewModel[0].id_doc_category=ADOC01&TrxAircraftDocViewModel[1].id_doc_category=ADOC02"
+                + "&TrxAircraftOtherDocViewModel[0].doc_file_name=Delivery note";
+            var controller = Controller<ISNUAAircraftController>(user, org);
+            var result = await controller.Register(Post<ISNUAViewModel>(controller, form, new FakeFile("owner.pdf", "owner"), new FakeFile("sale.pdf", "sale")));
+
+            Assert.Equal("IndexAircraft", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            string id;
+            using (var db = new DbEntities())
+            {
+                var aircraft = db.t_trx_aircraft.Single(a => a.created_by == user);
+                id = aircraft.id_trx_aircraft;
+                Assert.Equal(new[] { org, "WL05", "B737-8", "WFS01" }, new[] { aircraft.id_org, aircraft.id_sop_type_aircraft, aircraft.type_name, aircraft.id_wf_status });
+                Assert.Equal(new[] { "owner.pdf", "sale.pdf" }, db.t_trx_aircraft_doc.Where(d => d.id_trx_aircraft == id).OrderBy(d => d.id_doc_category).Select(d => d.doc_file_name).ToArray());
+                Assert.Equal(189, db.t_trx_aircraft_details.Single(d => d.id_trx_aircraft == id).number_of_seats);
+                Assert.Single(db.t_trx_aircraft_doc_other.Where(d => d.id_trx_aircraft == id));
+            }
+
+            // The licensing group approves: the page's disposition row names the member the registration goes to.
+            string doc = DocIds(id)[0];
+            var approval = Controller<ISNUAAircraftController>("admin", "ORG-PELDAREN");
+            var model = Post<ISNUAViewModel>(approval, Aircraft + "&TrxAircraftViewModel.type_name=B737-8&TrxAircraftViewModel.id_trx_aircraft=" + id
+                + "&TrxAircraftViewModel.approved_code=PEL&TrxWfViewModel.sn=&notes=Checked&action_Y=Y"
+                + "&MstMappingAircraftApprovalDtlViewModel[0].id_approval_group=AG01&MstMappingAircraftApprovalDtlViewModel[0].group_code=PEL"
+                + "&MstMappingAircraftApprovalDtlViewModel[0].TrxAircraftApprovalViewModel.id_user=33333333-0000-0000-0000-000000000001"
+                + "&TrxAircraftDocViewModel[0].id_trx_aircraft_doc=" + doc + "&TrxAircraftDocViewModel[0].is_satisfied=true&TrxAircraftDocViewModel[0].doc_remark=Verified");
+            Assert.IsType<RedirectToRouteResult>(await approval.ApprovalAct01(model));
+            using (var db = new DbEntities())
+            {
+                Assert.Equal("33333333-0000-0000-0000-000000000001", db.t_trx_aircraft.Single(a => a.id_trx_aircraft == id).approved_by);
+                Assert.Equal("AG01", db.t_trx_aircraft_approval.Single(a => a.id_trx_aircraft == id).id_approval_group);
+                Assert.True(db.t_trx_aircraft_doc.Single(d => d.id_trx_aircraft_doc == doc).is_satisfied);
+                Assert.Equal("Checked", db.t_trx_aircraft_notes.Single(n => n.id_trx_aircraft == id).notes);
+            }
+        }
+
+        static string[] DocIds(string id)
+        {
+            using (var db = new DbEntities())
+                return db.t_trx_aircraft_doc.Where(d => d.id_trx_aircraft == id).OrderBy(d => d.id_doc_category).Select(d => d.id_trx_aircraft_doc).ToArray();
+        }
+
+        [Fact]
+        public async Task AnAircraftWithoutTypeNameIsShownAgainWithTheMessage()
+        {
+            var controller = Controller<ISNUAAircraftController>(NewId(), NewId());
+            controller.TempData["register_data"] = new ISNUAViewModel { MstOrganizationViewModel = new MstOrganizationViewModel() };
+
+            var result = await controller.Register(Post<ISNUAViewModel>(controller, Aircraft + "&TrxAircraftOtherDocViewModel[0].doc_file_name="));
+
+            Assert.IsType<ViewResult>(result);
+            Assert.Equal("The Type Name field is required.", controller.ModelState["TrxAircraftViewModel.type_name"].Errors.Single().ErrorMessage);
+        }
+
+        [Fact]
+        public void UploadedFilesFillTheDocumentSlotsInTheirOrder()
+        {
+            string user = NewId();
+            var controller = Controller<PSPPUAircraftController>(user, NewId());
+            var form = "MstDocUploadViewModel[0].id_doc_category=ADOC04&MstDocUploadViewModel[0].doc_file_name=inspection.pdf"
+                + "&MstDocUploadViewModel[1].id_doc_category=ADOC01&MstDocUploadViewModel[1].doc_file_size=7";
+
+            controller.Register(Post<PSPPURegisterFormViewModel>(controller, form, new FakeFile("a.pdf", "first"), new FakeFile("b.pdf", "second!")));
+
+            using (var db = new DbEntities())
+            {
+                var id = db.t_trx_aircraft.Single(a => a.created_by == user).id_trx_aircraft;
+                var docs = db.t_trx_aircraft_doc.Where(d => d.id_trx_aircraft == id).OrderBy(d => d.id_doc_category).ToList();
+                Assert.Equal(new[] { "ADOC01", "ADOC04" }, docs.Select(d => d.id_doc_category).ToArray());
+                Assert.Equal("second!", Encoding.UTF8.GetString(docs[0].doc_file_data));
+                Assert.Equal(7, docs[0].doc_file_size);
+                Assert.Equal("inspection.pdf", docs[1].doc_file_name);
+            }
+        }
+
+        [Fact]
+        public void TheMajorAlterationFormBinds()
+        {
+            var controller = Controller<AlterationMajorAirCraftController>(NewId(), NewId());
+            var model = Post<AlterationMajorRegisterViewModel>(controller, "date=1 May 2027&place=Jakarta&id_manufacturer=MFR02");
+
+            Assert.Equal("1 May 2027", model.date);
+            Assert.Equal("MFR02", model.id_manufacturer);
+        }
+    }
+}
