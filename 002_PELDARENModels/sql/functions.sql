@@ -1373,7 +1373,7 @@ END $$;
 -- active ratings, checks and certificates replace the master licence's.
 CREATE FUNCTION sp_set_trx_to_mst_license(p_id_trx_license text) RETURNS void
 LANGUAGE plpgsql AS $$
-DECLARE m text;
+DECLARE m text; t text;
 BEGIN
     IF NOT EXISTS (SELECT 1 FROM t_trx_license WHERE id_trx_license = p_id_trx_license) THEN
         RETURN;
@@ -1442,4 +1442,21 @@ BEGIN
                 id_air_sim_type, checked_date, expired_date, is_active, created_by, created_date)
     SELECT id_trx_recurrent_type, m, id_rating, rating, NULL, checked_date, expired_date, true, created_by, now()
     FROM t_trx_lic_recurrent_type_of_aircraft WHERE id_trx_license = p_id_trx_license AND is_active IS NOT FALSE;
+
+    -- The crew trainings of the cabin-crew, flight-engineer and dispatcher licences (table:key), and the dispatcher's
+    -- familiarization flights; the conversion type rating forms start from them.
+    FOREACH t IN ARRAY ARRAY['aviation_security:aviation_security', 'dangerous_goods:dangerous_goods',
+                             'crew_emergency_training:emergency_training', 'crew_resource_management:crew_rsc_mgt',
+                             'dispatch_resource_management:dispatch_rsc_mgt'] LOOP
+        EXECUTE format('DELETE FROM t_mst_lic_%s WHERE id_mst_license = $1', split_part(t, ':', 1)) USING m;
+        EXECUTE format('INSERT INTO t_mst_lic_%1$s (id_mst_%2$s, id_mst_license, recurrent_date, expired_date, is_active, '
+                       'created_by, created_date) SELECT id_trx_%2$s, $1, recurrent_date, expired_date, true, created_by, now() '
+                       'FROM t_trx_lic_%1$s WHERE id_trx_license = $2 AND is_active IS NOT FALSE',
+                       split_part(t, ':', 1), split_part(t, ':', 2)) USING m, p_id_trx_license;
+    END LOOP;
+    DELETE FROM t_mst_lic_familiarization_flight WHERE id_mst_license = m;
+    INSERT INTO t_mst_lic_familiarization_flight (id_mst_familiarization_flight, id_mst_license, id_rating, group_type_rating,
+                recurrent_date, expired_date, is_active, created_by, created_date)
+    SELECT id_trx_familiarization_flight, m, id_rating, group_type_rating, recurrent_date, expired_date, true, created_by, now()
+    FROM t_trx_lic_familiarization_flight WHERE id_trx_license = p_id_trx_license AND is_active IS NOT FALSE;
 END $$;

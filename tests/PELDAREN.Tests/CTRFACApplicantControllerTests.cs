@@ -24,6 +24,8 @@ namespace PELDAREN.Tests
                     id_applicant = applicant, license_no = "FAC-" + issued, is_active = true, created_date = DateTime.Now });
                 db.t_trx_lic_aircraft_type_rating.Add(new t_trx_lic_aircraft_type_rating { id_trx_type_rating = Guid.NewGuid().ToString(), id_trx_license = issued,
                     type_rating_name = "A320", is_active = true });
+                db.t_trx_lic_aviation_security.Add(new t_trx_lic_aviation_security { id_trx_aviation_security = Guid.NewGuid().ToString(), id_trx_license = issued,
+                    expired_date = new DateTime(2027, 1, 1), is_active = true });
                 db.SaveChanges();
                 db.sp_set_trx_to_mst_license(issued);
             }
@@ -36,6 +38,8 @@ namespace PELDAREN.Tests
             {
                 string master = db.t_mst_license.Single(a => a.id_trx_license == issued).id_mst_license;
                 Assert.Equal(master, model.id_mst_license);
+                // Issuing the licence carried its crew trainings to the master licence, where the form reads them.
+                Assert.Equal(new DateTime(2027, 1, 1), model.TrxLicAviationSecurityViewModel.Single().expired_date);
                 var licence = db.t_trx_license.Single(a => a.id_applicant == applicant && a.id_sop_type == "WL32");
                 Assert.Equal(new object[] { "LC09", "FAC-" + issued }, new object[] { licence.id_license_type, licence.license_no });
                 Assert.Equal(master, db.t_trx_license_his.Single(a => a.id_trx_license == licence.id_trx_license).id_trx_license_old);
