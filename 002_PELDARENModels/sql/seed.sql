@@ -231,6 +231,9 @@ DROP TABLE wf_def;
 -- SOP types ("sop type", t_mst_hl_sop_type and t_mst_mapping_sop_category; lookup_abbr I initial, R renewal) and the
 -- register form of each SOP type (t_mst_mapping_form, the controller and action HomeController.GotoSopRegisterForm
 -- sends to). The hierarchy rows take the ids of what they place, e.g. t_mst_hl_sop_type WL03 places SOP type WL03.
+-- A conversion type rating (CTR FAC, FEL, FOO) is an SOP type of the licence type it adds a rating to: its form
+-- reads the applicant's licence of that type.
+-- So are the AMEL exams (BCE, BCI, RLE): AMEL and its exam forms read the applicant's last exam of the AMEL type.
 CREATE TEMP TABLE seed_category (id text, name text, app text);
 INSERT INTO seed_category VALUES
     ('LCAT01', 'Personnel Licence', 'APP01'),
@@ -254,15 +257,9 @@ INSERT INTO seed_type VALUES
     ('LC12', 'EPL', 'English Proficiency Level', 'LCAT01'),
     ('LC13', 'LOA', 'Letter of Authorization', 'LCAT01'),
     ('LC14', 'TAC', 'Temporary Airman Certificate', 'LCAT01'),
-    ('LC15', 'RLE', 'Rating Licence Endorsement', 'LCAT01'),
-    ('LC16', 'BCE', 'Basic Certificate Examination', 'LCAT01'),
-    ('LC17', 'BCI', 'Basic Certificate Instruction', 'LCAT01'),
     ('LC18', 'CCRP', 'Competency Check Rating Pilot', 'LCAT01'),
     ('LC19', 'WTI', 'Written Test Instrument', 'LCAT01'),
     ('LC20', 'CTRP', 'Conversion Type Rating Pilot', 'LCAT01'),
-    ('LC21', 'CTRFAC', 'Conversion Type Rating Flight Attendant', 'LCAT01'),
-    ('LC22', 'CTRFEL', 'Conversion Type Rating Flight Engineer', 'LCAT01'),
-    ('LC23', 'CTRFOO', 'Conversion Type Rating Flight Operations Officer', 'LCAT01'),
     ('LC24', 'RPTKA', 'Foreign Personnel Employment Plan', 'LCAT01'),
     ('LC25', 'VAL', 'Licence Validation', 'LCAT01'),
     ('LC26', 'AUTH', 'Authentication Letter', 'LCAT01'),
@@ -305,15 +302,15 @@ INSERT INTO seed_sop VALUES
     ('WL25', 'R', 'LOA Renewal', 'LC13', 'LOAApplicant', 'Renewal'),
     ('WL23', 'I', 'TAC Initial', 'LC14', 'TACApplicant', 'Register'),
     ('WL21', 'R', 'TAC Renewal', 'LC14', 'TACApplicant', 'Renewal'),
-    ('WL26', 'I', 'RLE Initial', 'LC15', 'RLEApplicant', 'Register'),
-    ('WL27', 'I', 'BCE Initial', 'LC16', 'BCEApplicant', 'Register'),
-    ('WL28', 'I', 'BCI Initial', 'LC17', 'BCIApplicant', 'Register'),
+    ('WL26', 'I', 'RLE Initial', 'LC10', 'RLEApplicant', 'Register'),
+    ('WL27', 'I', 'BCE Initial', 'LC10', 'BCEApplicant', 'Register'),
+    ('WL28', 'I', 'BCI Initial', 'LC10', 'BCIApplicant', 'Register'),
     ('WL29', 'I', 'CCRP Initial', 'LC18', 'CCRPApplicant', 'Register'),
     ('WL31', 'I', 'WTI Initial', 'LC19', 'WTIApplicant', 'Register'),
     ('WL30', 'I', 'CTRP Initial', 'LC20', 'CTRPApplicant', 'Register'),
-    ('WL32', 'I', 'CTR FAC Initial', 'LC21', 'CTRFACApplicant', 'Register'),
-    ('WL36', 'I', 'CTR FEL Initial', 'LC22', 'CTRFELApplicant', 'Register'),
-    ('WL37', 'I', 'CTR FOO Initial', 'LC23', 'CTRFOOApplicant', 'Register'),
+    ('WL32', 'I', 'CTR FAC Initial', 'LC09', 'CTRFACApplicant', 'Register'),
+    ('WL36', 'I', 'CTR FEL Initial', 'LC07', 'CTRFELApplicant', 'Register'),
+    ('WL37', 'I', 'CTR FOO Initial', 'LC08', 'CTRFOOApplicant', 'Register'),
     ('WL40', 'I', 'RPTKA Application', 'LC24', 'RPTKAApplicant', 'Register'),
     ('WL41', 'R', 'RPTKA Approval', 'LC24', 'RPTKAApproval', 'Register'),
     ('WL42', 'I', 'Validation Initial', 'LC25', 'ValidasiApplicant', 'Register'),
@@ -395,14 +392,13 @@ INSERT INTO t_mst_job (id_job, job_name, description, is_active, created_by, cre
 ON CONFLICT DO NOTHING;
 INSERT INTO t_mst_job_access (id_access, id_job, id_hl_lic_type, is_active, created_by, created_date)
 SELECT j.job || '-' || t, j.job, t, true, 'system', now()
-FROM (VALUES ('JOB01', ARRAY['LC01', 'LC02', 'LC03', 'LC04', 'LC05', 'LC06', 'LC12', 'LC13', 'LC14', 'LC15', 'LC16',
-                             'LC17', 'LC18', 'LC19', 'LC20', 'LC24', 'LC25', 'LC26']),
-             ('JOB02', ARRAY['LC09', 'LC21', 'LC24']),
-             ('JOB03', ARRAY['LC08', 'LC23', 'LC24']),
+FROM (VALUES ('JOB01', ARRAY['LC01', 'LC02', 'LC03', 'LC04', 'LC05', 'LC06', 'LC12', 'LC13', 'LC14', 'LC18', 'LC19', 'LC20', 'LC24', 'LC25', 'LC26']),
+             ('JOB02', ARRAY['LC09', 'LC24']),
+             ('JOB03', ARRAY['LC08', 'LC24']),
              ('JOB04', ARRAY['LC10', 'LC24']),
-             ('JOB05', ARRAY['LC07', 'LC22', 'LC24']),
+             ('JOB05', ARRAY['LC07', 'LC24']),
              ('JOB06', ARRAY['LC02', 'LC04', 'LC06', 'LC11', 'LC12', 'LC19']),
-             ('JOB07', ARRAY['LC09', 'LC21'])) j(job, types), unnest(j.types) t
+             ('JOB07', ARRAY['LC09'])) j(job, types), unnest(j.types) t
 ON CONFLICT DO NOTHING;
 INSERT INTO t_mst_mapping_org_type_job (id_mapping_org_type_job, id_org_type, id_job, is_active, created_by, created_date)
 SELECT o.org || '-' || j, o.org, j, true, 'system', now()
@@ -443,7 +439,8 @@ FROM seed_sop s JOIN seed_type t ON t.id = s.type AND t.category = 'LCAT01',
      (VALUES ('MED01', 1), ('MED02', 2)) m(id, ord)
 ON CONFLICT DO NOTHING;
 
--- The documents the pilot licence forms (PPL, SPL, SPPL, CPL, ATPL, IR) ask the applicant to upload.
+-- The documents the personnel licence forms (pilot licences, the other licences, their exams and letters) ask the
+-- applicant to upload.
 INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
 VALUES ('UPL01', 'document category', NULL, 'Identity Card', true, 'system', now()),
        ('UPL02', 'document category', NULL, 'Medical Certificate', true, 'system', now())
@@ -453,7 +450,10 @@ INSERT INTO t_mst_mapping_sop_document (id_mapping_sop_document, id_sop_type, id
 SELECT s.id || '-' || d.id, s.id, d.id, d.ord, true, NULL, true, 'system', now()
 FROM seed_sop s, (VALUES ('UPL01', 1), ('UPL02', 2)) d(id, ord)
 WHERE s.controller IN ('PPLApplicant', 'SPLApplicant', 'SPPLApplicant', 'CPLApplicant', 'ATPLApplicant', 'ATPLRenewal',
-                       'IRPPLApplicant', 'IRCPLApplicant')
+                       'IRPPLApplicant', 'IRCPLApplicant', 'FELApplicant', 'FACApplicant', 'FOOLApplicant', 'CTRFACApplicant',
+                       'CTRFELApplicant', 'CTRFOOApplicant', 'CTRPApplicant', 'CCRPApplicant', 'CFIApplicant', 'EPLApplicant',
+                       'RLEApplicant', 'BCEApplicant', 'BCIApplicant', 'TACApplicant', 'LOAApplicant', 'ValidasiApplicant',
+                       'WTIApplicant', 'AMELApplicant', 'AuthenticationLetter', 'RPTKAApplicant', 'RPTKAApproval')
 ON CONFLICT DO NOTHING;
 
 -- The documents the code names by id: the RPTKA approval letter and the WTI result.
@@ -462,6 +462,34 @@ INSERT INTO t_mst_mapping_sop_document (id_mapping_sop_document, id_sop_type, id
 VALUES ('WL40-UPL87', 'WL40', 'UPL87', 1, false, NULL, true, 'system', now()),
        ('WL41-UPL87', 'WL41', 'UPL87', 1, false, NULL, true, 'system', now()),
        ('WL31-UPL129', 'WL31', 'UPL129', 1, false, NULL, true, 'system', now())
+ON CONFLICT DO NOTHING;
+-- The basic certificates of the AMEL exams (ids PELDAREN.Helpers.ExamCertificateType; the BCE form preselects the one
+-- whose abbreviation is its SOP type) and the certificates each exam SOP type asks for.
+INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
+VALUES ('EBC01', 'basic certificate', 'WL27', 'Basic Knowledge', true, 'system', now()),
+       ('EBC02', 'basic certificate', 'WL26', 'Aircraft Type', true, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_mapping_basic_sertificate (id_mapping_basic_sertificate, id_sop_type, id_basic_sertificate, doc_order,
+                                             is_active, created_by, created_date)
+VALUES ('WL27-EBC01', 'WL27', 'EBC01', 1, true, 'system', now()), ('WL27-EBC02', 'WL27', 'EBC02', 2, true, 'system', now()),
+       ('WL28-EBC01', 'WL28', 'EBC01', 1, true, 'system', now()), ('WL28-EBC02', 'WL28', 'EBC02', 2, true, 'system', now()),
+       ('WL26-EBC02', 'WL26', 'EBC02', 1, true, 'system', now())
+ON CONFLICT DO NOTHING;
+-- The written test (WTI) is the CPL's, and a CPL applicant holds a PPL (t_mst_mapping_req_license_type); its subjects.
+INSERT INTO t_mst_mapping_req_license_type (id_mapping_req_license_type, id_license_category, id_license_type, id_sop_type,
+                                            id_req_license_type, is_active, created_by, created_date)
+VALUES ('REQ-WL31', 'LCAT01', 'LC19', 'WL31', 'LC04', true, 'system', now()),
+       ('REQ-LC04', 'LCAT01', 'LC04', NULL, 'LC02', true, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
+VALUES ('SUBJ01', 'written exam subject', NULL, 'Air Law', true, 'system', now()),
+       ('SUBJ02', 'written exam subject', NULL, 'Meteorology', true, 'system', now()),
+       ('SUBJ03', 'written exam subject', NULL, 'Air Navigation', true, 'system', now())
+ON CONFLICT DO NOTHING;
+INSERT INTO t_mst_mapping_sop_subject (id_mapping_sop_subject, id_sop_type, id_subject, order_data, is_active, created_by,
+                                       created_date)
+VALUES ('WL31-SUBJ01', 'WL31', 'SUBJ01', 1, true, 'system', now()), ('WL31-SUBJ02', 'WL31', 'SUBJ02', 2, true, 'system', now()),
+       ('WL31-SUBJ03', 'WL31', 'SUBJ03', 3, true, 'system', now())
 ON CONFLICT DO NOTHING;
 
 -- The documents of the organisation and aircraft forms. For the air operator certificate (OL01) custom_filter names
@@ -516,12 +544,13 @@ SELECT v.id, v.grp, v.abbr, v.val, true, 'system', now() FROM (VALUES
     ('YN02', 'YesNoQuestion', 'N', 'No'),
     ('AST01', 'air_sim type', NULL, 'Aircraft'),
     ('AST02', 'air_sim type', NULL, 'Simulator'),
-    ('LVL01', 'lavel', NULL, '1'),
-    ('LVL02', 'lavel', NULL, '2'),
-    ('LVL03', 'lavel', NULL, '3'),
-    ('LVL04', 'lavel', NULL, '4'),
-    ('LVL05', 'lavel', NULL, '5'),
-    ('LVL06', 'lavel', NULL, '6'),
+    -- English proficiency levels: the EPL form posts the level's id as its number (t_trx_lic_epc.level).
+    ('1', 'lavel', NULL, '1'),
+    ('2', 'lavel', NULL, '2'),
+    ('3', 'lavel', NULL, '3'),
+    ('4', 'lavel', NULL, '4'),
+    ('5', 'lavel', NULL, '5'),
+    ('6', 'lavel', NULL, '6'),
     ('PPIC01', 'Position / PIC', NULL, 'Pilot in Command'),
     ('PPIC02', 'Position / PIC', NULL, 'Second in Command'),
     ('POS01', 'position', NULL, 'Captain'),
