@@ -90,7 +90,8 @@ INSERT INTO t_mst_menu (id_menu, menu_name, menu_title, menu_action, menu_contro
  ('44444444-0000-0000-0000-000000000018', 'Logging', 'Activity log', 'Logging', 'Home', NULL, false, 18, true, true, 'seed', now()),
  ('44444444-0000-0000-0000-000000000019', 'MyProfile', 'My profile', 'MyProfile', 'Account', NULL, false, 19, false, true, 'seed', now()),
  ('44444444-0000-0000-0000-000000000020', 'AddUser', 'Register external user', 'AddUser', 'Account', NULL, false, 20, true, true, 'seed', now()),
- ('44444444-0000-0000-0000-000000000021', 'AddExternal', 'Add external user', 'AddExternal', 'Account', NULL, false, 21, true, true, 'seed', now());
+ ('44444444-0000-0000-0000-000000000021', 'AddExternal', 'Add external user', 'AddExternal', 'Account', NULL, false, 21, true, true, 'seed', now()),
+ ('44444444-0000-0000-0000-000000000022', 'AOCApply', 'Apply for an air operator certificate', 'Register1', 'PAOCOrganization', NULL, false, 22, false, true, 'seed', now());
 
 INSERT INTO t_mst_mapping_role_menu (id_maping_role_id, id_role, id_menu) VALUES
  ('55555555-1000-0000-0000-000000000001', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0000-000000000001'),
@@ -118,7 +119,8 @@ INSERT INTO t_mst_mapping_role_menu (id_maping_role_id, id_role, id_menu) VALUES
  ('55555555-1000-0000-0000-000000000019', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0000-000000000019'),
  ('55555555-2000-0000-0000-000000000019', '11111111-0000-0000-0000-000000000002', '44444444-0000-0000-0000-000000000019'),
  ('55555555-1000-0000-0000-000000000020', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0000-000000000020'),
- ('55555555-1000-0000-0000-000000000021', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0000-000000000021');
+ ('55555555-1000-0000-0000-000000000021', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0000-000000000021'),
+ ('55555555-2000-0000-0000-000000000022', '11111111-0000-0000-0000-000000000002', '44444444-0000-0000-0000-000000000022');
 
 
 -- ===== Section: workflow definitions (activities, approval groups, SOP mappings) =====
@@ -316,7 +318,7 @@ INSERT INTO seed_sop VALUES
     ('WL42', 'I', 'Validation Initial', 'LC25', 'ValidasiApplicant', 'Register'),
     ('WL43', 'R', 'Validation Renewal', 'LC25', 'ValidasiApplicant', 'Renewal'),
     ('WL44', 'I', 'Authentication Letter', 'LC26', 'AuthenticationLetter', 'Register'),
-    ('OL01', 'I', 'Air Operator Certification', 'OC01', 'PAOCOrganization', 'Index'),
+    ('OL01', 'I', 'Air Operator Certification', 'OC01', 'PAOCOrganization', 'Register1'),
     ('OL02', 'I', 'Maintenance Organisation Certification', 'OC02', 'PAMCOrganization', 'Index'),
     ('OL03', 'I', 'Training Organisation Certification', 'OC03', 'TrainingCenterOrganization', 'Index'),
     ('OL04', 'I', 'Design Organisation Approval', 'OC04', 'PSODPAOrganization', 'Register'),
