@@ -61,31 +61,7 @@ namespace PELDAREN.DAL
         /// </summary>
         public static MstLicenseViewModel GetMstLicenseByIdMstLicense(string id_mst_license)
         {
-            using (DbEntities dbEntities = new DbEntities())
-            {
-                return dbEntities.t_mst_license.Where(a => a.id_mst_license == id_mst_license).Select(a => new MstLicenseViewModel
-                {
-                    id_mst_license = a.id_mst_license,
-                    id_trx_license = a.id_trx_license,
-                    id_license_category = a.id_license_category,
-                    id_license_type = a.id_license_type,
-                    id_sop_type = a.id_sop_type,
-                    id_applicant = a.id_applicant,
-                    aircraft_category_rating = a.aircraft_category_rating,
-                    license_no = a.license_no,
-                    radio_phone_no = a.radio_phone_no,
-                    total_flying_hours = a.total_flying_hours,
-                    remarks_references = a.remarks_references,
-                    endorsement_limitation = a.endorsement_limitation,
-                    notes = a.notes,
-                    id_issued_sop_type = a.id_issued_sop_type,
-                    lic_issued_license_no = a.lic_issued_license_no,
-                    lic_issued_date = a.lic_issued_date,
-                    lic_expired_date = a.lic_expired_date,
-                    lic_total_payment = a.lic_total_payment,
-                    is_active = a.is_active
-                }).FirstOrDefault();
-            }
+            return MstLicenseDAL.GetDataByLicenseId(id_mst_license);
         }
     }
 }
