@@ -213,24 +213,37 @@ LANGUAGE sql STABLE AS $$
     GROUP BY g.id_group_exam, g.group_name, g.is_finish, g.created_date
 $$;
 
--- Organisation applications for a user or group (see wf_for_user); url_form is relative to the site.
+-- Organisation applications for a user or group (see wf_for_user); url_form is relative to the site. The air operator
+-- certificate (PAOC) keeps its start date, type of operation and main base in t_trx_organization_initial_cer and its
+-- aircraft types in t_trx_organization_aircraft_type; its first review step ACT11 is listed as New (WFS01). It moves
+-- through its phases (id_phase PH01-PH05) without workflow actions, so its row opens the page of its phase: the
+-- applicant's RegisterN (phases 2-4), the staff's ApprovalActN1 (phases 1-4).
 CREATE FUNCTION sp_wf_select_trx_organization_for_user_external(p_username text, p_id_wf_status text, "srcValue" text)
 RETURNS TABLE (id_trx_org text, reg_no text, start_date timestamp, type_of_operation text, aircraft_type_model text,
                main_base text, payment_status text, invoice_number text, expire_date text, id_wf_status text,
                url_form text)
 LANGUAGE sql STABLE AS $$
-    SELECT t.id_trx_org, t.registration_number, coalesce(o.proposed_startup_date, t.created_date, localtimestamp),
-           o.proposed_type_operation, o.aircraft_type_model, o.main_base,
+    SELECT t.id_trx_org, t.registration_number, coalesce(c.porpose_startup_date, t.created_date, localtimestamp),
+           op.lookup_value, (SELECT string_agg(coalesce(m.aircraft_type, a.id_aircraft_type), ', ')
+                             FROM t_trx_organization_aircraft_type a
+                             LEFT JOIN t_mst_aircraft_type m ON m.id_mst_aircraft_type = a.id_aircraft_type
+                             WHERE a.id_trx_org = t.id_trx_org), c.main_base,
            CASE WHEN i.is_paid THEN 'Paid' WHEN i.is_paid = false THEN 'Unpaid' END, i.invoice_no,
-           to_char(t.license_valid_date, 'DD-Mon-YYYY'), t.id_wf_status, replace(w.form_link, 'http://{0}/', '/')
+           to_char(t.license_valid_date, 'DD-Mon-YYYY'), t.id_wf_status,
+           CASE WHEN t.id_phase IS NULL THEN replace(w.form_link, 'http://{0}/', '/')
+                WHEN t.id_phase NOT IN ('PH01', 'PH02', 'PH03', 'PH04') THEN NULL
+                WHEN t.created_by <> p_username THEN '/PAOCOrganization/ApprovalAct' || right(t.id_phase, 1) || '1?p_id_trx_org=' || t.id_trx_org
+                WHEN t.id_phase <> 'PH01' THEN '/PAOCOrganization/Register' || right(t.id_phase, 1) || '?p_id_trx_org=' || t.id_trx_org END
     FROM t_trx_organization t
-    LEFT JOIN LATERAL (SELECT * FROM t_mst_organization m WHERE m.id_trx_org = t.id_trx_org LIMIT 1) o ON true
+    LEFT JOIN LATERAL (SELECT * FROM t_trx_organization_initial_cer m WHERE m.id_trx_org = t.id_trx_org LIMIT 1) c ON true
+    LEFT JOIN t_mst_lookup op ON op.id_lookup = c.porpose_type_operation
     LEFT JOIN LATERAL (SELECT v.is_paid, v.invoice_no FROM t_trx_license_invoice_dtl d
                        JOIN t_trx_license_invoice v ON v.id_trx_lic_invoice = d.id_trx_lic_invoice
                        WHERE d.id_trx_license = t.id_trx_org ORDER BY v.created_date DESC LIMIT 1) i ON true
     LEFT JOIN LATERAL wf_open_step(t.id_trx_org) w ON true
     WHERE t.is_active IS NOT FALSE AND wf_for_user(p_username, t.created_by, w.dest_user)
-      AND wf_matches(t.id_wf_status, p_id_wf_status) AND wf_searches("srcValue", t.org_name, t.registration_number)
+      AND wf_matches(CASE t.id_wf_status WHEN 'ACT11' THEN 'WFS01' ELSE t.id_wf_status END, p_id_wf_status)
+      AND wf_searches("srcValue", t.org_name, t.registration_number)
 $$;
 
 -- Aircraft applications for a user or group (see wf_for_user).

@@ -47,7 +47,7 @@ namespace PELDAREN.DAL
                         .Select(a => new SpWfSelectTrxOrganizationViewModel()
                         {
                             id_trx_org = a.id_trx_org,
-                            reg_no = a.id_trx_org,
+                            reg_no = a.reg_no,
                             start_date = a.start_date,
                             type_of_operation = a.type_of_operation,
                             aircraft_type_model = a.aircraft_type_model,
@@ -70,7 +70,7 @@ namespace PELDAREN.DAL
                             .Select(a => new SpWfSelectTrxOrganizationViewModel()
                             {
                                 id_trx_org = a.id_trx_org,
-                                reg_no = a.id_trx_org,
+                                reg_no = a.reg_no,
                                 start_date = a.start_date,
                                 type_of_operation = a.type_of_operation,
                                 aircraft_type_model = a.aircraft_type_model,

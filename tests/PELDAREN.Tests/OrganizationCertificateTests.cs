@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
 using PELDAREN.DAL;
@@ -67,6 +68,35 @@ namespace PELDAREN.Tests
                 Assert.Equal("Complete", db.t_trx_organization_doc_remark.Single(r => r.id_trx_org_doc == doc).doc_remark);
                 Assert.Equal("Pre-application closed", db.t_trx_organization_notes.Single(n => n.id_trx_org == org).notes);
             }
+        }
+
+        static SpWfSelectTrxOrganizationViewModel Row(string user, bool staff, string status, string regNo)
+        {
+            var controller = Controller<AJAXController>(user);
+            var result = staff ? controller.GetOrganizationByWfStatusInternal(status, srcValue: regNo) : controller.GetOrganizationByWfStatusExternal(status, srcValue: regNo);
+            return ((List<SpWfSelectTrxOrganizationViewModel>)Assert.IsType<ViewResult>(result).Model).SingleOrDefault();
+        }
+
+        [Fact]
+        public void ACheckedOutApplicationIsListedAsNewAndOpensThePageOfItsPhase()
+        {
+            string user = NewId();
+            string org = Apply(user);
+            Controller<HomeController>(user, NewId()).StartWorkflow();
+            string regNo;
+            using (var db = new DbEntities())
+                regNo = db.t_trx_organization.Single(o => o.id_trx_org == org).registration_number;
+
+            var own = Row(user, false, "WFS01", regNo);
+            Assert.Equal(new[] { regNo, "Jakarta", "Commercial Air Transport", "Boeing 737-800", null },
+                new[] { own.reg_no, own.main_base, own.type_of_operation, own.aircraft_type_model, own.url_form });
+            Assert.Null(Row(user, false, "WFS02", regNo));
+            Assert.Equal("/PAOCOrganization/ApprovalAct11?p_id_trx_org=" + org, Row(Staff, true, "WFS01", regNo).url_form);
+
+            Approve((c, m) => c.ApprovalAct15(m), org, "PH01", "", "Pre-application closed");
+
+            Assert.Equal("/PAOCOrganization/Register2?p_id_trx_org=" + org, Row(user, false, "WFS01", regNo).url_form);
+            Assert.Equal("/PAOCOrganization/ApprovalAct21?p_id_trx_org=" + org, Row(Staff, true, "WFS01", regNo).url_form);
         }
 
         [Fact]
