@@ -155,7 +155,8 @@ WHERE l."IdUserType" = 'USRIN'
 -- applicant. The workflow service stand-in reads these rows: t_mst_mapping_sop_wf names the workflow (controller-SOP)
 -- with the revision page, t_mst_wf_activity holds the steps (ids in step order, wf_process_name the activity code),
 -- t_mst_mapping_sop_approval the group of each step. In form URLs "{0}" is the site, "{1}" the step's sn, "{2}" the
--- record id; page and query default to ApprovalAct and p_sn={1}&p_id_trx_license={2}.
+-- record id; page and query default to ApprovalAct and p_sn={1}&p_id_trx_license={2}. The aircraft registrations that
+-- ISNUAAircraft and ISTUAAircraft store (WL48, WL49) go to ISNUAAircraft's approval page (ISTUAAircraft has none).
 CREATE TEMP TABLE wf_def (sop text, ctl text, acts text, revise text, page text, query text);
 INSERT INTO wf_def VALUES
     ('WL01', 'SPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
@@ -200,6 +201,8 @@ INSERT INTO wf_def VALUES
     ('WL44', 'AuthenticationLetter', '01 02 03 04 05 06', 'Revise', NULL, NULL),
     ('WL46', 'PPPPUAircraft', '01 02 03 04 05 06 07 08', NULL, NULL, NULL),
     ('WL47', 'PSNAAircraft', '01 02 03', NULL, NULL, NULL),
+    ('WL48', 'ISNUAAircraft', '01', NULL, NULL, 'p_sn={1}&p_id_trx_aircraft={2}'),
+    ('WL49', 'ISNUAAircraft', '01', NULL, NULL, 'p_sn={1}&p_id_trx_aircraft={2}'),
     ('OL01', 'PAOCOrganization', '11 12 13 14 15 21 22 23 25 31 32 33 34 35 41 42 43 44 45', NULL, NULL, 'p_id_trx_org={2}');
 
 INSERT INTO t_mst_mapping_sop_wf (id_mapping_sop_wf, id_sop_type, wf_name, form_url, is_active, created_by, created_date)
@@ -327,7 +330,9 @@ INSERT INTO seed_sop VALUES
     ('WL04', 'I', 'Aircraft Import', 'AC03', 'PPPAircraft', 'Register'),
     ('WL46', 'I', 'Registration Mark Reservation', 'AC04', 'PPPPUAircraft', 'Register'),
     ('WL47', 'I', 'Nationality Mark Certificate', 'AC05', 'PSNAAircraft', 'Register'),
-    ('WL02', 'I', 'Certificate of Airworthiness', 'AC06', 'PSPPUAircraft', 'Register');
+    ('WL02', 'I', 'Certificate of Airworthiness', 'AC06', 'PSPPUAircraft', 'Register'),
+    ('WL48', 'I', 'New Aircraft Registration (ISNU)', 'AC02', 'ISNUAAircraft', 'Register'),
+    ('WL49', 'I', 'Aircraft Registration (ISTU)', 'AC02', 'ISTUAAircraft', 'Register');
 
 INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
 SELECT id, 'license category', NULL, name, true, 'system', now() FROM seed_category
@@ -497,7 +502,7 @@ ON CONFLICT DO NOTHING;
 -- The documents of the organisation and aircraft forms. For the air operator certificate (OL01) custom_filter names
 -- the group a page asks for: UPDOC01, UPDOC02, UPDOC03 and UPDOC0401 the applicant's uploads of phases 1 to 4;
 -- JOBAID01, APPLET02, JOBAID03 and UPDOC0402..UPDOC0404 the files the staff attach on the approval pages. The aircraft
--- forms ask by SOP type alone (PKPU WL05, PPP WL04, PSPPU WL02).
+-- forms ask by SOP type alone (PKPU WL05, PPP WL04, PSPPU WL02, ISNUA WL48, ISTUA WL49).
 INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
 SELECT v.id, 'document category', NULL, v.val, true, 'system', now() FROM (VALUES
     ('ODOC01', 'Pre-application Statement of Intent'), ('ODOC02', 'Company Profile'),
@@ -516,7 +521,8 @@ SELECT v.sop || '-' || v.doc, v.sop, v.doc, v.ord, true, v.grp, true, 'system', 
     ('OL01', 'ODOC04', 2, 'UPDOC02'), ('OL01', 'ODOC05', 1, 'UPDOC03'), ('OL01', 'ODOC06', 1, 'UPDOC0401'),
     ('OL01', 'ODOC07', 1, 'UPDOC0402'), ('OL01', 'ODOC08', 1, 'UPDOC0403'), ('OL01', 'ODOC09', 1, 'UPDOC0404'),
     ('OL01', 'ODOC10', 1, 'JOBAID01'), ('OL01', 'ODOC11', 1, 'APPLET02'), ('OL01', 'ODOC12', 1, 'JOBAID03'),
-    ('WL05', 'ADOC01', 1, NULL), ('WL05', 'ADOC02', 2, NULL), ('WL04', 'ADOC03', 1, NULL), ('WL02', 'ADOC04', 1, NULL)
+    ('WL05', 'ADOC01', 1, NULL), ('WL05', 'ADOC02', 2, NULL), ('WL04', 'ADOC03', 1, NULL), ('WL02', 'ADOC04', 1, NULL),
+    ('WL48', 'ADOC01', 1, NULL), ('WL48', 'ADOC02', 2, NULL), ('WL49', 'ADOC01', 1, NULL), ('WL49', 'ADOC02', 2, NULL)
 ) v(sop, doc, ord, grp)
 ON CONFLICT DO NOTHING;
 
@@ -706,16 +712,28 @@ INSERT INTO t_mst_aircraft_type (id_mst_aircraft_type, aircraft_type, icao_code,
     ('ACT-C172', 'Cessna 172', 'C172', 'Single-engine piston', 1, 'system', now(), 'Aeroplane', 'ACR01')
 ON CONFLICT DO NOTHING;
 
--- Who the aircraft approval page (ISNUAAircraft.ApprovalAct01) disposes an aircraft registration (WL05) to: the
--- licensing group, whose members the page offers.
+-- Who the aircraft approval page (ISNUAAircraft.ApprovalAct01) disposes an aircraft registration (WL05, WL48, WL49)
+-- to: the licensing group, whose members the page offers.
 INSERT INTO t_mst_mapping_aircraft_approval (id_mst_mapping_aircraft_approval, id_sop_type_aircarft, id_approval_group,
                                              disposition, is_active, created_by, created_date)
-VALUES ('a1a1a1a1-0000-0000-0000-000000000005', 'WL05', 'AG01', 1, true, 'system', now())
+VALUES ('a1a1a1a1-0000-0000-0000-000000000005', 'WL05', 'AG01', 1, true, 'system', now()),
+       ('a1a1a1a1-0000-0000-0000-000000000048', 'WL48', 'AG01', 1, true, 'system', now()),
+       ('a1a1a1a1-0000-0000-0000-000000000049', 'WL49', 'AG01', 1, true, 'system', now())
 ON CONFLICT DO NOTHING;
 INSERT INTO t_mst_mapping_aircraft_approval_dtl (id_mst_map_aircraft_app_dtl, id_mst_mapping_aircraft_approval,
                                                  id_approval_group, is_approved, is_active, created_by, created_date)
-VALUES ('a1a1a1a1-0000-0000-0001-000000000005', 'a1a1a1a1-0000-0000-0000-000000000005', 'AG01', true, true, 'system', now())
+VALUES ('a1a1a1a1-0000-0000-0001-000000000005', 'a1a1a1a1-0000-0000-0000-000000000005', 'AG01', true, true, 'system', now()),
+       ('a1a1a1a1-0000-0000-0001-000000000048', 'a1a1a1a1-0000-0000-0000-000000000048', 'AG01', true, true, 'system', now()),
+       ('a1a1a1a1-0000-0000-0001-000000000049', 'a1a1a1a1-0000-0000-0000-000000000049', 'AG01', true, true, 'system', now())
 ON CONFLICT DO NOTHING;
+
+-- The applicant role's menu entries that open the ISNUA and ISTUA registration forms with their SOP type.
+INSERT INTO t_mst_menu (id_menu, menu_name, menu_title, menu_action, menu_controller, menu_params, is_notification, menu_order, is_sa, is_active, created_by, created_date) VALUES
+ ('44444444-0000-0000-0000-000000000048', 'ISNUAApply', 'Register a new aircraft (ISNU)', 'Register', 'ISNUAAircraft', 'id_sop_type=WL48', false, 23, false, true, 'seed', now()),
+ ('44444444-0000-0000-0000-000000000049', 'ISTUAApply', 'Register an aircraft (ISTU)', 'Register', 'ISTUAAircraft', 'id_sop_type=WL49', false, 24, false, true, 'seed', now());
+INSERT INTO t_mst_mapping_role_menu (id_maping_role_id, id_role, id_menu) VALUES
+ ('55555555-2000-0000-0000-000000000048', '11111111-0000-0000-0000-000000000002', '44444444-0000-0000-0000-000000000048'),
+ ('55555555-2000-0000-0000-000000000049', '11111111-0000-0000-0000-000000000002', '44444444-0000-0000-0000-000000000049');
 
 -- Aircraft manufacturers the aircraft forms offer.
 INSERT INTO t_mst_manufacturer (id_manufacturer, id_nationality, manufacturer_code, manufacturer_name, creation_date, is_active)
