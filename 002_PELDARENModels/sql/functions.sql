@@ -233,12 +233,13 @@ LANGUAGE sql STABLE AS $$
       AND wf_matches(t.id_wf_status, p_id_wf_status) AND wf_searches("srcValue", t.org_name, t.registration_number)
 $$;
 
--- Aircraft applications for a user or group (see wf_for_user).
+-- Aircraft applications for a user or group (see wf_for_user); form_link only where the open step waits for them.
 CREATE FUNCTION sp_wf_select_trx_aircraft_for_user_external(p_username text, p_id_wf_status text, src_value text)
 RETURNS TABLE (id_trx_aircraft text, aircraft_registration_number text, org_name text, sop_name text,
-               created_date timestamp)
+               created_date timestamp, form_link text)
 LANGUAGE sql STABLE AS $$
-    SELECT t.id_trx_aircraft, t.aircraft_registration_number, o.org_name, s.lookup_value, t.created_date
+    SELECT t.id_trx_aircraft, t.aircraft_registration_number, o.org_name, s.lookup_value, t.created_date,
+           CASE WHEN wf_for_user(p_username, NULL, w.dest_user) THEN w.form_link END
     FROM t_trx_aircraft t
     LEFT JOIN t_mst_organization o ON o.id_org = t.id_org
     LEFT JOIN t_mst_lookup s ON s.id_lookup = t.id_sop_type_aircraft

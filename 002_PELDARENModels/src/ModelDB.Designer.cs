@@ -1222,6 +1222,7 @@ namespace PELDAREN.Models
         private string _org_name;
         private string _sop_name;
         private System.Nullable<System.DateTime> _created_date;
+        private string _form_link;
 
         public string id_trx_aircraft
         {
@@ -1280,6 +1281,18 @@ namespace PELDAREN.Models
             set
             {
                 this._created_date = value;
+            }
+        }
+
+        public string form_link
+        {
+            get
+            {
+                return this._form_link;
+            }
+            set
+            {
+                this._form_link = value;
             }
         }
     }

@@ -50,8 +50,8 @@ namespace PELDAREN.DAL
                             aircraft_registration_number = a.aircraft_registration_number,
                             org_name = a.org_name,
                             sop_name = a.sop_name,
-                            created_date = a.created_date
-                            
+                            created_date = a.created_date,
+                            FormUrl = a.form_link == null ? null : a.form_link.Replace("http://{0}/", hostUrl)
                         })
                         .OrderByDescending(a => propertyInfo.GetValue(a, null))
                         .Skip((page - 1) * pageSize)
@@ -68,8 +68,8 @@ namespace PELDAREN.DAL
                                 aircraft_registration_number = a.aircraft_registration_number,
                                 org_name = a.org_name,
                                 sop_name = a.sop_name,
-                                created_date = a.created_date
-                                
+                                created_date = a.created_date,
+                                FormUrl = a.form_link == null ? null : a.form_link.Replace("http://{0}/", hostUrl)
                             })
                         .OrderBy(a => propertyInfo.GetValue(a, null))
                         .Skip((page - 1) * pageSize)

@@ -14,5 +14,6 @@ namespace PELDAREN.ViewModels
         public string aircraft_registration_number { get; set; }
         public string org_name { get; set; }
         public string sop_name { get; set; }
+        public string FormUrl { get; set; }
     }
 }

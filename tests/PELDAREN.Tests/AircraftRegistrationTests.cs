@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -78,6 +79,37 @@ namespace PELDAREN.Tests
                 Assert.True(db.t_trx_aircraft_doc.Single(d => d.id_trx_aircraft_doc == doc).is_satisfied);
                 Assert.Equal("Checked", db.t_trx_aircraft_notes.Single(n => n.id_trx_aircraft == id).notes);
             }
+        }
+
+        [Fact]
+        public async Task ACheckedOutIsnuApplicationOpensItsApprovalFromTheStaffAircraftList()
+        {
+            string user = NewId(), org = NewId(), id, regNo, sn;
+            var controller = Controller<ISNUAAircraftController>(user, org);
+            await controller.Register(Post<ISNUAViewModel>(controller, Aircraft.Replace("WL05", "WL48") + "&TrxAircraftViewModel.type_name=ATR 72-600"
+                + "&TrxAircraftDocViewModel[0].id_doc_category=ADOC01&TrxAircraftOtherDocViewModel[0].doc_file_name="));
+
+            Controller<HomeController>(user, org).StartWorkflow();
+            using (var db = new DbEntities())
+            {
+                var aircraft = db.t_trx_aircraft.Single(a => a.created_by == user);
+                id = aircraft.id_trx_aircraft;
+                regNo = aircraft.aircraft_registration_number;
+                sn = db.t_trx_wf.Single(w => w.id_tx == id && w.is_active == true).sn;
+            }
+            // A second checkout finds it submitted: it keeps its number.
+            Controller<HomeController>(user, org).StartWorkflow();
+            using (var db = new DbEntities())
+                Assert.Equal(regNo, db.t_trx_aircraft.Single(a => a.id_trx_aircraft == id).aircraft_registration_number);
+
+            // The staff's list links the open step's page; the applicant's list shows the aircraft without it.
+            var staff = (List<SpWfSelectTrxAircraftViewModel>)((ViewResult)Controller<AJAXController>("admin").GetAircraftByWfStatusInternal("", srcValue: regNo)).Model;
+            Assert.Equal("http://127.0.0.1:8080/ISNUAAircraft/ApprovalAct01?p_sn=" + sn + "&p_id_trx_aircraft=" + id, staff.Single().FormUrl);
+            var own = (List<SpWfSelectTrxAircraftViewModel>)((ViewResult)Controller<AJAXController>(user).GetAircraftByWfStatusExternal("", srcValue: regNo)).Model;
+            Assert.Null(own.Single().FormUrl);
+
+            var page = (ViewResult)await Controller<ISNUAAircraftController>("admin", "ORG-PELDAREN").ApprovalAct01(sn, id);
+            Assert.Equal("ATR 72-600", ((ISNUAViewModel)page.Model).TrxAircraftViewModel.type_name);
         }
 
         static string[] DocIds(string id)
