@@ -512,22 +512,22 @@ namespace PELDAREN.Web.Controllers
         {
             if (certificate_type == "AC01")
             {
-                string url = new UrlHelper(Request.RequestContext).Action("Register", "DOAirCraft");
+                string url = new UrlHelper(Request.RequestContext).Action("Register", "DOAirCraft", new { id_sop_type_aircraft = id_sop_type });
                 return Json(new { url });
             }
             else if (certificate_type == "AC02")
             {
-                string urlPk = new UrlHelper(Request.RequestContext).Action("Register", "PKPUAircraft");
+                string urlPk = new UrlHelper(Request.RequestContext).Action("Register", "PKPUAircraft", new { id_sop_type });
                 return Json(new { url = urlPk });
             }
             else if (certificate_type == "AC03")
             {
-                string urlPk = new UrlHelper(Request.RequestContext).Action("Register", "PPPAircraft");
+                string urlPk = new UrlHelper(Request.RequestContext).Action("Register", "PPPAircraft", new { id_sop_type });
                 return Json(new { url = urlPk });
             }
             else if (certificate_type == "AC04")
             {
-                string urlPk = new UrlHelper(Request.RequestContext).Action("Register", "PPPPUAircraft");
+                string urlPk = new UrlHelper(Request.RequestContext).Action("Register", "PPPPUAircraft", new { id_sop_type });
                 return Json(new { url = urlPk });
             }
             else if (certificate_type == "AC05")
@@ -537,7 +537,7 @@ namespace PELDAREN.Web.Controllers
             }
             else
             {
-                string urlPk = new UrlHelper(Request.RequestContext).Action("Register", "PSPPUAircraft");
+                string urlPk = new UrlHelper(Request.RequestContext).Action("Register", "PSPPUAircraft", new { id_sop_type });
                 return Json(new { url = urlPk });
             }
 
