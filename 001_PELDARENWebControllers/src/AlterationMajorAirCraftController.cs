@@ -5,6 +5,7 @@ using PELDAREN.Services;
 using PELDAREN.ViewModels;
 using System;
 using System.IO;
+using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 
@@ -143,6 +144,12 @@ namespace PELDAREN.Web.Controllers
         private AlterationMajorApprovalViewModel GetAlterationMajorAircraftDetailBySnAndId(string sn, string id_trx_license)
         {
             var resultDetail = new AlterationMajorApprovalViewModel();
+            var aircraft = TrxAircraftDAL.GetTrxAircraftById(id_trx_license).Result;
+
+            resultDetail.Organization = MstOrganizationDAL.GetOrganizationById(Session["orgId"] as string);
+            resultDetail.AlterationMajorRegisterViewModel = new AlterationMajorRegisterViewModel { id_trx_aircraft = aircraft.id_trx_aircraft, id_manufacturer = aircraft.id_manufacturer };
+            resultDetail.MstDocUploadViewModel = TrxAircraftDocDAL.GetListTrxAircraftDocByIdTrxAircraftWithJoin(id_trx_license).Result
+                .Select(d => new MstDocUploadViewModel { id_doc_category = d.id_doc_category, label_name = d.label_name, doc_file_name = d.doc_file_name, doc_remark_log = d.doc_remark_log }).ToList();
 
             return resultDetail;
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Data.Entity;
 using System.IO;
+using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using PELDAREN.Helpers;
@@ -124,8 +125,19 @@ namespace PELDAREN.Web.Controllers
         private PPRVSMAircarftViewModel GetRVSMAAircraftDetailBySnAndId(string sn, string id_trx_license)
         {
             PPRVSMAircarftViewModel rvsmAaircraftViewModel = new PPRVSMAircarftViewModel();
+            rvsmAaircraftViewModel.id_trx_aircraft = TrxAircraftDAL.GetTrxAircraftById(id_trx_license).Result.id_trx_aircraft;
+            rvsmAaircraftViewModel.Organization = MstOrganizationDAL.GetOrganizationById(Session["orgId"] as string);
+            rvsmAaircraftViewModel.MstDocUploadViewModel = TrxAircraftDocDAL.GetListTrxAircraftDocByIdTrxAircraftWithJoin(id_trx_license).Result
+                .Select(d => new MstDocUploadViewModel { id_doc_category = d.id_doc_category, label_name = d.label_name, doc_file_name = d.doc_file_name, doc_remark_log = d.doc_remark_log }).ToList();
             return rvsmAaircraftViewModel;
 
+        }
+
+        public ActionResult ApprovalAct01(string sn, string id_trx_license)
+        {
+            var resultDetail = GetRVSMAAircraftDetailBySnAndId(sn, id_trx_license);
+
+            return View("Approval", resultDetail);
         }
 
 

@@ -112,6 +112,30 @@ namespace PELDAREN.Tests
             Assert.Equal("ATR 72-600", ((ISNUAViewModel)page.Model).TrxAircraftViewModel.type_name);
         }
 
+        [Fact]
+        public void TheMajorAlterationAndRvsmApprovalPagesShowTheirApplication()
+        {
+            string user = NewId();
+            const string form = "id_manufacturer=MFR02&MstDocUploadViewModel[0].id_doc_category=ADOC01&MstDocUploadViewModel[0].doc_file_name=stc.pdf";
+            var alteration = Controller<AlterationMajorAirCraftController>(user, NewId());
+            alteration.Register(Post<AlterationMajorRegisterViewModel>(alteration, form, new FakeFile("stc.pdf", "stc")));
+            var rvsm = Controller<PPRVSMInitialAircraftController>(user, NewId());
+            rvsm.Register(Post<PPRVSMAircarftViewModel>(rvsm, form.Replace("stc", "rvsm"), new FakeFile("rvsm.pdf", "rvsm")));
+            string alterationId, rvsmId;
+            using (var db = new DbEntities())
+            {
+                alterationId = db.t_trx_aircraft.Single(a => a.created_by == user && a.id_manufacturer == "MFR02").id_trx_aircraft;
+                rvsmId = db.t_trx_aircraft.Single(a => a.created_by == user && a.id_manufacturer == null).id_trx_aircraft;
+            }
+
+            var shown = (AlterationMajorApprovalViewModel)((ViewResult)Controller<AlterationMajorAirCraftController>("admin", "ORG-PELDAREN").ApprovalAct01(null, alterationId)).Model;
+            Assert.Equal("MFR02", shown.AlterationMajorRegisterViewModel.id_manufacturer);
+            Assert.Equal("stc.pdf", shown.MstDocUploadViewModel.Single().doc_file_name);
+            var rvsmShown = (PPRVSMAircarftViewModel)((ViewResult)Controller<PPRVSMInitialAircraftController>("admin", "ORG-PELDAREN").ApprovalAct01(null, rvsmId)).Model;
+            Assert.Equal(rvsmId, rvsmShown.id_trx_aircraft);
+            Assert.Equal(new[] { "Certificate of Ownership", "rvsm.pdf" }, new[] { rvsmShown.MstDocUploadViewModel.Single().label_name, rvsmShown.MstDocUploadViewModel.Single().doc_file_name });
+        }
+
         static string[] DocIds(string id)
         {
             using (var db = new DbEntities())
