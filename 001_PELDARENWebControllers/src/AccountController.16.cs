@@ -196,5 +196,12 @@ namespace PELDAREN.Web.Controllers
 
             return View("CompleteRegister", model);
         }
+
+        // GET: /Account/CompleteRegisterSuccess
+        [AllowAnonymous]
+        public ActionResult CompleteRegisterSuccess()
+        {
+            return View();
+        }
     }
 }

@@ -115,8 +115,10 @@ namespace PELDAREN.Tests
             Assert.False(login.is_active.Value);
             Assert.Contains("/Account/FirstLogin?userId=" + login.Id, MailTo(email));
 
-            // Completing the registration sends the account back for approval.
-            await Account(new FormContext(email)).CompleteRegister(Registration(email));
+            // Completing the registration sends the account back for approval and ends on its success page.
+            var completed = await Account(new FormContext(email)).CompleteRegister(Registration(email));
+            Assert.Equal("CompleteRegisterSuccess", Assert.IsType<RedirectToRouteResult>(completed).RouteValues["action"]);
+            Assert.IsType<ViewResult>(Account(new FormContext(email)).CompleteRegisterSuccess());
             Assert.False(Login(email).IsApproved);
 
             var approve = await Account(new FormContext("admin")).UserApprovalDetail(new UserApprovalViewModel { id_login = login.Id, id_role = Guid.Parse(ApplicantRole) }, "Approve", null, null);
