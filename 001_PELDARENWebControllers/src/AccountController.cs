@@ -164,6 +164,31 @@ namespace PELDAREN.Web.Controllers
         }
 
         //
+        // GET: /Account/ChangePassword
+        public ActionResult ChangePassword()
+        {
+            return View();
+        }
+
+        //
+        // POST: /Account/ChangePassword
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        public async Task<ActionResult> ChangePassword(ChangePasswordViewModel model)
+        {
+            if (!ModelState.IsValid)
+                return View(model);
+
+            var user = await UserManager.FindByNameAsync(User.Identity.Name);
+            var result = await UserManager.ChangePasswordAsync(user.Id, model.OldPassword, model.NewPassword);
+            if (result.Succeeded)
+                return RedirectToAction("MyProfile", "Account");
+
+            AddErrors(result);
+            return View(model);
+        }
+
+        //
         // GET: /Account/Login
         [AllowAnonymous]
         public ActionResult Login(string returnUrl)

@@ -1,7 +1,8 @@
 // Stand-in for Microsoft.AspNet.Identity.UserManager<TUser, TKey> (package Microsoft.AspNet.Identity.Core): creates
 // and changes users through the store, hashes and checks passwords, adds claims and roles, counts failed sign-ins and
 // builds the claims identity of a signed-in user (id, name, identity provider, roles and the user's stored claims).
-// A user needs a user name that no other user has; a password needs at least 6 characters.
+// A user needs a user name that no other user has; a password needs at least 6 characters, and
+// changing it needs the current one.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -82,6 +83,17 @@ namespace Microsoft.AspNet.Identity
                 return false;
             string hash = await Part<IUserPasswordStore<TUser, TKey>>().GetPasswordHashAsync(user);
             return PasswordHasher.VerifyHashedPassword(hash, password) == PasswordVerificationResult.Success;
+        }
+
+        public virtual async Task<IdentityResult> ChangePasswordAsync(TKey userId, string currentPassword, string newPassword)
+        {
+            var user = await FindOrThrowAsync(userId);
+            if (!await CheckPasswordAsync(user, currentPassword))
+                return IdentityResult.Failed("Incorrect password.");
+            if (newPassword == null || newPassword.Length < 6)
+                return IdentityResult.Failed("Passwords must be at least 6 characters.");
+            await Part<IUserPasswordStore<TUser, TKey>>().SetPasswordHashAsync(user, PasswordHasher.HashPassword(newPassword));
+            return await UpdateAsync(user);
         }
 
         public virtual async Task<IdentityResult> AddClaimAsync(TKey userId, Claim claim)

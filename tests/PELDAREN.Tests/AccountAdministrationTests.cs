@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
+using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
 using PELDAREN.Web;
@@ -172,6 +173,37 @@ namespace PELDAREN.Tests
             Assert.True(login.is_active.Value && login.IsApproved && login.EmailConfirmed);
             using (var db = new DbEntities())
                 Assert.Equal("3273", db.t_mst_user.Single(a => a.id_login == user.Id).id_district);
+        }
+
+        static AccountController SignedIn(string user)
+        {
+            var users = new AppUserManager(new AppUserStore(new UserContext()));
+            return Controller(new AccountController(users, new ApplicationSignInManager(users, new AccountSignInTests.FakeAuthentication())),
+                new WebRequestFakes.Context { User = new GenericPrincipal(new GenericIdentity(user), new string[0]) });
+        }
+
+        [Fact]
+        public async Task AddedExternalUserChangesTheDefaultPasswordAtTheFirstSignIn()
+        {
+            string email = "ext-" + Guid.NewGuid().ToString("N") + "@skyops.example", password = Settings.AppDefaultPasswordUser;
+            await Account(new FormContext("admin")).AddExternal(new UserViewModel { username = email, email = email, full_name = "Dewi Lestari" });
+
+            var first = await Account(new FormContext(email)).FirstLogin(new FirstLoginViewModel { Email = email, Password = password }, null);
+            Assert.Equal("ChangePassword", Assert.IsType<RedirectToRouteResult>(first).RouteValues["action"]);
+
+            var mismatch = SignedIn(email);
+            Assert.IsType<ViewResult>(await mismatch.ChangePassword(AircraftRegistrationTests.Post<ChangePasswordViewModel>(mismatch,
+                "OldPassword=" + password + "&NewPassword=Dewi#Sky2027&ConfirmPassword=Dewi#Sky2072")));
+            Assert.Contains("do not match", mismatch.ModelState["ConfirmPassword"].Errors.Single().ErrorMessage);
+
+            var wrong = SignedIn(email);
+            Assert.IsType<ViewResult>(await wrong.ChangePassword(new ChangePasswordViewModel { OldPassword = "Wrong#2024", NewPassword = "Dewi#Sky2027", ConfirmPassword = "Dewi#Sky2027" }));
+            Assert.Equal("Incorrect password.", wrong.ModelState[""].Errors.Single().ErrorMessage);
+
+            var changed = await SignedIn(email).ChangePassword(new ChangePasswordViewModel { OldPassword = password, NewPassword = "Dewi#Sky2027", ConfirmPassword = "Dewi#Sky2027" });
+            Assert.Equal("MyProfile", Assert.IsType<RedirectToRouteResult>(changed).RouteValues["action"]);
+            var again = await Account(new FormContext(email)).FirstLogin(new FirstLoginViewModel { Email = email, Password = "Dewi#Sky2027" }, null);
+            Assert.Equal("MyProfile", Assert.IsType<RedirectToRouteResult>(again).RouteValues["action"]);
         }
 
         [Fact]
