@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
@@ -204,6 +205,21 @@ namespace PELDAREN.Tests
             Assert.Equal("MyProfile", Assert.IsType<RedirectToRouteResult>(changed).RouteValues["action"]);
             var again = await Account(new FormContext(email)).FirstLogin(new FirstLoginViewModel { Email = email, Password = "Dewi#Sky2027" }, null);
             Assert.Equal("MyProfile", Assert.IsType<RedirectToRouteResult>(again).RouteValues["action"]);
+        }
+
+        [Fact]
+        public async Task UsersListGivesTheNextPageAndTheFoundUsers()
+        {
+            var first = await AccountSignInTests.NewUser(true, true);
+            await AccountSignInTests.NewUser(true, true);
+
+            var page1 = new RouteValueDictionary((await Account(new FormContext("admin")).SearchAsync(null, "signin-", 1, 1)).Data);
+            var page2 = new RouteValueDictionary((await Account(new FormContext("admin")).SearchAsync(null, "signin-", 2, 1)).Data);
+            Assert.NotEqual(((List<UserApprovalViewModel>)page1["data"]).Single().username, ((List<UserApprovalViewModel>)page2["data"]).Single().username);
+            Assert.Contains("data-page=\"1\"", (string)page2["pagination"]);
+
+            var found = new RouteValueDictionary((await Account(new FormContext("admin")).SearchAsync(null, first.UserName)).Data);
+            Assert.Equal(first.UserName, ((List<UserApprovalViewModel>)found["data"]).Single().username);
         }
 
         [Fact]
