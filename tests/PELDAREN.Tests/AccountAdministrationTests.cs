@@ -223,6 +223,19 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public async Task UsersOfAnOrganisationAreThoseOfTheSignedInUsersOrganisation()
+        {
+            var http = new FormContext("admin");
+            var controller = Account(http);
+            await controller.isValidUsername("admin");
+
+            var list = (IEnumerable<object>)new RouteValueDictionary((await controller.GetUserOrganizationJSON((string)http.Session["orgId"], null, 1, 100)).Data)["List"];
+            var names = list.Select(r => (string)new RouteValueDictionary(r)["username"]).ToList();
+            Assert.Contains("admin", names);
+            Assert.DoesNotContain("applicant@peldaren.local", names);
+        }
+
+        [Fact]
         public async Task RevisionSendsTheAccountBackWithItsNote()
         {
             var user = await AccountSignInTests.NewUser(true, true);
