@@ -137,9 +137,8 @@ namespace Microsoft.AspNet.Identity
             identity.AddClaim(new Claim(ClaimTypes.Name, user.UserName));
             // MVC's anti-forgery tokens of a signed-in user need the id and the identity provider.
             identity.AddClaim(new Claim("http://schemas.microsoft.com/accesscontrolservice/2010/07/claims/identityprovider", "ASP.NET Identity"));
-            var roles = Store as IUserRoleStore<TUser, TKey>;
-            if (roles != null)
-                foreach (string role in await roles.GetRolesAsync(user))
+            if (Store is IUserRoleStore<TUser, TKey>)
+                foreach (string role in await GetRolesAsync(user.Id))
                     identity.AddClaim(new Claim(ClaimTypes.Role, role));
             var claims = Store as IUserClaimStore<TUser, TKey>;
             if (claims != null)

@@ -111,6 +111,25 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public async Task TheProfilesRoleIsSignedInBesideTheMappedOne()
+        {
+            // The profile's role, as "Add internal user" sets it, and a mapped one, as the approval adds it.
+            var user = await NewUser(true, true, new Guid("11111111-0000-0000-0000-000000000001"));
+            using (var db = new DbEntities())
+            {
+                db.t_mst_maping_user_role.Add(new t_mst_maping_user_role { UserId = user.Id, RoleId = new Guid(AccountAdministrationTests.ApplicantRole), is_active = true,
+                    created_date = DateTime.Now, updated_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            var authentication = new FakeAuthentication();
+
+            await Controller(authentication, new FakeContext()).Login(new LoginViewModel { UserName = user.UserName, Password = "Secret#123" }, null);
+
+            var roles = authentication.SignedIn.Single().FindAll(RoleClaimType.MenuSetting).Select(c => c.Value).OrderBy(r => r, StringComparer.Ordinal);
+            Assert.Equal(new[] { "User", "administrator" }, roles);
+        }
+
+        [Fact]
         public async Task InactiveUserIsSignedOutAgainAndRefused()
         {
             var user = await NewUser(false, true);

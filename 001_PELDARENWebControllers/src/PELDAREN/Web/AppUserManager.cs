@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using Microsoft.AspNet.Identity;
 using Microsoft.AspNet.Identity.Owin;
 using Microsoft.Owin;
@@ -15,6 +18,22 @@ namespace PELDAREN.Web
         public AppUserManager(IUserStore<MstUser, Guid> store)
             : base(store)
         {
+        }
+
+        /// <summary>
+        /// The account's roles (t_mst_maping_user_role) and its profile's role (t_mst_user.id_role), which is where
+        /// "Add internal user" puts it.
+        /// </summary>
+        public override async Task<IList<string>> GetRolesAsync(Guid userId)
+        {
+            var roles = await base.GetRolesAsync(userId);
+            using (var db = new DbEntities())
+            {
+                string profileRole = db.t_mst_user.Where(u => u.id_login == userId).Select(u => u.t_mst_role.Name).FirstOrDefault();
+                if (profileRole != null && !roles.Contains(profileRole))
+                    roles.Add(profileRole);
+            }
+            return roles;
         }
 
         /// <summary>The manager of one request, over the request's UserContext (registered before it).</summary>

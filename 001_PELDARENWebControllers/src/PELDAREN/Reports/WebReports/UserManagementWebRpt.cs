@@ -111,7 +111,7 @@ namespace PELDAREN.Reports.WebReports
                     nrp = a.Nrp,
                     username = a.UserName,
                     nama = a.Name,
-                    role = roles.ContainsKey(a.Id) ? roles[a.Id] : null
+                    role = roles.ContainsKey(a.Id) ? roles[a.Id] : a.Role
                 }).ToList()
             };
         }
@@ -148,6 +148,7 @@ namespace PELDAREN.Reports.WebReports
             public string Rank { get; set; }
             public string Position { get; set; }
             public string Status { get; set; }
+            public string Role { get; set; }
             public DateTime? CreatedDate { get; set; }
         }
 
@@ -162,7 +163,8 @@ namespace PELDAREN.Reports.WebReports
                     select new UserRow
                     {
                         Id = l.Id, UserName = l.UserName, Email = l.Email, Name = u.fullname, Nrp = u.nrp,
-                        CorpsCode = u.corps_code, Rank = u.rank, Position = u.position, Status = u.status, CreatedDate = l.created_date
+                        CorpsCode = u.corps_code, Rank = u.rank, Position = u.position, Status = u.status, Role = u.t_mst_role.role_name,
+                        CreatedDate = l.created_date
                     };
                 if (!string.IsNullOrEmpty(srcValue))
                     query = query.Where(a => a.UserName.Contains(srcValue) || a.Name.Contains(srcValue) || a.Email.Contains(srcValue) || a.Nrp.Contains(srcValue));
@@ -177,7 +179,7 @@ namespace PELDAREN.Reports.WebReports
             }
         }
 
-        /// <summary>The role name of each account, from its role mapping.</summary>
+        /// <summary>The role name of each account, from its role mapping (else the grid shows its profile's role).</summary>
         private static Dictionary<Guid, string> RoleNames(IEnumerable<Guid> ids)
         {
             List<Guid> list = ids.ToList();
