@@ -37,6 +37,7 @@ namespace PELDAREN.Web.Controllers
 
                         if (user != null)
                         {
+                            user.fullname = model.full_name;
                             user.id_gender = model.id_gender;
                             user.place_of_birth = model.place_of_birth;
                             user.date_of_birth = model.date_of_birth;

@@ -171,6 +171,7 @@ namespace PELDAREN.Tests
             Assert.Equal("MyProfile", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
             var login = Login(user.UserName);
             Assert.Equal("Renamed", login.FullName);
+            Assert.Equal("Renamed", Assert.IsType<UserViewModel>(Assert.IsType<ViewResult>(await Account(http).MyProfile()).Model).full_name);
             Assert.True(login.is_active.Value && login.IsApproved && login.EmailConfirmed);
             using (var db = new DbEntities())
                 Assert.Equal("3273", db.t_mst_user.Single(a => a.id_login == user.Id).id_district);
