@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
@@ -9,6 +10,7 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
+using PELDAREN.Helpers;
 using PELDAREN.Models;
 using PELDAREN.ViewModels;
 using PELDAREN.Web;
@@ -115,8 +117,10 @@ namespace PELDAREN.Tests
             Assert.False(login.is_active.Value);
             Assert.Contains("/Account/FirstLogin?userId=" + login.Id, MailTo(email));
 
-            // Completing the registration sends the account back for approval.
-            await Account(new FormContext(email)).CompleteRegister(Registration(email));
+            // Completing the registration sends the account back for approval and ends on its success page.
+            var completed = await Account(new FormContext(email)).CompleteRegister(Registration(email));
+            Assert.Equal("CompleteRegisterSuccess", Assert.IsType<RedirectToRouteResult>(completed).RouteValues["action"]);
+            Assert.IsType<ViewResult>(Account(new FormContext(email)).CompleteRegisterSuccess());
             Assert.False(Login(email).IsApproved);
 
             var approve = await Account(new FormContext("admin")).UserApprovalDetail(new UserApprovalViewModel { id_login = login.Id, id_role = Guid.Parse(ApplicantRole) }, "Approve", null, null);
@@ -167,9 +171,69 @@ namespace PELDAREN.Tests
             Assert.Equal("MyProfile", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
             var login = Login(user.UserName);
             Assert.Equal("Renamed", login.FullName);
+            Assert.Equal("Renamed", Assert.IsType<UserViewModel>(Assert.IsType<ViewResult>(await Account(http).MyProfile()).Model).full_name);
             Assert.True(login.is_active.Value && login.IsApproved && login.EmailConfirmed);
             using (var db = new DbEntities())
                 Assert.Equal("3273", db.t_mst_user.Single(a => a.id_login == user.Id).id_district);
+        }
+
+        static AccountController SignedIn(string user)
+        {
+            var users = new AppUserManager(new AppUserStore(new UserContext()));
+            return Controller(new AccountController(users, new ApplicationSignInManager(users, new AccountSignInTests.FakeAuthentication())),
+                new WebRequestFakes.Context { User = new GenericPrincipal(new GenericIdentity(user), new string[0]) });
+        }
+
+        [Fact]
+        public async Task AddedExternalUserChangesTheDefaultPasswordAtTheFirstSignIn()
+        {
+            string email = "ext-" + Guid.NewGuid().ToString("N") + "@skyops.example", password = Settings.AppDefaultPasswordUser;
+            await Account(new FormContext("admin")).AddExternal(new UserViewModel { username = email, email = email, full_name = "Dewi Lestari" });
+
+            var first = await Account(new FormContext(email)).FirstLogin(new FirstLoginViewModel { Email = email, Password = password }, null);
+            Assert.Equal("ChangePassword", Assert.IsType<RedirectToRouteResult>(first).RouteValues["action"]);
+
+            var mismatch = SignedIn(email);
+            Assert.IsType<ViewResult>(await mismatch.ChangePassword(AircraftRegistrationTests.Post<ChangePasswordViewModel>(mismatch,
+                "OldPassword=" + password + "&NewPassword=Dewi#Sky2027&ConfirmPassword=Dewi#Sky2072")));
+            Assert.Contains("do not match", mismatch.ModelState["ConfirmPassword"].Errors.Single().ErrorMessage);
+
+            var wrong = SignedIn(email);
+            Assert.IsType<ViewResult>(await wrong.ChangePassword(new ChangePasswordViewModel { OldPassword = "Wrong#2024", NewPassword = "Dewi#Sky2027", ConfirmPassword = "Dewi#Sky2027" }));
+            Assert.Equal("Incorrect password.", wrong.ModelState[""].Errors.Single().ErrorMessage);
+
+            var changed = await SignedIn(email).ChangePassword(new ChangePasswordViewModel { OldPassword = password, NewPassword = "Dewi#Sky2027", ConfirmPassword = "Dewi#Sky2027" });
+            Assert.Equal("MyProfile", Assert.IsType<RedirectToRouteResult>(changed).RouteValues["action"]);
+            var again = await Account(new FormContext(email)).FirstLogin(new FirstLoginViewModel { Email = email, Password = "Dewi#Sky2027" }, null);
+            Assert.Equal("MyProfile", Assert.IsType<RedirectToRouteResult>(again).RouteValues["action"]);
+        }
+
+        [Fact]
+        public async Task UsersListGivesTheNextPageAndTheFoundUsers()
+        {
+            var first = await AccountSignInTests.NewUser(true, true);
+            await AccountSignInTests.NewUser(true, true);
+
+            var page1 = new RouteValueDictionary((await Account(new FormContext("admin")).SearchAsync(null, "signin-", 1, 1)).Data);
+            var page2 = new RouteValueDictionary((await Account(new FormContext("admin")).SearchAsync(null, "signin-", 2, 1)).Data);
+            Assert.NotEqual(((List<UserApprovalViewModel>)page1["data"]).Single().username, ((List<UserApprovalViewModel>)page2["data"]).Single().username);
+            Assert.Contains("data-page=\"1\"", (string)page2["pagination"]);
+
+            var found = new RouteValueDictionary((await Account(new FormContext("admin")).SearchAsync(null, first.UserName)).Data);
+            Assert.Equal(first.UserName, ((List<UserApprovalViewModel>)found["data"]).Single().username);
+        }
+
+        [Fact]
+        public async Task UsersOfAnOrganisationAreThoseOfTheSignedInUsersOrganisation()
+        {
+            var http = new FormContext("admin");
+            var controller = Account(http);
+            await controller.isValidUsername("admin");
+
+            var list = (IEnumerable<object>)new RouteValueDictionary((await controller.GetUserOrganizationJSON((string)http.Session["orgId"], null, 1, 100)).Data)["List"];
+            var names = list.Select(r => (string)new RouteValueDictionary(r)["username"]).ToList();
+            Assert.Contains("admin", names);
+            Assert.DoesNotContain("applicant@peldaren.local", names);
         }
 
         [Fact]
