@@ -263,9 +263,9 @@
             result.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             result.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
             // An absolute URL is built with the current request's scheme, so the link in the
-            // e-mail works outside the site. The license id is passed as the "encryptedid" route
+            // e-mail works outside the site. The license id is passed as the "id_trx_license" route
             // value.
-            result.PdfPath = Url.Action("GetPDFReport", "Reports", new { encryptedid = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            result.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
 
             MstEmailDAL.DeliveredEmailToUser(result);
             return result;
@@ -284,7 +284,7 @@
             result.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             result.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             result.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            result.PdfPath = Url.Action("GetPDFReport", "Reports", new { encryptedid = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            result.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             // The revision e-mail carries an absolute login link so the applicant can sign in and
             // resubmit. Passing null route values keeps current route data out of the link.
             result.UrlPath = Url.Action("Login", "Account", (RouteValueDictionary)null, Request.Url.Scheme);

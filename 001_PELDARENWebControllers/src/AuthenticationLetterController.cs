@@ -913,7 +913,7 @@ namespace PELDAREN.Web.Controllers
 
             data.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             data.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            data.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            data.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
 
             MstEmailDAL.DeliveredEmailToUser(data);
 
@@ -932,7 +932,7 @@ namespace PELDAREN.Web.Controllers
 
             data.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             data.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            data.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            data.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             data.UrlPath = Url.Action("Login", "Account", new { }, Request.Url.Scheme);
 
             MstEmailDAL.RevisedEmailToUser(data);

@@ -1232,7 +1232,7 @@ namespace PELDAREN.Web.Controllers
             emailModel.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             emailModel.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             emailModel.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            emailModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { report_name = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            emailModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             MstEmailDAL.DeliveredEmailToUser(emailModel);
 
             return emailModel;
@@ -1248,7 +1248,7 @@ namespace PELDAREN.Web.Controllers
             emailModel.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             emailModel.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             emailModel.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            emailModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { report_name = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            emailModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             emailModel.UrlPath = Url.Action("Login", "Account", null, Request.Url.Scheme);
             MstEmailDAL.RevisedEmailToUser(emailModel);
 

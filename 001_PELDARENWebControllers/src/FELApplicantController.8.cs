@@ -232,7 +232,7 @@ namespace PELDAREN.Web.Controllers
             emailModel.SenderEmail = System.Configuration.ConfigurationManager.AppSettings["SenderEmail"].ToString();
             emailModel.ImagePath = System.Configuration.ConfigurationManager.AppSettings["ImagePath"].ToString();
 
-            string MyPDFPath = Url.Action("GetPDFReport", "Reports", new { p_id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme);
+            string MyPDFPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme);
             emailModel.PdfPath = MyPDFPath.ToString();
 
             MstEmailDAL.DeliveredEmailToUser(emailModel);

@@ -28,7 +28,7 @@ namespace PELDAREN.Web.Controllers
             mstEmailModel.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             mstEmailModel.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             mstEmailModel.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            mstEmailModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { SN = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            mstEmailModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             mstEmailModel.UrlPath = Url.Action("Login", "Account", null, Request.Url.Scheme);
 
             MstEmailDAL.RevisedEmailToUser(mstEmailModel);

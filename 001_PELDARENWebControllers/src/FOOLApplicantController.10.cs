@@ -51,7 +51,7 @@ namespace PELDAREN.Web.Controllers
             data.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             data.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             data.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            data.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            data.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             MstEmailDAL.DeliveredEmailToUser(data);
 
             return data;
@@ -68,7 +68,7 @@ namespace PELDAREN.Web.Controllers
             data.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             data.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             data.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            data.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            data.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             data.UrlPath = Url.Action("Login", "Account", null, Request.Url.Scheme);
             MstEmailDAL.RevisedEmailToUser(data);
 

@@ -991,7 +991,7 @@ namespace PELDAREN.Web.Controllers
 
             email.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             email.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            email.PdfPath = Url.Action("GetPDFReport", "Reports", new { idLicense = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            email.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
 
             MstEmailDAL.DeliveredEmailToUser(email);
 
@@ -1009,7 +1009,7 @@ namespace PELDAREN.Web.Controllers
 
             email.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             email.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            email.PdfPath = Url.Action("GetPDFReport", "Reports", new { idLicense = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            email.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             email.UrlPath = Url.Action("Login", "Account", null , Request.Url.Scheme);
             MstEmailDAL.RevisedEmailToUser(email);
 

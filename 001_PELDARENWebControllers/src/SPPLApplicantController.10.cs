@@ -153,7 +153,7 @@ namespace PELDAREN.Web.Controllers
             viewModel.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             viewModel.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             viewModel.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            viewModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            viewModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             MstEmailDAL.DeliveredEmailToUser(viewModel);
 
             return viewModel;
@@ -169,7 +169,7 @@ namespace PELDAREN.Web.Controllers
             viewModel.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             viewModel.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             viewModel.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            viewModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            viewModel.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             viewModel.UrlPath = Url.Action("Login", "Account", null, Request.Url.Scheme);
 
             MstEmailDAL.RevisedEmailToUser(viewModel);

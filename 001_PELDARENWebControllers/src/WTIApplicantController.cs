@@ -1223,7 +1223,7 @@ namespace PELDAREN.Web.Controllers
             email.CertificateName   = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             email.SenderEmail       = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             email.ImagePath         = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            email.PdfPath           = Url.Action("GetPDFReport", "Reports", new { id_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            email.PdfPath           = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
 
             MstEmailDAL.DeliveredEmailToUser(email);
             return email;
@@ -1239,7 +1239,7 @@ namespace PELDAREN.Web.Controllers
             email.CertificateName   = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             email.SenderEmail       = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             email.ImagePath         = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            email.PdfPath           = Url.Action("GetPDFReport", "Reports", new { id_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            email.PdfPath           = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             email.UrlPath           = Url.Action("Login", "Account", null, Request.Url.Scheme);
 
             MstEmailDAL.RevisedEmailToUser(email);
