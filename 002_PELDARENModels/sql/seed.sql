@@ -161,7 +161,7 @@ INSERT INTO wf_def VALUES
     ('WL01', 'SPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
     ('WL03', 'PPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
     ('WL07', 'PPLApplicant', '01 02 03 04 05 06', 'RenewalRevise', NULL, NULL),
-    ('WL08', 'SPPLApplicant', '01 02 03 07 04 05 06', 'Revise', NULL, NULL),
+    ('WL08', 'SPPLApplicant', '01 02 03 07 04 05 08 06', 'Revise', NULL, NULL),
     ('WL06', 'CPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
     ('WL09', 'CPLApplicant', '01 02 03 07 04 05 06', 'RenewalRevise', NULL, NULL),
     ('WL10', 'IRPPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
