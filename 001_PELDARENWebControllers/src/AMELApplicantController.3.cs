@@ -508,6 +508,8 @@ namespace PELDAREN.Web.Controllers
 
             resData.TrxWfViewModel = await TrxWorkflowDAL.GetTrxWorkflowBySn(p_sn);
             resData.TrxLicenseViewModel = TrxLicenseDAL.GetTrxLicenseById(p_id_trx_license);
+            // The finishing mail names the applicant its form posts back.
+            resData.Applicant = MstApplicantDAL.GetApplicantById(resData.TrxLicenseViewModel.id_applicant);
 
             if (currentUserRoleId() == Enumerations.Role.KABID)
             {

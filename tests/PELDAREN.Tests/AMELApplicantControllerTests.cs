@@ -1,5 +1,8 @@
 using System;
+using System.Configuration;
+using System.IO;
 using System.Linq;
+using System.Net.Configuration;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using PELDAREN.Models;
@@ -40,6 +43,68 @@ namespace PELDAREN.Tests
                 Assert.Equal("ACT02", db.t_trx_wf.Single(a => a.id_tx == licence && a.is_active == true).activity_name);
                 Assert.Equal("Training records complete", db.t_trx_license_notes.Single(a => a.id_trx_license == licence && a.wf_sn == sn).notes);
             }
+        }
+
+        [Fact]
+        public async Task ThePrintStepsScanScreenLeadsToThePrintPageWhichIssuesTheLicenceNumber()
+        {
+            string licence = AtStep(4);
+            string sn = OpenStep(licence);
+            var controller = WebRequestFakes.Controller<AMELApplicantController>("officer", appCode: "PEL");
+
+            await controller.ApprovalAct04(sn, licence);
+            var page = Assert.IsType<ViewResult>(await controller.ApprovalApprove(sn, licence));
+            Assert.Equal(true, controller.ViewData["GenerateLicense"]);
+            string number = (string)WebRequestFakes.Controller<AJAXController>("officer").GenerateLicenseNumber(licence).Data;
+            using (WebRequestFakes.Current("officer"))
+                controller.ApprovalAct04((AMELFormViewModel)page.Model);
+
+            using (var db = new DbEntities())
+            {
+                var row = db.t_trx_license.Find(licence);
+                Assert.Equal(new object[] { number, "WFS06", 10 }, new object[] { row.license_no, row.id_wf_status, row.delivery_code.Length });
+                Assert.Equal("ACT05", db.t_trx_wf.Single(a => a.id_tx == licence && a.is_active == true).activity_name);
+            }
+        }
+
+        [Fact]
+        public async Task TheFinishStepMailsTheApplicantTheLinkOfTheDeliveryCodeReport()
+        {
+            string licence = AtStep(5);
+            var controller = AccountAdministrationTests.Controller(new AMELApplicantController(), new AccountAdministrationTests.FormContext("officer"));
+            controller.Session["appCode"] = "PEL";
+            var model = (AMELFormViewModel)Assert.IsType<ViewResult>(await controller.ApprovalAct05(OpenStep(licence), licence)).Model;
+            using (WebRequestFakes.Current("officer"))
+                controller.ApprovalAct05(model);
+
+            string pickup = ((SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp")).SpecifiedPickupDirectory.PickupDirectoryLocation;
+            string mail = Directory.GetFiles(pickup).Select(f => File.ReadAllText(f).Replace("=\r\n", "")).Single(m => m.Contains("REG-" + licence));
+            Assert.Contains("<b>Agus Salim</b>", mail);
+            Assert.Contains("http://peldaren.test/Reports/GetPDFReport/" + licence, mail);
+        }
+
+        // An AMEL application (WL35: steps 01 02 03 07 04 05 06) whose workflow has passed the given number of steps.
+        static string AtStep(int passed)
+        {
+            string applicant = Guid.NewGuid().ToString().ToUpper(), licence = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                db.t_mst_applicant.Add(new t_mst_applicant { id_applicant = applicant, fullname = "Agus Salim", is_active = true });
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_category = "LCAT01", id_license_type = "LC10", id_sop_type = "WL35",
+                    id_applicant = applicant, reg_no = "REG-" + licence, id_wf_status = "WFS05", is_active = true, created_by = "applicant@peldaren.local", created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            ServiceInterface.StartWorkflow("AMELApplicant-WL35", licence, "applicant@peldaren.local");
+            using (WebRequestFakes.Current("officer"))
+                for (int i = 0; i < passed; i++)
+                    ServiceInterface.DoActionWorkflow("Y", OpenStep(licence), "PEL");
+            return licence;
+        }
+
+        static string OpenStep(string licence)
+        {
+            using (var db = new DbEntities())
+                return db.t_trx_wf.Single(a => a.id_tx == licence && a.is_active == true).sn;
         }
     }
 }
