@@ -152,7 +152,7 @@ namespace PELDAREN.Web.Controllers
                         }
 
                         // update REMARK for the documents if exist and insert into db
-                        int sn = 0;
+                        int sn = 1;
                         var listDoc = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(result.TrxLicenseViewModel.id_trx_license);
                         foreach (var doc in listDoc)
                         {

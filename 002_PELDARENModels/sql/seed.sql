@@ -216,6 +216,10 @@ FROM wf_def d
 CROSS JOIN LATERAL unnest(string_to_array(d.acts, ' ')) WITH ORDINALITY AS a(nn, n)
 LEFT JOIN (VALUES ('01', 'Verification'), ('02', 'Evaluation'), ('03', 'Approval'), ('04', 'Print'), ('05', 'Scan'),
                   ('06', 'Delivery'), ('07', 'Exam result'), ('08', 'Finish')) AS n(nn, description) ON n.nn = a.nn;
+-- ATPL's print step opens the ATPL printing page that issues the licence number, ATPLRenewal's RenewalApprovalAct04
+-- (ATPLApplicant's ApprovalAct04 is its data verification page).
+UPDATE t_mst_wf_activity SET form_url = replace(form_url, 'ATPLApplicant/ApprovalAct04', 'ATPLRenewal/RenewalApprovalAct04')
+WHERE id_wf_activity = 'WL13-05';
 
 INSERT INTO t_mst_mapping_sop_approval (id_mapping_sop_approval, id_sop_type, id_wf_activity, id_approval_group, is_active,
                                         created_by, created_date)
