@@ -85,7 +85,7 @@ namespace PELDAREN.Web.Controllers
                     int i = 0;
                     foreach(var item in model.MstDocUploadViewModel)
                     {
-                        var OldUploadedDocument = result.MstDocUploadViewModel.Where(x => x.is_satisfied == false).FirstOrDefault();
+                        var OldUploadedDocument = result.MstDocUploadViewModel.Where(x => x.id_trx_uploaded_doc == item.id_trx_uploaded_doc).FirstOrDefault();
                         if (OldUploadedDocument.is_satisfied == false)
                         {
                             var file = Request.Files["[" + i + "].File"];

@@ -118,7 +118,7 @@ namespace PELDAREN.Web.Controllers
                         var file = Request.Files["[" + i + "].File"];
                         if (file != null)
                         {
-                            model.MstDocUploadViewModel[i].file_name = file.FileName;
+                            model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
                             using (var reader = new BinaryReader(file.InputStream))
                             {
                                 model.MstDocUploadViewModel[i].doc_file_extension = Path.GetExtension(model.MstDocUploadViewModel[i].doc_file_name);
