@@ -162,7 +162,7 @@ INSERT INTO wf_def VALUES
     ('WL01', 'SPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
     ('WL03', 'PPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
     ('WL07', 'PPLApplicant', '01 02 03 04 05 06', 'RenewalRevise', NULL, NULL),
-    ('WL08', 'SPPLApplicant', '01 02 03 07 04 05 06', 'Revise', NULL, NULL),
+    ('WL08', 'SPPLApplicant', '01 02 03 07 04 05 08 06', 'Revise', NULL, NULL),
     ('WL06', 'CPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
     ('WL09', 'CPLApplicant', '01 02 03 07 04 05 06', 'RenewalRevise', NULL, NULL),
     ('WL10', 'IRPPLApplicant', '01 02 03 04 05 06', 'Revise', NULL, NULL),
@@ -219,6 +219,10 @@ FROM wf_def d
 CROSS JOIN LATERAL unnest(string_to_array(d.acts, ' ')) WITH ORDINALITY AS a(nn, n)
 LEFT JOIN (VALUES ('01', 'Verification'), ('02', 'Evaluation'), ('03', 'Approval'), ('04', 'Print'), ('05', 'Scan'),
                   ('06', 'Delivery'), ('07', 'Exam result'), ('08', 'Finish')) AS n(nn, description) ON n.nn = a.nn;
+-- ATPL's print step opens the ATPL printing page that issues the licence number, ATPLRenewal's RenewalApprovalAct04
+-- (ATPLApplicant's ApprovalAct04 is its data verification page).
+UPDATE t_mst_wf_activity SET form_url = replace(form_url, 'ATPLApplicant/ApprovalAct04', 'ATPLRenewal/RenewalApprovalAct04')
+WHERE id_wf_activity = 'WL13-05';
 
 INSERT INTO t_mst_mapping_sop_approval (id_mapping_sop_approval, id_sop_type, id_wf_activity, id_approval_group, is_active,
                                         created_by, created_date)
