@@ -327,7 +327,7 @@ namespace PELDAREN.DAL
                     address_rw = a.address_rw,
                     phone_number = a.phone_number,
                     email_address = a.email_address,
-                    radio_phone_number = a.radio_phone_number,
+                    radio_phone_number = a.radio_telephone_number,
                     npwp_number = a.npwp_number,
                     pos_code = a.pos_code,
                     photo_file = a.photo_file,

@@ -49,7 +49,7 @@ namespace PELDAREN.Tests
         {
             string number = Guid.NewGuid().ToString("N").Substring(0, 16);
             var form = new MstApplicantFormViewModel { identity_number = number, fullname = "Andi Pratama", id_job = "JOB04", id_gender = "GEN01",
-                id_nationality = "ID", id_state = "31", birth_date = new DateTime(1995, 7, 14), email_address = "andi@skyops.example" };
+                id_nationality = "ID", id_state = "31", birth_date = new DateTime(1995, 7, 14), email_address = "andi@skyops.example", radio_phone_number = "7781234" };
 
             Assert.IsType<RedirectToRouteResult>(await Page(new ApplicantController(), "applicant@peldaren.local").Create(form));
             t_mst_applicant applicant;
@@ -64,12 +64,18 @@ namespace PELDAREN.Tests
 
             var shown = Assert.IsType<ViewResult>(await Page(new ApplicantController(), "applicant@peldaren.local").ApplicantForm(applicant.id_applicant));
             Assert.Equal("Andi Pratama", ((MstApplicantFormViewModel)shown.Model).fullname);
+            // The form shows the radio number saved and posts it back as it shows it.
+            Assert.Equal("7781234", ((MstApplicantFormViewModel)shown.Model).radio_phone_number);
 
             applicant.fullname = "Andi Pratama Saputra";
             applicant.id_state = "32";
+            applicant.radio_phone_number = ((MstApplicantFormViewModel)shown.Model).radio_phone_number;
             Assert.IsType<RedirectToRouteResult>(await Page(new ApplicantController(), "applicant@peldaren.local").Edit(applicant));
             using (var db = new DbEntities())
-                Assert.Equal("32", db.t_mst_applicant.Single(a => a.id_applicant == applicant.id_applicant).id_state);
+            {
+                var saved = db.t_mst_applicant.Single(a => a.id_applicant == applicant.id_applicant);
+                Assert.Equal(new[] { "32", "7781234" }, new[] { saved.id_state, saved.radio_telephone_number });
+            }
 
             Page(new ApplicantController(), "applicant@peldaren.local").DeleteConfirmed(applicant.id_applicant);
             using (var db = new DbEntities())
