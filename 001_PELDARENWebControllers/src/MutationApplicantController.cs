@@ -77,6 +77,7 @@ namespace PELDAREN.Web.Controllers
                     {
                         id_trx_mutation = Guid.NewGuid(),
                         applicant_name = model.applicant_name,
+                        id_applicant = model.id_applicant,
                         id_org_old = model.old_id_org,
                         id_org_new = id_org,
                         actived_date = DateTime.Now,
@@ -136,6 +137,7 @@ namespace PELDAREN.Web.Controllers
                                  new_id_org_name = o.org_name,
                                  new_id_org_type = o.id_org_type,
                                  new_id_org_type_name = ot.lookup_value,
+                                 old_id_org_type = o.id_org_type,
                                  id_applicant = al.id_applicant,
                                  id_trx_mutation = al.id_trx_mutation,
                                  applicant_name = al.applicant_name,
@@ -286,13 +288,28 @@ namespace PELDAREN.Web.Controllers
             return Json(id, JsonRequestBehavior.AllowGet);
         }
 
+        // The applicants of the organisation a move is requested from (the request form's applicant list).
+        [CustomAuthorize]
+        public JsonResult GetApplicantByOrg(string id_org)
+        {
+            return Json(MstApplicantDAL.GetAllApplicant("", id_org), JsonRequestBehavior.AllowGet);
+        }
+
         [CustomAuthorize]
         public ActionResult GetMutationByTrx(Guid id_trx_mutation, string doc_type)
         {
             MutationApplicant model = new MutationApplicant();
             using (var _db = new DbEntities())
             {
-                model.id_trx_mutation = _db.t_trx_applicant_mutation.Where(a => a.id_trx_mutation == id_trx_mutation).Select(a => a.id_trx_mutation).FirstOrDefault();
+                model = _db.t_trx_applicant_mutation.Where(a => a.id_trx_mutation == id_trx_mutation).Select(a => new MutationApplicant
+                {
+                    id_trx_mutation = a.id_trx_mutation,
+                    applicant_name = a.applicant_name,
+                    old_id_org_name = a.t_mst_organization.org_name,
+                    new_id_org_name = a.t_mst_organization1.org_name,
+                    last_license_number = a.last_license_number,
+                    id_wf_status_value = a.t_mst_lookup.lookup_value
+                }).FirstOrDefault();
                 ViewBag.doc_type = doc_type;
             }
 
@@ -397,6 +414,7 @@ namespace PELDAREN.Web.Controllers
                         {
                             id_trx_mutation = a.id_trx_mutation,
                             applicant_name = a.applicant_name,
+                            id_applicant = a.id_applicant,
                             old_id_org = a.id_org_old,
                             old_id_org_name = a.id_org_old_value,
                             old_id_org_type = a.id_org_old_type,
@@ -426,6 +444,7 @@ namespace PELDAREN.Web.Controllers
                         {
                             id_trx_mutation = a.id_trx_mutation,
                             applicant_name = a.applicant_name,
+                            id_applicant = a.id_applicant,
                             old_id_org = a.id_org_old,
                             old_id_org_name = a.id_org_old_value,
                             old_id_org_type = a.id_org_old_type,

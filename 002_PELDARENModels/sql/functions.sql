@@ -854,13 +854,13 @@ $$;
 -- Applicant moves between organisations, in a status (all when empty), of a requester (all when empty), matching the
 -- search text (applicant name or last licence number).
 CREATE FUNCTION sp_get_mutation_applicant_list(p_id_wf_status text, p_created_by text, p_src_value text)
-RETURNS TABLE (id_trx_mutation uuid, applicant_name text, id_org_old text, id_org_old_value text,
+RETURNS TABLE (id_trx_mutation uuid, applicant_name text, id_applicant text, id_org_old text, id_org_old_value text,
                id_org_old_type text, id_org_old_type_value text, id_org_new text, id_org_new_value text,
                id_org_new_type text, id_org_new_type_value text, id_last_mst_license text,
                last_license_number text, actived_date timestamp, id_wf_status text, id_wf_status_value text,
                created_by text, created_date timestamp, updated_by text, updated_date timestamp)
 LANGUAGE sql AS $$
-    SELECT t.id_trx_mutation, t.applicant_name, t.id_org_old, oo.org_name, oo.id_org_type, ot.lookup_value,
+    SELECT t.id_trx_mutation, t.applicant_name, t.id_applicant, t.id_org_old, oo.org_name, oo.id_org_type, ot.lookup_value,
            t.id_org_new, nn.org_name, nn.id_org_type, nt.lookup_value, t.id_last_mst_license, t.last_license_number,
            t.actived_date, t.id_wf_status, s.lookup_value, t.created_by, t.created_date, t.updated_by, t.updated_date
     FROM t_trx_applicant_mutation t

@@ -123,13 +123,15 @@ INSERT INTO t_mst_mapping_role_menu (id_maping_role_id, id_role, id_menu) VALUES
  ('55555555-2000-0000-0000-000000000022', '11111111-0000-0000-0000-000000000002', '44444444-0000-0000-0000-000000000022');
 
 -- The technical licences' worklists (AJAXController.GetApplicantByTechnicalStatus*): internal staff open the new ones
--- with their approval page, applicants all of their own.
+-- with their approval page, applicants all of their own. Applicants request an applicant's move to their organisation.
 INSERT INTO t_mst_menu (id_menu, menu_name, menu_title, menu_action, menu_controller, menu_params, is_notification, menu_order, is_sa, is_active, created_by, created_date) VALUES
  ('44444444-0000-0000-0017-000000000001', 'TechnicalInternal', 'Technical licences', 'GetApplicantByTechnicalStatusInternal', 'AJAX', 'wfStatus=WFS01&totalData=0', false, 5, true, true, 'seed', now()),
- ('44444444-0000-0000-0017-000000000002', 'TechnicalExternal', 'Technical licences', 'GetApplicantByTechnicalStatusExternal', 'AJAX', NULL, false, 5, false, true, 'seed', now());
+ ('44444444-0000-0000-0017-000000000002', 'TechnicalExternal', 'Technical licences', 'GetApplicantByTechnicalStatusExternal', 'AJAX', NULL, false, 5, false, true, 'seed', now()),
+ ('44444444-0000-0000-0017-000000000003', 'MutationRegister', 'Request an applicant mutation', 'Register', 'MutationApplicant', NULL, false, 9, false, true, 'seed', now());
 INSERT INTO t_mst_mapping_role_menu (id_maping_role_id, id_role, id_menu) VALUES
  ('55555555-1000-0000-0017-000000000001', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0017-000000000001'),
- ('55555555-2000-0000-0017-000000000002', '11111111-0000-0000-0000-000000000002', '44444444-0000-0000-0017-000000000002');
+ ('55555555-2000-0000-0017-000000000002', '11111111-0000-0000-0000-000000000002', '44444444-0000-0000-0017-000000000002'),
+ ('55555555-2000-0000-0017-000000000003', '11111111-0000-0000-0000-000000000002', '44444444-0000-0000-0017-000000000003');
 
 
 -- ===== Section: workflow definitions (activities, approval groups, SOP mappings) =====

@@ -6,6 +6,7 @@ namespace PELDAREN.Models
     {
         public System.Guid id_trx_mutation { get; set; }
         public string applicant_name { get; set; }
+        public string id_applicant { get; set; }
         /// <summary>
         /// Each id_org_* column comes with a matching *_value column holding its display text.
         /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using PELDAREN.Models;
@@ -23,7 +24,7 @@ namespace PELDAREN.Tests
             }
             var request = WebRequestFakes.Controller<MutationApplicantController>(user, orgId: "ORG-APPLICANT-01");
             request.Http().request.files["letter_recruitment_file"] = new WebRequestFakes.FakeFile("letter.pdf", "we recruit");
-            await request.Register(new MutationApplicant { applicant_name = name, old_id_org = "ORG-PELDAREN", last_license_number = "FEL-1" });
+            await request.Register(new MutationApplicant { applicant_name = name, id_applicant = applicant, old_id_org = "ORG-PELDAREN", last_license_number = "FEL-1" });
             Guid move;
             using (var db = new DbEntities())
             {
@@ -32,13 +33,18 @@ namespace PELDAREN.Tests
                 move = row.id_trx_mutation;
             }
 
-            // The requester's resubmit form loads the move (the organisation is read before the query).
+            // The requester's resubmit form loads the move with its organisation and that organisation's type (the
+            // organisation is read before the query); the request's page shows it.
             var form = (MutationApplicant)((System.Web.Mvc.ViewResult)await request.Resubmit(move)).Model;
-            Assert.Equal(new[] { name, "ORG-PELDAREN" }, new[] { form.applicant_name, form.old_id_org });
+            Assert.Equal(new[] { name, "ORG-PELDAREN", "ORG04" }, new[] { form.applicant_name, form.old_id_org, form.old_id_org_type });
+            var shown = (MutationApplicant)((System.Web.Mvc.ViewResult)request.GetMutationByTrx(move, "letter_recruitment")).Model;
+            Assert.Equal(new[] { name, "Licensing Directorate", "Example Air Operator" }, new[] { shown.applicant_name, shown.old_id_org_name, shown.new_id_org_name });
 
+            // The officer approves it from the list's row, which posts the row's applicant.
             var officer = WebRequestFakes.Controller<MutationApplicantController>("officer");
+            var listed = ((List<MutationApplicant>)((System.Web.Mvc.ViewResult)await officer.Internal(srcValue: name)).Model).Single();
             officer.Http().request.form["Approved"] = "true";
-            await officer.Approval(new MutationApplicant { id_trx_mutation = move, id_applicant = applicant, applicant_name = name });
+            await officer.Approval(new MutationApplicant { id_trx_mutation = listed.id_trx_mutation, id_applicant = listed.id_applicant, applicant_name = listed.applicant_name });
 
             using (var db = new DbEntities())
             {
