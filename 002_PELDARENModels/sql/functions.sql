@@ -10,7 +10,7 @@
 -- open step (is_active) waits for, form_link its page with "http://{0}/" for the site's address. The worklists below
 -- show each record with its open step: an internal list the records whose open step waits for the group code the
 -- caller passes (Session appCode), the applicant's list the records the user created. An empty status or search
--- value selects every row.
+-- value selects every row. The licence lists filter by the status id and show the status by its name (id_wf_status).
 
 -- A licence (or a technical change of one, t_trx_license_technical) with what the worklists show of it and its open
 -- step; technical changes go through no workflow.
@@ -19,7 +19,7 @@ SELECT l.id_trx_license, l.technical, l.reg_no, a.emp_no, a.applicant_nik, l.id_
        it.lookup_value AS val_identity_type, a.identity_number, a.fullname, a.id_job, j.job_name, c.country_name,
        CASE WHEN i.is_paid THEN 'Paid' WHEN i.is_paid = false THEN 'Unpaid' END AS payment_status,
        i.invoice_no AS invoice_number, i.created_date AS invoice_date, l.lic_expired_date, l.id_wf_status,
-       l.created_date, l.created_by, w.sn, w.dest_user, w.form_link,
+       ws.lookup_value AS wf_status_name, l.created_date, l.created_by, w.sn, w.dest_user, w.form_link,
        CASE WHEN EXISTS (SELECT 1 FROM t_trx_lic_written_exam e WHERE e.id_trx_license = l.id_trx_license
                          AND e.is_active IS NOT FALSE) THEN 1 ELSE 0 END AS is_exam
 FROM (SELECT id_trx_license, false AS technical, id_applicant, id_license_type, id_sop_type, reg_no, lic_expired_date,
@@ -32,6 +32,7 @@ LEFT JOIN t_mst_applicant a ON a.id_applicant = l.id_applicant
 LEFT JOIN t_mst_organization o ON o.id_org = a.id_org
 LEFT JOIN t_mst_lookup lt ON lt.id_lookup = l.id_license_type
 LEFT JOIN t_mst_lookup it ON it.id_lookup = a.id_identity_type
+LEFT JOIN t_mst_lookup ws ON ws.id_lookup = l.id_wf_status
 LEFT JOIN t_mst_job j ON j.id_job = a.id_job
 LEFT JOIN t_mst_loc_country c ON c.id_country = a.id_nationality
 LEFT JOIN LATERAL (SELECT v.is_paid, v.invoice_no, v.created_date FROM t_trx_license_invoice_dtl d
@@ -78,14 +79,14 @@ RETURNS TABLE (id_trx_license text, reg_no text, emp_no text, applicant_nik text
 LANGUAGE sql STABLE AS $$
     SELECT v.id_trx_license, v.reg_no, v.emp_no, v.applicant_nik, v.id_sop_type, v.org_name, v.lookup_value,
            v.val_identity_type, v.identity_number, v.fullname, v.job_name, v.country_name, v.payment_status,
-           v.invoice_number, v.lic_expired_date, v.id_wf_status, v.form_link, v.created_date, v.is_exam, v.invoice_date
+           v.invoice_number, v.lic_expired_date, v.wf_status_name, v.form_link, v.created_date, v.is_exam, v.invoice_date
     FROM v_wf_trx_license v
     WHERE v.dest_user = p_app_group AND wf_matches(v.id_wf_status, p_id_wf_status)
       AND wf_searches(p_search_value, v.fullname, v.reg_no, v.identity_number, v.invoice_number)
 $$;
 
--- The applicant's worklist of a status: the licences the user created; the link only where the open step is the
--- user's own (a revision).
+-- The applicant's worklist of a status: the licences the user created; the link where the open step is the user's own
+-- (a revision), else while a step is open the controller's view page (Views), where the controller has one.
 CREATE FUNCTION sp_wf_select_trx_license_by_status_for_user_external(p_username text, p_id_wf_status text, p_search_value text)
 RETURNS TABLE (id_trx_license text, reg_no text, emp_no text, applicant_nik text, id_sop_type text, org_name text,
                lookup_value text, val_identity_type text, identity_number text, fullname text, job_name text,
@@ -94,8 +95,10 @@ RETURNS TABLE (id_trx_license text, reg_no text, emp_no text, applicant_nik text
 LANGUAGE sql STABLE AS $$
     SELECT v.id_trx_license, v.reg_no, v.emp_no, v.applicant_nik, v.id_sop_type, v.org_name, v.lookup_value,
            v.val_identity_type, v.identity_number, v.fullname, v.job_name, v.country_name, v.payment_status,
-           v.invoice_number, v.lic_expired_date, v.id_wf_status,
-           CASE WHEN v.dest_user = p_username THEN v.form_link END, v.created_date
+           v.invoice_number, v.lic_expired_date, v.wf_status_name,
+           CASE WHEN v.dest_user = p_username THEN v.form_link
+                WHEN split_part(v.form_link, '/', 4) NOT IN ('SPPLApplicant', 'ATPLRenewal', 'AMELApplicant', 'ValidasiApplicant')
+                THEN regexp_replace(v.form_link, '/[^/?]*\?', '/Views?') END, v.created_date
     FROM v_wf_trx_license v
     WHERE v.created_by = p_username AND wf_matches(v.id_wf_status, p_id_wf_status)
       AND wf_searches(p_search_value, v.fullname, v.reg_no, v.identity_number, v.invoice_number)
@@ -138,7 +141,7 @@ RETURNS TABLE (id_trx_license text, reg_no text, emp_no text, applicant_nik text
 LANGUAGE sql STABLE AS $$
     SELECT v.id_trx_license, v.reg_no, v.emp_no, v.applicant_nik, v.id_sop_type, v.org_name, v.lookup_value,
            v.val_identity_type, v.identity_number, v.fullname, v.job_name, v.country_name, v.payment_status,
-           v.invoice_number, v.lic_expired_date, v.id_wf_status,
+           v.invoice_number, v.lic_expired_date, v.wf_status_name,
            'http://{0}/Applicant/TechnicalApprovalAct01?p_id_trx_license=' || v.id_trx_license, v.created_date, v.is_exam,
            v.invoice_date
     FROM v_wf_license_row v
@@ -155,7 +158,7 @@ RETURNS TABLE (id_trx_license text, reg_no text, emp_no text, applicant_nik text
 LANGUAGE sql STABLE AS $$
     SELECT v.id_trx_license, v.reg_no, v.emp_no, v.applicant_nik, v.id_sop_type, v.org_name, v.lookup_value,
            v.val_identity_type, v.identity_number, v.fullname, v.job_name, v.country_name, v.payment_status,
-           v.invoice_number, v.lic_expired_date, v.id_wf_status,
+           v.invoice_number, v.lic_expired_date, v.wf_status_name,
            CASE WHEN v.id_wf_status = 'WFS03' THEN 'http://{0}/Applicant/TechnicalRevise?p_id_trx_license=' || v.id_trx_license END,
            v.created_date
     FROM v_wf_license_row v

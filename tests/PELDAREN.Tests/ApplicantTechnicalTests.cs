@@ -57,7 +57,8 @@ namespace PELDAREN.Tests
 
             // Staff open it from the list of new ones on its approval page and send it back; the applicant's list then
             // opens the revision page, whose form resubmits it through SaveSubmitEPC.
-            Assert.Equal("http://127.0.0.1:8080/Applicant/TechnicalApprovalAct01?p_id_trx_license=" + licence, Worklist(true, "WFS01").Single(a => a.LicenseName == "Private Pilot Licence").FormUrl);
+            var listed = Worklist(true, "WFS01").Single(a => a.LicenseName == "Private Pilot Licence");
+            Assert.Equal(new[] { "http://127.0.0.1:8080/Applicant/TechnicalApprovalAct01?p_id_trx_license=" + licence, "New" }, new[] { listed.FormUrl, listed.WorkflowStatus });
             var officer = WebRequestFakes.Controller<ApplicantController>("officer");
             officer.Http().request.form["action_revise"] = "true";
             officer.TechnicalApprovalAct01(new MstApplicantTechnicalFormViewModel { License = new TrxLicenseViewModel { id_trx_license = licence },

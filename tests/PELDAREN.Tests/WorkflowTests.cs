@@ -82,7 +82,9 @@ namespace PELDAREN.Tests
             var row = InternalRow(Verifiers);
             Assert.Equal(Host + "PPLApplicant/ApprovalAct01?p_sn=" + first + "&p_id_trx_license=" + Licence, row.FormUrl);
             Assert.Null(InternalRow(Evaluators));
-            Assert.Null(ApplicantRow().FormUrl);
+            // The applicant's list opens the view page while the step waits for the group; both lists name the status.
+            Assert.Equal(Host + "PPLApplicant/Views?p_sn=" + first + "&p_id_trx_license=" + Licence, ApplicantRow().FormUrl);
+            Assert.Equal(new[] { "New", "New" }, new[] { row.WorkflowStatus, ApplicantRow().WorkflowStatus });
 
             Assert.Equal("1", Act("Y", first, Verifiers, "verifier" + key));
 
@@ -111,7 +113,7 @@ namespace PELDAREN.Tests
 
             // The applicant resubmits (PPLApplicantController.Revise): back to evaluation, not to the first step.
             Assert.Equal("1", Act(WorkflowAction.OK, Sn(row), Applicant, Applicant));
-            Assert.Null(ApplicantRow().FormUrl);
+            Assert.StartsWith(Host + "PPLApplicant/Views?p_sn=", ApplicantRow().FormUrl);
             Assert.Null(InternalRow(Verifiers));
             Assert.StartsWith(Host + "PPLApplicant/ApprovalAct02?", InternalRow(Evaluators).FormUrl);
         }
@@ -128,6 +130,7 @@ namespace PELDAREN.Tests
             Act("Y", Sn(InternalRow(Verifiers)), Verifiers, "verifier" + key);
             Assert.Equal("1", Act("Y", Sn(InternalRow(Evaluators)), Evaluators, "evaluator" + key));
             Assert.Null(InternalRow(Evaluators));
+            Assert.Null(ApplicantRow().FormUrl);
             using (var db = new DbEntities())
                 Assert.Equal(1, db.sp_wf_completed_init(Licence).Single());
         }
