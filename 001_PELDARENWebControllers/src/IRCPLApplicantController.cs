@@ -654,6 +654,7 @@ namespace PELDAREN.Web.Controllers
 
             ViewBag.Logs = true;
             ViewBag.RemarkLog = true;
+            ViewBag.GenerateLicense = true;
             ViewBag.WFActions = WorkflowAction.GetButtonPrint();
 
             using (DbEntities db = new DbEntities())

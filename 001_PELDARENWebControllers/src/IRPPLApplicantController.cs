@@ -614,6 +614,7 @@ namespace PELDAREN.Web.Controllers
 
             ViewBag.Logs = true;
             ViewBag.RemarkLog = true;
+            ViewBag.GenerateLicense = true;
             ViewBag.WFActions = WorkflowAction.GetButtonPrint();
 
             //Update License Set Active Or No
