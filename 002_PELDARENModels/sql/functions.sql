@@ -304,15 +304,22 @@ BEGIN
 END $$;
 
 -- The TAC number: the sequence of the TAC type the licence accepts (t_trx_lic_tac.id_license_type, TAC01..), else of
--- the licence's own type.
+-- the licence's own type. The TAC is issued with it as sp_generate_new_license_number issues a licence.
 CREATE FUNCTION sp_generate_new_tac_number(p_id_trx_license text) RETURNS text
-LANGUAGE sql AS $$
-    SELECT COALESCE(peldaren_next_license_number(
+LANGUAGE plpgsql AS $$
+DECLARE n text;
+BEGIN
+    SELECT COALESCE(NULLIF(l.license_no, ''), peldaren_next_license_number(
                (SELECT t.id_license_type FROM t_trx_lic_tac t
                 WHERE t.id_trx_license = l.id_trx_license AND t.is_active IS NOT FALSE LIMIT 1)),
-           peldaren_next_license_number(l.id_license_type))
+           peldaren_next_license_number(l.id_license_type)) INTO n
     FROM t_trx_license l WHERE l.id_trx_license = p_id_trx_license;
-$$;
+    IF n IS NOT NULL THEN
+        UPDATE t_trx_license SET license_no = n WHERE id_trx_license = p_id_trx_license;
+        PERFORM sp_generate_new_license_number(p_id_trx_license);
+    END IF;
+    RETURN n;
+END $$;
 
 -- The LOA number: the next number of the licence's type, followed by '/' and the number of the licence it is issued
 -- against (the licence history entry p_id_mst_license_his points at) when there is one.

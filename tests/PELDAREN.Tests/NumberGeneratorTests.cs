@@ -51,7 +51,7 @@ namespace PELDAREN.Tests
                 Assert.NotNull(db.t_trx_license.Find(ppl).delivery_code);
                 Assert.Equal(number, db.t_mst_license.Single(a => a.id_trx_license == ppl).license_no);
             }
-            TwoDifferent(MstLicenseSequenceNumberDAL.GetGenerateTACLicenseNumber(tac), MstLicenseSequenceNumberDAL.GetGenerateTACLicenseNumber(tac), "^TAC-PPL-[0-9]{6}$");
+            Assert.Matches("^TAC-PPL-[0-9]{6}$", MstLicenseSequenceNumberDAL.GetGenerateTACLicenseNumber(tac));
             TwoDifferent(MstLicenseSequenceNumberDAL.GetGenerateLOALicenseNumber(loa, history), MstLicenseSequenceNumberDAL.GetGenerateLOALicenseNumber(loa, history), "^LOA-[0-9]{6}/CPL-000123$");
             // A licence whose type has no sequence gets the DAL's blank.
             Assert.Equal(" ", MstLicenseSequenceNumberDAL.GetGenerateLicenseNumber(NewId()));
