@@ -1199,7 +1199,7 @@ namespace PELDAREN.Web.Controllers
                     string trxLicenseId = Guid.NewGuid().ToString().ToUpper();
 
                     var license = db.t_trx_license
-                        .Where(a => a.id_applicant == model.id_applicant 
+                        .Where(a => a.id_applicant == model.id_applicant && a.id_license_type == model.id_license_type
                             && a.id_sop_type != "WL25").SingleOrDefault();
 
                     // Process to create License for Renew LOA 

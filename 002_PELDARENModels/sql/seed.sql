@@ -483,6 +483,13 @@ INSERT INTO t_mst_mapping_req_license_type (id_mapping_req_license_type, id_lice
 VALUES ('REQ-WL31', 'LCAT01', 'LC19', 'WL31', 'LC04', true, 'system', now()),
        ('REQ-LC04', 'LCAT01', 'LC04', NULL, 'LC02', true, 'system', now())
 ON CONFLICT DO NOTHING;
+-- A pilot's letter of authorization (LOA Initial, LOAApplicantController.Register) is issued on the pilot licence held.
+INSERT INTO t_mst_mapping_req_license_type (id_mapping_req_license_type, id_license_category, id_license_type, id_sop_type,
+                                            id_req_license_type, is_active, created_by, created_date)
+VALUES ('REQ-WL24-LC02', 'LCAT01', 'LC13', 'WL24', 'LC02', true, 'system', now()),
+       ('REQ-WL24-LC04', 'LCAT01', 'LC13', 'WL24', 'LC04', true, 'system', now()),
+       ('REQ-WL24-LC06', 'LCAT01', 'LC13', 'WL24', 'LC06', true, 'system', now())
+ON CONFLICT DO NOTHING;
 INSERT INTO t_mst_lookup (id_lookup, lookup_group, lookup_abbr, lookup_value, is_active, created_by, created_date)
 VALUES ('SUBJ01', 'written exam subject', NULL, 'Air Law', true, 'system', now()),
        ('SUBJ02', 'written exam subject', NULL, 'Meteorology', true, 'system', now()),

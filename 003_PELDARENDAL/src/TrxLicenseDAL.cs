@@ -238,14 +238,15 @@ namespace PELDAREN.DAL
         }
 
         /// <summary>
-        /// The applicant's latest licence of a licence type, whatever SOP type issued it; the SOP
-        /// type the caller applies for does not narrow it.
+        /// The applicant's latest licence of a licence type or of a type the SOP type the caller
+        /// applies for requires (t_mst_mapping_req_license_type), whatever SOP type issued it.
         /// </summary>
         public static TrxLicenseViewModel GetTheLastMstLicenseToTrxByIdLicenseTypeAndIdApplicant(string id_sop_type, string id_license_type, string id_applicant)
         {
             using (var db = new DbEntities())
             {
-                return MstLicenses(db, id_applicant).Where(a => a.id_license_type == id_license_type)
+                var required = db.t_mst_mapping_req_license_type.Where(m => m.id_sop_type == id_sop_type && m.is_active == true).Select(m => m.id_req_license_type);
+                return MstLicenses(db, id_applicant).Where(a => a.id_license_type == id_license_type || required.Contains(a.id_license_type))
                     .OrderByDescending(a => a.created_date).FirstOrDefault();
             }
         }
