@@ -964,7 +964,7 @@ namespace PELDAREN.Web.Controllers
             Email.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             Email.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             Email.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            Email.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();		
+            Email.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();		
             MstEmailDAL.DeliveredEmailToUser(Email);
             return Email;
         }
@@ -979,7 +979,7 @@ namespace PELDAREN.Web.Controllers
             Email.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             Email.SenderEmail = ConfigurationManager.AppSettings["SenderEmail"].ToString();
             Email.ImagePath = ConfigurationManager.AppSettings["ImagePath"].ToString();
-            Email.PdfPath = Url.Action("GetPDFReport", "Reports", new { p_id_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();		
+            Email.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();		
             Email.UrlPath = Url.Action("Login", "Account", null, Request.Url.Scheme);
             MstEmailDAL.RevisedEmailToUser(Email);
             return Email;

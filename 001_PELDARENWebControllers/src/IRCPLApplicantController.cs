@@ -1042,7 +1042,7 @@ namespace PELDAREN.Web.Controllers
             ModelEmail.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             ModelEmail.SenderEmail = System.Configuration.ConfigurationManager.AppSettings["SenderEmail"].ToString();
             ModelEmail.ImagePath = System.Configuration.ConfigurationManager.AppSettings["ImagePath"].ToString();
-            ModelEmail.PdfPath = Url.Action("GetPDFReport", "Reports", new { sn = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            ModelEmail.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
 
             MstEmailDAL.DeliveredEmailToUser(ModelEmail);
             return ModelEmail;
@@ -1059,7 +1059,7 @@ namespace PELDAREN.Web.Controllers
             ModelEmail.CertificateName = MstLookupDAL.GetLookupAbbrByIdLookup(model.TrxLicenseViewModel.id_license_type);
             ModelEmail.SenderEmail = System.Configuration.ConfigurationManager.AppSettings["SenderEmail"].ToString();
             ModelEmail.ImagePath = System.Configuration.ConfigurationManager.AppSettings["ImagePath"].ToString();
-            ModelEmail.PdfPath = Url.Action("GetPDFReport", "Reports", new { sn = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
+            ModelEmail.PdfPath = Url.Action("GetPDFReport", "Reports", new { id_trx_license = model.TrxLicenseViewModel.id_trx_license }, Request.Url.Scheme).ToString();
             ModelEmail.UrlPath = Url.Action("Login", "Account", null, Request.Url.Scheme);
 
             MstEmailDAL.RevisedEmailToUser(ModelEmail);
