@@ -93,7 +93,7 @@ namespace PELDAREN.Web.Controllers
         // POST: /Organization/Edit/5
         [HttpPost]
         [ValidateAntiForgeryToken]
-        public ActionResult Edit([Bind(Include = "id_org,id_trx_org,id_org_parent,id_org_type,id_org_certificate,id_country,org_code,org_name,id_village,address,address_rt,address_rw,org_npwp_no,org_tdp_no,org_phone_no,org_fax_no,org_website,owner_fullname,is_active,created_by,created_date,updated_by,updated_date")] t_mst_organization t_mst_organization)
+        public ActionResult Edit([Bind(Include = "id_org,id_trx_org,id_org_parent,id_org_type,id_org_certificate,id_country,org_code,org_name,id_village,address,address_rt,address_rw,org_npwp_no,org_tdp_no,org_phone_no,org_fax_no,org_website,owner_fullname,is_active,created_by,created_date,updated_by,updated_date,id_sop_type,id_state,id_district,id_subdistrict,proposed_startup_date,proposed_type_operation,airline_type,aircraft_type_model,main_base,registration_number,license_number,license_valid_date,notes,aoc_type")] t_mst_organization t_mst_organization)
         {
             if (ModelState.IsValid)
             {

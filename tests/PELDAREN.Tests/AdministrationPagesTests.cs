@@ -45,6 +45,21 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void RoleIsCreatedFromWhatItsFormPostsAndNotWithoutItsCode()
+        {
+            string name = "Exam clerk " + Guid.NewGuid();
+            var refused = WebRequestFakes.Controller<MstRoleController>("admin");
+            Assert.IsType<ViewResult>(refused.Create(AircraftRegistrationTests.Post<MstRoleViewModel>(refused, "Name=" + name + "&role_name=&description=Exams")));
+
+            var page = WebRequestFakes.Controller<MstRoleController>("admin");
+            var result = page.Create(AircraftRegistrationTests.Post<MstRoleViewModel>(page, "Name=" + name + "&role_name=EXCLERK&description=Exams"));
+
+            Assert.Equal("Index", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            using (var db = new DbEntities())
+                Assert.True(db.t_mst_role.Single(r => r.Name == name).is_active);
+        }
+
+        [Fact]
         public async Task ApplicantIsCreatedInTheUsersOrganisationEditedAndDeleted()
         {
             string number = Guid.NewGuid().ToString("N").Substring(0, 16);

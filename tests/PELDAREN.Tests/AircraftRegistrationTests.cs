@@ -19,8 +19,10 @@ namespace PELDAREN.Tests
     public class AircraftRegistrationTests
     {
         /// <summary>The form and files posted to the controller (made by WebRequestFakes.Controller); returns the model
-        /// MVC's binder makes of the form.</summary>
-        internal static T Post<T>(Controller controller, string form, params FakeFile[] files)
+        /// MVC's binder makes of the form, of the fields the action's [Bind] lets through when given.</summary>
+        internal static T Post<T>(Controller controller, string form, params FakeFile[] files) { return Post<T>(controller, null, form, files); }
+
+        internal static T Post<T>(Controller controller, BindAttribute bind, string form, params FakeFile[] files)
         {
             var request = controller.Http().request;
             foreach (var pair in form.Split('&').Where(p => p.Length > 0))
@@ -31,7 +33,8 @@ namespace PELDAREN.Tests
             {
                 ModelMetadata = ModelMetadataProviders.Current.GetMetadataForType(null, typeof(T)),
                 ValueProvider = new NameValueCollectionValueProvider(request.form, CultureInfo.InvariantCulture),
-                ModelState = controller.ModelState
+                ModelState = controller.ModelState,
+                PropertyFilter = bind == null ? null : (Predicate<string>)bind.IsPropertyAllowed
             };
             return (T)new DefaultModelBinder().BindModel(controller.ControllerContext, binding);
         }

@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using System.Web.Mvc;
 using PELDAREN.DAL;
 using PELDAREN.Models;
@@ -112,15 +116,29 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
-        public void TheDirectoryTakesANewOrganisation()
+        public async Task TheDirectoryTakesANewOrganisationAndItsEditKeepsTheColumnsTheFormCarries()
         {
             string id = NewId();
             var controller = Controller<OrganizationController>(Staff, "ORG-PELDAREN");
 
-            controller.Create(Post<t_mst_organization>(controller, "id_org=" + id + "&org_name=Example Maintenance&id_org_type=ORG02&id_country=ID"));
+            controller.Create(Post<t_mst_organization>(controller, "id_org=" + id + "&org_name=Example Maintenance&id_org_type=ORG02&id_country=ID&is_active=true"));
+
+            var offered = (List<MstLookupViewModel>)(await Controller<AJAXController>(Staff).GetMstOrganizationByType("ORG02")).Data;
+            Assert.Equal("Example Maintenance", offered.Single(o => o.id_lookup == id).lookup_value);
+
+            // The edit form carries the columns it doesn't show; the action binds them.
+            var edit = Controller<OrganizationController>(Staff, "ORG-PELDAREN");
+            var bind = typeof(OrganizationController).GetMethod("Edit", new[] { typeof(t_mst_organization) }).GetParameters()[0].GetCustomAttribute<BindAttribute>();
+            edit.Edit(Post<t_mst_organization>(edit, bind, "id_org=" + id + "&org_name=Example Maintenance&id_org_type=ORG02&id_country=ID&is_active=true"
+                + "&org_phone_no=0215550199&license_number=AMO-145-009&main_base=CGK&aoc_type=145&license_valid_date=2028-01-31"));
 
             using (var db = new DbEntities())
-                Assert.Equal("Example Maintenance", db.t_mst_organization.Single(o => o.id_org == id).org_name);
+            {
+                var row = db.t_mst_organization.Single(o => o.id_org == id);
+                Assert.Equal(new[] { "0215550199", "AMO-145-009", "CGK", "145" }, new[] { row.org_phone_no, row.license_number, row.main_base, row.aoc_type });
+                Assert.Equal(new DateTime(2028, 1, 31), row.license_valid_date);
+                Assert.True(row.is_active);
+            }
         }
     }
 }
