@@ -34,7 +34,7 @@ namespace PELDAREN.Web.Controllers
             return Json(getData, JsonRequestBehavior.AllowGet);
         }
 
-        public async Task<ActionResult> SearchUploadScanExamAjax(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "name", bool isDescending = false)
+        public async Task<ActionResult> SearchUploadScanExamAjax(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "group_name", bool isDescending = false)
         {
             // A missing or empty application code in the session sends the user to logout, because
             // the listing is scoped to that code.
@@ -66,7 +66,7 @@ namespace PELDAREN.Web.Controllers
         /// Returns the same search as SearchUploadScanExamAjax as data, with the total count and
         /// page links.
         /// </summary>
-        public async Task<JsonResult> GetDropUploadScanExamAjax(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "name", bool isDescending = false)
+        public async Task<JsonResult> GetDropUploadScanExamAjax(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "group_name", bool isDescending = false)
         {
             // Without an application code this returns a JSON null instead of redirecting, since
             // the caller expects data rather than a page.

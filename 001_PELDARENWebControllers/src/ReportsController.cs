@@ -263,6 +263,7 @@ namespace PELDAREN.Web.Controllers
                             if (file != null)
                             {
                                 fileName = file.FileName;
+                                file.InputStream.Position = 0;
                                 using (var binaryReader = new BinaryReader(file.InputStream))
                                 {
                                     db.t_trx_license_upload.Add(new t_trx_license_upload()

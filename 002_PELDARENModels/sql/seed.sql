@@ -122,6 +122,15 @@ INSERT INTO t_mst_mapping_role_menu (id_maping_role_id, id_role, id_menu) VALUES
  ('55555555-1000-0000-0000-000000000021', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0000-000000000021'),
  ('55555555-2000-0000-0000-000000000022', '11111111-0000-0000-0000-000000000002', '44444444-0000-0000-0000-000000000022');
 
+-- The exam groups' worklists: the passed written exams at the print step, to print as a group, and the groups whose
+-- scan is to be uploaded.
+INSERT INTO t_mst_menu (id_menu, menu_name, menu_title, menu_action, menu_controller, menu_params, is_notification, menu_order, is_sa, is_active, created_by, created_date) VALUES
+ ('44444444-0000-0000-0019-000000000001', 'PrintExam', 'Exams to print', 'GetPrintExamInternal', 'AJAX', 'wfStatus=WFS05', false, 23, true, true, 'seed', now()),
+ ('44444444-0000-0000-0019-000000000002', 'UploadScanExam', 'Exam scans to upload', 'GetUpluadScanExamInternal', 'AJAX', 'wfStatus=WFS06', false, 24, true, true, 'seed', now());
+INSERT INTO t_mst_mapping_role_menu (id_maping_role_id, id_role, id_menu) VALUES
+ ('55555555-1000-0000-0019-000000000001', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0019-000000000001'),
+ ('55555555-1000-0000-0019-000000000002', '11111111-0000-0000-0000-000000000001', '44444444-0000-0000-0019-000000000002');
+
 
 -- ===== Section: workflow definitions (activities, approval groups, SOP mappings) =====
 

@@ -19,7 +19,9 @@ namespace PELDAREN.Web
 
         public override void Post(SendOrPostCallback d, object state)
         {
-            ThreadPool.QueueUserWorkItem(_ => Send(d, state));
+            // Not carrying the poster's ExecutionContext: a continuation then enters its own one and takes the request's
+            // HttpContext with it (MvcApplication.RequestContext).
+            ThreadPool.UnsafeQueueUserWorkItem(_ => Send(d, state), null);
         }
 
         public override void Send(SendOrPostCallback d, object state)
