@@ -90,11 +90,6 @@ namespace PELDAREN.Tests
 
         static readonly string Pickup = ((SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp")).SpecifiedPickupDirectory.PickupDirectoryLocation;
 
-        public AccountAdministrationTests()
-        {
-            Directory.CreateDirectory(Pickup);
-        }
-
         static string MailTo(string address)
         {
             return Directory.GetFiles(Pickup).Select(File.ReadAllText).Last(m => m.Contains("To: " + address));

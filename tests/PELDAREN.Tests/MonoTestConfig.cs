@@ -1,5 +1,7 @@
 using System;
 using System.Configuration;
+using System.IO;
+using System.Net.Configuration;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Xunit.Abstractions;
@@ -16,7 +18,8 @@ namespace PELDAREN.Tests
     /// Runs once in the tests' AppDomain before any test. On Mono, System.Web's HttpRuntime (started by the route
     /// tests) swaps ConfigurationManager over to web configuration, which outside a web host reads machine.config
     /// alone: App.config's connection strings and its Npgsql DbProviderFactories entry vanish. HttpRuntime is started
-    /// here first, and the application configuration put back, so every test reads App.config.
+    /// here first, and the application configuration put back, so every test reads App.config. The mail pickup folder
+    /// App.config names is made here too, before any test sends mail.
     /// </summary>
     public class MonoTestConfig : XunitTestFramework
     {
@@ -27,6 +30,7 @@ namespace PELDAREN.Tests
             var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
             if (system != null && system.GetValue(null).GetType().FullName == "System.Web.Configuration.HttpConfigurationSystem")
                 system.SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+            Directory.CreateDirectory(((SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp")).SpecifiedPickupDirectory.PickupDirectoryLocation);
         }
     }
 }
