@@ -1034,6 +1034,10 @@ namespace PELDAREN.Web.Controllers
                 model.RecurrentTraining.Add(new TrxLicExamBasicTrainingViewModel());
             }
 
+            model.TrxLicenseNotesViewModel = TrxLicenseNotesDAL.GetListTrxLicenseNotesByLicenseId(id_trx_license);
+            model.TrxWfViewModel = TrxWfDAL.GetTrxWfBySn(sn);
+            model.MstDocUploadViewModel = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseIdWithJoin(id_trx_license);
+            model.TrxLicenseUploadViewModel = new TrxLicenseUploadViewModel();
             model.BasicCertificateExam = new List<BCEFormViewModel>();
             // Assignemnt yg double tidak akan muncul
             List<TrxLicenseViewModel> listLicense = TrxLicenseDAL.GetTheLastMstLicenseToTrxByIdSopTypeAndIdApplicantList(model.TrxLicenseViewModel.id_sop_type, model.TrxLicenseViewModel.id_license_type, model.Applicant.id_applicant);
@@ -1055,10 +1059,6 @@ namespace PELDAREN.Web.Controllers
                 }
                 model.TrxLicExamBasicCertificateViewModel = TrxLicBasicCertificateDAL.GetListMstLicExamBasicCertificateToTrxUsingSp(model.Applicant.id_applicant, model.TrxLicenseViewModel.id_sop_type);
 
-                model.TrxLicenseNotesViewModel = TrxLicenseNotesDAL.GetListTrxLicenseNotesByLicenseId(id_trx_license);
-                model.TrxWfViewModel = TrxWfDAL.GetTrxWfBySn(sn);
-                model.MstDocUploadViewModel = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseIdWithJoin(id_trx_license);
-                model.TrxLicenseUploadViewModel = new TrxLicenseUploadViewModel();
                 ViewBag.ReadOnly = true;
                 return model;
             }

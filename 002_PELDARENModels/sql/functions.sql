@@ -86,7 +86,8 @@ LANGUAGE sql STABLE AS $$
 $$;
 
 -- The applicant's worklist of a status: the licences the user created; the link where the open step is the user's own
--- (a revision), else while a step is open the controller's view page (Views), where the controller has one.
+-- (a revision), else while a step is open the view page (Views) of the application's own controller, the one of its
+-- workflow's first step (a later step may open another controller's page), where that controller has one.
 CREATE FUNCTION sp_wf_select_trx_license_by_status_for_user_external(p_username text, p_id_wf_status text, p_search_value text)
 RETURNS TABLE (id_trx_license text, reg_no text, emp_no text, applicant_nik text, id_sop_type text, org_name text,
                lookup_value text, val_identity_type text, identity_number text, fullname text, job_name text,
@@ -97,9 +98,12 @@ LANGUAGE sql STABLE AS $$
            v.val_identity_type, v.identity_number, v.fullname, v.job_name, v.country_name, v.payment_status,
            v.invoice_number, v.lic_expired_date, v.wf_status_name,
            CASE WHEN v.dest_user = p_username THEN v.form_link
-                WHEN split_part(v.form_link, '/', 4) NOT IN ('SPPLApplicant', 'ATPLRenewal', 'AMELApplicant', 'ValidasiApplicant')
-                THEN regexp_replace(v.form_link, '/[^/?]*\?', '/Views?') END, v.created_date
+                WHEN split_part(f.form_link, '/', 4) NOT IN ('SPPLApplicant', 'ATPLRenewal', 'AMELApplicant', 'ValidasiApplicant')
+                THEN regexp_replace(v.form_link, '^(\w+://[^/]*/)[^?]*\?', '\1' || split_part(f.form_link, '/', 4) || '/Views?') END,
+           v.created_date
     FROM v_wf_trx_license v
+    LEFT JOIN LATERAL (SELECT s.form_link FROM t_trx_wf s WHERE s.id_tx = v.id_trx_license AND s.table_name = 't_trx_license'
+                       ORDER BY s.created_dt LIMIT 1) f ON true
     WHERE v.created_by = p_username AND wf_matches(v.id_wf_status, p_id_wf_status)
       AND wf_searches(p_search_value, v.fullname, v.reg_no, v.identity_number, v.invoice_number)
 $$;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Configuration;
 using System.Web.Mvc;
+using PELDAREN.DAL;
 using PELDAREN.Models;
 using PELDAREN.Services;
 using PELDAREN.ViewModels;
@@ -59,6 +60,10 @@ namespace PELDAREN.Tests
             var step = OpenStep();
             Assert.Equal("ACT04", step.activity_name);
             Assert.Contains("/ATPLRenewal/RenewalApprovalAct04?", step.form_link);
+            // The applicant's list still opens ATPL's own view page, the controller of the workflow's first step.
+            int total;
+            Assert.Equal("http://localhost/ATPLApplicant/Views?p_sn=" + step.sn + "&p_id_trx_license=" + licence, SpWfSelectTrxLicenseForUserEksternalDAL
+                .GetDataLicenseByIdWfStatusUsingSp(out total, "http://localhost/", "applicant@peldaren.local", "", 1, 10, "REG-" + licence).Single().FormUrl);
 
             var controller = AccountAdministrationTests.Controller(new ATPLRenewalController(), new AccountAdministrationTests.FormContext("officer"));
             controller.Session["appCode"] = "PEL";
