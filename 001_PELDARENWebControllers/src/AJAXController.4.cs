@@ -19,7 +19,7 @@ namespace PELDAREN.Web.Controllers
         public ActionResult GetPrintExamInternal(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "CreateDate", bool isDescending = true)
         {
             if (Session["appCode"] == null || (string)Session["appCode"] == "")
-                RedirectToAction("Logout", "Account");
+                return RedirectToAction("Logout", "Account");
 
             int totalrow = 0;
             string id_user_applicant = Session["appCode"] as string;
@@ -44,7 +44,7 @@ namespace PELDAREN.Web.Controllers
         public JsonResult GetPrintExamInternalReturnJson(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "CreateDate", bool isDescending = true)
         {
             if (Session["appCode"] == null || (string)Session["appCode"] == "")
-                RedirectToAction("Logout", "Account");
+                return Json(null, JsonRequestBehavior.AllowGet);
 
             int totalrow = 0;
             string id_user_applicant = Session["appCode"] as string;
@@ -79,7 +79,7 @@ namespace PELDAREN.Web.Controllers
             ViewBag.exam_type = new SelectList(new List<MstLookupViewModel>(), "id_lookup", "lookup_value");
 
             if (Session["appCode"] == null || (string)Session["appCode"] == "")
-                RedirectToAction("Logout", "Account");
+                return RedirectToAction("Logout", "Account");
 
             int totalrow = 0;
             string id_user_applicant = Session["appCode"] as string;
@@ -104,7 +104,7 @@ namespace PELDAREN.Web.Controllers
             ViewBag.job_position = new SelectList(MstJobDAL.GetAllJob(), "id_job", "job_name");
             ViewBag.exam_type = new SelectList(new List<MstLookupViewModel>(), "id_lookup", "lookup_value");
             if (Session["appCode"] == null || (string)Session["appCode"] == "")
-                RedirectToAction("Logout", "Account");
+                return Json(null, JsonRequestBehavior.AllowGet);
 
             int totalrow = 0;
             string id_user_applicant = Session["appCode"] as string;
@@ -134,7 +134,7 @@ namespace PELDAREN.Web.Controllers
         public async System.Threading.Tasks.Task<ActionResult> GetUpluadScanExamInternal(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "created_date", bool isDescending = true)
         {
             if (Session["appCode"] == null || (string)Session["appCode"] == "")
-                RedirectToAction("Logout", "Account");
+                return RedirectToAction("Logout", "Account");
 
             int totalrow = 0;
             string email = Session["appCode"] as string;
@@ -160,7 +160,7 @@ namespace PELDAREN.Web.Controllers
         public async System.Threading.Tasks.Task<JsonResult> GeUpluadScanExamInternalReturnJson(string wfStatus, int page = 1, int pageSize = 10, string srcValue = "", string propertyOrder = "created_date", bool isDescending = true)
         {
             if (Session["appCode"] == null || (string)Session["appCode"] == "")
-                RedirectToAction("Logout", "Account");
+                return Json(null, JsonRequestBehavior.AllowGet);
 
             int totalrow = 0;
             string email = Session["appCode"] as string;
