@@ -158,6 +158,7 @@ namespace PELDAREN.Web.Controllers
             return Json(result, JsonRequestBehavior.AllowGet);
         }
 
+        [CustomAuthorize]
         public FileContentResult PreviewUploadedDocument(string id_trx_uploaded_doc)
         {
             TrxUploadedDocumentViewModel model = TrxUploadedDocumentDAL.GetTrxUploadedDocumentById(id_trx_uploaded_doc);
@@ -180,6 +181,7 @@ namespace PELDAREN.Web.Controllers
             }
         }
 
+        [CustomAuthorize]
         public FileContentResult PreviewUploadedLicense(string id_trx_license_upload)
         {
             TrxUploadedDocumentViewModel model = TrxUploadedDocumentDAL.GetTrxUploadedLicenseById(id_trx_license_upload);
@@ -193,6 +195,7 @@ namespace PELDAREN.Web.Controllers
             }
         }
 
+        [CustomAuthorize]
         public FileContentResult PreviewUploadedOrganizationDocCertification(string id_trx_org_doc_certification)
         {
             TrxOrganizationDocCertificationViewModel model = TrxOrganizationDocCertificationDAL.GetTrxOrganizationDocCertificationById(id_trx_org_doc_certification);
@@ -262,7 +265,7 @@ namespace PELDAREN.Web.Controllers
         {
             var total_row = 0;
 
-            log_date = log_date == string.Empty ? string.Empty : log_date.Substring(6, 4) + log_date.Substring(3, 2) + log_date.Substring(0, 2);
+            log_date = string.IsNullOrEmpty(log_date) ? string.Empty : log_date.Substring(6, 4) + log_date.Substring(3, 2) + log_date.Substring(0, 2);
             List<TrxLogViewModel> model_data = TrxLogDAL.GetLogByDateUserNameWithStoredProcedure(out total_row, log_date, user_name, page_index, page_size, property_order, is_descending);
 
             var splitter = new string[] { "|||" };
