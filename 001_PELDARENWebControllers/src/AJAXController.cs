@@ -121,6 +121,7 @@ namespace PELDAREN.Web.Controllers
             return Json(result, JsonRequestBehavior.AllowGet);
         }
 
+        [CustomAuthorize]
         public FileContentResult PreviewAircraftDoc(string id_trx_aircraft_doc)
         {
             byte[] bytes;
