@@ -192,6 +192,7 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> columnDocs = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(aval.TrxLicenseViewModel.id_trx_license);
                         foreach (var doc in columnDocs)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
     
                             // A document with no matching entry in the posted list gets
                             // is_satisfied set to that type's default, so every document on the
@@ -254,15 +255,15 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            // A failure while saving or sending the email ends in a 404 response,
+                            // A failure while saving or sending the email ends in the internal error page,
                             // although the workflow action above has already been carried out.
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
                     {
                         // The context is disposed on every path out of this block, including the
-                        // early HttpNotFound return.
+                        // early return to the error page.
                         if (dbe != null) dbe.Dispose();
                     }
                 }
