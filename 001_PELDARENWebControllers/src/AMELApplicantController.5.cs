@@ -140,7 +140,7 @@ namespace PELDAREN.Web.Controllers
                         int i = 0;
                         foreach (MstDocUploadViewModel doc in model.MstDocUploadViewModel)
                         {
-                            var OldUploadedDocument = revise_data.MstDocUploadViewModel.Where(x => x.is_satisfied == false).FirstOrDefault();
+                            var OldUploadedDocument = revise_data.MstDocUploadViewModel.ElementAtOrDefault(i);
                             if (OldUploadedDocument != null && OldUploadedDocument.is_satisfied == false)
                             {
                                 HttpPostedFileBase file = Request.Files["[" + i + "].File"];
@@ -156,10 +156,13 @@ namespace PELDAREN.Web.Controllers
                                 t_trx_uploaded_document trxUploadedDoc = dbe.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                                 trxUploadedDoc.updated_by = User.Identity.Name;
                                 trxUploadedDoc.updated_date = DateTime.Now;
-                                trxUploadedDoc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                trxUploadedDoc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                trxUploadedDoc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                trxUploadedDoc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                if (file != null && file.ContentLength > 0)
+                                {
+                                    trxUploadedDoc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                    trxUploadedDoc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                    trxUploadedDoc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                    trxUploadedDoc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                }
                             }
                             i++;
                         }
@@ -186,7 +189,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
