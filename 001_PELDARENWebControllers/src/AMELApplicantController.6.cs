@@ -207,6 +207,11 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception) { return HttpNotFound(); }
                 }
             }
+            else
+            {
+                ViewBag.amel_license_no = new SelectList(PELDAREN.DAL.MstLicenseDAL.GetOldLicenseRenewalByIdApplicanAndSopType(model.TrxLicenseViewModel.id_applicant, model.TrxLicenseViewModel.id_sop_type), "id_lookup", "lookup_value");
+                return View(model);
+            }
 
             return RedirectToAction("Index", "Home");
         }
