@@ -131,10 +131,13 @@ namespace PELDAREN.Web.Controllers
                                 .FirstOrDefault(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc);
                                 doc.updated_by = User.Identity.Name;
                                 doc.updated_date = DateTime.Now;
-                                doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                if (file != null && file.ContentLength > 0)
+                                {
+                                    doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                    doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                    doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                    doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                }
 
                             }
                             i++;
@@ -149,6 +152,7 @@ namespace PELDAREN.Web.Controllers
                     catch (System.Exception e)
                     {
                         ErrMsg = e.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
 
 
