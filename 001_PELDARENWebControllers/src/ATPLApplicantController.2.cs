@@ -201,6 +201,12 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception dbEx)
                     {
                         errorMessage = dbEx.Message.ToString();
+                        ModelState.AddModelError(string.Empty, errorMessage);
+                        ViewBag.aircraft_category_rating = MstLookupDAL.GetAircraftClassRattingList();
+                        ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
+                        ViewBag.airsimtypedrop = new SelectList(MstLookupDAL.GetAirSimTypeList(), "id_lookup", "lookup_value");
+                        ViewBag.cpl_license_no = new SelectList(MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(model.id_applicant, model.id_license_type, model.id_sop_type), "id_lookup", "lookup_value");
+                        return View(model);
                     }
                 }
             }
