@@ -15,8 +15,8 @@ namespace PELDAREN.Web.Controllers
         /// <summary>
         /// Handles the approver's decision on one licence application: runs the workflow step
         /// first, and only when it reports "1" saves the detail edits, document checks and note,
-        /// then emails the applicant on revise. It always ends with a redirect to Home, whether
-        /// validation, the workflow call or the save succeeded or not.
+        /// then emails the applicant on revise. It ends with a redirect to Home unless the
+        /// workflow call or the save throws, which redirects to the error page.
         /// </summary>
         [HttpPost]
         [ValidateAntiForgeryToken]
@@ -105,6 +105,7 @@ namespace PELDAREN.Web.Controllers
                         }
 
                         // update t_trx_lic_ppc
+                        if (model.TrxLicPpcViewModel != null)
                         foreach (var item in model.TrxLicPpcViewModel)
                         {
                             if (result.TrxLicPpcViewModel == null || !result.TrxLicPpcViewModel.Any(r => r.id_trx_lic_ppc == item.id_trx_lic_ppc))
@@ -122,8 +123,8 @@ namespace PELDAREN.Web.Controllers
                         // update t_trx_lic_instrument_rating
                         if (model.TrxLicInstrumentRatingViewModel != null)
                         {
-                            // Unlike the other lists, this one is null-checked and a missing
-                            // database row is skipped rather than dereferenced.
+                            // Unlike the lists above, a missing database row is skipped here
+                            // rather than dereferenced.
                             foreach (var item in model.TrxLicInstrumentRatingViewModel)
                             {
                                 if (result.TrxLicInstrumentRatingViewModel == null || !result.TrxLicInstrumentRatingViewModel.Any(r => r.id_trx_lic_instrument_rating == item.id_trx_lic_instrument_rating))
@@ -156,6 +157,8 @@ namespace PELDAREN.Web.Controllers
                         var listDoc = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(result.TrxLicenseViewModel.id_trx_license);
                         foreach (var doc in listDoc)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             // With no posted entry for this position, FirstOrDefault yields the
                             // default value, and that is written as the document's verdict.
                             var is_satisfied = model.MstDocUploadViewModel.Where(a => a.order_doc == sn).Select(a => a.is_satisfied).FirstOrDefault();
@@ -218,6 +221,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
 
