@@ -102,6 +102,8 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> docs = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(result.TrxLicenseViewModel.id_trx_license);
                         foreach (var doc in docs)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             // Documents without a matching posted row get null for both the rating
                             // and the remark, so their stored rating is cleared to null.
                             bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
@@ -157,6 +159,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
