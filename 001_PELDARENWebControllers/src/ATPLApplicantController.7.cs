@@ -105,6 +105,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }                            
                         #endregion
                     }
@@ -187,6 +188,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                         #endregion
                     }
