@@ -232,8 +232,17 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception c)
                     {
                         errMsg = c.Message;
+                        ModelState.AddModelError(string.Empty, errMsg);
                     }
                 }
+            }
+            if (!ModelState.IsValid)
+            {
+                ViewBag.aircraft_category_rating = MstLookupDAL.GetAircraftClassRattingList();
+                ViewBag.airsimtypedrop = new SelectList(MstLookupDAL.GetAirSimTypeList(), "id_lookup", "lookup_value");
+                ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
+                ViewBag.atpl_license_no = new SelectList(MstLicenseDAL.GetOldLicenseRenewalByIdApplicanAndLicenseType(model.id_applicant, model.id_license_type), "id_lookup", "lookup_value");
+                return View(model);
             }
             return RedirectToAction("Index", "Home");
         }
