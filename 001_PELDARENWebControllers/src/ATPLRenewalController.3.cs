@@ -69,6 +69,7 @@ namespace PELDAREN.Web.Controllers
 
                     // Proficiency check dates and pilot in command are overwritten with the posted
                     // values, matched through the snapshot in the same way as the ratings.
+                    if (model.TrxLicPpcViewModel != null)
                     foreach (var item in model.TrxLicPpcViewModel)
                     {
                         var oldPPC = result.TrxLicPpcViewModel.Where(x => x.id_trx_lic_ppc == item.id_trx_lic_ppc).FirstOrDefault();
@@ -118,8 +119,7 @@ namespace PELDAREN.Web.Controllers
                         if (OldUploadedDocument.is_satisfied == false)
                         {
                             var postedFile = Request.Files["[" + i + "].File"];
-                            // With no file posted, the stored row still takes the name, extension,
-                            // data and size posted in the model.
+                            // With no file posted, the stored row keeps its existing document.
                             if (postedFile != null)
                             {
                                 model.MstDocUploadViewModel[i].doc_file_name = postedFile.FileName;
@@ -135,10 +135,13 @@ namespace PELDAREN.Web.Controllers
                             t_trx_uploaded_document TrxUploaded = context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                             TrxUploaded.updated_by = User.Identity.Name;
                             TrxUploaded.updated_date = DateTime.Now;
-                            TrxUploaded.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            TrxUploaded.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            TrxUploaded.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            TrxUploaded.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (postedFile != null && postedFile.ContentLength > 0)
+                            {
+                                TrxUploaded.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                TrxUploaded.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                TrxUploaded.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                TrxUploaded.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
                         }
                         i++;
                     }
@@ -160,13 +163,14 @@ namespace PELDAREN.Web.Controllers
 
                     try
                     {
-                        // A failed save is caught and the user is still sent home, after the
+                        // A failed save is caught and the user is sent to the error page, after the
                         // workflow has already moved on.
                         context.SaveChanges();
                     }
                     catch (Exception e)
                     {
                         resultXML = e.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
                     
                 }
