@@ -116,6 +116,8 @@ namespace PELDAREN.Web.Controllers
                         var l_upload_doc = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(viewModel.TrxLicenseViewModel.id_trx_license);
                         foreach (TrxUploadedDocumentViewModel doc in l_upload_doc)
                         {                                                      
+                            if (model.MstDocUploadViewModel == null) break;
+
                             // A document with no matching entry in the posted list gets null here,
                             // so its satisfied flag is cleared to null rather than left as it was.
                             bool? is_satisfy = (model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault());
@@ -160,11 +162,12 @@ namespace PELDAREN.Web.Controllers
 
                         //save all update at transaction table 
                         try {
-                            // Failures here are swallowed, so the workflow may already have moved
+                            // Failures here go to the error page; the workflow may already have moved
                             // on while the local rows stay unsaved.
                             db.SaveChanges();
                         }
                         catch (Exception ex) {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
