@@ -92,6 +92,8 @@ namespace PELDAREN.Web.Controllers {
                         List<TrxUploadedDocumentViewModel> doc_uploaded = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(result.TrxLicenseViewModel.id_trx_license);
                         foreach (var doc in doc_uploaded)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             // If the posted list holds the same document type twice, only the
                             // first entry's status and remark are used.
                             bool? docStatus = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
@@ -138,14 +140,14 @@ namespace PELDAREN.Web.Controllers {
 
                         try
                         {
-                            // A failure here is swallowed after the workflow has already moved
+                            // A failure here comes after the workflow has already moved
                             // forward in DoActionWorkflow, so the workflow and these tables can
-                            // disagree. The user is still sent to Home.
+                            // disagree. The user is then sent to the error page.
                             dbe.SaveChanges();
                         }
                         catch (Exception)
                         {
-                            // Simply ignored
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
