@@ -67,6 +67,8 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> trxUploadedDocumentViewModelAll = PELDAREN.DAL.TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(result.TrxLicenseViewModel.id_trx_license);
                         foreach (var doc in trxUploadedDocumentViewModelAll)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             //Is Satisfied
                             bool? is_satisfied = null;
                             // A document absent from the posted list gets null here, which clears
@@ -119,7 +121,10 @@ namespace PELDAREN.Web.Controllers
                             // committed by this single call, so they are stored together.
                             entities.SaveChanges();
                         }
-                        catch (Exception eex) { }
+                        catch (Exception)
+                        {
+                            return RedirectToAction("InternalError", "Error");
+                        }
                     }
                     finally
                     {
@@ -213,7 +218,10 @@ namespace PELDAREN.Web.Controllers
                             SendEmail(model);
 
                         }
-                        catch (Exception eex) { }
+                        catch (Exception)
+                        {
+                            return RedirectToAction("InternalError", "Error");
+                        }
                     }
                     finally
                     {
