@@ -144,6 +144,7 @@
                         catch (Exception)
                         {
 
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -152,8 +153,8 @@
             ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
             ViewBag.airsimtypedrop = new SelectList(MstLookupDAL.GetAirSimTypeList(), "id_lookup", "lookup_value");
 
-            // Every path that does not fail in the workflow call ends here. This includes an
-            // invalid ModelState and a callback other than "1".
+            // Every path that does not fail in the workflow call or the save ends here. This
+            // includes an invalid ModelState and a callback other than "1".
             return RedirectToAction("Index", "Home");
         }
         #endregion
@@ -233,6 +234,7 @@
                         catch (Exception)
                         {
 
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
