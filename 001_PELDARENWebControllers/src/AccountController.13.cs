@@ -86,6 +86,7 @@ namespace PELDAREN.Web.Controllers
                 }
             }
 
+            ViewBag.IdRole = new SelectList(await ApplicantManageDAL.GetAllRoleExternalAsync(), "Id", "description");
             return (model != null) ? View(model) : (ActionResult)HttpNotFound();
         }
     }
