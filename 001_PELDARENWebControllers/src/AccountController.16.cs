@@ -36,6 +36,8 @@ namespace PELDAREN.Web.Controllers
                     if (userLogin != null)
                     {
                         var user = dbContext.t_mst_user.Where(x => x.id_login == userLogin.Id).FirstOrDefault();
+                        if (userLogin.UserName != User.Identity.Name)
+                            return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
                         if (user == null)
                         {
                             isNewUser = true;
