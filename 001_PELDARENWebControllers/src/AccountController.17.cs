@@ -63,14 +63,15 @@ namespace PELDAREN.Web.Controllers
             if (Core.GetUser != null)
             {
                 // set session cookie
+                var _userRole = Core.GetUser.MstUserRoles.FirstOrDefault();
                 LoginSessionViewModel _loginSessionVM = new LoginSessionViewModel
                 {
                     LoginID = Core.GetUser.ID,
                     IsLogin = true,
                     MaxAge = 120,
                     Username = Core.GetUser.Username,
-                    Roles = Core.GetUser.MstUserRoles.FirstOrDefault().MstRole.RoleName,
-                    RoleID = Core.GetUser.MstUserRoles.FirstOrDefault().MstRole.ID
+                    Roles = _userRole != null ? _userRole.MstRole.RoleName : null,
+                    RoleID = _userRole != null ? _userRole.MstRole.ID : 0
                 };
 
                 Core.SetUpdateSessionCookie(_loginSessionVM);
@@ -109,16 +110,19 @@ namespace PELDAREN.Web.Controllers
             string _hostingIP = Dns.GetHostEntry(Dns.GetHostName()).AddressList.First(p => p.AddressFamily == AddressFamily.InterNetwork).ToString();
 
             //insert audit trail
-            _unitOfWork.SysAuditTrails.Add(new SysAuditTrail
+            if (Core.GetUser != null)
             {
-                UserID = Core.GetUser.ID,
-                AuditType = ((Int16)AuditTrailLog.LogType.USER_LOGOUT).ToString(),
-                LogDesc = "User from IP '" + _hostingIP + "' - '" + Core.GetUser.Username + "' Logged out at " + DateTime.Now,
-                AuditDate = DateTime.Now,
-                CreatedBy = Core.GetUser.ID,
-            });
+                _unitOfWork.SysAuditTrails.Add(new SysAuditTrail
+                {
+                    UserID = Core.GetUser.ID,
+                    AuditType = ((Int16)AuditTrailLog.LogType.USER_LOGOUT).ToString(),
+                    LogDesc = "User from IP '" + _hostingIP + "' - '" + Core.GetUser.Username + "' Logged out at " + DateTime.Now,
+                    AuditDate = DateTime.Now,
+                    CreatedBy = Core.GetUser.ID,
+                });
 
-            await _unitOfWork.CommitAsync();
+                await _unitOfWork.CommitAsync();
+            }
 
             Core.SetUpdateSessionCookie(new LoginSessionViewModel
             {
