@@ -26,7 +26,7 @@ namespace PELDAREN.Web.Controllers
         #region Manage Users Internal
         #region Add New User Internal
         [HttpPost]
-        [AllowAnonymous]
+        [Authorize]
         public async Task<ActionResult> InsertInternal(UserInternalViewModel model)
         {
             string hasil = string.Empty;
