@@ -174,18 +174,6 @@ namespace PELDAREN.Web.Controllers
                 }
                 #endregion
 
-                var userLogin = await uow.t_mst_user_login.Where(m => m.user_id == model.user_id).FirstOrDefaultAsync();
-                if (model.role_id != userLogin.role_id)
-                {
-                    userLogin.role_id = model.role_id;
-                    userLogin.activation_last_updated_by = User.Identity.GetUserName();
-                    userLogin.activation_last_updated_date = DateTime.Now;
-                    userLogin.account_activation_status = (int)Enums.UserAccountActivation.PENDING_APPROVAL;
-                    userLogin.approved_by = null;
-                    userLogin.approved_date = null;
-                    uow.Entry(userLogin).State = EntityState.Modified;
-                }
-
                 await uow.SaveChangesAsync();
             }
 
