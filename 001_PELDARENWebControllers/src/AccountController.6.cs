@@ -31,6 +31,10 @@ namespace PELDAREN.Web.Controllers
                 {
                     var useId = Guid.Parse(model.Id);
                     var userLogin = _db.t_mst_user_login.Where(x => x.Id == useId).FirstOrDefault();
+                    if (userLogin != null && !User.IsInRole("SuperAdmin") && userLogin.UserName != User.Identity.Name)
+                    {
+                        return new HttpStatusCodeResult(403);
+                    }
                     if (userLogin != null)
                     {
                         var user = _db.t_mst_user.Where(x => x.id_login == userLogin.Id).FirstOrDefault();
@@ -59,8 +63,6 @@ namespace PELDAREN.Web.Controllers
                             user.address_rt = model.address_rt;
                             user.address_rw = model.address_rw;
                             user.is_active = true;
-                            user.created_by = "user";
-                            user.created_date = DateTime.Now;
                             user.updated_by = "user";
                             user.updated_date = DateTime.Now;
                         }
