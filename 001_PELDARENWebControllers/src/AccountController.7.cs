@@ -51,7 +51,7 @@ namespace PELDAREN.Web.Controllers
             if (this.IsCaptchaValid("The captcha code is invalid"))
             {
                 //Check Admin
-                UserViewModel authAdmin = await _account.UserAdmin(model.Email);
+                UserViewModel authAdmin = await _account.UserAdmin(User.Identity.Name);
 
                 if (authAdmin != null)
                 {
