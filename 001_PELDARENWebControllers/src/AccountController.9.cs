@@ -26,7 +26,7 @@ namespace PELDAREN.Web.Controllers
 
         #region CREATE USER
 
-        [AllowAnonymous]
+        [Authorize]
         public async Task<ActionResult> EditUser(UserViewModel model)
         {
             ViewBag.IsProfile = "False";
@@ -70,8 +70,6 @@ namespace PELDAREN.Web.Controllers
                             user.address_rt = model.address_rt;
                             user.address_rw = model.address_rw;
                             user.is_active = true;
-                            user.created_by = "user";
-                            user.created_date = DateTime.Now;
                             user.updated_by = "user";
                             user.updated_date = DateTime.Now;
                         }
