@@ -77,6 +77,9 @@ namespace PELDAREN.Web.Controllers
                             // form must post file inputs in the same order as that list, and more
                             // files than entries throws out of range.
                             model.MstDocUploadViewModel[count_files].file_name = doc_file.FileName;
+                            model.MstDocUploadViewModel[count_files].doc_file_name = Path.GetFileName(doc_file.FileName);
+                            model.MstDocUploadViewModel[count_files].doc_file_extension = Path.GetExtension(doc_file.FileName);
+                            model.MstDocUploadViewModel[count_files].doc_file_size = doc_file.ContentLength;
 
                             using (var binaryReader = new BinaryReader(doc_file.InputStream))
                             {
@@ -134,10 +137,12 @@ namespace PELDAREN.Web.Controllers
                         Exception exceptionError = item_error_message.Exception;
                     }
                 }
+                ViewBag.DocUploadFileSize = MstParameterDAL.GetDataById("MAX_FILE_UPLOAD_SIZE").param_value;
+                TempData["register_data"] = get_register_session;
+                return View(model);
             }
 
-            // Both a saved request and an invalid model end on the home page, so the register view
-            // is never shown again with validation messages.
+            // A saved request ends on the home page.
             return RedirectToAction("Index", "Home");
         }
 
