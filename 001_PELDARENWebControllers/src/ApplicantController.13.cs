@@ -25,8 +25,10 @@ namespace PELDAREN.Web.Controllers
             if (ModelState.IsValid)
             {
                 var applicant = db.t_mst_applicant.Find(model.id_applicant);
-                applicant.id_org = model.id_org;
-                applicant.id_org_type = model.id_org_type;
+                if (applicant == null || applicant.id_org != userViewModel.id_org)
+                    return HttpNotFound();
+                applicant.id_org = userViewModel.id_org;
+                applicant.id_org_type = userViewModel.id_org_type;
                 applicant.applicant_nik = model.applicant_nik;
                 applicant.emp_no = model.emp_no;
                 applicant.id_job = model.id_job;
