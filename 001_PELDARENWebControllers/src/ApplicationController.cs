@@ -9,6 +9,7 @@ using PELDAREN.DAL;
 
 namespace PELDAREN.Web.Controllers
 {
+    [Authorize]
     public class ApplicationController : Controller
     {
         public ActionResult Index()
