@@ -59,6 +59,12 @@ namespace PELDAREN.Web.Controllers
         public ActionResult Register(BCEFormViewModel model)
         {
             BCEFormViewModel bCEVM = TempData["register_data"] as BCEFormViewModel;
+            if (!ModelState.IsValid)
+            {
+                ViewBag.DocUploadFileSize = MstParameterDAL.GetDataById("MAX_FILE_UPLOAD_SIZE").param_value;
+                TempData["register_data"] = bCEVM;
+                return View(model);
+            }
             if (ModelState.IsValid)
             {
                 using (var db = new DbEntities())
@@ -689,6 +695,13 @@ namespace PELDAREN.Web.Controllers
         public ActionResult Revise(BCEFormViewModel model)
         {
             BCEFormViewModel bCEVM = TempData["revise_data"] as BCEFormViewModel;
+            if (!ModelState.IsValid)
+            {
+                ViewBag.IsDisabled = false;
+                ViewBag.DocUploadFileSize = MstParameterDAL.GetDataById("MAX_FILE_UPLOAD_SIZE").param_value;
+                TempData["revise_data"] = bCEVM;
+                return View(model);
+            }
 
             string action = "Y";
 
@@ -749,10 +762,13 @@ namespace PELDAREN.Web.Controllers
                                 docContext.updated_by = User.Identity.Name;
                                 docContext.updated_date = now;
 
-                                docContext.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                docContext.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                docContext.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                docContext.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                if (file != null && file.ContentLength > 0)
+                                {
+                                    docContext.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                    docContext.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                    docContext.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                    docContext.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                }
                             }
                             i++;
                         }
