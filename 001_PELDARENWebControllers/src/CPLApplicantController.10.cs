@@ -44,10 +44,12 @@ namespace PELDAREN.Web.Controllers
                     trxLic.updated_date = DateTime.Now;
 
                     //update aircraft cat and rating
+                    if (model.TrxLicAircraftCategoryRatingViewModel != null)
                     foreach (var item in model.TrxLicAircraftCategoryRatingViewModel)
                     {
 
                         var oldData = result.TrxLicAircraftCategoryRatingViewModel.Where(x => x.id_trx_category_rating == item.id_trx_category_rating).FirstOrDefault();
+                        if (oldData == null) continue;
                         var trxLic_acRating = db.t_trx_lic_aircraft_category_rating.Where(x => x.id_trx_category_rating == oldData.id_trx_category_rating).FirstOrDefault();
                         trxLic_acRating.issued_date = item.issued_date;
                         trxLic_acRating.updated_by = User.Identity.Name;
@@ -55,9 +57,11 @@ namespace PELDAREN.Web.Controllers
                     }
 
                     //update ppc
+                    if (model.TrxLicPpcViewModel != null)
                     foreach (var item in model.TrxLicPpcViewModel)
                     {
                         var oldPPC = result.TrxLicPpcViewModel.Where(x => x.id_trx_lic_ppc == item.id_trx_lic_ppc).FirstOrDefault();
+                        if (oldPPC == null) continue;
                         var trxLic_ppc = db.t_trx_lic_ppc.Where(x => x.id_trx_lic_ppc == oldPPC.id_trx_lic_ppc).FirstOrDefault();
                         trxLic_ppc.checked_date = item.checked_date;
                         trxLic_ppc.expired_date = item.expired_date;
@@ -119,10 +123,13 @@ namespace PELDAREN.Web.Controllers
                             var trxUploadDoc = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                             trxUploadDoc.updated_by = User.Identity.Name;
                             trxUploadDoc.updated_date = DateTime.Now;
-                            trxUploadDoc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            trxUploadDoc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            trxUploadDoc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            trxUploadDoc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (file != null && file.ContentLength > 0)
+                            {
+                                trxUploadDoc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                trxUploadDoc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                trxUploadDoc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                trxUploadDoc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
                         }
 
                         i++;
@@ -151,6 +158,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         temp = ex.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
             }
