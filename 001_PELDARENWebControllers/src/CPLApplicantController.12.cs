@@ -237,6 +237,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         result = ex.Message;
+                        throw;
                     }
                 }
             }
