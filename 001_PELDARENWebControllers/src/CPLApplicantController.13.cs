@@ -53,6 +53,7 @@ namespace PELDAREN.Web.Controllers
                     trxLicense.updated_date = DateTime.Now;
 
                     //Add Or Update Data Item License
+                    if (model.TrxLicAircraftCategoryRatingViewModel != null)
                     foreach (var item in model.TrxLicAircraftCategoryRatingViewModel)
                     {
                         // Only rows that were present in the returned request are updated; ids the
@@ -79,6 +80,7 @@ namespace PELDAREN.Web.Controllers
                         trxLicCategoryRating.updated_date = DateTime.Now;
                     }
 
+                    if (model.TrxLicPpcViewModel != null)
                     foreach (var item in model.TrxLicPpcViewModel)
                     {
                         var oldPPC = result.TrxLicPpcViewModel.Where(x => x.id_trx_lic_ppc == item.id_trx_lic_ppc).FirstOrDefault();
@@ -154,8 +156,8 @@ namespace PELDAREN.Web.Controllers
 
                     //Upload Or Change Document
                     int idx = 0;
-                    // Document and rating loops above assume the posted lists are non-null, unlike
-                    // the instrument and type rating lists.
+                    // The document loop assumes the posted list is non-null, unlike the rating
+                    // loops above.
                     foreach (var item in model.MstDocUploadViewModel)
                     {
                         var OldUploadedDocument = result.MstDocUploadViewModel.Where(x => x.id_trx_uploaded_doc == item.id_trx_uploaded_doc).FirstOrDefault();
@@ -178,9 +180,8 @@ namespace PELDAREN.Web.Controllers
                                 }
                             }
 
-                            // When no new file was posted, the file fields are still copied from
-                            // the posted model, so the stored document takes whatever name, data
-                            // and size the form sent.
+                            // The file fields are only replaced when a new file was posted; the
+                            // stored extension and size are taken from the uploaded file itself.
                             var findData = context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                             if (findData == null)
                             {
@@ -189,10 +190,13 @@ namespace PELDAREN.Web.Controllers
                             }
                             findData.updated_by = User.Identity.Name;
                             findData.updated_date = DateTime.Now;
-                            findData.doc_file_name = model.MstDocUploadViewModel[idx].doc_file_name;
-                            findData.doc_file_extension = model.MstDocUploadViewModel[idx].doc_file_extension;
-                            findData.doc_file_data = model.MstDocUploadViewModel[idx].doc_file_data;
-                            findData.doc_file_size = model.MstDocUploadViewModel[idx].doc_file_size;
+                            if (file != null && file.ContentLength > 0)
+                            {
+                                findData.doc_file_name = model.MstDocUploadViewModel[idx].doc_file_name;
+                                findData.doc_file_extension = System.IO.Path.GetExtension(file.FileName);
+                                findData.doc_file_data = model.MstDocUploadViewModel[idx].doc_file_data;
+                                findData.doc_file_size = file.ContentLength;
+                            }
                         }
                         idx++;
                     }
@@ -214,8 +218,7 @@ namespace PELDAREN.Web.Controllers
                         updated_date = DateTime.Now
                     });
 
-                    // A failed save is swallowed and the user is still redirected home, so the
-                    // caller cannot tell the changes were lost.
+                    // A failed save sends the user to the error page instead of home.
                     try
                     {
                         context.SaveChanges();
@@ -223,6 +226,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception e)
                     {
                         String debug = e.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
 
                 }
