@@ -263,6 +263,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
 
@@ -277,7 +278,7 @@ namespace PELDAREN.Web.Controllers
 
 
             // Every path that gets past the service call ends here, including an invalid model
-            // state, a service reply other than "1" and a failed save.
+            // state and a service reply other than "1".
             return RedirectToAction("Index", "Home");
 
 
