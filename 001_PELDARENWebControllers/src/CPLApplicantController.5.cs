@@ -152,14 +152,15 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
             }
             ViewBag.ratingdrop = new SelectList(MstLookupDAL.GetAircraftRattingList(), "id_lookup", "lookup_value");
             ViewBag.airsimtypedrop = new SelectList(MstLookupDAL.GetAirSimTypeList(), "id_lookup", "lookup_value");
-            // The user always returns to Home, whether the model was invalid, the workflow
-            // refused, or the save failed.
+            // The user returns to Home whether the model was invalid or the workflow
+            // refused; a failed save goes to the error page instead.
             return RedirectToAction("Index", "Home");
         }
     }
