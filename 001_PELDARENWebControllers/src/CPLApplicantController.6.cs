@@ -109,12 +109,13 @@ namespace PELDAREN.Web.Controllers
                         try
                         {
                             // If this save fails after the workflow has already moved on, the
-                            // exception is swallowed. The external item is then advanced while the
-                            // local status and note are not.
+                            // user is sent to the error page. The external item is then advanced
+                            // while the local status and note are not.
                             dbContext.SaveChanges();
                         }
                         catch (Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -233,11 +234,12 @@ namespace PELDAREN.Web.Controllers
                         {
                             dbContext.SaveChanges();
                             // The email is sent only after a successful save. A save or send
-                            // failure is swallowed and the user is still redirected home.
+                            // failure sends the user to the error page.
                             SendEmail(model);
                         }
                         catch (Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
