@@ -89,14 +89,16 @@ namespace PELDAREN.Web.Controllers
                         trx_lic_notes.updated_by = User.Identity.Name;
                         trx_lic_notes.updated_date = DateTime.Now;
                         db.t_trx_license_notes.Add(trx_lic_notes);
-                        // Save failures are swallowed here, so the user is redirected home whether
-                        // or not the status, receiver and note were written.
+                        // Save failures send the user to the error page instead of home, since the
+                        // status, receiver and note were not written.
                         try
                         {
                             db.SaveChanges();
                         }
                         catch (Exception)
-                        { }
+                        {
+                            return RedirectToAction("InternalError", "Error");
+                        }
 
                     }
                     finally
