@@ -49,7 +49,6 @@ namespace PELDAREN.Web.Controllers
                     {
                         //---update trx_license change status-------
                         t_trx_license q = db.t_trx_license.Where(x => x.id_trx_license == result.TrxLicenseViewModel.id_trx_license).FirstOrDefault();
-                        q.lic_issued_date = DateTime.Now;
                         q.id_wf_status = wf_status;
                         q.updated_by = User.Identity.Name;
                         q.updated_date = DateTime.Now;
@@ -115,6 +114,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
