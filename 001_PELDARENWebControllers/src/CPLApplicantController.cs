@@ -278,6 +278,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         strMessage = ex.Message;
+                        throw;
                     }                    
                 }
             }
