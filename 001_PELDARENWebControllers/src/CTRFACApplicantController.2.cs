@@ -291,6 +291,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         msg = ex.Message.ToString();
+                        ModelState.AddModelError("", msg);
                     }
 
 
@@ -298,7 +299,7 @@ namespace PELDAREN.Web.Controllers
                 }
             }
             ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
-            return RedirectToAction("Index", "Home");
+            return View(model);
         }
 
         private CTRFACApprovalViewModel GetLicenseCTRFACDetailBySnAndId(string sn, string id_trx_license)
