@@ -136,6 +136,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception )
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
