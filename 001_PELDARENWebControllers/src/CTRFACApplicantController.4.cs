@@ -105,7 +105,10 @@ namespace PELDAREN.Web.Controllers
                                 SendEmailRevise(model);
                             }
                         }
-                        catch (Exception) { }
+                        catch (Exception)
+                        {
+                            return RedirectToAction("InternalError", "Error");
+                        }
                     }
                     finally
                     {
