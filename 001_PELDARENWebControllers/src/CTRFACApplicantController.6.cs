@@ -81,7 +81,7 @@ namespace PELDAREN.Web.Controllers
 
                             HttpPostedFileBase picture = Request.Files[upload];
 
-                            if (picture != null)
+                            if (picture != null && picture.ContentLength > 0)
                             {
                                 filename = picture.FileName;
 
@@ -116,7 +116,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -196,7 +196,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
