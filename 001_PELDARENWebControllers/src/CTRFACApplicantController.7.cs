@@ -59,7 +59,7 @@ namespace PELDAREN.Web.Controllers
                 string approval = "0";
                 try
                 {
-                    approval = ServiceInterface.DoActionWorkflow("Y", model.TrxWfViewModel.sn, Session["appCode"] as string);
+                    approval = ServiceInterface.DoActionWorkflow(action, model.TrxWfViewModel.sn, Session["appCode"] as string);
                 }
                 catch (Exception e)
                 {
@@ -132,6 +132,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
