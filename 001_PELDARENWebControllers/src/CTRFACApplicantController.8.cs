@@ -156,9 +156,8 @@ namespace PELDAREN.Web.Controllers
                             // positions stay in line with the posted list.
                             var file = Request.Files["[" + i + "].File"];
 
-                            // When no file is posted for this slot, the row is still overwritten
-                            // below with the name, extension, data and size values that came back
-                            // from the form.
+                            // When no file is posted for this slot, the stored file fields are left
+                            // as they are.
                             if (file != null)
                             {
                                 model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
@@ -175,10 +174,13 @@ namespace PELDAREN.Web.Controllers
                             trx_new.updated_by = User.Identity.Name;
                             trx_new.updated_date = DateTime.Now;
 
-                            trx_new.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            trx_new.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            trx_new.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            trx_new.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (file != null && file.ContentLength > 0)
+                            {
+                                trx_new.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                trx_new.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                trx_new.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                trx_new.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
                         }
 
                         i++;
@@ -189,13 +191,14 @@ namespace PELDAREN.Web.Controllers
                     try
                     {
                         // One SaveChanges call commits the status change and all row edits
-                        // together. If it throws, nothing from this context is saved, the message
-                        // is only kept in a local variable, and the user is still redirected.
+                        // together. If it throws, nothing from this context is saved and the user
+                        // is sent to the error page.
                         dbContext.SaveChanges();
                     }
                     catch (Exception e)
                     {
                         message = e.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
 
