@@ -90,7 +90,7 @@ namespace PELDAREN.Web.Controllers
                         {
                             var uploadedFile = Request.Files[file];
 
-                            if (uploadedFile != null)
+                            if (uploadedFile != null && uploadedFile.ContentLength > 0)
                             {
                                 fileName = uploadedFile.FileName;
                                 using (BinaryReader br = new BinaryReader(uploadedFile.InputStream))
@@ -123,7 +123,7 @@ namespace PELDAREN.Web.Controllers
                         {
                             ctx.SaveChanges();
                         }
-                        catch (Exception ex) { }
+                        catch (Exception ex) { return RedirectToAction("InternalError", "Error"); }
                     }
                 }
             }
@@ -203,7 +203,7 @@ namespace PELDAREN.Web.Controllers
                         {
                             var uploadedFile = Request.Files[file];
 
-                            if (uploadedFile != null)
+                            if (uploadedFile != null && uploadedFile.ContentLength > 0)
                             {
                                 fileName = uploadedFile.FileName;
                                 using (BinaryReader br = new BinaryReader(uploadedFile.InputStream))
@@ -237,7 +237,7 @@ namespace PELDAREN.Web.Controllers
                             ctx.SaveChanges();
                             SendEmail(model);
                         }
-                        catch (Exception ex) { }
+                        catch (Exception ex) { return RedirectToAction("InternalError", "Error"); }
                     }
                 }
             }
