@@ -39,7 +39,7 @@ namespace PELDAREN.Web.Controllers
                 string isSuccess = "0";
                 try
                 {
-                    isSuccess = PELDAREN.Services.ServiceInterface.DoActionWorkflow("Y", model.TrxWfViewModel.sn, Session["appCode"] as string);
+                    isSuccess = PELDAREN.Services.ServiceInterface.DoActionWorkflow(action07, model.TrxWfViewModel.sn, Session["appCode"] as string);
                 }
                 catch (Exception ex)
                 {
@@ -108,6 +108,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
