@@ -154,8 +154,7 @@ namespace PELDAREN.Web.Controllers
                         if (OldUploadedDocument.is_satisfied == false)
                         {
                             HttpPostedFileBase uploadedFileDocument = Request.Files["[" + i + "].File"];
-                            // With no new file, the row is still overwritten from the posted
-                            // model's own file fields.
+                            // With no new file, the stored file fields are left as they are.
                             if (uploadedFileDocument != null)
                             {
                                 model.MstDocUploadViewModel[i].doc_file_name = uploadedFileDocument.FileName;
@@ -173,15 +172,18 @@ namespace PELDAREN.Web.Controllers
 
                             trx_uploadedDoc.updated_by = HttpContext.User.Identity.Name;
                             trx_uploadedDoc.updated_date = DateTime.Now;
-                            trx_uploadedDoc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            trx_uploadedDoc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            trx_uploadedDoc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            trx_uploadedDoc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (uploadedFileDocument != null && uploadedFileDocument.ContentLength > 0)
+                            {
+                                trx_uploadedDoc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                trx_uploadedDoc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                trx_uploadedDoc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                trx_uploadedDoc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
                         }
                         i++;
                     }
 
-                    // Save errors are captured here but the user is still sent to the home page.
+                    // Save errors are captured here and the user is sent to the error page.
                     string saved_error = "";
                     try
                     {
@@ -190,6 +192,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception Ex)
                     {
                         saved_error = Ex.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
             }
