@@ -143,7 +143,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            // ignored
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
