@@ -140,6 +140,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch(Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
