@@ -73,7 +73,7 @@ namespace PELDAREN.Web.Controllers
                         foreach (string fileInput in Request.Files)
                         {
                             HttpPostedFileBase file = Request.Files[fileInput] as HttpPostedFileBase;
-                            if (file != null)
+                            if (file != null && file.ContentLength > 0)
                             {
                                 fileName = file.FileName;
                                 using (var binaryReader = new BinaryReader(file.InputStream))
@@ -104,6 +104,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
