@@ -66,7 +66,7 @@ namespace PELDAREN.Web.Controllers
                         foreach (string upload in Request.Files)
                         {
                             HttpPostedFileBase fileBase = Request.Files[upload];
-                            if (fileBase != null)
+                            if (fileBase != null && fileBase.ContentLength > 0)
                             {
                                 file_name = fileBase.FileName;
                                 using (System.IO.BinaryReader rdr = new System.IO.BinaryReader(fileBase.InputStream))
@@ -100,7 +100,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -186,7 +186,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
