@@ -64,7 +64,7 @@ namespace PELDAREN.Web.Controllers
                 string retVal = "0";
                 try
                 {
-                    retVal = ServiceInterface.DoActionWorkflow("Y", model.TrxWfViewModel.sn, Session["appCode"] as string);
+                    retVal = ServiceInterface.DoActionWorkflow(wfactionCode, model.TrxWfViewModel.sn, Session["appCode"] as string);
                 }
                 catch (Exception ex)
                 {
@@ -132,7 +132,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }                    
                 }
