@@ -138,8 +138,8 @@ namespace PELDAREN.Web.Controllers
                             // The form field name is the row index, e.g. "[2].File" for the third
                             // document. That is why i must count every row, satisfied or not.
                             var file = Request.Files["[" + i + "].File"];
-                            // When no file is posted for a rejected document, the name and data
-                            // already in the posted model are written unchanged.
+                            // When no file is posted for a rejected document, its stored file is
+                            // kept.
                             if (file != null)
                             {
                                 model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
@@ -155,12 +155,15 @@ namespace PELDAREN.Web.Controllers
                             t_trx_uploaded_document dbData = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == oldData.id_trx_uploaded_doc).FirstOrDefault();
                             dbData.updated_by = User.Identity.Name;
                             dbData.updated_date = DateTime.Now;
-                            dbData.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            // Extension and size are taken from the posted model, not from the
-                            // uploaded file, so they are only as accurate as the form values.
-                            dbData.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            dbData.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            dbData.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (file != null && file.ContentLength > 0)
+                            {
+                                dbData.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                // Extension and size are taken from the posted model, not from the
+                                // uploaded file, so they are only as accurate as the form values.
+                                dbData.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                dbData.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                dbData.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
                         }
 
 
@@ -181,14 +184,15 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception e)
                     {
-                        // A save failure is caught and only its message is kept. The user is still
-                        // redirected to Home.
+                        // A save failure is caught, its message is kept, and the user is sent
+                        // to the error page.
                         errMessage = e.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
             }
 
-            // Every path except a workflow exception ends here, whether or not anything was saved.
+            // Every path except a workflow or save exception ends here.
             return RedirectToAction("Index", "Home");
         }
         #endregion
