@@ -345,13 +345,14 @@ namespace PELDAREN.Web.Controllers
                     catch(Exception ex)
                     {
                         messages = ex.Message.ToString();
+                        ModelState.AddModelError("", messages);
                     }
                 }
             }
 
             ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(),
                                                "id_mst_aircraft_type", "aircraft_type");
-            return RedirectToAction("Index", "Home");
+            return View(model);
             
         }
     }
