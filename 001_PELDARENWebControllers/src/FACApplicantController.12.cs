@@ -308,12 +308,28 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception e)
                     {
                         eSavedMsg = e.Message.ToString();
+                        ModelState.AddModelError("", "The renewal could not be saved. Please try again.");
                     }
                 }
                 #endregion
             }
 
             ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
+            if (!ModelState.IsValid)
+            {
+                var hierarchyLicense = MstHierarchyLicenseDAL.GetDataBySopType(model.id_sop_type);
+                ViewBag.DocUploadFileSize = MstParameterDAL.GetDataById("MAX_FILE_UPLOAD_SIZE").param_value;
+                ViewData["SKILL01"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL01");
+                ViewData["SKILL06"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL06");
+                ViewData["SKILL07"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL07");
+                ViewData["SKILL05"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL05");
+                ViewBag.sop_type = model.id_sop_type;
+                ViewBag.HasLicenseMedicalCertificateHistory = true;
+                ViewBag.fac_license_no = new SelectList(MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(model.id_applicant, hierarchyLicense.id_license_type, hierarchyLicense.id_sop_type)
+                    .Union(MstLicenseDAL.GetOldLicenseByIdApplicanAndSopTypeForRenewal(model.id_applicant, hierarchyLicense.id_sop_type)).ToList(), "id_lookup", "lookup_value");
+                TempData["renewal_data"] = renewalData;
+                return View("Renewal", model);
+            }
             return RedirectToAction("Index", "Home");
         }
 
