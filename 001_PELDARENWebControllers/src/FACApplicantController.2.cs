@@ -127,10 +127,15 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         errorCode = ex.Message.ToString();
+                        ModelState.AddModelError("", errorCode);
+                        ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
+                        return View(model);
                     }
                 }
             }
             ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
+            if (!ModelState.IsValid)
+                return View(model);
             return RedirectToAction("Index", "Home");
         }
         // GET: ApprovalAct01
