@@ -233,7 +233,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception _e)
                         {
-                        
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
