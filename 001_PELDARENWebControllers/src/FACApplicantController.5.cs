@@ -43,8 +43,12 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct03(FACApprovalViewModel model)
         {
             // TempData holds a value for one following request only. A POST without a prior GET of
-            // this page leaves result null, and the later dereferences of result then throw.
+            // this page leaves result null, and the request then goes to the error page.
             var result = TempData["approval_data"] as FACApprovalViewModel;
+            if (result == null)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 // The pressed submit button is detected by whether its name is present in the
@@ -169,13 +173,13 @@ namespace PELDAREN.Web.Controllers
                         try
                         {
                             // One SaveChanges commits the status, document, note and log changes
-                            // together, so a failure leaves none of them stored. The exception is
-                            // swallowed, so the user is still redirected to Home.
+                            // together, so a failure leaves none of them stored. A failure sends
+                            // the user to the error page.
                             dbt.SaveChanges();
                         }
                         catch (Exception)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
