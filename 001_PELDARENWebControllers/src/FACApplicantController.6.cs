@@ -93,7 +93,7 @@ namespace PELDAREN.Web.Controllers
 
                         try
                         { context.SaveChanges(); }
-                        catch(Exception) {  }
+                        catch(Exception) { return RedirectToAction("InternalError", "Error"); }
                     }
 
                 }
