@@ -124,8 +124,8 @@ namespace PELDAREN.Web.Controllers
 
                         // One SaveChanges call writes the status change, note, upload and log
                         // together. The e-mail goes out only after that save succeeds. Any
-                        // exception from either step is caught, and the redirect below follows
-                        // either way.
+                        // exception from either step is caught and sends the user to the error
+                        // page.
                         try
                         {
                             // save the changes to the database
@@ -137,6 +137,8 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
+                            // alert error terjadi kesalahan (internal server error)
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     #endregion
@@ -250,7 +252,7 @@ namespace PELDAREN.Web.Controllers
                         });
 
                         // The status, collector details, note and log are saved in one call. A
-                        // failure here is caught, and the redirect still happens.
+                        // failure here is caught and sends the user to the error page.
                         try
                         {
                             // save the changes to the database
@@ -258,6 +260,8 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
+                            // alert error terjadi kesalahan (internal server error)
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     #endregion
