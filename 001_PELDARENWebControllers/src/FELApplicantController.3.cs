@@ -174,6 +174,8 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            //render Internal Server Error page
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
