@@ -149,9 +149,16 @@ namespace PELDAREN.Web.Controllers
                             // All changes to the licence, documents, remarks and notes are saved
                             // in one call, after the workflow has already moved.
                             context.SaveChanges();
+                        }
+                        catch (Exception)
+                        {
+                            return RedirectToAction("InternalError", "Error");
+                        }
 
+                        try
+                        {
                             // The applicant is emailed only after the save succeeds. A failure in
-                            // either step is swallowed here.
+                            // sending the email is swallowed here.
                             if (isAction_R) {
                                 SendEmailRevise(model);
                             }
