@@ -22,6 +22,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct03(FELApprovalViewModel model)
         {
             FELApprovalViewModel result = TempData["approval_data"] as FELApprovalViewModel;
+            if (result == null)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
                 {
@@ -77,8 +81,8 @@ namespace PELDAREN.Web.Controllers
                             var documents = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(result.TrxLicenseViewModel.id_trx_license);
                             foreach (var doc in documents)
                             {
-                                bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.is_satisfied != null).Select(a => a.is_satisfied).FirstOrDefault();
-                                string doc_remarks = model.MstDocUploadViewModel.Where(a => !string.IsNullOrEmpty(a.doc_remark)).Select(a => a.doc_remark).FirstOrDefault();
+                                bool? is_satisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
+                                string doc_remarks = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc && !string.IsNullOrEmpty(a.doc_remark)).Select(a => a.doc_remark).FirstOrDefault();
 
                                 t_trx_uploaded_document y = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).FirstOrDefault();
                                 y.is_satisfied = is_satisfied;
@@ -121,7 +125,9 @@ namespace PELDAREN.Web.Controllers
                                 db.SaveChanges();                                
                             }
                             catch(Exception ex)
-                            { }
+                            {
+                                return RedirectToAction("InternalError", "Error");
+                            }
                         }
                     }
                 }
@@ -210,7 +216,9 @@ namespace PELDAREN.Web.Controllers
                             db.SaveChanges();                            
                         }
                         catch (Exception ex)
-                        { }
+                        {
+                            return RedirectToAction("InternalError", "Error");
+                        }
                     }
                 }
             }
