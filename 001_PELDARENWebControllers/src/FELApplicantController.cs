@@ -81,6 +81,9 @@ namespace PELDAREN.Web.Controllers
         [CustomAuthorize]
         public ActionResult Register(FELRegisterFormViewModel model)
         {
+            if (!ModelState.IsValid)
+                return RegisterFormView(model);
+
             if (ModelState.IsValid)
             {
                 using (DbEntities dbContext = new DbEntities())
@@ -223,10 +226,32 @@ namespace PELDAREN.Web.Controllers
                     }
 
                     try { dbContext.SaveChanges(); }
-                    catch (Exception e) { e.Message.ToString(); }
+                    catch (Exception)
+                    {
+                        ModelState.AddModelError("", "The registration could not be saved. Please try again.");
+                        return RegisterFormView(model);
+                    }
                 }
             }
             return RedirectToAction("Index", "Home");
+        }
+
+        private ActionResult RegisterFormView(FELRegisterFormViewModel model)
+        {
+            if (model.Applicant == null)
+                model.Applicant = MstApplicantDAL.GetApplicantById(model.id_applicant);
+
+            ViewBag.sop_type = model.id_sop_type;
+            ViewBag.DocUploadFileSize = MstParameterDAL.GetDataById("MAX_FILE_UPLOAD_SIZE").param_value;
+            ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
+            ViewBag.AircraftOrSIM = new SelectList(MstLookupDAL.GetAirSimTypeList(), "id_lookup", "lookup_value");
+
+            ViewData["SKILL01"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL01");
+            ViewData["SKILL05"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL05");
+            ViewData["SKILL06"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL06");
+            ViewData["SKILL07"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL07");
+
+            return View("Register", model);
         }
     }
 }
