@@ -155,7 +155,7 @@ namespace PELDAREN.Web.Controllers
                             group_type_rating = item.group_type_rating,
                             recurrent_date = item.recurrent_date,
                             expired_date = item.expired_date,
-                            is_history = false,
+                            is_history = is_history,
                             is_active = true,
                             created_by = User.Identity.Name,
                             created_date = DateTime.Now,
@@ -300,12 +300,28 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception e)
                     {
                         err = e.Message.ToString();
+                        ModelState.AddModelError("", err);
                     }
 
                 }
             }
 
             ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
+            if (!ModelState.IsValid)
+            {
+                MstHierarchyLicenseViewModel data = MstHierarchyLicenseDAL.GetDataBySopType(model.id_sop_type);
+                ViewBag.DocUploadFileSize = MstParameterDAL.GetDataById("MAX_FILE_UPLOAD_SIZE").param_value;
+                ViewData["SKILL01"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL01");
+                ViewData["SKILL06"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL06");
+                ViewData["SKILL07"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL07");
+                ViewData["SKILL08"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL08");
+                ViewBag.fool_license_no = new SelectList(
+                    MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(model.id_applicant, data.id_license_type, data.id_sop_type),
+                    "id_lookup", "lookup_value");
+                ViewBag.sop_type = model.id_sop_type;
+                ViewBag.HasLicenseMedicalCertificateHistory = true;
+                return View(model);
+            }
             return RedirectToAction("Index", "Home");
         }
 
