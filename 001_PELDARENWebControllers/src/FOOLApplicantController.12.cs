@@ -54,9 +54,9 @@ namespace PELDAREN.Web.Controllers
                     TrxLicense.updated_date = DateTime.Now;
 
                     #region Aircraft
-                    // This list, and the competency and recurrent lists below, must be posted even
-                    // when empty, because a null list throws here. Only the medical list is
-                    // checked for null.
+                    // This list, and the competency, recurrent and medical lists below, are
+                    // skipped when not posted.
+                    if (model.TrxLicAircraftTypeRatingViewModel != null)
                     foreach (var item in model.TrxLicAircraftTypeRatingViewModel)
                     {
                         // Rows whose id is not in the stored copy are silently ignored.
@@ -77,6 +77,7 @@ namespace PELDAREN.Web.Controllers
                     #endregion
 
                     #region Competency Check
+                    if (model.TrxLicCompetencyCheckViewModel != null)
                     foreach (var Competency in model.TrxLicCompetencyCheckViewModel)
                     {
                         if (result.TrxLicCompetencyCheckViewModel == null || !result.TrxLicCompetencyCheckViewModel.Any(r => r.id_trx_lic_competency_check == Competency.id_trx_lic_competency_check))
@@ -95,6 +96,7 @@ namespace PELDAREN.Web.Controllers
                     #endregion
 
                     #region Recurrent Type Of Aircraft
+                    if (model.TrxLicRecurrentTypeOfAircraftViewModel != null)
                     foreach (var Recurrent in model.TrxLicRecurrentTypeOfAircraftViewModel)
                     {
                         if (result.TrxLicRecurrentTypeOfAircraftViewModel == null || !result.TrxLicRecurrentTypeOfAircraftViewModel.Any(r => r.id_trx_recurrent_type == Recurrent.id_trx_recurrent_type))
@@ -152,12 +154,13 @@ namespace PELDAREN.Web.Controllers
                         if (!(OldUploadedDocument.is_satisfied ?? true))
                         {
                             var file = Request.Files[string.Format("[{0}].File", i)];
-                            // With no new file, the name and data already in the posted model are
-                            // written back, as are the extension and size, which are never
-                            // recomputed from the upload.
-                            if (file != null)
+                            // With no new file, the stored name, data, extension and size are
+                            // left as they are.
+                            if (file != null && !string.IsNullOrEmpty(file.FileName))
                             {
                                 model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
+                                model.MstDocUploadViewModel[i].doc_file_extension = Path.GetExtension(file.FileName);
+                                model.MstDocUploadViewModel[i].doc_file_size = file.ContentLength;
                                 using (var reader = new BinaryReader(file.InputStream))
                                 {
                                     // Reads exactly ContentLength bytes, so a 0-byte upload stores
@@ -169,10 +172,13 @@ namespace PELDAREN.Web.Controllers
                             var d = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                             d.updated_by = User.Identity.Name;
                             d.updated_date = DateTime.Now;
-                            d.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            d.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            d.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            d.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (file != null && !string.IsNullOrEmpty(file.FileName))
+                            {
+                                d.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                d.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                d.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                d.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
                         }
                         i++;
                     }
@@ -204,9 +210,10 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception ex)
                     {
-                        // The message is kept only in a local variable, and the action redirects
-                        // home whether or not the save succeeded.
+                        // The message is kept in a local variable, and the action leads to the
+                        // error page.
                         pErrMsg = ex.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
             }
