@@ -112,6 +112,7 @@ namespace PELDAREN.Web.Controllers
                             Competency.updated_date = DateTime.Now;
                         }
 
+                        if (model.TrxLicFamiliarizationFlightViewModel != null)
                         foreach (var item in model.TrxLicFamiliarizationFlightViewModel)
                         {
                             var familiarizationFlight = db.t_trx_lic_familiarization_flight.Where(x => x.id_trx_familiarization_flight == item.id_trx_familiarization_flight).FirstOrDefault();
@@ -133,6 +134,7 @@ namespace PELDAREN.Web.Controllers
                             Recurrent.updated_date = DateTime.Now;
                         }
 
+                        if (model.TrxLicDispatchResourceManagementViewModel != null)
                         foreach (var item in model.TrxLicDispatchResourceManagementViewModel)
                         {
                             var dispatchResource = db.t_trx_lic_dispatch_resource_management.Where(x => x.id_trx_dispatch_rsc_mgt == item.id_trx_dispatch_rsc_mgt).FirstOrDefault();
@@ -169,6 +171,7 @@ namespace PELDAREN.Web.Controllers
                             }
                         }
 
+                        if (model.TrxLicMedicalCertificateViewModel != null)
                         foreach (var item in model.TrxLicMedicalCertificateViewModel)
                         {
                             var modeldata = db.t_trx_lic_medical_certificate.Where(a => a.id_trx_lic_med_certi == item.id_trx_lic_med_certi).FirstOrDefault();
@@ -206,7 +209,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
