@@ -145,15 +145,18 @@ namespace PELDAREN.Web.Controllers
                                 SendEmailRevise(model);
                             }
                         }
-                        catch (Exception e) { }
+                        catch (Exception e)
+                        {
+                            return RedirectToAction("InternalError", "Error");
+                        }
                     }
                 }
             }
 
             ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
 
-            // Every path ends on the home page, whether the model was invalid, the workflow call
-            // was refused or the save failed.
+            // Every other path ends on the home page, whether the model was invalid, the workflow
+            // call was refused or the save succeeded.
             return RedirectToAction("Index", "Home");
         }
 
