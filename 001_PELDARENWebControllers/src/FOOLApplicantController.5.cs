@@ -41,8 +41,12 @@ namespace PELDAREN.Web.Controllers
 		{
 			// The POST works on the copy that the GET action stored in TempData, not on the posted
 			// model. If that entry has already been read or has expired, result is null and the
-			// lines below throw.
+			// request goes to the error page.
 			FOOLApprovalFormViewModel result = TempData["approval_data"] as FOOLApprovalFormViewModel;
+			if (result == null)
+			{
+				return RedirectToAction("InternalError", "Error");
+			}
 			if (ModelState.IsValid) { 
 				bool isApproved = Request.Form["action_Y"] != null;
 				bool isRejected = Request.Form["action_N"] != null;
@@ -127,12 +131,13 @@ namespace PELDAREN.Web.Controllers
 						});
 						try
 						{
-							// If SaveChanges fails, the error is swallowed after the workflow step
-							// has already gone through, so the two can end up out of step.
+							// If SaveChanges fails, the user is sent to the error page; the workflow
+							// step has already gone through, so the two can end up out of step.
 							db.SaveChanges();
 						}
 						catch (System.Exception)
 						{
+							return RedirectToAction("InternalError", "Error");
 						}
 					}
 				}
