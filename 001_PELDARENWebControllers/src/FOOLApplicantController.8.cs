@@ -45,7 +45,7 @@ namespace PELDAREN.Web.Controllers
                 String DoWorkflowResult = "0";
                 try
                 {
-                    DoWorkflowResult = ServiceInterface.DoActionWorkflow("Y", tmpModelData.TrxWfViewModel.sn, Session["appCode"] as string);
+                    DoWorkflowResult = ServiceInterface.DoActionWorkflow(wfAction, tmpModelData.TrxWfViewModel.sn, Session["appCode"] as string);
                 }
                 catch (Exception)
                 {
@@ -117,6 +117,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
