@@ -40,7 +40,7 @@ namespace PELDAREN.Web.Controllers
 
                     // conductible
                     //edit
-                    foreach (var AirCraft in model.TrxLicAircraftTypeRatingViewModel)
+                    if (model.TrxLicAircraftTypeRatingViewModel != null) foreach (var AirCraft in model.TrxLicAircraftTypeRatingViewModel)
                     {
                         if (result.TrxLicAircraftTypeRatingViewModel == null || !result.TrxLicAircraftTypeRatingViewModel.Any(x => x.id_trx_type_rating == AirCraft.id_trx_type_rating))
                         {
@@ -56,7 +56,7 @@ namespace PELDAREN.Web.Controllers
 
                     // competency check
                     //edit
-                    foreach (var Competency in model.TrxLicCompetencyCheckViewModel)
+                    if (model.TrxLicCompetencyCheckViewModel != null) foreach (var Competency in model.TrxLicCompetencyCheckViewModel)
                     {
                         if (result.TrxLicCompetencyCheckViewModel == null || !result.TrxLicCompetencyCheckViewModel.Any(x => x.id_trx_lic_competency_check == Competency.id_trx_lic_competency_check))
                         {
@@ -73,7 +73,7 @@ namespace PELDAREN.Web.Controllers
 
                     // Recurrent
                     //edit
-                    foreach (var Recurrent in model.TrxLicRecurrentTypeOfAircraftViewModel)
+                    if (model.TrxLicRecurrentTypeOfAircraftViewModel != null) foreach (var Recurrent in model.TrxLicRecurrentTypeOfAircraftViewModel)
                     {
                         if (result.TrxLicRecurrentTypeOfAircraftViewModel == null || !result.TrxLicRecurrentTypeOfAircraftViewModel.Any(x => x.id_trx_recurrent_type == Recurrent.id_trx_recurrent_type))
                         {
@@ -114,7 +114,7 @@ namespace PELDAREN.Web.Controllers
 
 
                     int i = 0;
-                    foreach (var OldUploadedDocumentViewModel in model.MstDocUploadViewModel)
+                    if (model.MstDocUploadViewModel != null) foreach (var OldUploadedDocumentViewModel in model.MstDocUploadViewModel)
                     {
                         var OldUploadedDocument = result.MstDocUploadViewModel.Where(x => x.id_trx_uploaded_doc == OldUploadedDocumentViewModel.id_trx_uploaded_doc).FirstOrDefault();
 
@@ -122,7 +122,7 @@ namespace PELDAREN.Web.Controllers
                         {
                             var file = Request.Files["[" + i + "].File"];
                         
-                            if(file != null)
+                            if(file != null && file.ContentLength > 0)
                             {
                                 var BaseFile = model.MstDocUploadViewModel[i];
                                 BaseFile.doc_file_name = file.FileName;
@@ -137,10 +137,13 @@ namespace PELDAREN.Web.Controllers
                             var updateData = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                             updateData.updated_by = User.Identity.Name;
                             updateData.updated_date = DateTime.Now;
-                            updateData.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            updateData.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            updateData.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            updateData.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if(file != null && file.ContentLength > 0)
+                            {
+                                updateData.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                updateData.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                updateData.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                updateData.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
                         }
                         i++;
                     }
@@ -165,6 +168,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception)
                     {
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
             finally
