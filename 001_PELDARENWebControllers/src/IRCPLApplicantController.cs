@@ -200,6 +200,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (System.Exception)
                     {
+                        throw;
                     }
                 }
             }
@@ -385,6 +386,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (System.Exception)
                         {
+                            throw;
                         }
                     }
                 }
@@ -508,6 +510,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (System.Exception)
                         {
+                            throw;
                         }
                     }
                 }
@@ -637,6 +640,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (System.Exception)
                         {
+                            throw;
                         }
                     }
                 }
@@ -934,6 +938,11 @@ namespace PELDAREN.Web.Controllers
         [HttpPost]
         public ActionResult Revise(IRCPLApprovalViewModel model)
         {
+            if (!ModelState.IsValid)
+            {
+                return RedirectToAction("Index", "Home");
+            }
+
             string result_wf = "0";
             try
             {
@@ -983,21 +992,21 @@ namespace PELDAREN.Web.Controllers
                             if (model.OldUploadedDocument.is_satisfied == false)
                             {
                                 HttpPostedFileBase file = Request.Files["[" + i + "].File"];
-                                if (file != null)
+                                if (file != null && file.ContentLength > 0)
                                 {
                                     model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
                                     using (var binaryReader = new System.IO.BinaryReader(file.InputStream))
                                     {
                                         model.MstDocUploadViewModel[i].doc_file_data = binaryReader.ReadBytes(file.ContentLength);
                                     }
+                                    t_trx_uploaded_document doc = dbtributton.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == model.OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
+                                    doc.updated_by = User.Identity.Name;
+                                    doc.updated_date = DateTime.Now;
+                                    doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                    doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                    doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                    doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
                                 }
-                                t_trx_uploaded_document doc = dbtributton.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == model.OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
-                                doc.updated_by = User.Identity.Name;
-                                doc.updated_date = DateTime.Now;
-                                doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
                             }
                             i++;
                         }
