@@ -196,9 +196,9 @@ namespace PELDAREN.Web.Controllers
             ViewBag.manufacturer = new SelectList(await MstLookupDAL.GetManufacturer(), "id_lookup", "lookup_value");
             // Organisation details and the document list are not posted back in full, so they are
             // restored from the data stored by the GET action before the form is shown again. If
-            // TempData has expired, tempData is null here.
-            model.MstOrganizationViewModel = tempData.MstOrganizationViewModel;
-            model.TrxAircraftDocViewModel = tempData.TrxAircraftDocViewModel;
+            // TempData has expired, they are loaded again from the session and the posted SOP type.
+            model.MstOrganizationViewModel = tempData != null ? tempData.MstOrganizationViewModel : MstOrganizationDAL.GetOrganizationById(Session["orgId"] as string);
+            model.TrxAircraftDocViewModel = tempData != null ? tempData.TrxAircraftDocViewModel : await MstLookupDAL.GetAircraftDocListByLookupId(model.TrxAircraftViewModel.id_sop_type_aircraft);
             // The model is saved again for the next post of this form, because reading TempData
             // above used it up.
             TempData["register_data"] = model;
