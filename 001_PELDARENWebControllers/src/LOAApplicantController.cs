@@ -1059,7 +1059,7 @@ namespace PELDAREN.Web.Controllers
                          * Deteksi doc yg is_satisfied = 'false'
                          * Yg height priority adalah Memperbaiki Upload Document Applicant
                          */
-                        var OldUploadedDocument = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == model.MstDocUploadViewModel[idx].id_trx_uploaded_doc).FirstOrDefault();
+                        var OldUploadedDocument = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == model.MstDocUploadViewModel[idx].id_trx_uploaded_doc).FirstOrDefault();
 
                         if (OldUploadedDocument.is_satisfied == false)
                         {
@@ -1077,10 +1077,13 @@ namespace PELDAREN.Web.Controllers
                             var doc_tostore = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == model.MstDocUploadViewModel[idx].id_trx_uploaded_doc).FirstOrDefault();
                             doc_tostore.updated_by = User.Identity.Name;
                             doc_tostore.updated_date = DateTime.Now;
-                            doc_tostore.doc_file_name = model.MstDocUploadViewModel[idx].doc_file_name;
-                            doc_tostore.doc_file_extension = model.MstDocUploadViewModel[idx].doc_file_extension;
-                            doc_tostore.doc_file_data = model.MstDocUploadViewModel[idx].doc_file_data;
-                            doc_tostore.doc_file_size = model.MstDocUploadViewModel[idx].doc_file_size;
+                            if (file != null && file.ContentLength > 0)
+                            {
+                                doc_tostore.doc_file_name = model.MstDocUploadViewModel[idx].doc_file_name;
+                                doc_tostore.doc_file_extension = model.MstDocUploadViewModel[idx].doc_file_extension;
+                                doc_tostore.doc_file_data = model.MstDocUploadViewModel[idx].doc_file_data;
+                                doc_tostore.doc_file_size = model.MstDocUploadViewModel[idx].doc_file_size;
+                            }
                         }
                         idx++;
                     }
@@ -1200,7 +1203,7 @@ namespace PELDAREN.Web.Controllers
 
                     var license = db.t_trx_license
                         .Where(a => a.id_applicant == model.id_applicant && a.id_license_type == model.id_license_type
-                            && a.id_sop_type != "WL25").SingleOrDefault();
+                            && a.id_sop_type != "WL25").OrderByDescending(a => a.created_date).FirstOrDefault();
 
                     // Process to create License for Renew LOA 
                     db.t_trx_license.Add(new t_trx_license()
@@ -1377,10 +1380,13 @@ namespace PELDAREN.Web.Controllers
 
                             doc_tostore.updated_by = User.Identity.Name;
                             doc_tostore.updated_date = DateTime.Now;
-                            doc_tostore.doc_file_name = model.MstDocUploadViewModel[idx].doc_file_name;
-                            doc_tostore.doc_file_extension = model.MstDocUploadViewModel[idx].doc_file_extension;
-                            doc_tostore.doc_file_data = model.MstDocUploadViewModel[idx].doc_file_data;
-                            doc_tostore.doc_file_size = model.MstDocUploadViewModel[idx].doc_file_size;
+                            if (file != null && file.ContentLength > 0)
+                            {
+                                doc_tostore.doc_file_name = model.MstDocUploadViewModel[idx].doc_file_name;
+                                doc_tostore.doc_file_extension = model.MstDocUploadViewModel[idx].doc_file_extension;
+                                doc_tostore.doc_file_data = model.MstDocUploadViewModel[idx].doc_file_data;
+                                doc_tostore.doc_file_size = model.MstDocUploadViewModel[idx].doc_file_size;
+                            }
                         }
                         idx++;
                     }
