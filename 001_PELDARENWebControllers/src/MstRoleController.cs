@@ -110,7 +110,10 @@ namespace PELDAREN.Web.Controllers
 
             }
 
-            return View();
+            model.Role = await MstRoleDAL.GetDataByIdAsync(model.id_role);
+            model.Menus = await MstMenuDAL.GetMappingMenuAsync(model.id_role);
+            ViewBag.MenuType = await ApplicantManageDAL.GetLookupByGroupAsync("menu type");
+            return View(model);
         }
 
         // GET: MstRole/Create
