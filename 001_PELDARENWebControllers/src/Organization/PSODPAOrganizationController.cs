@@ -40,6 +40,7 @@ namespace PELDAREN.Web.Controllers.Organization
                     catch (Exception e)
                     {
                         responseMsg = e.Message;
+                        ModelState.AddModelError(string.Empty, responseMsg);
                     }
                 }
 
