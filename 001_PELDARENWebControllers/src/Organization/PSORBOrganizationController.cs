@@ -28,6 +28,7 @@ namespace PELDAREN.Web.Controllers.Organization
         }
 
         [HttpPost]
+        [CustomAuthorize]
         public ActionResult Register(PSORBOrganizationViewModel model)
         {
             if (ModelState.IsValid)
@@ -60,11 +61,15 @@ namespace PELDAREN.Web.Controllers.Organization
                     catch (Exception e)
                     {
                         responseMsg = e.Message;
+                        ModelState.AddModelError("", responseMsg);
+                        ViewBag.Logs = true;
+                        return View(model);
                     }
                 }
 
+                return RedirectToAction("Index", "Home");
             }
-            return RedirectToAction("Index", "Home");
+            return View(model);
         }
 
         [CustomAuthorize]
