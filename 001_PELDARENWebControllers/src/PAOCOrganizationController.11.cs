@@ -87,11 +87,12 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
+                            throw;
                         }
                     }
                 }
             }
-            // Always returns to the home page, whether or not anything was saved.
+            // Returns to the home page after a successful save and also when the model was invalid.
             return RedirectToAction("Index", "Home");
         }
 
@@ -203,11 +204,12 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
+                            throw;
                         }
                     }
                 }
             }
-            // Always returns to the home page, whether or not anything was saved.
+            // Returns to the home page after a successful save and also when the model was invalid.
             return RedirectToAction("Index", "Home");
 
         }
