@@ -112,12 +112,13 @@ namespace PELDAREN.Web.Controllers
                     try
                     {
                         // All changes above are saved in one SaveChanges call, so they commit
-                        // together or not at all. Any failure is swallowed and the user is still
-                        // redirected home with nothing saved.
+                        // together or not at all. Any failure is passed on to the caller and the
+                        // user is not redirected home.
                         db.SaveChanges();
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
@@ -316,6 +317,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
