@@ -149,13 +149,14 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
 
             }
 
-            // The user is sent to the home page on every submit, whether the model was valid or
-            // the save went through.
+            // The user is sent to the home page on every submit whose save did not fail, whether
+            // the model was valid or not.
             return RedirectToAction("Index", "Home");
         }
 
