@@ -81,6 +81,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
 
                 }
@@ -226,6 +227,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
 
                 }
