@@ -85,11 +85,11 @@ namespace PELDAREN.Web.Controllers
                   dbEntities.SaveChanges();
               }
               catch (Exception ex)
-              { }
+              { throw; }
           }
       }
 
-      // The redirect happens whether or not the model was valid or the save succeeded.
+      // The redirect happens after a successful save and also when the model was invalid.
       return RedirectToAction("Index", "Home");
     }
 
@@ -284,7 +284,7 @@ namespace PELDAREN.Web.Controllers
               dbEntities.SaveChanges();
             }
             catch (Exception ex)
-            { }
+            { throw; }
           }
         }
       }
