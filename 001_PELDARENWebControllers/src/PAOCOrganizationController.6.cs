@@ -118,12 +118,12 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            throw;
                         }
                     }
                 }
             }
-            // The officer is sent home in every case, including when validation or saving did not
-            // succeed.
+            // The officer is sent home after saving, and also when validation did not succeed.
             return RedirectToAction("Index", "Home");
         }
     }
