@@ -144,15 +144,15 @@ namespace PELDAREN.Web.Controllers
                         try
                         {
 
-                            // If saving throws, the exception is swallowed and the user is still
-                            // redirected, so a failed save looks the same as a successful one.
+                            // If saving throws, the approval page is shown again with an error
+                            // instead of redirecting as if the save succeeded.
                             context.SaveChanges();
 
                         }
                         catch (Exception)
                         {
-
-
+                            ModelState.AddModelError(string.Empty, "The approval could not be saved. Please try again.");
+                            return ApprovalAct25(trxOrgId);
                         }
                     }
                 }
