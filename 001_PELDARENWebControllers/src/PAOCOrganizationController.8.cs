@@ -96,7 +96,7 @@ namespace PELDAREN.Web.Controllers
                         context.SaveChanges();
                     }
                     catch (Exception ex)
-                    { }
+                    { throw; }
                     #endregion
                 }
             }
@@ -189,7 +189,7 @@ namespace PELDAREN.Web.Controllers
                         context.SaveChanges();
                     }
                     catch (Exception ex)
-                    { }
+                    { throw; }
 
                 }
             }
