@@ -195,10 +195,10 @@ namespace PELDAREN.Web.Controllers
                     {
                         // Every status change, remark, file and note above is only staged on this
                         // one context, so they are written together in a single save; if it
-                        // throws, nothing is stored and the user is still redirected home.
+                        // throws, nothing is stored and the error is passed on to the caller.
                         db.SaveChanges();
                     }
-                    catch (Exception) { }
+                    catch (Exception) { throw; }
                 }
             }
 
