@@ -26,6 +26,10 @@ namespace PELDAREN.Web
                 {
                     using (var context = new DbEntities())
                     {
+                        if (value == null)
+                        {
+                            return resultvalue;
+                        }
                         var CountRow = context.t_mst_user_login.Where(x => x.UserName.ToLower().Equals(value.ToString().ToLower())).Select(x => x.Id).Count();
                         if (CountRow > 0)
                         {
