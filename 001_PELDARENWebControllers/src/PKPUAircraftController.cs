@@ -95,13 +95,16 @@ namespace PELDAREN.Web.Controllers
                             // A blank file input still gives a zero-length posted file, so an
                             // empty byte array is stored.
                             model.MstDocUploadViewModel[counter].file_name = mPostedFile.FileName;
+                            model.MstDocUploadViewModel[counter].doc_file_name = Path.GetFileName(mPostedFile.FileName);
+                            model.MstDocUploadViewModel[counter].doc_file_extension = Path.GetExtension(mPostedFile.FileName);
+                            model.MstDocUploadViewModel[counter].doc_file_size = mPostedFile.ContentLength;
                             using (var binReader = new BinaryReader(mPostedFile.InputStream))
                             {
                                 model.MstDocUploadViewModel[counter].doc_file_data = binReader.ReadBytes(mPostedFile.ContentLength);
                             }
                         }
-                        // Every slot reached gets a row, even without file content; metadata comes
-                        // from the form fields.
+                        // Every slot reached gets a row, even without file content; its name,
+                        // extension and size come from the posted file.
                         t_trx_aircraft_doc docList = new t_trx_aircraft_doc
                         {
                             id_trx_aircraft_doc = Guid.NewGuid().ToString().ToUpper(),
@@ -135,7 +138,7 @@ namespace PELDAREN.Web.Controllers
                     }
                 }
             }
-            // Errors are read but not reported, so an invalid post still ends at the dashboard.
+            // On an invalid post the form is shown again with its errors.
             if (!ModelState.IsValid)
             {
                 foreach (ModelState modelState in ViewData.ModelState.Values)
@@ -147,6 +150,12 @@ namespace PELDAREN.Web.Controllers
                     }
 
                 }
+                if (model.MstOrganizationViewModel == null)
+                {
+                    model.MstOrganizationViewModel = MstOrganizationDAL.GetOrganizationById(Session["orgId"] as string);
+                }
+                TempData["register_data"] = data ?? model;
+                return View(model);
             }
 
             return RedirectToAction("Index", "Home");
