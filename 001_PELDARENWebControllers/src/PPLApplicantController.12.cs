@@ -46,9 +46,11 @@ namespace PELDAREN.Web.Controllers
                     #endregion
 
                     #region t_trx_category_rating
+                    if (model.TrxLicAircraftCategoryRatingViewModel != null)
                     foreach (TrxLicAircraftCategoryRatingViewModel item in model.TrxLicAircraftCategoryRatingViewModel)
                     {
                         var oldData = Result.TrxLicAircraftCategoryRatingViewModel.Where(x => x.id_trx_category_rating == item.id_trx_category_rating).FirstOrDefault();
+                        if (oldData == null) continue;
                         var category = ctx.t_trx_lic_aircraft_category_rating.Where(x => x.id_trx_category_rating == oldData.id_trx_category_rating).FirstOrDefault();
                         if (category.is_history == false)
                         {
@@ -61,9 +63,11 @@ namespace PELDAREN.Web.Controllers
                     #endregion
                     #region t_trx_ppc
 
+                    if (model.TrxLicPpcViewModel != null)
                     foreach (TrxLicPpcViewModel item in model.TrxLicPpcViewModel)
                     {
                         var oldPPC = Result.TrxLicPpcViewModel.Where(x => x.id_trx_lic_ppc == item.id_trx_lic_ppc).FirstOrDefault();
+                        if (oldPPC == null) continue;
                         var ppc = ctx.t_trx_lic_ppc.Where(x => x.id_trx_lic_ppc == oldPPC.id_trx_lic_ppc).FirstOrDefault();
 
                         if (ppc.is_history == false)
@@ -79,6 +83,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     #endregion
                     #region t_trx_instrument_rating
+                    if (model.TrxLicInstrumentRatingViewModel != null)
                     foreach (TrxLicInstrumentRatingViewModel instrument in model.TrxLicInstrumentRatingViewModel)
                     {
                         var oldinstrument = Result.TrxLicInstrumentRatingViewModel.Where(x => x.id_trx_lic_instrument_rating == instrument.id_trx_lic_instrument_rating).FirstOrDefault();
@@ -121,10 +126,13 @@ namespace PELDAREN.Web.Controllers
                             var trx_uplod = ctx.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                             trx_uplod.updated_by = User.Identity.Name;
                             trx_uplod.updated_date = DateTime.Now;
-                            trx_uplod.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            trx_uplod.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            trx_uplod.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            trx_uplod.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (photo != null && photo.ContentLength > 0)
+                            {
+                                trx_uplod.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                trx_uplod.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                trx_uplod.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                trx_uplod.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
 
 
                         }
@@ -153,6 +161,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception)
                     {
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
 
