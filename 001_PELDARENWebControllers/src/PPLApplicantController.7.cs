@@ -126,12 +126,13 @@ namespace PELDAREN.Web.Controllers
                         });
                         try
                         {
-                            // Exceptions from saving are swallowed, so the user is redirected to
-                            // Home whether or not the writes succeeded.
+                            // A failure while saving sends the user to the error page instead of
+                            // Home.
                             db.SaveChanges();
                         }
                         catch (Exception e)
                         {
+                            return RedirectToAction("InternalError","Error");
                         }
                     }
                 }
