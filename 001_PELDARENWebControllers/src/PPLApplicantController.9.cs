@@ -54,6 +54,7 @@ namespace PELDAREN.Web.Controllers
                     dataLicense.id_wf_status = vDoAction;
                     dataLicense.updated_by = HttpContext.User.Identity.Name;
                     dataLicense.updated_date = DateTime.Now;
+                    if (model.TrxLicAircraftCategoryRatingViewModel != null)
                     foreach (var item in model.TrxLicAircraftCategoryRatingViewModel)
                     {
                         var oldData = model.TrxLicAircraftCategoryRatingViewModel.Where(x => x.id_trx_category_rating == item.id_trx_category_rating).FirstOrDefault();
@@ -63,6 +64,7 @@ namespace PELDAREN.Web.Controllers
                         dataRating.updated_date = DateTime.Now;
                     }
 
+                    if (model.TrxLicPpcViewModel != null)
                     foreach (var item in model.TrxLicPpcViewModel)
                     {
                         var oldPPC = model.TrxLicPpcViewModel.Where(x => x.id_trx_lic_ppc == item.id_trx_lic_ppc).FirstOrDefault();
@@ -76,9 +78,10 @@ namespace PELDAREN.Web.Controllers
                     }
 
                     int idx = 0;
+                    if (model.MstDocUploadViewModel != null)
                     foreach (var item in model.MstDocUploadViewModel)
                     {
-                        var oldUploadedDocument = model.MstDocUploadViewModel.Where(x => x.id_trx_uploaded_doc == item.id_trx_uploaded_doc).FirstOrDefault();
+                        var oldUploadedDocument = db.t_trx_uploaded_document.FirstOrDefault(x => x.id_trx_uploaded_doc == item.id_trx_uploaded_doc);
                         if (oldUploadedDocument.is_satisfied == false)
                         {
                             HttpPostedFileBase uploadedfile = Request.Files["[" + idx + "].File"];
@@ -92,10 +95,13 @@ namespace PELDAREN.Web.Controllers
                             var dataUploadedDoc = db.t_trx_uploaded_document.FirstOrDefault(x => x.id_trx_uploaded_doc == oldUploadedDocument.id_trx_uploaded_doc);
                             dataUploadedDoc.updated_by = HttpContext.User.Identity.Name;
                             dataUploadedDoc.updated_date = DateTime.Now;
-                            dataUploadedDoc.doc_file_name = model.MstDocUploadViewModel[idx].doc_file_name;
-                            dataUploadedDoc.doc_file_extension = model.MstDocUploadViewModel[idx].doc_file_extension;
-                            dataUploadedDoc.doc_file_data = model.MstDocUploadViewModel[idx].doc_file_data;
-                            dataUploadedDoc.doc_file_size = model.MstDocUploadViewModel[idx].doc_file_size;
+                            if (uploadedfile != null && uploadedfile.ContentLength > 0)
+                            {
+                                dataUploadedDoc.doc_file_name = model.MstDocUploadViewModel[idx].doc_file_name;
+                                dataUploadedDoc.doc_file_extension = model.MstDocUploadViewModel[idx].doc_file_extension;
+                                dataUploadedDoc.doc_file_data = model.MstDocUploadViewModel[idx].doc_file_data;
+                                dataUploadedDoc.doc_file_size = model.MstDocUploadViewModel[idx].doc_file_size;
+                            }
                         }
                         idx++;
                     }
