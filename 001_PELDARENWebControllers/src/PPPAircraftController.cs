@@ -189,8 +189,7 @@ namespace PELDAREN.Web.Controllers
 
             }
 
-            // The errors are only read into locals and nothing is logged or returned, so an
-            // invalid post redirects just like a valid one.
+            // An invalid post shows the form again with its errors, so nothing is saved.
             if (!ModelState.IsValid)
             {
                 foreach (var modelState in ViewData.ModelState.Values)
@@ -201,8 +200,15 @@ namespace PELDAREN.Web.Controllers
                         Exception exception = error.Exception;
                     }
                 }
+                ViewBag.CurrencyList = new SelectList(MstLookupDAL.GetFacilityOperation(), "id_lookup", "lookup_value");
+                ViewBag.MaintenanceFacility = new SelectList(MstLookupDAL.GetMaintenanceFacility(), "id_lookup", "lookup_value");
+                ViewBag.LetterIntent = new SelectList(MstLookupDAL.GetLetterIntent(), "id_lookup", "lookup_value");
+                ViewBag.DropAircraft = new SelectList(MstLookupDAL.GetAircraftTypeList(), "id_lookup", "lookup_value");
+                ViewBag.manufacturer_name = new SelectList(MstLookupDAL.GetAircraftManufacturer(), "id_lookup", "lookup_value");
+                TempData["register_data"] = rfvm;
+                return View(model);
             }
-            // Both paths end here, so the user never sees the form again with its errors.
+            // A valid post ends here and redirects to the aircraft list.
             return RedirectToAction("IndexAircraft", "Home");
         }
 
