@@ -76,6 +76,9 @@ namespace PELDAREN.Web.Controllers
                         if (file != null)
                         {
                             model.MstDocUploadViewModel[xx].file_name = file.FileName;
+                            model.MstDocUploadViewModel[xx].doc_file_name = Path.GetFileName(file.FileName);
+                            model.MstDocUploadViewModel[xx].doc_file_extension = Path.GetExtension(file.FileName);
+                            model.MstDocUploadViewModel[xx].doc_file_size = file.ContentLength;
                             using (var binaryReader = new BinaryReader(file.InputStream))
                             {
                                 model.MstDocUploadViewModel[xx].doc_file_data = binaryReader.ReadBytes(file.ContentLength);
@@ -127,6 +130,9 @@ namespace PELDAREN.Web.Controllers
                         Exception yyy = error.Exception;
                     }
                 }
+
+                ViewBag.DropRegNO = new SelectListItem();
+                return View(model);
             }
 
             return RedirectToAction("Index", "Home");
