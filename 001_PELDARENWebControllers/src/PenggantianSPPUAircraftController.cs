@@ -91,14 +91,16 @@ namespace PELDAREN.Web.Controllers
                             // this branch also runs for slots left blank and stores an empty byte
                             // array.
                             model.MstDocUploadViewModel[counter].file_name = mPostedFile.FileName;
+                            model.MstDocUploadViewModel[counter].doc_file_name = Path.GetFileName(mPostedFile.FileName);
+                            model.MstDocUploadViewModel[counter].doc_file_extension = Path.GetExtension(mPostedFile.FileName);
+                            model.MstDocUploadViewModel[counter].doc_file_size = mPostedFile.ContentLength;
                             using (var binReader = new BinaryReader(mPostedFile.InputStream))
                             {
                                 model.MstDocUploadViewModel[counter].doc_file_data = binReader.ReadBytes(mPostedFile.ContentLength);
                             }
                         }
                         // A document row is added for every slot reached, even when no file was
-                        // read for it; name, extension and size come from the posted form fields,
-                        // not from the uploaded file.
+                        // read for it; name, extension and size come from the uploaded file.
                         t_trx_aircraft_doc docList = new t_trx_aircraft_doc
                         {
                             id_trx_aircraft_doc = Guid.NewGuid().ToString().ToUpper(),
@@ -133,8 +135,7 @@ namespace PELDAREN.Web.Controllers
                     }
                 }
             }
-            // Errors are read here but not surfaced; an invalid post saves nothing and still
-            // redirects to the dashboard.
+            // An invalid post saves nothing and shows the form again with its errors.
             if (!ModelState.IsValid)
             {
                 foreach (ModelState modelState in ViewData.ModelState.Values)
@@ -146,6 +147,9 @@ namespace PELDAREN.Web.Controllers
                     }
 
                 }
+                model.MstOrganizationViewModel = MstOrganizationDAL.GetOrganizationById(Session["orgId"] as string);
+                TempData.Keep("register_data");
+                return View(model);
             }
 
             return RedirectToAction("Index", "Home");
