@@ -78,13 +78,16 @@ namespace PELDAREN.Web.Controllers
                             // A blank file input still arrives as a posted file of length zero,
                             // giving an empty byte array for that slot.
                             model.MstDocUploadViewModel[counter].file_name = mPostedFile.FileName;
+                            model.MstDocUploadViewModel[counter].doc_file_name = Path.GetFileName(mPostedFile.FileName);
+                            model.MstDocUploadViewModel[counter].doc_file_extension = Path.GetExtension(mPostedFile.FileName);
+                            model.MstDocUploadViewModel[counter].doc_file_size = mPostedFile.ContentLength;
                             using (var binReader = new BinaryReader(mPostedFile.InputStream))
                             {
                                 model.MstDocUploadViewModel[counter].doc_file_data = binReader.ReadBytes(mPostedFile.ContentLength);
                             }
                         }
                         // A row is created for every slot reached even without file content; name,
-                        // extension and size are taken from the form fields.
+                        // extension and size are taken from the posted file.
                         t_trx_aircraft_doc docList = new t_trx_aircraft_doc
                         {
                             id_trx_aircraft_doc = Guid.NewGuid().ToString().ToUpper(),
@@ -118,8 +121,8 @@ namespace PELDAREN.Web.Controllers
                     }
                 }
             }
-            // Validation errors are only read into locals, so an invalid post ends in the same
-            // redirect as a successful one.
+            // Validation errors are only read into locals; an invalid post redisplays the form
+            // with its errors.
             if (!ModelState.IsValid)
             {
                 foreach (ModelState modelState in ViewData.ModelState.Values)
@@ -131,6 +134,7 @@ namespace PELDAREN.Web.Controllers
                     }
 
                 }
+                return View(model);
             }
 
             return RedirectToAction("Index", "Home");
@@ -202,13 +206,16 @@ namespace PELDAREN.Web.Controllers
                             // An empty file field still produces a zero-length posted file and an
                             // empty byte array here.
                             model.MstDocUploadViewModel[counter].file_name = mPostedFile.FileName;
+                            model.MstDocUploadViewModel[counter].doc_file_name = Path.GetFileName(mPostedFile.FileName);
+                            model.MstDocUploadViewModel[counter].doc_file_extension = Path.GetExtension(mPostedFile.FileName);
+                            model.MstDocUploadViewModel[counter].doc_file_size = mPostedFile.ContentLength;
                             using (var binReader = new BinaryReader(mPostedFile.InputStream))
                             {
                                 model.MstDocUploadViewModel[counter].doc_file_data = binReader.ReadBytes(mPostedFile.ContentLength);
                             }
                         }
                         // A document row is added per slot reached, with name, extension and size
-                        // taken from form fields rather than the file.
+                        // taken from the posted file.
                         t_trx_aircraft_doc docList = new t_trx_aircraft_doc
                         {
                             id_trx_aircraft_doc = Guid.NewGuid().ToString().ToUpper(),
@@ -242,8 +249,7 @@ namespace PELDAREN.Web.Controllers
                     }
                 }
             }
-            // Errors are gathered but discarded, and the user is redirected to the dashboard
-            // either way.
+            // Errors are gathered, and an invalid post redisplays the form with its errors.
             if (!ModelState.IsValid)
             {
                 foreach (ModelState modelState in ViewData.ModelState.Values)
@@ -255,6 +261,9 @@ namespace PELDAREN.Web.Controllers
                     }
 
                 }
+                ViewBag.manufacturer_name = new SelectList(MstLookupDAL.GetAircraftManufacturer(), "id_lookup", "lookup_value");
+                ViewBag.RegisNumb = new List<SelectListItem>();
+                return View(model);
             }
 
             return RedirectToAction("Index", "Home");
