@@ -182,7 +182,7 @@ namespace PELDAREN.Web.Controllers
                 // passed back to the view.
                 ViewBag.org_type = new SelectList(MstLookupDAL.GetLookupListByGroup("organization type"), "id_lookup", "lookup_value");
                 ViewBag.id_module = new SelectList(MstLookupDAL.GetLookupListByGroup("application"), "id_lookup", "lookup_value");
-                ViewBag.id_position = new SelectList(MstJobDAL.GetAllData(), "id_lookup", "lookup_value");
+                ViewBag.id_job = new SelectList(MstJobDAL.GetAllData(), "id_lookup", "lookup_value");
                 ViewBag.id_license_category = new SelectList(MstLookupDAL.GetLookupListByGroup("license category"), "id_lookup", "lookup_value");
                 ViewBag.id_license_type = new SelectList(MstLookupDAL.GetLookupListByGroup("license type"), "id_lookup", "lookup_value");
                 ViewBag.id_sop_type = new SelectList(MstLookupDAL.GetLookupListByGroup("sop type"), "id_lookup", "lookup_value");
