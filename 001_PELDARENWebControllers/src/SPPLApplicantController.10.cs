@@ -46,9 +46,11 @@ namespace PELDAREN.Web.Controllers
                     _trx_license.updated_by = User.Identity.Name;
                     _trx_license.updated_date = DateTime.Now;
 
+                    if (model.TrxLicAircraftCategoryRatingViewModel != null)
                     foreach (var item in model.TrxLicAircraftCategoryRatingViewModel)
                     {
                         var oldData = result.TrxLicAircraftCategoryRatingViewModel.Where(x => x.id_trx_category_rating == item.id_trx_category_rating).FirstOrDefault();
+                        if (oldData == null) continue;
 
                         t_trx_lic_aircraft_category_rating _trx_lic_aircraft_category_rating = _db.t_trx_lic_aircraft_category_rating
                             .Where(x => x.id_trx_category_rating == oldData.id_trx_category_rating)
@@ -59,9 +61,11 @@ namespace PELDAREN.Web.Controllers
                         _trx_lic_aircraft_category_rating.updated_date = DateTime.Now;
                     }
 
+                    if (model.TrxLicPpcViewModel != null)
                     foreach (var item in model.TrxLicPpcViewModel)
                     {
                         var oldPPC = result.TrxLicPpcViewModel.Where(x => x.id_trx_lic_ppc == item.id_trx_lic_ppc).FirstOrDefault();
+                        if (oldPPC == null) continue;
 
                         t_trx_lic_ppc _trx_lic_ppc = _db.t_trx_lic_ppc.Where(x => x.id_trx_lic_ppc == oldPPC.id_trx_lic_ppc).FirstOrDefault();
                         _trx_lic_ppc.ppc_type_rating = item.ppc_type_rating;
@@ -86,6 +90,9 @@ namespace PELDAREN.Web.Controllers
                             if (file != null)
                             {
                                 model.MstDocUploadViewModel[i].file_name = file.FileName;
+                                model.MstDocUploadViewModel[i].doc_file_name = Path.GetFileName(file.FileName);
+                                model.MstDocUploadViewModel[i].doc_file_extension = Path.GetExtension(file.FileName);
+                                model.MstDocUploadViewModel[i].doc_file_size = file.ContentLength;
 
                                 using (BinaryReader br = new BinaryReader(file.InputStream))
                                 {
@@ -97,10 +104,13 @@ namespace PELDAREN.Web.Controllers
                             _trx_uploaded_document.updated_by = User.Identity.Name;
                             _trx_uploaded_document.updated_date = DateTime.Now;
 
-                            _trx_uploaded_document.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            _trx_uploaded_document.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            _trx_uploaded_document.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            _trx_uploaded_document.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (file != null && file.ContentLength > 0)
+                            {
+                                _trx_uploaded_document.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                _trx_uploaded_document.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                _trx_uploaded_document.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                _trx_uploaded_document.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
                         }
 
                         i++;
@@ -130,6 +140,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         errorMessage = ex.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
                 finally
