@@ -151,7 +151,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
