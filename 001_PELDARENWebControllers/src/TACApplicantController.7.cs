@@ -81,7 +81,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -108,6 +108,10 @@ namespace PELDAREN.Web.Controllers
         {
             //Action Revise for Finish edit Applicant Registration
             var data = TempData["revise_data"] as TACApprovalFormViewModel;
+            if (data == null || data.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             string sender = "Y";
             string wf_status = WorkflowStatus.INPROGRESS;
             string response = "0";
@@ -136,7 +140,8 @@ namespace PELDAREN.Web.Controllers
                         if (OldUploadedDocument.is_satisfied == false)
                         {
                             var file = Request.Files["[" + i + "].File"];
-                            if (file != null)
+                            bool hasFile = file != null && file.ContentLength > 0;
+                            if (hasFile)
                             {
                                 model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
                                 using (BinaryReader br = new BinaryReader(file.InputStream))
@@ -147,10 +152,13 @@ namespace PELDAREN.Web.Controllers
                             var uploadedDocument = dbEntities.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                             uploadedDocument.updated_by = User.Identity.Name;
                             uploadedDocument.updated_date = DateTime.Now;
-                            uploadedDocument.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            uploadedDocument.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            uploadedDocument.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            uploadedDocument.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (hasFile)
+                            {
+                                uploadedDocument.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                uploadedDocument.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                uploadedDocument.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                uploadedDocument.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
                         }
                         i++;
                     }
@@ -161,7 +169,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception ex)
                     {
-                        return HttpNotFound();
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
             }
