@@ -95,7 +95,7 @@ namespace PELDAREN.Web.Controllers
         public ActionResult Register(TACRegisterFormViewModel model)
         {
             TACRegisterFormViewModel data = TempData["register_data"] as TACRegisterFormViewModel;
-            if (ModelState.IsValid)
+            if (ModelState.IsValid && data != null)
             {
                 using (DbEntities db = new DbEntities())
                 {
@@ -220,7 +220,7 @@ namespace PELDAREN.Web.Controllers
         public ActionResult Renewal(TACRegisterFormViewModel model)
         {
             TACRegisterFormViewModel data = TempData["renewal_data"] as TACRegisterFormViewModel;
-            if (ModelState.IsValid)
+            if (ModelState.IsValid && data != null)
             {
                 using (DbEntities db = new DbEntities())
                 {
