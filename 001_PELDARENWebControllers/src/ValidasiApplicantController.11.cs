@@ -132,9 +132,9 @@ namespace PELDAREN.Web.Controllers
                     if (!OldUploadedDocument.is_satisfied == true)
                     {
                         var FileUploadData = Request.Files["[" + i + "].File"];
-                        // With no new file, the name and data posted in the form are written back
-                        // as they are.
-                        if (FileUploadData != null)
+                        // With no new file, the stored file fields are left as they are.
+                        bool hasFile = FileUploadData != null && FileUploadData.ContentLength > 0;
+                        if (hasFile)
                         {
                             model.MstDocUploadViewModel[i].doc_file_name = FileUploadData.FileName;
                             using (BinaryReader br = new BinaryReader(FileUploadData.InputStream))
@@ -148,12 +148,15 @@ namespace PELDAREN.Web.Controllers
                         var updated_doc = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                         updated_doc.updated_by = User.Identity.Name;
                         updated_doc.updated_date = DateTime.Now;
-                        updated_doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                        // Extension and size come from the posted form, not from the uploaded
-                        // file, so they can differ from the new data.
-                        updated_doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                        updated_doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                        updated_doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                        if (hasFile)
+                        {
+                            updated_doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                            // Extension and size come from the posted form, not from the uploaded
+                            // file, so they can differ from the new data.
+                            updated_doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                            updated_doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                            updated_doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                        }
                     }
                     i++;
                 }
@@ -180,9 +183,10 @@ namespace PELDAREN.Web.Controllers
                 }
                 catch (Exception e)
                 {
-                    // A save failure is caught and the message kept, but the user is still sent
-                    // home as on success.
+                    // A save failure is caught, the message kept, and the user is sent to the
+                    // error page.
                     error = e.Message;
+                    return RedirectToAction("InternalError", "Error");
                 }
             }
             return RedirectToAction("Index", "Home");
