@@ -13,6 +13,7 @@ namespace PELDAREN.Web.Controllers
 {
     public partial class ValidasiApplicantController : Controller
     {
+        [CustomAuthorize]
         [HttpPost]
         [AcceptVerbs(HttpVerbs.Post)]
         [ValidateAntiForgeryToken]
@@ -51,8 +52,8 @@ namespace PELDAREN.Web.Controllers
                     DbEntities db = new DbEntities();
 
                     // The workflow transition has already happened at this point, so a failure to
-                    // save below is swallowed and the workflow and database can end up out of
-                    // step.
+                    // save below sends the user to the error page and the workflow and database can
+                    // end up out of step.
                     try
                     {
                         // Only a revision writes the licence status here; approve and reject leave
@@ -115,7 +116,7 @@ namespace PELDAREN.Web.Controllers
 
                         // save changement...
                         try { db.SaveChanges(); if(isRevised) SendEmailRevise(model); }
-                        catch (Exception) { }
+                        catch (Exception) { return RedirectToAction("InternalError", "Error"); }
                     }
                     finally
                     {
