@@ -41,6 +41,7 @@ namespace PELDAREN.Web.Controllers
             return View("Approval", _data);
         }
 
+        [CustomAuthorize]
         [AcceptVerbs(HttpVerbs.Post)]
         [HttpPost]
         [ValidateAntiForgeryToken]
@@ -134,8 +135,8 @@ namespace PELDAREN.Web.Controllers
                             }
                         }
 
-                        // Any exception from saving or e-mailing is swallowed and the user is
-                        // still redirected to Home with no error shown.
+                        // Any exception from saving or e-mailing sends the user to the
+                        // internal error page.
                         try
                         {
                             // SaveChanges commits the status change, the note and the scan
@@ -147,6 +148,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
 
