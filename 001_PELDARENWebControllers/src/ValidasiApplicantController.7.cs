@@ -14,6 +14,7 @@ namespace PELDAREN.Web.Controllers
     public partial class ValidasiApplicantController : Controller
     {
 
+        [CustomAuthorize]
         [AcceptVerbs(HttpVerbs.Post)]
         [HttpPost]
         [ValidateAntiForgeryToken()]
@@ -77,6 +78,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                   
