@@ -18,9 +18,9 @@ namespace PELDAREN.DAL
             var data = new List<MstApplicantListViewModel>();
             try
             {
-                // This counts every applicant row in the organisation. It is the number of rows,
+                // This counts every active applicant row in the organisation. It is the number of rows,
                 // not the number of pages.
-                pageCount = db.t_mst_applicant.Where(x => x.id_org == id_org).Select(x => x.id_applicant).ToList().Count;
+                pageCount = db.t_mst_applicant.Where(x => x.id_org == id_org && (x.is_active == null || x.is_active == true)).Select(x => x.id_applicant).ToList().Count;
                 data = db.t_mst_applicant.Where(x => x.id_org == id_org).Select(model => new MstApplicantListViewModel
                 {
                     id_applicant = model.id_applicant,
@@ -112,7 +112,7 @@ namespace PELDAREN.DAL
             var data = new List<MstApplicantListViewModel>();
             try
             {
-                pageCount = db.t_mst_applicant.Where(x => x.id_org == id_org && x.id_job.Contains(id_job) && x.fullname.Contains(searchValue)).Select(x => x.id_applicant).ToList().Count;
+                pageCount = db.t_mst_applicant.Where(x => x.id_org == id_org && x.id_job.Contains(id_job) && x.fullname.Contains(searchValue) && (x.is_active == null || x.is_active == true)).Select(x => x.id_applicant).ToList().Count;
                 data = db.t_mst_applicant.Where(x => x.id_org == id_org && x.id_job.Contains(id_job) && x.fullname.Contains(searchValue)).Select(model => new MstApplicantListViewModel
                 {
                     id_applicant = model.id_applicant,
