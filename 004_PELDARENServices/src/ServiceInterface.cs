@@ -75,6 +75,8 @@ namespace PELDAREN.Services
 
                 MailMessage mailMessage = new MailMessage();
                 mailMessage.To.Add(new MailAddress(toEmail));
+                if (!string.IsNullOrWhiteSpace(ccEmail))
+                    mailMessage.CC.Add(ccEmail);
                 mailMessage.From = new MailAddress(fromEmail);
                 mailMessage.Subject = subject;
                 mailMessage.Body = content;
