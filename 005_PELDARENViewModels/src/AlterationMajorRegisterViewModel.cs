@@ -35,9 +35,9 @@ namespace PELDAREN.ViewModels
         public string id_aircraft_model { get; set; }
         public string condition { get; set; }
         /// <summary>
-        /// A byte only holds 0 to 255, so a four-digit year does not fit.
+        /// Holds the full four-digit year.
         /// </summary>
-        public byte? year_of_production { get; set; }
+        public int? year_of_production { get; set; }
         public string previous_nationality_reg_mark { get; set; }
         public string request_nationality_reg_mark { get; set; }
 
