@@ -31,10 +31,9 @@ namespace PELDAREN.ViewModels
         public string serial_number { get; set; }
         public string condition { get; set; }
         /// <summary>
-        /// A byte holds only 0 to 255, so a full four-digit year such as 2015 does not fit and
-        /// fails to bind.
+        /// Holds a full four-digit year such as 2015.
         /// </summary>
-        public byte? year_of_production { get; set; }
+        public int? year_of_production { get; set; }
         public string previous_nationality_reg_mark { get; set; }
         public string request_nationality_reg_mark { get; set; }
         public string payment_method { get; set; }
