@@ -222,8 +222,8 @@ namespace PELDAREN.Web.Controllers
             ViewBag.manufacturer = new SelectList(await MstLookupDAL.GetManufacturer(), "id_lookup", "lookup_value");
             
             // SET COMBO LOOKUP DAGAIN
-            model.MstOrganizationViewModel = register_data.MstOrganizationViewModel;
-            model.TrxAircraftDocViewModel = register_data.TrxAircraftDocViewModel;
+            model.MstOrganizationViewModel = register_data != null ? register_data.MstOrganizationViewModel : MstOrganizationDAL.GetOrganizationById(Session["orgId"] as string);
+            model.TrxAircraftDocViewModel = register_data != null ? register_data.TrxAircraftDocViewModel : await MstLookupDAL.GetAircraftDocListByLookupId(model.TrxAircraftViewModel.id_sop_type_aircraft);
             
 			TempData["register_data"] = model;
             return View(model);
@@ -393,6 +393,8 @@ namespace PELDAREN.Web.Controllers
             ViewBag.manufacturer = new SelectList(await MstLookupDAL.GetManufacturer(), "id_lookup", "lookup_value");
 
             // SET COMBO LOOKUP DAGAIN
+            if (detail_data == null)
+                detail_data = await GetDataDetails(model.TrxWfViewModel.sn, model.TrxAircraftViewModel.id_trx_aircraft);
             model.MstOrganizationViewModel = detail_data.MstOrganizationViewModel;
             model.TrxAircraftDocViewModel = detail_data.TrxAircraftDocViewModel;
             model.MstMappingAircraftApprovalViewModel = detail_data.MstMappingAircraftApprovalViewModel;
