@@ -31,10 +31,9 @@ namespace PELDAREN.ViewModels
         public string serial_number { get; set; }
         public string condition { get; set; }
         /// <summary>
-        /// A byte holds only 0 to 255, so a full four-digit year such as 1998 does not fit and
-        /// fails model binding.
+        /// Holds a full four-digit year such as 1998.
         /// </summary>
-        public byte? year_of_production { get; set; }
+        public int? year_of_production { get; set; }
         [Display(Name = "Nationality and Registration Mark")]
         public string NnRM { get; set; }
         [Display(Name = "Validity C of R (date)")]
