@@ -174,8 +174,50 @@ namespace PELDAREN.Tests
                 Assert.Equal(new[] { "ADOC01", "ADOC04" }, docs.Select(d => d.id_doc_category).ToArray());
                 Assert.Equal("second!", Encoding.UTF8.GetString(docs[0].doc_file_data));
                 Assert.Equal(7, docs[0].doc_file_size);
-                Assert.Equal("inspection.pdf", docs[1].doc_file_name);
+                Assert.Equal("a.pdf", docs[1].doc_file_name);
             }
+        }
+
+        [Fact]
+        public void APkpuDocumentIsStoredUnderTheUploadedFilesNameAndSize()
+        {
+            string user = NewId();
+            var controller = Controller<PKPUAircraftController>(user, NewId());
+            var form = "id_manufacturer=MFR01&id_product_type=PA01&id_category_type=CAT01&type_name=B737-8&MstDocUploadViewModel[0].id_doc_category=ADOC01";
+
+            controller.Register(Post<PKPUAircraftFormViewModel>(controller, form, new FakeFile("bill of sale.pdf", "sold")));
+
+            using (var db = new DbEntities())
+            {
+                var id = db.t_trx_aircraft.Single(a => a.created_by == user).id_trx_aircraft;
+                var doc = db.t_trx_aircraft_doc.Single(d => d.id_trx_aircraft == id);
+                Assert.Equal(new[] { "bill of sale.pdf", ".pdf" }, new[] { doc.doc_file_name, doc.doc_file_extension });
+                Assert.Equal(4, doc.doc_file_size);
+            }
+        }
+
+        [Fact]
+        public void APenggantianFormWithoutTypeNameIsShownAgainAndNothingIsSaved()
+        {
+            string user = NewId();
+            var controller = Controller<PenggantianSPPUAircraftController>(user, NewId());
+
+            var result = controller.Register(Post<PenggantianSPPURegisterFormViewModel>(controller, "id_manufacturer=MFR01&id_product_type=PA01&id_category_type=CAT01"));
+
+            Assert.IsType<ViewResult>(result);
+            Assert.Equal("The Type Name field is required.", controller.ModelState["type_name"].Errors.Single().ErrorMessage);
+            using (var db = new DbEntities())
+                Assert.False(db.t_trx_aircraft.Any(a => a.created_by == user));
+        }
+
+        [Fact]
+        public async Task AnIstuaFormPostedAfterItsTempDataExpiredIsShownAgain()
+        {
+            var controller = Controller<ISTUAAircraftController>(NewId(), NewId());
+
+            var result = await controller.Register(Post<ISTUAViewModel>(controller, Aircraft));
+
+            Assert.Equal("ADOC01", ((ISTUAViewModel)Assert.IsType<ViewResult>(result).Model).TrxAircraftDocViewModel.First().id_doc_category);
         }
 
         [Fact]
