@@ -10,6 +10,7 @@ using System.Net;
 
 namespace PELDAREN.Web.Controllers
 {
+    [Authorize]
     public class OrganizationController : Controller
     {
         private DbEntities db = new DbEntities();
