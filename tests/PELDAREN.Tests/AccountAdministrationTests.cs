@@ -172,6 +172,31 @@ namespace PELDAREN.Tests
                 Assert.Equal("3273", db.t_mst_user.Single(a => a.id_login == user.Id).id_district);
         }
 
+        [Fact]
+        public async Task ProfileEditKeepsWhoCreatedTheProfileAndWhen()
+        {
+            var user = await AccountSignInTests.NewUser(true, true);
+            var created = new DateTime(2024, 1, 15, 9, 30, 0);
+            using (var db = new DbEntities())
+            {
+                var profile = db.t_mst_user.Single(a => a.id_login == user.Id);
+                profile.created_by = "admin";
+                profile.created_date = created;
+                db.SaveChanges();
+            }
+            var http = new FormContext(user.UserName);
+            http.Session["isSA"] = "false";
+
+            await Account(http).EditUser(new UserProfileViewModel { Id = user.Id.ToString(), email = user.Email, full_name = "Renamed", phone_number = "0215550999" });
+
+            using (var db = new DbEntities())
+            {
+                var profile = db.t_mst_user.Single(a => a.id_login == user.Id);
+                Assert.Equal("Renamed", profile.fullname);
+                Assert.Equal(new object[] { "admin", created }, new object[] { profile.created_by, profile.created_date });
+            }
+        }
+
         static AccountController SignedIn(string user)
         {
             var users = new AppUserManager(new AppUserStore(new UserContext()));
