@@ -33,5 +33,22 @@ namespace PELDAREN.Tests
             Assert.Equal("05-Mar-1990", found[0].date_of_birth_text);
             Assert.Equal(3, MstApplicantDAL.GetAllApplicant(null, org).Count);
         }
+
+        [Fact]
+        public void ApplicantPagesCountTheActiveApplicantsTheyList()
+        {
+            string org = Guid.NewGuid().ToString();
+            using (var db = new DbEntities())
+            {
+                db.t_mst_applicant.Add(Applicant(org, "Budi Santoso", true));
+                db.t_mst_applicant.Add(Applicant(org, "Andi Budiman", null));
+                db.t_mst_applicant.Add(Applicant(org, "Budi Retired", false));
+                db.SaveChanges();
+            }
+
+            int total;
+            Assert.Equal(2, MstApplicantDAL.GetAllData(org, out total, 10, 1).Count);
+            Assert.Equal(2, total);
+        }
     }
 }
