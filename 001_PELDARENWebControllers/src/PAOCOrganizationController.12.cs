@@ -77,6 +77,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
@@ -158,6 +159,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
@@ -276,6 +278,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
