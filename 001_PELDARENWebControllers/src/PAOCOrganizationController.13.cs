@@ -120,7 +120,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception)
                     {
-
+                        throw;
                     }
                 }
             }
@@ -204,7 +204,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception)
                     {
-
+                        throw;
                     }
                 }
             }
