@@ -153,6 +153,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         error = ex.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
             }
