@@ -115,6 +115,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (System.Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
