@@ -14,6 +14,7 @@ namespace PELDAREN.Web.Controllers
 {
     public partial class ValidasiApplicantController : Controller
     {
+        [CustomAuthorize]
         [HttpPost]
         [AcceptVerbs(HttpVerbs.Post)]
         [ValidateAntiForgeryToken]
@@ -136,6 +137,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -175,6 +177,7 @@ namespace PELDAREN.Web.Controllers
             return View("Approval", result);
         }
 
+        [CustomAuthorize]
         [HttpPost]
         [AcceptVerbs(HttpVerbs.Post)]
         [ValidateAntiForgeryToken]
@@ -224,6 +227,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
