@@ -90,7 +90,8 @@ namespace PELDAREN.Web.Controllers
                         {
                             var file = Request.Files["[" + i + "].File"];
                             
-                            if (file != null)
+                            bool hasFile = file != null && file.ContentLength > 0;
+                            if (hasFile)
                             {
                                 model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
                                 using (var reader = new BinaryReader(file.InputStream))
@@ -102,10 +103,13 @@ namespace PELDAREN.Web.Controllers
                             t_trx_uploaded_document t_trx_uploaded_document = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                             t_trx_uploaded_document.updated_by = User.Identity.Name;
                             t_trx_uploaded_document.updated_date = DateTime.Now;
-                            t_trx_uploaded_document.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            t_trx_uploaded_document.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            t_trx_uploaded_document.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            t_trx_uploaded_document.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (hasFile)
+                            {
+                                t_trx_uploaded_document.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                t_trx_uploaded_document.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                t_trx_uploaded_document.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                t_trx_uploaded_document.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
                         }
                         i = i + 1;
                     }
@@ -132,6 +136,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         msg = ex.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
 
                 }
