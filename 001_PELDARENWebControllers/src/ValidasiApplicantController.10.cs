@@ -213,6 +213,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         ErrMessage = ex.Message.ToString();
+                        return RedirectToAction("InternalError", "Error");
 
                     }
                 }
