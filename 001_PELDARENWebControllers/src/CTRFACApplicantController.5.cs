@@ -112,6 +112,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -183,7 +184,7 @@ namespace PELDAREN.Web.Controllers
                         foreach (string fileName in Request.Files)
                         {
                             var fileContent = Request.Files[fileName];
-                            if (fileContent != null)
+                            if (fileContent != null && fileContent.ContentLength > 0)
                             {
                                 file = fileContent.FileName;
                                 using (var binaryReader = new BinaryReader(fileContent.InputStream))
@@ -214,6 +215,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
