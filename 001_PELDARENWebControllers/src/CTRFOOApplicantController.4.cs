@@ -156,6 +156,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
@@ -167,7 +168,8 @@ namespace PELDAREN.Web.Controllers
 
             ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
 
-            // Every outcome ends on the home page, including when the model state is invalid.
+            // Every outcome but a workflow or save failure ends on the home page, including when the
+            // model state is invalid.
             return RedirectToAction("Index", "Home");
         }
         #endregion
