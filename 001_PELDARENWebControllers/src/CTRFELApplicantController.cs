@@ -280,12 +280,14 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         message = ex.Message.ToString();
+                        ModelState.AddModelError("", message);
                     }
                 }
             }
 
             ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
-            return RedirectToAction("Index", "Home");
+            ViewBag.AircraftOrSIM = new SelectList(MstLookupDAL.GetAirSimTypeList(), "id_lookup", "lookup_value");
+            return View(model);
         }
     }
 }
