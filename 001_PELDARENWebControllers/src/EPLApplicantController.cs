@@ -150,9 +150,11 @@ namespace PELDAREN.Web.Controllers
                     try
                     {
                         context.SaveChanges();
+                        return RedirectToAction("Index", "Home");
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        ModelState.AddModelError("", e.Message);
                     }
                 }
             }
@@ -161,7 +163,7 @@ namespace PELDAREN.Web.Controllers
             List<MstLookupViewModel> ListMstLookupViewModel = MstLookupDAL.GetLevel();
             ViewBag.lavel = new SelectList(ListMstLookupViewModel, "id_lookup", "lookup_value");
 
-            return RedirectToAction("Index", "Home");
+            return View(model);
         }
         #endregion
 
@@ -306,6 +308,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     #endregion
@@ -432,6 +435,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     #endregion
@@ -567,6 +571,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     #endregion
@@ -726,7 +731,7 @@ namespace PELDAREN.Web.Controllers
                         foreach (string fileName in Request.Files)
                         {
                             HttpPostedFileBase file = Request.Files[fileName];
-                            if (file != null)
+                            if (file != null && file.ContentLength > 0)
                             {
                                 filename = file.FileName;
                                 using (var reader = new BinaryReader(file.InputStream))
