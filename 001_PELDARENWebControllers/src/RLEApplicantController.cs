@@ -718,7 +718,7 @@ namespace PELDAREN.Web.Controllers
                             {
                                 HttpPostedFileBase file = Request.Files["TrxLicenseUploadViewModel.File"];
 
-                                if (file != null)
+                                if (file != null && file.ContentLength > 0)
                                 {
                                     model.TrxLicenseUploadViewModel.doc_file_name = file.FileName;
 
@@ -963,10 +963,13 @@ namespace PELDAREN.Web.Controllers
                                     tempResultUploadedDocument.updated_by = User.Identity.Name;
                                     tempResultUploadedDocument.updated_date = DateTime.Now;
 
-                                    tempResultUploadedDocument.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                    tempResultUploadedDocument.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                    tempResultUploadedDocument.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                    tempResultUploadedDocument.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                    if (file != null && file.ContentLength > 0)
+                                    {
+                                        tempResultUploadedDocument.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                        tempResultUploadedDocument.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                        tempResultUploadedDocument.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                        tempResultUploadedDocument.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                    }
                                 }
 
                                 i++;
