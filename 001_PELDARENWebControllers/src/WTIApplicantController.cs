@@ -210,12 +210,16 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         err = ex.Message.ToString();
+                        ModelState.AddModelError("", err);
                     }
                     #endregion
                 }
             }
 
-            return RedirectToAction("Index", "Home");
+            string idLicenseType = MstLicenseDAL.GetLicenseTypeByIdReqSopType(model.id_sop_type).id_lookup;
+            ViewBag.license_name = new SelectList(MstLicenseDAL.GetReqLicenseTypeByLicenseType(idLicenseType), "id_lookup", "lookup_value");
+            ViewBag.license_number = new SelectList(MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(model.id_applicant, idLicenseType, null), "id_lookup", "lookup_value");
+            return View(model);
         }
         #endregion
 
@@ -363,7 +367,7 @@ namespace PELDAREN.Web.Controllers
                             }
 
                             HttpPostedFileBase hpf = Request.Files["TrxScoreResultUploadViewModel.File"] as HttpPostedFileBase;
-                            if (hpf != null)
+                            if (hpf != null && hpf.ContentLength > 0)
                             {
                                 model.TrxScoreResultUploadViewModel.doc_file_name = hpf.FileName;
                                 using (BinaryReader reader = new BinaryReader(hpf.InputStream))
@@ -483,6 +487,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                         #endregion
                     }
@@ -622,6 +627,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                         #endregion
                     }
@@ -762,6 +768,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                         #endregion
                     }
@@ -855,6 +862,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                         #endregion
                     }
@@ -931,7 +939,7 @@ namespace PELDAREN.Web.Controllers
 
                         #region t_trx_license_upload
                         HttpPostedFileBase hpf = Request.Files["TrxLicenseUploadViewModel.File"] as HttpPostedFileBase;
-                        if (hpf != null)
+                        if (hpf != null && hpf.ContentLength > 0)
                         {
                             model.TrxLicenseUploadViewModel.doc_file_name = hpf.FileName;
                             using (BinaryReader reader = new BinaryReader(hpf.InputStream))
@@ -964,6 +972,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                         #endregion
                     }
@@ -1047,6 +1056,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                         #endregion
                     }
@@ -1201,6 +1211,7 @@ namespace PELDAREN.Web.Controllers
                         catch (Exception ex)
                         {
                             error = ex.Message;
+                            return RedirectToAction("InternalError", "Error");
                         }
                         #endregion
                     }
