@@ -179,8 +179,8 @@ namespace PELDAREN.Web.Controllers
                         try
                         {
                             // All licence, note, document and remark changes commit together here.
-                            // Exceptions from saving or emailing are swallowed, so the workflow
-                            // may already have advanced while local data is unchanged.
+                            // A failure in saving or emailing sends the user to the error page;
+                            // the workflow may already have advanced while local data is unchanged.
                             ctx.SaveChanges();
                             #region send email if revision
                             if (is_revise_action)
@@ -193,6 +193,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
