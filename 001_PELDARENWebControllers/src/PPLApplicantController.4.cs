@@ -162,8 +162,8 @@ namespace PELDAREN.Web.Controllers
                         });
 
                         // SaveChanges commits all pending rows together; the revision e-mail is
-                        // sent only after that commit succeeds, and any error in either is
-                        // swallowed so the user is still redirected home.
+                        // sent only after that commit succeeds, and an error in either sends the
+                        // user to the error page.
                         try
                         {
                             context.SaveChanges();
@@ -175,6 +175,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
