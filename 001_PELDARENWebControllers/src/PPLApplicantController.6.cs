@@ -95,7 +95,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
 
                     }
@@ -202,8 +202,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-
-
+                            return RedirectToAction("InternalError", "Error");
                         }
 
                     }
