@@ -246,7 +246,6 @@ namespace PELDAREN.Web.Controllers
 
                     t_trx_license trx_license = entities.t_trx_license.Where(x => x.id_trx_license == model.TrxLicenseViewModel.id_trx_license).FirstOrDefault();
                     trx_license.id_wf_status    = id_wf_status;
-                    trx_license.lic_issued_date = DateTime.Now;
                     trx_license.updated_by      = User.Identity.Name;
                     trx_license.updated_date    = DateTime.Now;
 
@@ -460,7 +459,7 @@ namespace PELDAREN.Web.Controllers
                 }
                 catch (Exception)
                 {
-                    return RedirectToAction("Index", "Home");
+                    return RedirectToAction("InternalError", "Error");
                 }
                 finally
                 {
@@ -542,7 +541,6 @@ namespace PELDAREN.Web.Controllers
 
                     t_trx_license trx_license = entities.t_trx_license.Where(x => x.id_trx_license == model.TrxLicenseViewModel.id_trx_license).FirstOrDefault();
                     trx_license.id_wf_status    = id_wf_status;
-                    trx_license.lic_issued_date = DateTime.Now;
                     trx_license.updated_by      = User.Identity.Name;
                     trx_license.updated_date    = DateTime.Now;
 
