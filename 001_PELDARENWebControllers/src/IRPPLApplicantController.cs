@@ -199,6 +199,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception ex)
                     {
+                        throw;
                     }
                 }
             }
@@ -371,6 +372,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            throw;
                         }
                     }
                 }
@@ -482,6 +484,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            throw;
                         }
                     }
                 }
@@ -597,6 +600,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            throw;
                         }
                     }
                 }
@@ -867,6 +871,10 @@ namespace PELDAREN.Web.Controllers
         [CustomAuthorize]
         public ActionResult Revise(IRPPLApprovalViewModel model)
         {
+            if (!ModelState.IsValid)
+            {
+                return RedirectToAction("Index", "Home");
+            }
 
             string result = ServiceInterface.DoActionWorkflow("Y", model.TrxWfViewModel.sn, User.Identity.Name);
             if (result == "1")
@@ -921,10 +929,13 @@ namespace PELDAREN.Web.Controllers
                                 t_trx_uploaded_document uploaded_document = db.t_trx_uploaded_document.Where(a => a.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                                 uploaded_document.updated_by = User.Identity.Name;
                                 uploaded_document.updated_date = DateTime.Now;
-                                uploaded_document.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                uploaded_document.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                uploaded_document.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                uploaded_document.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                if (file != null && file.ContentLength > 0)
+                                {
+                                    uploaded_document.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                    uploaded_document.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                    uploaded_document.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                    uploaded_document.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                }
                             }
 
                             i++;
