@@ -376,6 +376,7 @@ namespace PELDAREN.Web.Controllers
                             }
                             catch (Exception ex)
                             {
+                                throw;
                             }
                         }
                         finally
@@ -506,6 +507,7 @@ namespace PELDAREN.Web.Controllers
                             }
                             catch (Exception ex)
                             {
+                                throw;
                             }
                         }
                         finally
@@ -581,7 +583,6 @@ namespace PELDAREN.Web.Controllers
                         {
                             t_trx_license lic = context.t_trx_license.Where(x => x.id_trx_license == model.TrxLicenseViewModel.id_trx_license).FirstOrDefault();
                             lic.id_wf_status = id_wf_status;
-                            lic.lic_issued_date = DateTime.Now;
                             lic.updated_by = User.Identity.Name;
                             lic.updated_date = DateTime.Now;
                             if (isYAction)
@@ -645,6 +646,7 @@ namespace PELDAREN.Web.Controllers
                             }
                             catch (Exception ex)
                             {
+                                throw;
                             }
                         }
                         finally
@@ -1017,6 +1019,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult Revise(SPLApprovalViewModel model)
         {
             var result = TempData["revise_data"] as SPLApprovalViewModel;
+            if (!ModelState.IsValid)
+            {
+                return RedirectToAction("Index", "Home");
+            }
             string id_wf_status = WorkflowStatus.INPROGRESS;
             string actionCode = "Y";
             string responseCode = "0";
@@ -1080,10 +1086,13 @@ namespace PELDAREN.Web.Controllers
                                     t_trx_uploaded_document uploadDoc = context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                                     uploadDoc.updated_by = User.Identity.Name;
                                     uploadDoc.updated_date = DateTime.Now;
-                                    uploadDoc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                    uploadDoc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                    uploadDoc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                    uploadDoc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                    if (file != null && file.ContentLength > 0)
+                                    {
+                                        uploadDoc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                        uploadDoc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                        uploadDoc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                        uploadDoc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                    }
                                 }
                                 i++;
 
