@@ -166,6 +166,7 @@ namespace PELDAREN.Web.Controllers
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
@@ -367,6 +368,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            throw;
                         }
                     }
                 }
@@ -480,6 +482,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            throw;
                         }
                     }
                 }
@@ -603,6 +606,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
+                            throw;
                         }
                     }
                 }
@@ -887,6 +891,11 @@ namespace PELDAREN.Web.Controllers
         [CustomAuthorize]
         public ActionResult Revise(CFIApprovalViewModel model)
         {
+            if (!ModelState.IsValid)
+            {
+                return RedirectToAction("Index", "Home");
+            }
+
             CFIApprovalViewModel oldModel = new CFIApprovalViewModel();
             oldModel = TempData["revise_data"] as CFIApprovalViewModel;
 
@@ -944,10 +953,13 @@ namespace PELDAREN.Web.Controllers
                                 var new_item = contextOriginal.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                                 new_item.updated_by = User.Identity.Name;
                                 new_item.updated_date = DateTime.Now;
-                                new_item.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                new_item.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                new_item.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                new_item.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size; // Fase 2
+                                if (FileData != null && FileData.ContentLength > 0)
+                                {
+                                    new_item.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                    new_item.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                    new_item.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                    new_item.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size; // Fase 2
+                                }
                             }
 
                             i++;
@@ -1182,6 +1194,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         wf_success = ex.Message;
+                        throw;
                     }
                 }
             }
@@ -1210,6 +1223,11 @@ namespace PELDAREN.Web.Controllers
         [CustomAuthorize]
         public ActionResult RenewalRevise(CFIApprovalViewModel model)
         {
+            if (!ModelState.IsValid)
+            {
+                return RedirectToAction("Index", "Home");
+            }
+
             // Send workflow
             string wf_success = "0";
             try { wf_success = ServiceInterface.DoActionWorkflow("Y", model.TrxWfViewModel.sn, User.Identity.Name); } // for other role
@@ -1260,10 +1278,13 @@ namespace PELDAREN.Web.Controllers
                                 var new_item = contextOriginal.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                                 new_item.updated_by = User.Identity.Name;
                                 new_item.updated_date = DateTime.Now;
-                                new_item.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                new_item.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                new_item.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                new_item.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size; // Fase 2
+                                if (FileData != null && FileData.ContentLength > 0)
+                                {
+                                    new_item.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                    new_item.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                    new_item.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                    new_item.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size; // Fase 2
+                                }
                             }
 
                             i++;
