@@ -335,6 +335,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            throw;
                         }
                     }
                 }
@@ -450,6 +451,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            throw;
                         }
                     }
                 }
@@ -573,6 +575,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            throw;
                         }
                     }
                 }
@@ -852,6 +855,11 @@ namespace PELDAREN.Web.Controllers
         [HttpPost]
         public ActionResult Revise(CCRPApprovalViewModel model)
         {
+            if (!ModelState.IsValid)
+            {
+                return RedirectToAction("Index", "Home");
+            }
+
             string rs = "0";
             try
             {
@@ -874,6 +882,7 @@ namespace PELDAREN.Web.Controllers
 
                         context.t_trx_license.Where(x => x.id_trx_license == model.TrxLicenseViewModel.id_trx_license).FirstOrDefault().total_flying_hours = model.TrxLicenseViewModel.total_flying_hours;
 
+                        if (model.TrxLicAircraftCategoryRatingViewModel != null)
                         foreach (var item in model.TrxLicAircraftCategoryRatingViewModel)
                         {
                             var oldData = model.TrxLicAircraftCategoryRatingViewModel.Where(a => a.id_trx_category_rating == item.id_trx_category_rating).FirstOrDefault();
@@ -883,6 +892,7 @@ namespace PELDAREN.Web.Controllers
                             context.t_trx_lic_aircraft_category_rating.Where(x => x.id_trx_category_rating == oldData.id_trx_category_rating).FirstOrDefault().updated_date = DateTime.Now;
                         }
 
+                        if (model.TrxLicPpcViewModel != null)
                         foreach (var item in model.TrxLicPpcViewModel)
                         {
                             var oldPPC = model.TrxLicPpcViewModel.Where(a => a.id_trx_lic_ppc == item.id_trx_lic_ppc).FirstOrDefault();
@@ -918,10 +928,13 @@ namespace PELDAREN.Web.Controllers
 
                                 context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault().updated_by = User.Identity.Name;
                                 context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault().updated_date = DateTime.Now;
-                                context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault().doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault().doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault().doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault().doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                if (file != null && file.ContentLength > 0)
+                                {
+                                    context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault().doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                    context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault().doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                    context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault().doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                    context.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault().doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                }
                             }
                             i++;
                         }
