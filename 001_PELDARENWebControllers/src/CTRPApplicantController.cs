@@ -253,7 +253,7 @@ namespace PELDAREN.Web.Controllers
                     }
 
                     try { db.SaveChanges(); }
-                    catch (Exception ex) { }
+                    catch (Exception ex) { throw; }
                 }
             }
             return RedirectToAction("Index", "Home");
@@ -411,7 +411,7 @@ namespace PELDAREN.Web.Controllers
                             {
                                 SendEmailRevise(model);
                             }
-                        } catch (Exception ex) { }
+                        } catch (Exception ex) { throw; }
                     }
                     finally
                     {
@@ -530,7 +530,7 @@ namespace PELDAREN.Web.Controllers
                             {
                                 SendEmailRevise(model);
                             }
-                        } catch (Exception ex) { }
+                        } catch (Exception ex) { throw; }
                     }
                     finally
                     {
@@ -651,7 +651,7 @@ namespace PELDAREN.Web.Controllers
                         });
 
                         //Save Database
-                        try { db.SaveChanges(); } catch (Exception ex) { }
+                        try { db.SaveChanges(); } catch (Exception ex) { throw; }
                     }
                     finally
                     {
@@ -951,6 +951,11 @@ namespace PELDAREN.Web.Controllers
         [ValidateAntiForgeryToken]
         public ActionResult Revise(CTRPApprovalViewModel model)
         {
+            if (!ModelState.IsValid)
+            {
+                return RedirectToAction("Index", "Home");
+            }
+
             var result = "0";
             try
             {
@@ -997,6 +1002,7 @@ namespace PELDAREN.Web.Controllers
                         }
 
                         //Save PPC
+                        if (model.TrxLicPpcViewModel != null)
                         foreach (var item in model.TrxLicPpcViewModel)
                         {
                             var savedPpc = db.t_trx_lic_ppc.Where(x => x.id_trx_lic_ppc == item.id_trx_lic_ppc).FirstOrDefault();
@@ -1034,10 +1040,13 @@ namespace PELDAREN.Web.Controllers
                                     var savedDocument = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                                     savedDocument.updated_by = User.Identity.Name;
                                     savedDocument.updated_date = DateTime.Now;
-                                    savedDocument.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                    savedDocument.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                    savedDocument.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                    savedDocument.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                    if (file != null && file.ContentLength > 0)
+                                    {
+                                        savedDocument.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                        savedDocument.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                        savedDocument.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                        savedDocument.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                    }
                             }
                             i = i + 1;
                         }
