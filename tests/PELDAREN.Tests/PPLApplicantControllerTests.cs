@@ -86,6 +86,40 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void ARenewalRevisedWithoutANewFileKeepsTheStoredDocument()
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper(), doc = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC02", id_sop_type = "WL07", id_applicant = applicant,
+                    id_wf_status = "WFS03", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.t_trx_uploaded_document.Add(new t_trx_uploaded_document { id_trx_uploaded_doc = doc, id_trx_license = licence, id_doc_category = "UPL01",
+                    doc_file_name = "ktp.pdf", doc_file_data = new byte[] { 1, 2, 3 }, doc_file_size = 3, is_satisfied = false, is_active = true, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            string sn = ServiceInterface.StartWorkflow("PPLApplicant-WL07", licence, user);
+            using (WebRequestFakes.Current("officer"))
+                ServiceInterface.DoActionWorkflow("R", sn, "PEL");
+            using (var db = new DbEntities())
+                sn = db.t_trx_wf.Single(a => a.id_tx == licence && a.is_active == true).sn;
+            var controller = WebRequestFakes.Controller<PPLApplicantController>(user);
+            Assert.IsType<ViewResult>(controller.RenewalRevise(sn, licence));
+            // The form posts the document's id and its file field, left empty here.
+            var posted = new PPLApprovalFormViewModel { MstDocUploadViewModel = new List<MstDocUploadViewModel> { new MstDocUploadViewModel { id_trx_uploaded_doc = doc } } };
+
+            using (WebRequestFakes.Current(user))
+                controller.RenewalRevise(posted);
+
+            using (var db = new DbEntities())
+            {
+                Assert.Equal("ACT01", db.t_trx_wf.Single(a => a.id_tx == licence && a.is_active == true).activity_name);
+                var stored = db.t_trx_uploaded_document.Find(doc);
+                Assert.Equal("ktp.pdf", stored.doc_file_name);
+                Assert.Equal(new byte[] { 1, 2, 3 }, stored.doc_file_data);
+            }
+        }
+
+        [Fact]
         public void PrintingARenewalRetiresTheLicenceItRenews()
         {
             string old = Guid.NewGuid().ToString().ToUpper(), master = Guid.NewGuid().ToString().ToUpper(), renewal = Guid.NewGuid().ToString().ToUpper();

@@ -1,0 +1,101 @@
+using System;
+using System.Linq;
+using System.Web.Mvc;
+using PELDAREN.Helpers;
+using PELDAREN.Models;
+using PELDAREN.Services;
+using PELDAREN.ViewModels;
+using PELDAREN.Web.Controllers;
+using Xunit;
+
+namespace PELDAREN.Tests
+{
+    // The CPL application (WL06) and renewal (WL09) through CPLApplicantController, over the seeded workflows and the
+    // workflow service stand-in that test.sh starts.
+    public class CPLApplicantControllerTests
+    {
+        readonly string applicant = Guid.NewGuid().ToString().ToUpper(), user = Guid.NewGuid().ToString("N") + "@example.org";
+
+        public CPLApplicantControllerTests()
+        {
+            using (var db = new DbEntities())
+            {
+                db.t_mst_applicant.Add(new t_mst_applicant { id_applicant = applicant, fullname = "Budi Hartono", radio_telephone_number = "PK-BH1", is_active = true });
+                db.SaveChanges();
+            }
+        }
+
+        [Fact]
+        public void ARenewalRejectedAtTheExamResultStepGetsNoIssueDate()
+        {
+            string licence = Licence("WL09");
+            string sn = ServiceInterface.StartWorkflow("CPLApplicant-WL09", licence, user);
+            using (WebRequestFakes.Current("officer"))
+                for (int i = 0; i < 3; i++)
+                    sn = ServiceInterface.DoActionWorkflow("Y", sn, "PEL") == "1" ? OpenStep(licence).sn : null;
+            Assert.Equal("ACT07", OpenStep(licence).activity_name);
+            var controller = WebRequestFakes.Controller<CPLApplicantController>("officer", appCode: "PEL");
+            var model = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct07(sn, licence)).Model;
+            controller.Http().request.form["action_N"] = "N";
+
+            using (WebRequestFakes.Current("officer"))
+                controller.ApprovalAct07(model);
+
+            using (var db = new DbEntities())
+            {
+                var stored = db.t_trx_license.Find(licence);
+                Assert.Equal(WorkflowStatus.REJECTED, stored.id_wf_status);
+                Assert.Null(stored.lic_issued_date);
+            }
+        }
+
+        [Fact]
+        public void ARevisionOfALicenceWithoutRatingOrCheckRowsIsStored()
+        {
+            string licence = Licence("WL06");
+            string sn = ServiceInterface.StartWorkflow("CPLApplicant-WL06", licence, user);
+            using (WebRequestFakes.Current("officer"))
+                ServiceInterface.DoActionWorkflow("R", sn, "PEL");
+            sn = OpenStep(licence).sn;
+            var controller = WebRequestFakes.Controller<CPLApplicantController>(user);
+            var model = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.Revise(sn, licence)).Model;
+            // A form without category rating or check rows posts neither list.
+            var posted = new CPLApprovalFormViewModel
+            {
+                MstDocUploadViewModel = model.MstDocUploadViewModel.Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList(),
+                Notes = "Medical certificate renewed"
+            };
+
+            ActionResult result;
+            using (WebRequestFakes.Current(user))
+                result = controller.Revise(posted);
+
+            Assert.Equal("Index", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            using (var db = new DbEntities())
+            {
+                Assert.Equal(WorkflowStatus.INPROGRESS, db.t_trx_license.Find(licence).id_wf_status);
+                Assert.Equal("Medical certificate renewed", db.t_trx_license_notes.Single(a => a.id_trx_license == licence && a.wf_sn == sn).notes);
+            }
+        }
+
+        string Licence(string sop)
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC04", id_sop_type = sop, id_applicant = applicant,
+                    id_wf_status = "WFS01", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.t_trx_uploaded_document.Add(new t_trx_uploaded_document { id_trx_uploaded_doc = Guid.NewGuid().ToString().ToUpper(), id_trx_license = licence,
+                    id_doc_category = "UPL01", doc_file_name = "ktp.pdf", is_satisfied = true, is_active = true, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            return licence;
+        }
+
+        static t_trx_wf OpenStep(string licence)
+        {
+            using (var db = new DbEntities())
+                return db.t_trx_wf.Single(a => a.id_tx == licence && a.is_active == true);
+        }
+    }
+}
