@@ -155,7 +155,7 @@ namespace PELDAREN.Web.Controllers
 
                         // The license status, ratings, remarks, note and log are committed in one
                         // SaveChanges call. Any exception, including one from sending the e-mail,
-                        // is swallowed, and the user is still sent home.
+                        // sends the user to the error page.
                         try
                         {
                             context.SaveChanges();
@@ -167,7 +167,7 @@ namespace PELDAREN.Web.Controllers
                                 SendEmailRevise(model);
                             }
                         }
-                        catch (Exception) { }
+                        catch (Exception) { return RedirectToAction("InternalError", "Error"); }
                     }
                 }
             }
