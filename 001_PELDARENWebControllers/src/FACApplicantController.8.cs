@@ -179,14 +179,14 @@ namespace PELDAREN.Web.Controllers
                         });
 
                         // All changes above are committed in one SaveChanges, so they succeed or
-                        // fail together; a failure is swallowed and the user is still redirected
-                        // home.
+                        // fail together; a failure sends the user to the error page.
                         try
                         {
                             context.SaveChanges();
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
