@@ -14,7 +14,7 @@ namespace PELDAREN.Web.Controllers
     {
         /// <summary>
         /// Applicant resubmits a returned licence application: advances the workflow item, then
-        /// writes the revised rows in one SaveChanges and always redirects to the home page.
+        /// writes the revised rows in one SaveChanges and redirects to the home page.
         /// </summary>
         [HttpPost()]
         [AcceptVerbs(HttpVerbs.Post)]
@@ -56,6 +56,7 @@ namespace PELDAREN.Web.Controllers
                     // absent from the snapshot, otherwise copy the editable fields and stamp the
                     // updater. Changes are only tracked here and written by the single SaveChanges
                     // at the end.
+                    if (model.TrxLicAircraftTypeRatingViewModel != null)
                     foreach (var AirCraft in model.TrxLicAircraftTypeRatingViewModel)
                     {
                         if (currentInfo.TrxLicAircraftTypeRatingViewModel == null || !currentInfo.TrxLicAircraftTypeRatingViewModel.Any(c => c.id_trx_type_rating == AirCraft.id_trx_type_rating))
@@ -70,6 +71,7 @@ namespace PELDAREN.Web.Controllers
                         t_aircraft.updated_date = DateTime.Now;
                     }
 
+                    if (model.TrxLicCompetencyCheckViewModel != null)
                     foreach (var Competency in model.TrxLicCompetencyCheckViewModel)
                     {
                         if (currentInfo.TrxLicCompetencyCheckViewModel == null || !currentInfo.TrxLicCompetencyCheckViewModel.Any(c => c.id_trx_lic_competency_check == Competency.id_trx_lic_competency_check))
@@ -85,6 +87,7 @@ namespace PELDAREN.Web.Controllers
                         t_competency.updated_date = DateTime.Now;
                     }
 
+                    if (model.TrxLicRecurrentTypeOfAircraftViewModel != null)
                     foreach (var Recurrent in model.TrxLicRecurrentTypeOfAircraftViewModel)
                     {
                         if (currentInfo.TrxLicRecurrentTypeOfAircraftViewModel == null || !currentInfo.TrxLicRecurrentTypeOfAircraftViewModel.Any(c => c.id_trx_recurrent_type == Recurrent.id_trx_recurrent_type))
@@ -189,9 +192,8 @@ namespace PELDAREN.Web.Controllers
                         if(OldUploadedDocument.is_satisfied == false && belongsToLicense)
                         { 
                             HttpPostedFileBase File = Request.Files["[" + i + "].File"];
-                            // Without a new file the stored row is still rewritten from the posted
-                            // name, extension, data and size fields.
-                            if (File != null)
+                            // Without a new file the stored file is left as it is.
+                            if (File != null && File.ContentLength > 0)
                             {
                                 model.MstDocUploadViewModel[i].doc_file_name = File.FileName;
 
@@ -208,10 +210,13 @@ namespace PELDAREN.Web.Controllers
                             t_doc.updated_date = DateTime.Now;
                             // Extension and size come from the posted model, not from the uploaded
                             // file, so they may not match the new data.
-                            t_doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            t_doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            t_doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            t_doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (File != null && File.ContentLength > 0)
+                            {
+                                t_doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                t_doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                t_doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                t_doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
 
                         }
                         i++;
@@ -235,8 +240,8 @@ namespace PELDAREN.Web.Controllers
 
 
                     var errMsg = "";
-                    // A save failure is caught and kept only in errMsg; the user is still
-                    // redirected home while the workflow step has already advanced.
+                    // A save failure is kept in errMsg and sends the user to the error page; the
+                    // workflow step has already advanced.
                     try
                     {
                         db.SaveChanges();
@@ -244,6 +249,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         errMsg = ex.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
                 finally
