@@ -47,6 +47,7 @@ namespace PELDAREN.Web.Controllers
                     trxlicense.updated_by = User.Identity.Name;
                     trxlicense.updated_date = DateTime.Now;
 
+                    if (model.TrxLicAircraftTypeRatingViewModel != null)
                     foreach (var AirCraft in model.TrxLicAircraftTypeRatingViewModel)
                     {
                         // Skips a posted rating whose id is not in the snapshot. A null snapshot
@@ -65,8 +66,7 @@ namespace PELDAREN.Web.Controllers
                         trxlicensephil.updated_date = DateTime.Now;
                     }
 
-                    // Unlike the medical and emergency lists, this list and the two around it are
-                    // iterated without a null check, so the model must always carry them.
+                    if (model.TrxLicCompetencyCheckViewModel != null)
                     foreach (var Competency in model.TrxLicCompetencyCheckViewModel)
                     {
                         if (result.TrxLicCompetencyCheckViewModel == null || !result.TrxLicCompetencyCheckViewModel.Any(r => r.id_trx_lic_competency_check == Competency.id_trx_lic_competency_check))
@@ -84,6 +84,7 @@ namespace PELDAREN.Web.Controllers
                         trxlicensephil.updated_date = DateTime.Now;
                     }
 
+                    if (model.TrxLicRecurrentTypeOfAircraftViewModel != null)
                     foreach (var Recurrent in model.TrxLicRecurrentTypeOfAircraftViewModel)
                     {
                         if (result.TrxLicRecurrentTypeOfAircraftViewModel == null || !result.TrxLicRecurrentTypeOfAircraftViewModel.Any(r => r.id_trx_recurrent_type == Recurrent.id_trx_recurrent_type))
@@ -165,9 +166,8 @@ namespace PELDAREN.Web.Controllers
                         if (OldUploadedDocument.is_satisfied == false)
                         {
                             HttpPostedFileBase file = Request.Files["[" + (i) + "].File"];
-                            // When no new file is posted, the name and data already in the posted
-                            // model are written unchanged.
-                            if (file != null)
+                            // When no new file is posted, the stored file is left as it is.
+                            if (file != null && file.ContentLength > 0)
                             {
                                 model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
                                 using (var binaryReader = new BinaryReader(file.InputStream))
@@ -184,13 +184,16 @@ namespace PELDAREN.Web.Controllers
 
                             trx_uploaded_doc.updated_by = User.Identity.Name;
                             trx_uploaded_doc.updated_date = DateTime.Now;
-                            trx_uploaded_doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            // The extension and size are copied from the posted model and are not
-                            // taken from the uploaded file, so they can differ from the new name
-                            // and data.
-                            trx_uploaded_doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            trx_uploaded_doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            trx_uploaded_doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (file != null && file.ContentLength > 0)
+                            {
+                                trx_uploaded_doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                // The extension and size are copied from the posted model and are not
+                                // taken from the uploaded file, so they can differ from the new name
+                                // and data.
+                                trx_uploaded_doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                trx_uploaded_doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                trx_uploaded_doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
 
                         }
                         // Increments for every document, satisfied or not, so the index stays in
@@ -218,19 +221,18 @@ namespace PELDAREN.Web.Controllers
                     {
                         // All updates and the new note are committed together in this single save.
                         // The workflow has already advanced by this point, so a failed save leaves
-                        // it moved on with no licence changes stored, because the error is
-                        // swallowed.
+                        // it moved on with no licence changes stored, and the user is sent to the
+                        // error page.
                         db.SaveChanges();
                     }
                     catch (Exception)
                     {
-
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
             }
 
-            // Every path that does not hit the workflow error ends here, whether or not the save
-            // succeeded.
+            // Every path that does not hit the workflow or save error ends here.
             return RedirectToAction("Index", "Home");
         }
     }
