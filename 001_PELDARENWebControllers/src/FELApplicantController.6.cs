@@ -136,8 +136,8 @@ namespace PELDAREN.Web.Controllers
 
                         // The status change, upload and note are stored in a single SaveChanges,
                         // so they succeed or fail together. The e-mail is sent only after that
-                        // save succeeds, and any exception from either is swallowed, so the user
-                        // is redirected home with no error shown.
+                        // save succeeds, and any exception from either sends the user to the
+                        // error page.
                         try
                         {
                             _context.SaveChanges();
@@ -145,6 +145,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
 
                     }
@@ -234,14 +235,16 @@ namespace PELDAREN.Web.Controllers
                             updated_date = DateTime.Now
                         });
 
-                        // Any save error is swallowed, so the workflow may show the license as
-                        // delivered while the recipient data and note were not saved.
+                        // Any save error sends the user to the error page; the workflow may then
+                        // show the license as delivered while the recipient data and note were not
+                        // saved.
                         try
                         {
                             _context.SaveChanges();
                         }
                         catch
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
