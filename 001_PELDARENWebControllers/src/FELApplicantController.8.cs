@@ -47,6 +47,7 @@ namespace PELDAREN.Web.Controllers
                         t_trx_license.updated_date = DateTime.Now;
 
                         //Update Trx_License Aircraft
+                        if (model.TrxLicAircraftTypeRatingViewModel != null)
                         foreach (var AirCraft in model.TrxLicAircraftTypeRatingViewModel)
                         {
                             if (viewModel.TrxLicAircraftTypeRatingViewModel == null ||
@@ -63,6 +64,7 @@ namespace PELDAREN.Web.Controllers
                         }
 
                         //Update Trx_License Competency
+                        if (model.TrxLicCompetencyCheckViewModel != null)
                         foreach (var Competency in model.TrxLicCompetencyCheckViewModel)
                         {
                             if (viewModel.TrxLicCompetencyCheckViewModel == null ||
@@ -80,6 +82,7 @@ namespace PELDAREN.Web.Controllers
                         }
 
                         //Update Trx_License Recurrent
+                        if (model.TrxLicRecurrentTypeOfAircraftViewModel != null)
                         foreach (var Recurrent in model.TrxLicRecurrentTypeOfAircraftViewModel)
                         {
                             if (viewModel.TrxLicRecurrentTypeOfAircraftViewModel == null ||
@@ -128,7 +131,7 @@ namespace PELDAREN.Web.Controllers
                             if (OldUploadedDocument.is_satisfied == false)
                             {
                                 var file = Request.Files["[" + i + "].File"];
-                                if (file != null)
+                                if (file != null && file.ContentLength > 0)
                                 {
                                     model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
                                     using (BinaryReader rdr = new BinaryReader(file.InputStream))
@@ -140,10 +143,13 @@ namespace PELDAREN.Web.Controllers
                                 var t_trx_uploaded_doc = entity.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                                 t_trx_uploaded_doc.updated_by = User.Identity.Name;
                                 t_trx_uploaded_doc.updated_date = DateTime.Now;
-                                t_trx_uploaded_doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                t_trx_uploaded_doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                t_trx_uploaded_doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                t_trx_uploaded_doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                if (file != null && file.ContentLength > 0)
+                                {
+                                    t_trx_uploaded_doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                    t_trx_uploaded_doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                    t_trx_uploaded_doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                    t_trx_uploaded_doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                }
                             }
                         }
 
