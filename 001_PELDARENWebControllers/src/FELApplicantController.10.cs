@@ -62,6 +62,7 @@ namespace PELDAREN.Web.Controllers
                             t_trx_license.updated_date = DateTime.Now;
 
                             //update category licenses
+                            if (model.TrxLicAircraftTypeRatingViewModel != null)
                             foreach (var item in model.TrxLicAircraftTypeRatingViewModel)
                             {
                                 // Only ratings that were part of the returned application are
@@ -82,6 +83,7 @@ namespace PELDAREN.Web.Controllers
                                 t_trx_lic_aircraft_type_rating.updated_date = DateTime.Now;
                             }
 
+                            if (model.TrxLicCompetencyCheckViewModel != null)
                             foreach (var item in model.TrxLicCompetencyCheckViewModel)
                             {
                                 // Same rule as for type ratings: only competency checks from the
@@ -102,6 +104,7 @@ namespace PELDAREN.Web.Controllers
                                 t_trx_lic_competency_check.updated_date = DateTime.Now;
                             }
 
+                            if (model.TrxLicRecurrentTypeOfAircraftViewModel != null)
                             foreach (var item in model.TrxLicRecurrentTypeOfAircraftViewModel)
                             {
                                 // Same snapshot filter for recurrent type-of-aircraft entries.
@@ -167,10 +170,10 @@ namespace PELDAREN.Web.Controllers
                                     HttpPostedFileBase myFile = Request.Files["[" + i + "].File"];
 
                                     //Having valid file 
-                                    if (myFile != null)
+                                    if (myFile != null && myFile.ContentLength > 0)
                                     {
-                                        // With no new file, name and data keep whatever the form
-                                        // posted, and those values are written below.
+                                        // With no new file, the stored name and data are left as
+                                        // they are.
                                         model.MstDocUploadViewModel[i].doc_file_name = myFile.FileName;
 
                                         //Convert HttpPostedFileBase to Byte Array
@@ -187,12 +190,15 @@ namespace PELDAREN.Web.Controllers
                                     t_trx_uploaded_document t_trx_uploaded_document = Entity.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                                     t_trx_uploaded_document.updated_by = User.Identity.Name;
                                     t_trx_uploaded_document.updated_date = DateTime.Now;
-                                    t_trx_uploaded_document.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                    // Extension and size come from the posted form, not from the
-                                    // uploaded file.
-                                    t_trx_uploaded_document.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                    t_trx_uploaded_document.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                    t_trx_uploaded_document.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                    if (myFile != null && myFile.ContentLength > 0)
+                                    {
+                                        t_trx_uploaded_document.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                        // Extension and size come from the posted form, not from the
+                                        // uploaded file.
+                                        t_trx_uploaded_document.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                        t_trx_uploaded_document.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                        t_trx_uploaded_document.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                    }
                                 }
                                 // Advanced for every document, satisfied or not, so indexes stay
                                 // aligned with the form.
