@@ -253,12 +253,26 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception e)
                     {
                         tmpError = e.Message.ToString();
+                        ModelState.AddModelError("", "The renewal could not be saved. Please try again.");
                     }
 
                 }
             }
 
             ViewBag.ratingdrop = new SelectList(MstLicAircraftTypeRattingDAL.GetMasterAircraftRatingList(), "id_mst_aircraft_type", "aircraft_type");
+            if (!ModelState.IsValid)
+            {
+                MstHierarchyLicenseViewModel dataHierarchy = MstHierarchyLicenseDAL.GetDataBySopType(model.id_sop_type);
+                ViewBag.DocUploadFileSize = (MstParameterDAL.GetDataById("MAX_FILE_UPLOAD_SIZE").param_value);
+                ViewBag.fel_license_no = new SelectList(MstLicenseDAL.GetOldLicenseByIdApplicanAndLicenseType(model.id_applicant, dataHierarchy.id_license_type, dataHierarchy.id_sop_type), "id_lookup", "lookup_value");
+                ViewBag.AircraftOrSIM = new SelectList(MstLookupDAL.GetAirSimTypeList(), "id_lookup", "lookup_value");
+                ViewData["SKILL01"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL01");
+                ViewData["SKILL06"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL06");
+                ViewData["SKILL07"] = MstMappingSkillLessTimeDAL.GetMinDateBySopTypeAndSkill(model.id_sop_type, "SKILL07");
+                ViewBag.sop_type = model.id_sop_type;
+                ViewBag.HasLicenseMedicalCertificateHistory = true;
+                return View(model);
+            }
 
             return RedirectToAction("Index", "Home");
         }
