@@ -84,7 +84,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                         #endregion
                     }
@@ -196,7 +196,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
