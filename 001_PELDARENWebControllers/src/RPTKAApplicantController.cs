@@ -135,10 +135,16 @@ namespace PELDAREN.Web.Controllers
                     {
 
                         message = e.Message.ToString();
+                        ModelState.AddModelError("", message);
                     }
                 }
 
 
+            }
+            if (!ModelState.IsValid)
+            {
+                ViewBag.DocUploadFileSize = MstParameterDAL.GetDataById("MAX_FILE_UPLOAD_SIZE").param_value;
+                return View(model);
             }
             return RedirectToAction("Index", "Home");
 
@@ -299,7 +305,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
 
                     }
@@ -428,7 +434,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
 
                     }
@@ -563,7 +569,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
 
                     }
@@ -654,7 +660,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
 
                     }
@@ -758,7 +764,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
 
                     }
@@ -840,7 +846,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception e)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
 
                     }
@@ -899,7 +905,7 @@ namespace PELDAREN.Web.Controllers
                         if (OldUploadedDocument.is_satisfied == false)
                         {
                             var file = Request.Files["[" + i + "].File"];
-                            if (file != null)
+                            if (file != null && file.ContentLength > 0)
                             {
                                 model.MstDocUploadViewModel[i].file_name = file.FileName;
                                 using (var binaryReader = new BinaryReader(file.InputStream))
@@ -915,10 +921,13 @@ namespace PELDAREN.Web.Controllers
                             TrxsUploadedDocResult.updated_date = DateTime.Now;
 
 
-                            TrxsUploadedDocResult.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            TrxsUploadedDocResult.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            TrxsUploadedDocResult.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            TrxsUploadedDocResult.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (file != null && file.ContentLength > 0)
+                            {
+                                TrxsUploadedDocResult.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                TrxsUploadedDocResult.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                TrxsUploadedDocResult.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                TrxsUploadedDocResult.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
                         }
                         i++;
                     }
@@ -947,6 +956,7 @@ namespace PELDAREN.Web.Controllers
                     {
 
                         message = e.Message;
+                        return RedirectToAction("InternalError", "Error");
                     }
                 }
             }
