@@ -131,6 +131,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         outputMessage = ex.Message.ToString();
+                        ModelState.AddModelError("", outputMessage);
                     }
                 }
 
@@ -139,6 +140,11 @@ namespace PELDAREN.Web.Controllers
 
 
 
+            if (!ModelState.IsValid)
+            {
+                ViewBag.DocUploadFileSize = MstParameterDAL.GetDataById("MAX_FILE_UPLOAD_SIZE").param_value;
+                return View(model);
+            }
             return RedirectToAction("Index", "Home");
         }
 
@@ -295,6 +301,7 @@ namespace PELDAREN.Web.Controllers
                         catch (Exception ex)
                         {
                             outputMessage = ex.Message.ToString();
+                            return RedirectToAction("InternalError", "Error");
                         }
 
                     }
@@ -420,6 +427,7 @@ namespace PELDAREN.Web.Controllers
                         catch (Exception ex)
                         {
                             outputMessage = ex.Message.ToString();
+                            return RedirectToAction("InternalError", "Error");
 
                         }
 
@@ -554,6 +562,7 @@ namespace PELDAREN.Web.Controllers
                         catch (Exception ex)
                         {
                             outputMessage = ex.Message.ToString();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -639,6 +648,7 @@ namespace PELDAREN.Web.Controllers
                         catch (Exception ex)
                         {
                             outputMessage = ex.Message.ToString();
+                            return RedirectToAction("InternalError", "Error");
 
                         }
 
@@ -746,6 +756,7 @@ namespace PELDAREN.Web.Controllers
                         catch (Exception ex)
                         {
                             outputMessage = ex.Message.ToString();
+                            return RedirectToAction("InternalError", "Error");
 
                         }
                     }
@@ -823,6 +834,7 @@ namespace PELDAREN.Web.Controllers
                         catch (Exception ex)
                         {
                             outputMessage = ex.Message.ToString();
+                            return RedirectToAction("InternalError", "Error");
 
                         }
 
@@ -868,7 +880,7 @@ namespace PELDAREN.Web.Controllers
                         if (oldUploadedDocument.is_satisfied == false)
                             {
                             var fileContent = Request.Files["[" + i + "].File"];
-                            if (fileContent != null)
+                            if (fileContent != null && fileContent.ContentLength > 0)
                             {
                                 model.MstDocUploadViewModel[i].doc_file_name = fileContent.FileName;
                                 using (var reader = new BinaryReader(fileContent.InputStream))
@@ -879,10 +891,13 @@ namespace PELDAREN.Web.Controllers
                             var model_docRemark = ctx.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == oldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                             model_docRemark.updated_by = User.Identity.Name;
                             model_docRemark.updated_date = DateTime.Now;
-                            model_docRemark.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            model_docRemark.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                            model_docRemark.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                            model_docRemark.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            if (fileContent != null && fileContent.ContentLength > 0)
+                            {
+                                model_docRemark.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                model_docRemark.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                model_docRemark.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                model_docRemark.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                            }
                         }
                     }
                     //Do work
@@ -895,6 +910,7 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         outputMessage = ex.Message.ToString();
+                        return RedirectToAction("InternalError", "Error");
                     }
 
                 }
