@@ -140,6 +140,9 @@ namespace PELDAREN.Web.Controllers
                 }
             }
 
+            if (!ModelState.IsValid)
+                return View(model);
+
             return RedirectToAction("Index", "Home");
         }
 
