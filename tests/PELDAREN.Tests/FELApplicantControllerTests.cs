@@ -88,6 +88,45 @@ namespace PELDAREN.Tests
             }
         }
 
+        [Fact]
+        public void ARemarkOnOneDocumentAtAct03IsLoggedForThatDocumentOnly()
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper(), identity = Guid.NewGuid().ToString().ToUpper(), medical = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC07", id_sop_type = "WL12", id_applicant = applicant,
+                    id_wf_status = "WFS02", is_draft = true, is_active = true, created_by = user, created_date = DateTime.Now });
+                db.t_trx_uploaded_document.Add(new t_trx_uploaded_document { id_trx_uploaded_doc = identity, id_trx_license = licence, id_doc_category = "UPL01",
+                    doc_file_name = "id.pdf", is_active = true, created_date = DateTime.Now.AddMinutes(-1) });
+                db.t_trx_uploaded_document.Add(new t_trx_uploaded_document { id_trx_uploaded_doc = medical, id_trx_license = licence, id_doc_category = "UPL02",
+                    doc_file_name = "medical.pdf", is_active = true, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            string sn = ServiceInterface.StartWorkflow("FELApplicant-WL12", licence, user);
+            using (WebRequestFakes.Current("officer"))
+            {
+                ServiceInterface.DoActionWorkflow("Y", sn, "PEL");
+                ServiceInterface.DoActionWorkflow("Y", OpenStep(licence), "PEL");
+                sn = OpenStep(licence);
+                var controller = WebRequestFakes.Controller<FELApplicantController>("officer", appCode: "PEL");
+                var model = (FELApprovalViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct03(sn, licence)).Model;
+                model.MstDocUploadViewModel.Single(a => a.id_trx_uploaded_doc == identity).is_satisfied = true;
+                var refused = model.MstDocUploadViewModel.Single(a => a.id_trx_uploaded_doc == medical);
+                refused.is_satisfied = false;
+                refused.doc_remark = "The medical certificate has expired";
+                controller.Http().request.form["action_N"] = "N";
+
+                controller.ApprovalAct03(model);
+            }
+
+            using (var db = new DbEntities())
+            {
+                Assert.Equal(new[] { "UPL02:The medical certificate has expired" }, db.t_trx_uploaded_document_remarks.Where(r => r.id_trx_uploaded_doc == identity || r.id_trx_uploaded_doc == medical)
+                    .ToList().Select(r => (r.id_trx_uploaded_doc == identity ? "UPL01" : "UPL02") + ":" + r.doc_remark));
+                Assert.Equal(new bool?[] { true, false }, new[] { db.t_trx_uploaded_document.Find(identity).is_satisfied, db.t_trx_uploaded_document.Find(medical).is_satisfied });
+            }
+        }
+
         static string OpenStep(string licence)
         {
             using (var db = new DbEntities())
