@@ -53,7 +53,7 @@ namespace PELDAREN.Web.Controllers
         {
             // Check if user has not logged in
             if ((Session["appCode"] == null) || ((string)Session["appCode"] == ""))
-                RedirectToAction(nameof(AccountController.LogOut), "Account");
+                return Json(null, JsonRequestBehavior.AllowGet);
 
             // Filled by the stored-procedure call through ref with the full match count, not the
             // page size, so pagination can span all pages.
