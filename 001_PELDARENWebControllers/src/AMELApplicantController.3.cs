@@ -106,6 +106,8 @@ namespace PELDAREN.Web.Controllers
 
                         foreach (var doc in lstTrxUploadedDocument)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             //update is_satisfied;
                             var isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
                             // If more than one posted row shares a master id, only the first one's
@@ -166,8 +168,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            // A save failure is reported as 404 rather than as an error page.
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -302,6 +303,8 @@ namespace PELDAREN.Web.Controllers
 
                         foreach (var doc in lstTrxUploadedDocument)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             //update is_satisfied;
                             var isSatisfied = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
                             var txtRemark = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
@@ -354,9 +357,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            // As above, a save failure after a successful workflow step is
-                            // reported as 404.
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -476,7 +477,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
