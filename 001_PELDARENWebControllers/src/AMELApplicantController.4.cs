@@ -99,7 +99,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
@@ -177,7 +177,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
@@ -308,7 +308,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
