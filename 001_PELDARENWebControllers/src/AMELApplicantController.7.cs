@@ -151,8 +151,8 @@ namespace PELDAREN.Web.Controllers
                             var OldUploadedDocument = old_data.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == md.id_trx_uploaded_doc).FirstOrDefault();
                             if (OldUploadedDocument.is_satisfied == false )
                             {
-                                // With no file under this key, the name and data already in the
-                                // model are used for the row below.
+                                // With no file under this key, the stored row keeps its existing
+                                // document.
                                 var file = Request.Files["[" + i + "].File"];
                                 if (file != null)
                                 {
@@ -168,15 +168,16 @@ namespace PELDAREN.Web.Controllers
                                         model.MstDocUploadViewModel[i].doc_file_data = br.ReadBytes(file.ContentLength);
                                     }
                                 }
-                                // Each rejected document is overwritten with the posted values,
-                                // whether or not a new file was sent.
                                 var UploadedDocument = db.t_trx_uploaded_document.Where(x => x.id_trx_uploaded_doc == OldUploadedDocument.id_trx_uploaded_doc).FirstOrDefault();
                                 UploadedDocument.updated_by = User.Identity.Name;
                                 UploadedDocument.updated_date = DateTime.Now;
-                                UploadedDocument.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                UploadedDocument.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                UploadedDocument.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                UploadedDocument.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                if (file != null && file.ContentLength > 0)
+                                {
+                                    UploadedDocument.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                    UploadedDocument.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                    UploadedDocument.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                    UploadedDocument.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                }
                             }
                             i++;
                         }
@@ -206,15 +207,15 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            // A failed save returns 404 while the workflow step above has already
-                            // run.
-                            return HttpNotFound();
+                            // A failed save goes to the error page while the workflow step above
+                            // has already run.
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                     finally
                     {
-                        // Runs on every exit from the try block, including the early HttpNotFound
-                        // return.
+                        // Runs on every exit from the try block, including the early return to
+                        // the error page.
                         if (db != null) db.Dispose();
                     }
 
