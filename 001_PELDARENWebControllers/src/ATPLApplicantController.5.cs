@@ -109,6 +109,8 @@ namespace PELDAREN.Web.Controllers
                         foreach (TrxUploadedDocumentViewModel doc in
                                 DAL.TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(result.TrxLicenseViewModel.id_trx_license))
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             // Satisfaction and remark are matched by document type id; if two
                             // posted rows share a type, the first wins, and a missing row gives
                             // null.
@@ -165,14 +167,14 @@ namespace PELDAREN.Web.Controllers
                         );
 
 
-                        // A failed SaveChanges is swallowed, so the workflow step may already be
-                        // recorded in the service while the licence, documents and notes stay
-                        // unchanged.
+                        // A failed SaveChanges goes to the error page, but the workflow step may
+                        // already be recorded in the service while the licence, documents and
+                        // notes stay unchanged.
                         try
                         {
                             dbEntity.SaveChanges();
                         }
-                        catch (Exception) { }
+                        catch (Exception) { return RedirectToAction("InternalError", "Error"); }
                     }
                 }
 
