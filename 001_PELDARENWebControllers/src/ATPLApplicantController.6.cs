@@ -97,6 +97,7 @@ namespace PELDAREN.Web.Controllers
                         catch (Exception ex)
                         {
                             //error saving t_trx_license
+                            return RedirectToAction("InternalError", "Error");
                         }
 
                     }
