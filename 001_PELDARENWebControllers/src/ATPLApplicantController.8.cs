@@ -103,6 +103,8 @@ namespace PELDAREN.Web.Controllers
                         int i = 0;
                         foreach (var doc in TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(result.TrxLicenseViewModel.id_trx_license))
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             // Documents are matched to posted rows by id_trx_uploaded_doc. If a
                             // document has no posted row, is_satisfied becomes null and no remark
                             // is added.
@@ -152,13 +154,13 @@ namespace PELDAREN.Web.Controllers
                         try
                         {
                             // One SaveChanges commits the licence status, the document flags, the
-                            // remarks and the notes together. A failure here is swallowed, and the
-                            // redirect still happens even though the workflow step has already
-                            // advanced.
+                            // remarks and the notes together. A failure here goes to the error
+                            // page, although the workflow step has already advanced.
                             Db.SaveChanges();
                         }
                         catch (Exception)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }//end using
                 }
