@@ -133,6 +133,8 @@ namespace PELDAREN.Web.Controllers
                     catch (Exception ex)
                     {
                         error = ex.Message.ToString();
+                        ModelState.AddModelError(string.Empty, error);
+                        return View(model);
                     }
                 }
             }
@@ -228,6 +230,8 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> TrxUploadedDocumentCollection = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(model.TrxLicenseViewModel.id_trx_license);
                         foreach (TrxUploadedDocumentViewModel doc in TrxUploadedDocumentCollection)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             bool? is_satisfied = (from a in model.MstDocUploadViewModel where a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc select a.is_satisfied).FirstOrDefault();
                             string doc_remark = (from a in model.MstDocUploadViewModel where a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc select a.doc_remark).FirstOrDefault();
 
@@ -277,6 +281,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -344,6 +349,8 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> TrxUploadedDocumentCollection = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(model.TrxLicenseViewModel.id_trx_license);
                         foreach (TrxUploadedDocumentViewModel doc in TrxUploadedDocumentCollection)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             bool? is_satisfied = (from a in model.MstDocUploadViewModel where a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc select a.is_satisfied).FirstOrDefault();
                             string doc_remark = (from a in model.MstDocUploadViewModel where a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc select a.doc_remark).FirstOrDefault();
 
@@ -393,6 +400,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -474,6 +482,8 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> TrxUploadedDocumentCollection = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(model.TrxLicenseViewModel.id_trx_license);
                         foreach (TrxUploadedDocumentViewModel doc in TrxUploadedDocumentCollection)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             bool? is_satisfied = (from a in model.MstDocUploadViewModel where a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc select a.is_satisfied).FirstOrDefault();
                             string doc_remark = (from a in model.MstDocUploadViewModel where a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc select a.doc_remark).FirstOrDefault();
 
@@ -519,7 +529,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -631,7 +641,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -736,7 +746,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -809,7 +819,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception ex)
                         {
-
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -895,6 +905,7 @@ namespace PELDAREN.Web.Controllers
                         catch (Exception ex)
                         {
                             error = ex.Message;
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
