@@ -448,6 +448,8 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> uploadedDocument = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(oldModel.TrxLicenseViewModel.id_trx_license);
                         foreach (TrxUploadedDocumentViewModel doc in uploadedDocument)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             // DAta ID Document harus di satuin terlebih dahulu
                             bool? data_boll = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
                             string data_sn = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
@@ -504,7 +506,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -577,6 +579,8 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> uploadedDocument = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(oldModel.TrxLicenseViewModel.id_trx_license);
                         foreach (TrxUploadedDocumentViewModel doc in uploadedDocument)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             // DAta ID Document harus di satuin terlebih dahulu
                             bool? data_boll = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
                             string data_sn = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
@@ -629,7 +633,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -706,6 +710,8 @@ namespace PELDAREN.Web.Controllers
                         List<TrxUploadedDocumentViewModel> uploadedDocument = TrxUploadedDocumentDAL.GetListTrxUploadedDocumentByLicenseId(oldModel.TrxLicenseViewModel.id_trx_license);
                         foreach (TrxUploadedDocumentViewModel doc in uploadedDocument)
                         {
+                            if (model.MstDocUploadViewModel == null) break;
+
                             // DAta ID Document harus di satuin terlebih dahulu
                             bool? data_boll = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.is_satisfied).FirstOrDefault();
                             string data_sn = model.MstDocUploadViewModel.Where(a => a.id_trx_uploaded_doc == doc.id_trx_uploaded_doc).Select(a => a.doc_remark).FirstOrDefault();
@@ -753,7 +759,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -830,7 +836,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -920,7 +926,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -990,7 +996,7 @@ namespace PELDAREN.Web.Controllers
                         }
                         catch (Exception)
                         {
-                            return HttpNotFound();
+                            return RedirectToAction("InternalError", "Error");
                         }
                     }
                 }
@@ -1186,10 +1192,13 @@ namespace PELDAREN.Web.Controllers
                                     dataUpdate.updated_by = User.Identity.Name;
                                     dataUpdate.updated_date = DateTime.Now;
 
-                                    dataUpdate.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                    dataUpdate.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
-                                    dataUpdate.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                    dataUpdate.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                    if (file != null && file.ContentLength > 0)
+                                    {
+                                        dataUpdate.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
+                                        dataUpdate.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                        dataUpdate.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
+                                        dataUpdate.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                    }
                                 }
                                 i++;
                             }
@@ -1214,7 +1223,7 @@ namespace PELDAREN.Web.Controllers
                             }
                             catch (Exception)
                             {
-                                return HttpNotFound();
+                                return RedirectToAction("InternalError", "Error");
                             }
                         }
                     }
