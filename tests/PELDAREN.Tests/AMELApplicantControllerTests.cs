@@ -83,6 +83,40 @@ namespace PELDAREN.Tests
             Assert.Contains("http://peldaren.test/Reports/GetPDFReport/" + licence, mail);
         }
 
+        [Fact]
+        public async Task TheRevisionReplacesEachRefusedDocumentWithItsOwnUploadAndKeepsTheFileNotSentAgain()
+        {
+            string applicant = Guid.NewGuid().ToString().ToUpper(), licence = Guid.NewGuid().ToString().ToUpper(), user = Guid.NewGuid().ToString("N") + "@example.org";
+            using (var db = new DbEntities())
+            {
+                db.t_mst_applicant.Add(new t_mst_applicant { id_applicant = applicant, fullname = "Rina Kusuma", is_active = true });
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_category = "LCAT01", id_license_type = "LC10", id_sop_type = "WL35",
+                    id_applicant = applicant, id_wf_status = "WFS03", is_active = true, created_by = user, created_date = DateTime.Now });
+                foreach (var doc in new[] { "UPL01", "UPL02" })
+                    db.t_trx_uploaded_document.Add(new t_trx_uploaded_document { id_trx_uploaded_doc = Guid.NewGuid().ToString().ToUpper(), id_trx_license = licence,
+                        id_doc_category = doc, doc_file_name = doc + ".pdf", doc_file_data = new byte[] { 1, 2, 3 }, is_satisfied = false, is_active = true, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            string sn = ServiceInterface.StartWorkflow("AMELApplicant-WL35", licence, user);
+            using (WebRequestFakes.Current("officer"))
+                ServiceInterface.DoActionWorkflow("R", sn, "PEL");
+
+            // Both documents were refused; the applicant sends a new medical certificate only. The form posts each
+            // document's id and its file field.
+            var controller = WebRequestFakes.Controller<AMELApplicantController>(user);
+            var model = (AMELFormViewModel)Assert.IsType<ViewResult>(await controller.Revise(OpenStep(licence), licence)).Model;
+            int medical = model.MstDocUploadViewModel.FindIndex(a => a.id_doc_category == "UPL02");
+            var posted = new AMELFormViewModel { TrxLicenseViewModel = new TrxLicenseViewModel(),
+                MstDocUploadViewModel = model.MstDocUploadViewModel.Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList() };
+            controller.Http().request.files["[" + medical + "].File"] = new WebRequestFakes.FakeFile("medical-new.pdf", "new medical");
+            using (WebRequestFakes.Current(user))
+                controller.Revise(posted);
+
+            using (var db = new DbEntities())
+                Assert.Equal(new[] { "UPL01:UPL01.pdf:3", "UPL02:medical-new.pdf:11" }, db.t_trx_uploaded_document.Where(a => a.id_trx_license == licence)
+                    .OrderBy(a => a.id_doc_category).ToList().Select(a => a.id_doc_category + ":" + a.doc_file_name + ":" + (a.doc_file_data == null ? 0 : a.doc_file_data.Length)));
+        }
+
         // An AMEL application (WL35: steps 01 02 03 07 04 05 06) whose workflow has passed the given number of steps.
         static string AtStep(int passed)
         {
