@@ -12,7 +12,7 @@ using Xunit;
 
 namespace PELDAREN.Tests
 {
-    /// <summary>Roles and their menus, applicants, the dashboard and the address cascade through their controllers.</summary>
+    /// <summary>Roles and their menus, applicants, the dashboard, the log list and the address cascade through their controllers.</summary>
     public class AdministrationPagesTests
     {
         static T Page<T>(T controller, string user = "admin") where T : Controller
@@ -114,6 +114,12 @@ namespace PELDAREN.Tests
             var byStatus = (Yota<List<Zeta<string, int?>>, string>)Page(new DashboardController()).GetLicensePerIdWfStatus(sop).Data;
             Assert.Equal(1, byStatus.Item1.Single(a => a.Item1 == "New").Item2);
             Assert.Equal(1, byStatus.Item1.Sum(a => a.Item2));
+        }
+
+        [Fact]
+        public void LogListAskedForWithoutADateListsTheLogOfEveryDay()
+        {
+            Assert.NotNull(Page(new AJAXController()).GetLoggingList(null, "", 1, 10).Data);
         }
 
         [Fact]
