@@ -170,7 +170,7 @@ namespace PELDAREN.Web.Controllers
             MstApplicantFormViewModel model = MstApplicantDAL.GetDataById(id);
             return View(model);
         }
-        // The form posts to Edit(t_mst_applicant) of ApplicantController.13, the copy on the applicant's own fields; two
+        // The form posts to Edit(t_mst_applicant) in ApplicantController.EditPost.cs, the copy on the applicant's own fields; two
         // Edit posts would be ambiguous to MVC.
         [NonAction]
         [HttpPost]
