@@ -1,9 +1,9 @@
 # Shared by start.sh and test.sh: paths, the PostgreSQL cluster (port 5433) and the database loader.
 ROOT=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
-WEB=$ROOT/001_PELDARENWebControllers/src
+WEB=$ROOT/PELDAREN.Web
 WFS=$ROOT/stubs/WorkflowService
 RUN=$ROOT/.run
-SQL=$ROOT/002_PELDARENModels/sql
+SQL=$ROOT/PELDAREN.Models/sql
 PGBIN=$(ls -d /usr/lib/postgresql/*/bin | tail -1)
 PGPORT=5433
 mkdir -p "$RUN/mail" "$RUN/uploads"

@@ -1,5 +1,5 @@
 // Stand-in for the outside workflow SOAP service PELDAREN_V2.asmx that the program calls through
-// 004_PELDARENServices/src/WorkflowService/Reference.cs (StartWorkflow, DoAction, SendEmail). It keeps the workflow
+// PELDAREN.Services/WorkflowService/Reference.cs (StartWorkflow, DoAction, SendEmail). It keeps the workflow
 // instances in the program's own database, where the worklists (the sp_wf_* functions) read them:
 // - a workflow is named in t_mst_mapping_sop_wf (wf_name of an SOP type; form_url is the applicant's form that a
 //   revision sends the application back to);

@@ -14,7 +14,7 @@ namespace PELDAREN.Models
     public class UserContext : IdentityDbContext<MstUser, MstRole, Guid, MstUserLogin, MstUserRole, MstUserClaim>
     {
         /// <summary>
-        /// The tables come from 002_PELDARENModels/sql/schema.sql, so EF must not create or check the database.
+        /// The tables come from PELDAREN.Models/sql/schema.sql, so EF must not create or check the database.
         /// </summary>
         static UserContext()
         {
