@@ -33,7 +33,7 @@ namespace PELDAREN.Web.Controllers
                     var userLogin = _db.t_mst_user_login.Where(x => x.Id == useId).FirstOrDefault();
                     if (userLogin != null && !User.IsInRole("SuperAdmin") && userLogin.UserName != User.Identity.Name)
                     {
-                        return new HttpStatusCodeResult(403);
+                        return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
                     }
                     if (userLogin != null)
                     {
