@@ -20,8 +20,13 @@ namespace PELDAREN.Web.Controllers
         {
             // The workflow serial number and licence id come from TempData set by an earlier
             // request, not from the posted model, so the posted form cannot redirect the action to
-            // another application.
+            // another application; TempData that holds another licence (an approval page opened
+            // later in the same session) sends the post to the error page.
             var result = TempData["approval_data"] as CPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

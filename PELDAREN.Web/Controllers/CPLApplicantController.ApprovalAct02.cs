@@ -44,8 +44,13 @@ namespace PELDAREN.Web.Controllers
         {
             // The GET action stores the loaded application in TempData; the posted form only
             // supplies reviewer input, so IDs and serial number come from here. TempData survives
-            // one request, so a repeated or direct POST leaves this null.
+            // one request, so a repeated or direct POST, or one whose TempData holds another
+            // licence, goes to the error page.
             CPLApprovalFormViewModel result = TempData["approval_data"] as CPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 #region determine action
@@ -112,8 +117,8 @@ namespace PELDAREN.Web.Controllers
                         {
                             trxLicTechNote.id_trx_license = result.TrxLicenseViewModel.id_trx_license;
                             // A null satisfaction flag is stored as false.
-                            trxLicTechNote.is_satisfied = result.TrxLicTechnicalNoteViewModel.is_satisfied ?? false;
-                            trxLicTechNote.technical_notes = result.TrxLicTechnicalNoteViewModel.technical_notes;
+                            trxLicTechNote.is_satisfied = model.TrxLicTechnicalNoteViewModel.is_satisfied ?? false;
+                            trxLicTechNote.technical_notes = model.TrxLicTechnicalNoteViewModel.technical_notes;
                             trxLicTechNote.updated_by = User.Identity.Name;
                             trxLicTechNote.updated_date = DateTime.Now;
                         }

@@ -43,8 +43,13 @@ namespace PELDAREN.Web.Controllers
         {
             // The GET action stores the loaded view model in TempData, and this POST reads it back
             // instead of trusting the posted model for ids, status type and workflow sn. TempData
-            // is consumed on the first read, so a second post without a fresh GET gets null here.
+            // is consumed on the first read, so a second post without a fresh GET, or one whose
+            // TempData holds another licence, goes to the error page.
             var result = TempData["approval_data"] as CPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 bool actY = Request.Form["action_Y"] != null ? true : false;

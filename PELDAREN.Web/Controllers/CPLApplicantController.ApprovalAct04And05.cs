@@ -55,9 +55,13 @@ namespace PELDAREN.Web.Controllers
         {
 
             // The GET action stores its model in TempData, and this line reads it back. TempData
-            // holds a value for one more request only, so a second post, or a post with no prior
-            // GET, leaves result null and the dereferences below throw.
+            // holds a value for one more request only, so a second post, a post with no prior
+            // GET, or one whose TempData holds another licence, goes to the error page.
             var result = TempData["approval_data"] as CPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
@@ -156,9 +160,13 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct05(CPLApprovalFormViewModel model)
         {
 
-            // The same one-request TempData rule as ACT04 applies here, so this value is null
-            // without the matching GET.
+            // The same one-request TempData rule as ACT04 applies here, so a post without the
+            // matching GET goes to the error page.
             var result = TempData["approval_data"] as CPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

@@ -37,9 +37,13 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct06(CPLApprovalFormViewModel model)
         {
             // The POST works from the view model stored in TempData by the GET, not from the
-            // posted form; TempData is consumed on this read, so a repost or second tab gives null
-            // and the next lines throw.
+            // posted form; TempData is consumed on this read, so a repost, or a second tab whose
+            // TempData holds another licence, goes to the error page.
             var result = TempData["approval_data"] as CPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

@@ -20,6 +20,10 @@ namespace PELDAREN.Web.Controllers
             //---query data from TempData------
             CPLApprovalFormViewModel result = TempData["approval_data"] as CPLApprovalFormViewModel;
             //---------------------------------
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 bool appY = (Request.Form["action_Y"] != null) ? true : false;

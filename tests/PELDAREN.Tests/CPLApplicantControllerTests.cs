@@ -78,6 +78,55 @@ namespace PELDAREN.Tests
             }
         }
 
+        [Fact]
+        public void AnApprovalPostedAfterAnotherApplicationWasOpenedMovesNeitherWorkflow()
+        {
+            string first = Licence("WL06"), second = Licence("WL06");
+            string sn = ServiceInterface.StartWorkflow("CPLApplicant-WL06", first, user);
+            string other = ServiceInterface.StartWorkflow("CPLApplicant-WL06", second, user);
+            var controller = WebRequestFakes.Controller<CPLApplicantController>("officer", appCode: "PEL");
+            var model = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct01(sn, first)).Model;
+            controller.ApprovalAct01(other, second);
+            controller.Http().request.form["action_Y"] = "Y";
+
+            ActionResult result;
+            using (WebRequestFakes.Current("officer"))
+                result = controller.ApprovalAct01(model);
+
+            Assert.Equal("InternalError", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            Assert.Equal(new[] { "ACT01", "ACT01" }, new[] { OpenStep(first).activity_name, OpenStep(second).activity_name });
+        }
+
+        [Fact]
+        public void TheTechnicalNoteGivenAtTheSecondStepIsStored()
+        {
+            string licence = Licence("WL06");
+            string sn = ServiceInterface.StartWorkflow("CPLApplicant-WL06", licence, user);
+            using (var db = new DbEntities())
+            {
+                db.t_trx_lic_technical_note.Add(new t_trx_lic_technical_note { id_trx_technical_note = Guid.NewGuid().ToString().ToUpper(), id_trx_license = licence,
+                    is_satisfied = false, technical_notes = "Logbook missing", is_active = true });
+                db.SaveChanges();
+            }
+            using (WebRequestFakes.Current("officer"))
+                ServiceInterface.DoActionWorkflow("Y", sn, "PEL");
+            sn = OpenStep(licence).sn;
+            var controller = WebRequestFakes.Controller<CPLApplicantController>("officer", appCode: "PEL");
+            var model = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct02(sn, licence)).Model;
+            var posted = new CPLApprovalFormViewModel { TrxLicenseViewModel = model.TrxLicenseViewModel, MstDocUploadViewModel = model.MstDocUploadViewModel,
+                TrxLicTechnicalNoteViewModel = new TrxLicTechnicalNoteViewModel { id_trx_technical_note = model.TrxLicTechnicalNoteViewModel.id_trx_technical_note, is_satisfied = true, technical_notes = "Logbook seen" } };
+            controller.Http().request.form["action_Y"] = "Y";
+
+            using (WebRequestFakes.Current("officer"))
+                controller.ApprovalAct02(posted);
+
+            using (var db = new DbEntities())
+            {
+                var note = db.t_trx_lic_technical_note.Single(a => a.id_trx_license == licence);
+                Assert.Equal(new object[] { true, "Logbook seen" }, new object[] { note.is_satisfied, note.technical_notes });
+            }
+        }
+
         string Licence(string sop)
         {
             string licence = Guid.NewGuid().ToString().ToUpper();
