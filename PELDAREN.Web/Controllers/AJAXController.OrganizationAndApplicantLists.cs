@@ -138,7 +138,7 @@ namespace PELDAREN.Web.Controllers
             if (menuParent.Equals("LicenseStatusIn"))
                 list = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdWfStatusUsingSp(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             else if (menuParent.Equals("TechnicalExternal"))
-                list = SpWfSelectTrxLicenseForUserInternalDAL.GetDataLicenseByIdTechnicalStatusUsingSp(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
+                list = SpWfSelectTrxLicenseForUserEksternalDAL.GetDataLicenseByIdTechnicalStatusUsingSp(out TotalRow, baseUrl, User.Identity.Name, wfStatus, page, pageSize, srcValue, propertyOrder, isDescending);
             
             String pagination = Pagination.CreateLink(page, TotalRow, pageSize);
             var returnObject = new

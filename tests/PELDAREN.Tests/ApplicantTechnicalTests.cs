@@ -64,6 +64,8 @@ namespace PELDAREN.Tests
             officer.TechnicalApprovalAct01(new MstApplicantTechnicalFormViewModel { License = new TrxLicenseViewModel { id_trx_license = licence },
                 Applicant = new MstApplicantViewModel { id_applicant = applicant } });
             Assert.Equal("http://127.0.0.1:8080/Applicant/TechnicalRevise?p_id_trx_license=" + licence, Worklist(false, "").Single(a => a.LicenseName == "Private Pilot Licence").FormUrl);
+            var json = WebRequestFakes.Controller<AJAXController>(user, orgId: "ORG-APPLICANT-01", appCode: "PEL").GetApplicantByWfStatusExternalReturnJson("TechnicalExternal", "", srcValue: name).Data;
+            Assert.Equal("http://127.0.0.1:8080/Applicant/TechnicalRevise?p_id_trx_license=" + licence, ((List<SpWfSelectTrxLicenseViewModel>)json.GetType().GetProperty("List").GetValue(json)).Single(a => a.LicenseName == "Private Pilot Licence").FormUrl);
 
             await WebRequestFakes.Controller<ApplicantController>(user).SaveSubmitEPC(new MstApplicantTechnicalFormViewModel
             {
