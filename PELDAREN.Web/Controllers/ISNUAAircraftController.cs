@@ -148,7 +148,7 @@ namespace PELDAREN.Web.Controllers
                         int idx2 = 0;
                         foreach (var item in model.TrxAircraftOtherDocViewModel)
                         {
-                            var uploadFile = Request.Files["[" + idx2 + "].File"];
+                            var uploadFile = Request.Files["[" + (idx + idx2) + "].File"];
                             if (uploadFile != null)
                             {
                                 model.TrxAircraftOtherDocViewModel[idx2].doc_file_name = uploadFile.FileName; // filename

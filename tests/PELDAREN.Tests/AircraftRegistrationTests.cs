@@ -52,7 +52,7 @@ namespace PELDAREN.Tests
             var form = Aircraft + "&TrxAircraftViewModel.type_name=B737-8&TrxAircraftDocViewModel[0].id_doc_category=ADOC01&TrxAircraftDocViewModel[1].id_doc_category=ADOC02"
                 + "&TrxAircraftOtherDocViewModel[0].doc_file_name=Delivery note";
             var controller = Controller<ISNUAAircraftController>(user, org);
-            var result = await controller.Register(Post<ISNUAViewModel>(controller, form, new FakeFile("owner.pdf", "owner"), new FakeFile("sale.pdf", "sale")));
+            var result = await controller.Register(Post<ISNUAViewModel>(controller, form, new FakeFile("owner.pdf", "owner"), new FakeFile("sale.pdf", "sale"), new FakeFile("delivery.pdf", "delivery")));
 
             Assert.Equal("IndexAircraft", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
             string id;
@@ -63,7 +63,7 @@ namespace PELDAREN.Tests
                 Assert.Equal(new[] { org, "WL05", "B737-8", "WFS01" }, new[] { aircraft.id_org, aircraft.id_sop_type_aircraft, aircraft.type_name, aircraft.id_wf_status });
                 Assert.Equal(new[] { "owner.pdf", "sale.pdf" }, db.t_trx_aircraft_doc.Where(d => d.id_trx_aircraft == id).OrderBy(d => d.id_doc_category).Select(d => d.doc_file_name).ToArray());
                 Assert.Equal(189, db.t_trx_aircraft_details.Single(d => d.id_trx_aircraft == id).number_of_seats);
-                Assert.Single(db.t_trx_aircraft_doc_other.Where(d => d.id_trx_aircraft == id));
+                Assert.Equal("delivery.pdf", db.t_trx_aircraft_doc_other.Single(d => d.id_trx_aircraft == id).doc_file_name);
             }
 
             // The licensing group approves: the page's disposition row names the member the registration goes to.
