@@ -164,9 +164,9 @@ namespace PELDAREN.ViewModels
         [Display(Name = "Province")]
         public string province { get; set; }
         [Display(Name = "Telp")]
-        public int telp { get; set; }
+        public string telp { get; set; }
         [Display(Name = "Fax")]
-        public int fax { get; set; }
+        public string fax { get; set; }
         [Display(Name = "Web")]
         public string web { get; set; }
         [Display(Name = "Email")]

@@ -164,7 +164,7 @@ namespace PELDAREN.ViewModels
         public string updated_by { get; set; }
         public Nullable<System.DateTime> updated_date { get; set; }
         [Display(Name = "Description")]
-        public char description { get; set; }
+        public string description { get; set; }
     }
     /// <summary>
     /// These hours carry no range check, so negative values bind as given; float holds roughly

@@ -37,11 +37,8 @@ namespace PELDAREN.ViewModels
         public Nullable<System.DateTime> created_date { get; set; }
         public string updated_by { get; set; }
         public Nullable<System.DateTime> updated_date { get; set; }
-        /// <summary>
-        /// A char holds one character only, and its default is '\0' when nothing is posted.
-        /// </summary>
         [Display(Name = "Description")]
-        public char description { get; set; }
+        public string description { get; set; }
 
         /// <summary>
         /// New applicant data starts as not historical.
