@@ -247,7 +247,9 @@ namespace PELDAREN.Web.Controllers
                 if (isValidUsername != null)
                 {
                     var user = await UserManager.FindByNameAsync(model.UserName);
-                    if (user != null)
+                    if (user != null && !isLogInSiac.Result.authentic && !await UserManager.CheckPasswordAsync(user, model.Password))
+                        ModelState.AddModelError("", "Invalid Username and Password.");
+                    else if (user != null)
                     {
                         await SignInManager.SignInAsync(user, false, model.RememberMe);
                         if (!isValidUsername.is_active && !isValidUsername.is_sa)

@@ -130,6 +130,18 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public async Task WrongPasswordIsRefusedWithTheFormAgain()
+        {
+            var user = await NewUser(true, true);
+            var authentication = new FakeAuthentication();
+            var controller = Controller(authentication, new FakeContext());
+
+            Assert.IsType<ViewResult>(await controller.Login(new LoginViewModel { UserName = user.UserName, Password = "Wrong#123" }, null));
+            Assert.Empty(authentication.SignedIn);
+            Assert.False(controller.ModelState.IsValid);
+        }
+
+        [Fact]
         public async Task InactiveUserIsSignedOutAgainAndRefused()
         {
             var user = await NewUser(false, true);
