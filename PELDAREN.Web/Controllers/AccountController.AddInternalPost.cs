@@ -23,6 +23,8 @@ namespace PELDAREN.Web.Controllers
     {
         
         [HttpPost]
+        [Authorize(Roles = "System Administrator")]
+        [ValidateAntiForgeryToken]
         public async Task<ActionResult> AddInternal(UserViewModel model)
         {
             ViewBag.IdOrg = new SelectList(string.Empty, "Value", "Text");

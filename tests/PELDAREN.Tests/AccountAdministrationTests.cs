@@ -152,6 +152,26 @@ namespace PELDAREN.Tests
             }
         }
 
+        /// <summary>Runs the action's authorization filters (sign-in and roles first, then the form's anti-forgery token) for a caller with these roles.</summary>
+        static ActionResult Authorize(string action, Type model, params string[] roles)
+        {
+            var http = new FormContext("caller") { User = new GenericPrincipal(new GenericIdentity("caller"), roles) };
+            var descriptor = new ReflectedActionDescriptor(typeof(AccountController).GetMethod(action, new[] { model }), action, new ReflectedControllerDescriptor(typeof(AccountController)));
+            var context = new AuthorizationContext(new ControllerContext(http, new RouteData(), new AccountController()), descriptor);
+            foreach (var filter in descriptor.ControllerDescriptor.GetCustomAttributes(true).Concat(descriptor.GetCustomAttributes(true)).OfType<IAuthorizationFilter>().OrderBy(f => f is AuthorizeAttribute ? 0 : 1))
+                if (context.Result == null)
+                    filter.OnAuthorization(context);
+            return context.Result;
+        }
+
+        [Fact]
+        public void OnlyTheSystemAdministratorAddsAUserAndOnlyThroughTheForm()
+        {
+            Assert.IsType<HttpUnauthorizedResult>(Authorize("AddInternal", typeof(UserViewModel), "User"));
+            using (WebRequestFakes.Current("admin"))
+                Assert.Throws<HttpAntiForgeryException>(() => Authorize("AddInternal", typeof(UserViewModel), "administrator", "SuperAdmin", "System Administrator"));
+        }
+
         [Fact]
         public async Task UserEditsHisProfileAndTheAccountIsActivated()
         {
