@@ -26,7 +26,8 @@ namespace PELDAREN.Web.Controllers
         #region Manage Users Internal
         #region Add New User Internal
         [HttpPost]
-        [Authorize]
+        [Authorize(Roles = "System Administrator")]
+        [ValidateAntiForgeryToken]
         public async Task<ActionResult> InsertInternal(UserInternalViewModel model)
         {
             string hasil = string.Empty;

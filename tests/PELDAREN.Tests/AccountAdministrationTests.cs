@@ -173,6 +173,14 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void OnlyTheSystemAdministratorAddsAnInternalUserAndOnlyThroughTheForm()
+        {
+            Assert.IsType<HttpUnauthorizedResult>(Authorize("InsertInternal", typeof(UserInternalViewModel), "User"));
+            using (WebRequestFakes.Current("admin"))
+                Assert.Throws<HttpAntiForgeryException>(() => Authorize("InsertInternal", typeof(UserInternalViewModel), "administrator", "SuperAdmin", "System Administrator"));
+        }
+
+        [Fact]
         public async Task UserEditsHisProfileAndTheAccountIsActivated()
         {
             var user = await AccountSignInTests.NewUser(false, false);
