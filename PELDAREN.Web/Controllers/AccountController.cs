@@ -383,6 +383,8 @@ namespace PELDAREN.Web.Controllers
             {
                 var curId = Guid.Parse(id);
                 var userLogin = db.t_mst_user_login.Find(curId);
+                if (userLogin != null && !User.IsInRole("SuperAdmin") && userLogin.UserName != User.Identity.Name)
+                    return new HttpStatusCodeResult(HttpStatusCode.Forbidden);
                 user = new UserViewModel
                 {
                     Id = userLogin.Id.ToString(),
@@ -475,6 +477,8 @@ namespace PELDAREN.Web.Controllers
                 var user = PELDAREN.DAL.UserManagementDAL.GetCurrentUser(User.Identity.Name);
                 if (user != null)
                 {
+                    if (!User.IsInRole("SuperAdmin") && Guid.Parse(user.Id) != Guid.Parse(model.Id))
+                        return new HttpStatusCodeResult(HttpStatusCode.Forbidden);
                     var isRoleBoth = UserManager.GetRoles(Guid.Parse(model.Id)).Count > 1 ? true : false;
 
                     if (user.is_sa || !isRoleBoth)

@@ -233,6 +233,17 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public async Task ProfileFormShowsOnlyTheUsersOwnProfile()
+        {
+            MstUser user = await AccountSignInTests.NewUser(true, true), other = await AccountSignInTests.NewUser(true, true);
+            var http = new FormContext(user.UserName);
+
+            Assert.IsType<ViewResult>(await Account(http).EditProfile(user.Id.ToString()));
+            Assert.Equal(403, Assert.IsType<HttpStatusCodeResult>(await Account(http).EditProfile(other.Id.ToString())).StatusCode);
+            Assert.Equal(403, Assert.IsType<HttpStatusCodeResult>(await Account(http).EditProfile(new UserViewModel { Id = other.Id.ToString(), full_name = "Changed" })).StatusCode);
+        }
+
+        [Fact]
         public async Task AddedExternalUserChangesTheDefaultPasswordAtTheFirstSignIn()
         {
             string email = "ext-" + Guid.NewGuid().ToString("N") + "@skyops.example", password = Settings.AppDefaultPasswordUser;
