@@ -35,6 +35,8 @@ namespace PELDAREN.Web.Controllers
         [ValidateAntiForgeryToken]
         public async Task<ActionResult> UpdateUserAsync([Bind(Include = "email,phone,user_id,has_mobile_notif, province_code, city_code, subdistrict_code, village_code, address,photo,reference_pelanggan,user_ppu_binaan_id,npk,fund_program_condition,pos_code,identity_card_no")] UserViewModel model)
         {
+            if (!User.IsInRole("SuperAdmin") && Convert.ToString(model.user_id) != User.Identity.GetUserId())
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
             using (DbEntities uow = new DbEntities())
             {
                 var user = uow.t_mst_user.Where(m => m.user_id == model.user_id).FirstOrDefault();
