@@ -152,6 +152,34 @@ namespace PELDAREN.Tests
             }
         }
 
+        /// <summary>Runs the action's authorization filters (sign-in and roles first, then the form's anti-forgery token) for a caller with these roles.</summary>
+        static ActionResult Authorize(string action, Type model, params string[] roles)
+        {
+            var http = new FormContext("caller") { User = new GenericPrincipal(new GenericIdentity("caller"), roles) };
+            var descriptor = new ReflectedActionDescriptor(typeof(AccountController).GetMethod(action, new[] { model }), action, new ReflectedControllerDescriptor(typeof(AccountController)));
+            var context = new AuthorizationContext(new ControllerContext(http, new RouteData(), new AccountController()), descriptor);
+            foreach (var filter in descriptor.ControllerDescriptor.GetCustomAttributes(true).Concat(descriptor.GetCustomAttributes(true)).OfType<IAuthorizationFilter>().OrderBy(f => f is AuthorizeAttribute ? 0 : 1))
+                if (context.Result == null)
+                    filter.OnAuthorization(context);
+            return context.Result;
+        }
+
+        [Fact]
+        public void OnlyTheSystemAdministratorAddsAUserAndOnlyThroughTheForm()
+        {
+            Assert.IsType<HttpUnauthorizedResult>(Authorize("AddInternal", typeof(UserViewModel), "User"));
+            using (WebRequestFakes.Current("admin"))
+                Assert.Throws<HttpAntiForgeryException>(() => Authorize("AddInternal", typeof(UserViewModel), "administrator", "SuperAdmin", "System Administrator"));
+        }
+
+        [Fact]
+        public void OnlyTheSystemAdministratorAddsAnInternalUserAndOnlyThroughTheForm()
+        {
+            Assert.IsType<HttpUnauthorizedResult>(Authorize("InsertInternal", typeof(UserInternalViewModel), "User"));
+            using (WebRequestFakes.Current("admin"))
+                Assert.Throws<HttpAntiForgeryException>(() => Authorize("InsertInternal", typeof(UserInternalViewModel), "administrator", "SuperAdmin", "System Administrator"));
+        }
+
         [Fact]
         public async Task UserEditsHisProfileAndTheAccountIsActivated()
         {
@@ -202,6 +230,17 @@ namespace PELDAREN.Tests
             var users = new AppUserManager(new AppUserStore(new UserContext()));
             return Controller(new AccountController(users, new ApplicationSignInManager(users, new AccountSignInTests.FakeAuthentication())),
                 new WebRequestFakes.Context { User = new GenericPrincipal(new GenericIdentity(user), new string[0]) });
+        }
+
+        [Fact]
+        public async Task ProfileFormShowsOnlyTheUsersOwnProfile()
+        {
+            MstUser user = await AccountSignInTests.NewUser(true, true), other = await AccountSignInTests.NewUser(true, true);
+            var http = new FormContext(user.UserName);
+
+            Assert.IsType<ViewResult>(await Account(http).EditProfile(user.Id.ToString()));
+            Assert.Equal(403, Assert.IsType<HttpStatusCodeResult>(await Account(http).EditProfile(other.Id.ToString())).StatusCode);
+            Assert.Equal(403, Assert.IsType<HttpStatusCodeResult>(await Account(http).EditProfile(new UserViewModel { Id = other.Id.ToString(), full_name = "Changed" })).StatusCode);
         }
 
         [Fact]
