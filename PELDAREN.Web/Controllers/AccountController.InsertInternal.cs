@@ -155,7 +155,7 @@ namespace PELDAREN.Web.Controllers
                 }
             }
 
-            return Content($"hasil: '{hasil}'");
+            return View("AddInternal", model);
         }
         #endregion
         #endregion

@@ -141,6 +141,9 @@ namespace PELDAREN.Tests
             Assert.Equal("your username is exist", taken.ModelState["username"].Errors.Single().ErrorMessage);
 
             model.username = name;
+            var invalid = Account(new FormContext("admin"));
+            invalid.ModelState.AddModelError("full_name", "The Full Name field is required.");
+            Assert.Equal("AddInternal", Assert.IsType<ViewResult>(await invalid.InsertInternal(model)).ViewName);
             Assert.IsType<RedirectToRouteResult>(await Account(new FormContext("admin")).InsertInternal(model));
             var login = Login(name);
             Assert.Equal("USRIN", login.IdUserType);
