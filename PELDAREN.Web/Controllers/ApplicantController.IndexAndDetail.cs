@@ -44,7 +44,7 @@ namespace PELDAREN.Web.Controllers
         {
             if (id == null) return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
             MstApplicantFormViewModel mstApplicant =  await ApplicantManageDAL.GetDetailsByIdAsync(id);
-            if (mstApplicant == null) return HttpNotFound();
+            if (mstApplicant == null || mstApplicant.id_org != UserManagementDAL.GetCurrentUser(User.Identity.Name).id_org) return HttpNotFound();
             
             return View(mstApplicant);
         }

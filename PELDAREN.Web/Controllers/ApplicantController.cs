@@ -47,6 +47,7 @@ namespace PELDAREN.Web.Controllers
 
 
             MstApplicantFormViewModel formViewModel = MstApplicantDAL.GetDataById(id);
+            if (formViewModel != null && formViewModel.id_org != userViewModel.id_org) return HttpNotFound();
                 return View(formViewModel);
         }
         public async Task<ActionResult> Add()

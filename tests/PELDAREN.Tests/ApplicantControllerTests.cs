@@ -1,0 +1,35 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Web.Mvc;
+using PELDAREN.Models;
+using PELDAREN.ViewModels;
+using PELDAREN.Web.Controllers;
+using Xunit;
+
+namespace PELDAREN.Tests
+{
+    // ApplicantController's pages of one applicant, as the example applicant's organisation (ORG-APPLICANT-01) opens
+    // them for an applicant of another organisation: its list does not show that one, nor do they.
+    public class ApplicantControllerTests
+    {
+        readonly string applicant = Guid.NewGuid().ToString().ToUpper();
+        readonly ApplicantController page = WebRequestFakes.Controller<ApplicantController>("applicant@peldaren.local");
+
+        public ApplicantControllerTests()
+        {
+            using (var db = new DbEntities())
+            {
+                db.t_mst_applicant.Add(new t_mst_applicant { id_applicant = applicant, fullname = "Other " + applicant, identity_number = "317", id_org = "ORG-PELDAREN", is_active = true });
+                db.SaveChanges();
+            }
+        }
+
+        [Fact]
+        public async Task AnotherOrganisationsApplicantsDetailsAreNotFound()
+        {
+            Assert.IsType<HttpNotFoundResult>(await page.Detail(applicant));
+            Assert.IsType<HttpNotFoundResult>(await page.Details(applicant));
+        }
+    }
+}
