@@ -25,7 +25,7 @@ namespace PELDAREN.Web.Controllers
             }
             var mstApplicantForm = await ApplicantManageDAL.GetApplicantByIdAsync(id);
 
-            if (mstApplicantForm == null)
+            if (mstApplicantForm == null || mstApplicantForm.id_org != currentUser.id_org)
             {
                 return HttpNotFound();
             }

@@ -169,6 +169,7 @@ namespace PELDAREN.Web.Controllers
            
 
             MstApplicantFormViewModel model = MstApplicantDAL.GetDataById(id);
+            if (model != null && model.id_org != UserManagementDAL.GetCurrentUser(User.Identity.Name).id_org) return HttpNotFound();
             return View(model);
         }
         // The form posts to Edit(t_mst_applicant) in ApplicantController.EditPost.cs, the copy on the applicant's own fields; two

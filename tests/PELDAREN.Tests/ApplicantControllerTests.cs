@@ -31,5 +31,12 @@ namespace PELDAREN.Tests
             Assert.IsType<HttpNotFoundResult>(await page.Detail(applicant));
             Assert.IsType<HttpNotFoundResult>(await page.Details(applicant));
         }
+
+        [Fact]
+        public async Task AnotherOrganisationsApplicantsFormIsNotFound()
+        {
+            Assert.IsType<HttpNotFoundResult>(await page.ApplicantForm(applicant));
+            Assert.IsType<HttpNotFoundResult>(await page.Edit(applicant));
+        }
     }
 }
