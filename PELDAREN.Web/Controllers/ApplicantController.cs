@@ -190,7 +190,7 @@ namespace PELDAREN.Web.Controllers
 
                     using (DbEntities dbCon = new DbEntities())
                     {
-                        t_mst_applicant namerow = dbCon.t_mst_applicant.Where(x => x.id_applicant==model.id_applicant).Single();
+                        t_mst_applicant namerow = dbCon.t_mst_applicant.Where(x => x.id_applicant==model.id_applicant && x.id_org == userViewModel.id_org).Single();
 
 
                         namerow.identity_number = model.identity_number;
@@ -242,7 +242,7 @@ namespace PELDAREN.Web.Controllers
                 return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
             }
             t_mst_applicant t_mst_applicant = db.t_mst_applicant.Find(id);
-            if (t_mst_applicant == null)
+            if (t_mst_applicant == null || t_mst_applicant.id_org != UserManagementDAL.GetCurrentUser(User.Identity.Name).id_org)
             {
                 return HttpNotFound();
             }
@@ -257,6 +257,7 @@ namespace PELDAREN.Web.Controllers
         public ActionResult DeleteConfirmed(string id)
         {
             t_mst_applicant t_mst_applicant = db.t_mst_applicant.Find(id);
+            if (t_mst_applicant == null || t_mst_applicant.id_org != UserManagementDAL.GetCurrentUser(User.Identity.Name).id_org) return HttpNotFound();
             db.t_mst_applicant.Remove(t_mst_applicant);
             db.SaveChanges();
             return RedirectToAction("Index");

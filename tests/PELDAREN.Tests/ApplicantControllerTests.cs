@@ -38,5 +38,15 @@ namespace PELDAREN.Tests
             Assert.IsType<HttpNotFoundResult>(await page.ApplicantForm(applicant));
             Assert.IsType<HttpNotFoundResult>(await page.Edit(applicant));
         }
+
+        [Fact]
+        public async Task AnotherOrganisationsApplicantIsNeitherChangedNorDeleted()
+        {
+            await page.Edit(new MstApplicantFormViewModel { id_applicant = applicant, identity_number = "999", fullname = "Changed" });
+            Assert.IsType<HttpNotFoundResult>(page.Delete(applicant));
+            Assert.IsType<HttpNotFoundResult>(page.DeleteConfirmed(applicant));
+            using (var db = new DbEntities())
+                Assert.Equal("317", db.t_mst_applicant.Single(a => a.id_applicant == applicant).identity_number);
+        }
     }
 }
