@@ -105,7 +105,7 @@ namespace PELDAREN.Web.Controllers
                     usr.id_user = Guid.NewGuid().ToString();
                     usr.username = model.email_address;
                     usr.hashed_password = hashPassword;
-                    usr.salt = tempPass;
+                    usr.salt = null; // the salt is inside hashed_password
                     usr.email = model.email_address;
                     usr.first_name = model.fullname;
                     usr.is_email_verified = 1;
