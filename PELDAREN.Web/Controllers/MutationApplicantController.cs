@@ -175,7 +175,8 @@ namespace PELDAREN.Web.Controllers
             {
                 using (DbEntities entities = new DbEntities())
                 {
-                    t_trx_applicant_mutation t = entities.t_trx_applicant_mutation.Where(a => a.id_trx_mutation == model.id_trx_mutation).FirstOrDefault();
+                    t_trx_applicant_mutation t = entities.t_trx_applicant_mutation.Where(a => a.id_trx_mutation == model.id_trx_mutation && a.id_org_new == id_org).FirstOrDefault();
+                    if (t == null) return HttpNotFound();
                     t.applicant_name = model.applicant_name;
                     t.id_org_old = model.old_id_org;
                     t.id_org_new = id_org;

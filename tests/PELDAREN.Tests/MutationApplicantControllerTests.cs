@@ -35,10 +35,20 @@ namespace PELDAREN.Tests
 
             // The requester's resubmit form loads the move with its organisation and that organisation's type (the
             // organisation is read before the query); the request's page shows it.
-            var form = (MutationApplicant)((System.Web.Mvc.ViewResult)await request.Resubmit(move)).Model;
+            var view = (System.Web.Mvc.ViewResult)await request.Resubmit(move);
+            var form = (MutationApplicant)view.Model;
             Assert.Equal(new[] { name, "ORG-PELDAREN", "ORG04" }, new[] { form.applicant_name, form.old_id_org, form.old_id_org_type });
             var shown = (MutationApplicant)((System.Web.Mvc.ViewResult)request.GetMutationByTrx(move, "letter_recruitment")).Model;
             Assert.Equal(new[] { name, "Licensing Directorate", "Example Air Operator" }, new[] { shown.applicant_name, shown.old_id_org_name, shown.new_id_org_name });
+
+            // Another organisation's user cannot resubmit it as his own.
+            var other = WebRequestFakes.Controller<MutationApplicantController>("admin", orgId: "ORG-PELDAREN");
+            Assert.IsType<System.Web.Mvc.HttpNotFoundResult>(await other.Resubmit(new MutationApplicant { id_trx_mutation = move, applicant_name = "Taken" }));
+            using (var db = new DbEntities())
+            {
+                var kept = db.t_trx_applicant_mutation.Find(move);
+                Assert.Equal(new[] { name, "ORG-APPLICANT-01" }, new[] { kept.applicant_name, kept.id_org_new });
+            }
 
             // The officer approves it from the list's row, which posts the row's applicant.
             var officer = WebRequestFakes.Controller<MutationApplicantController>("officer");
