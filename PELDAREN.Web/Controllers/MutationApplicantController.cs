@@ -154,7 +154,7 @@ namespace PELDAREN.Web.Controllers
                              }).FirstOrDefault();
                 }
                 ViewBag.OrgType = new SelectList(await ApplicantManageDAL.GetLookupByGroupAsync("organization type"), "id_lookup", "lookup_value");
-                ViewBag.IdOrg = new SelectList(await MstOrganizationDAL.GetDataByType(model.old_id_org_type), "id_org", "org_name", model.old_id_org);
+                ViewBag.IdOrg = new SelectList(await MstOrganizationDAL.GetDataByType(model.old_id_org_type), "id_lookup", "lookup_value", model.old_id_org);
                 ViewBag.DocUploadFileSize = MstParameterDAL.GetDataById("MAX_FILE_UPLOAD_SIZE").param_value;
                 ViewBag.SubTitle = "Resubmit";
                 return View(model);

@@ -38,6 +38,7 @@ namespace PELDAREN.Tests
             var view = (System.Web.Mvc.ViewResult)await request.Resubmit(move);
             var form = (MutationApplicant)view.Model;
             Assert.Equal(new[] { name, "ORG-PELDAREN", "ORG04" }, new[] { form.applicant_name, form.old_id_org, form.old_id_org_type });
+            Assert.Equal("Licensing Directorate", ((System.Web.Mvc.SelectList)view.ViewBag.IdOrg).Single(a => a.Selected).Text);
             var shown = (MutationApplicant)((System.Web.Mvc.ViewResult)request.GetMutationByTrx(move, "letter_recruitment")).Model;
             Assert.Equal(new[] { name, "Licensing Directorate", "Example Air Operator" }, new[] { shown.applicant_name, shown.old_id_org_name, shown.new_id_org_name });
 
