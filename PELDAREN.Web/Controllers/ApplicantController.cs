@@ -47,6 +47,7 @@ namespace PELDAREN.Web.Controllers
 
 
             MstApplicantFormViewModel formViewModel = MstApplicantDAL.GetDataById(id);
+            if (formViewModel != null && formViewModel.id_org != userViewModel.id_org) return HttpNotFound();
                 return View(formViewModel);
         }
         public async Task<ActionResult> Add()
@@ -104,7 +105,7 @@ namespace PELDAREN.Web.Controllers
                     usr.id_user = Guid.NewGuid().ToString();
                     usr.username = model.email_address;
                     usr.hashed_password = hashPassword;
-                    usr.salt = tempPass;
+                    usr.salt = null; // the salt is inside hashed_password
                     usr.email = model.email_address;
                     usr.first_name = model.fullname;
                     usr.is_email_verified = 1;
@@ -168,6 +169,7 @@ namespace PELDAREN.Web.Controllers
            
 
             MstApplicantFormViewModel model = MstApplicantDAL.GetDataById(id);
+            if (model != null && model.id_org != UserManagementDAL.GetCurrentUser(User.Identity.Name).id_org) return HttpNotFound();
             return View(model);
         }
         // The form posts to Edit(t_mst_applicant) in ApplicantController.EditPost.cs, the copy on the applicant's own fields; two
@@ -188,7 +190,7 @@ namespace PELDAREN.Web.Controllers
 
                     using (DbEntities dbCon = new DbEntities())
                     {
-                        t_mst_applicant namerow = dbCon.t_mst_applicant.Where(x => x.id_applicant==model.id_applicant).Single();
+                        t_mst_applicant namerow = dbCon.t_mst_applicant.Where(x => x.id_applicant==model.id_applicant && x.id_org == userViewModel.id_org).Single();
 
 
                         namerow.identity_number = model.identity_number;
@@ -240,7 +242,7 @@ namespace PELDAREN.Web.Controllers
                 return new HttpStatusCodeResult(HttpStatusCode.BadRequest);
             }
             t_mst_applicant t_mst_applicant = db.t_mst_applicant.Find(id);
-            if (t_mst_applicant == null)
+            if (t_mst_applicant == null || t_mst_applicant.id_org != UserManagementDAL.GetCurrentUser(User.Identity.Name).id_org)
             {
                 return HttpNotFound();
             }
@@ -255,6 +257,7 @@ namespace PELDAREN.Web.Controllers
         public ActionResult DeleteConfirmed(string id)
         {
             t_mst_applicant t_mst_applicant = db.t_mst_applicant.Find(id);
+            if (t_mst_applicant == null || t_mst_applicant.id_org != UserManagementDAL.GetCurrentUser(User.Identity.Name).id_org) return HttpNotFound();
             db.t_mst_applicant.Remove(t_mst_applicant);
             db.SaveChanges();
             return RedirectToAction("Index");
