@@ -131,32 +131,39 @@ namespace PELDAREN.Web.Controllers
                         }
 
                         // Each rating or check row is updated only when its id matches a row of
-                        // this licence; ids that do not match are ignored and never inserted.
-                        foreach (var item in model.TrxLicAircraftCategoryRatingViewModel)
+                        // this licence; ids that do not match are ignored and never inserted. A
+                        // licence without category rating or check rows posts neither list.
+                        if (model.TrxLicAircraftCategoryRatingViewModel != null)
                         {
-                            t_trx_lic_aircraft_category_rating rating = (from a in db.t_trx_lic_aircraft_category_rating where a.id_trx_category_rating == item.id_trx_category_rating && a.id_trx_license == id_trx_license select a).FirstOrDefault();
-
-                            if (rating != null)
+                            foreach (var item in model.TrxLicAircraftCategoryRatingViewModel)
                             {
-                                rating.issued_date = item.issued_date;
-                                rating.updated_date = DateTime.Now;
-                                rating.updated_by = User.Identity.Name;
-                            }
+                                t_trx_lic_aircraft_category_rating rating = (from a in db.t_trx_lic_aircraft_category_rating where a.id_trx_category_rating == item.id_trx_category_rating && a.id_trx_license == id_trx_license select a).FirstOrDefault();
 
+                                if (rating != null)
+                                {
+                                    rating.issued_date = item.issued_date;
+                                    rating.updated_date = DateTime.Now;
+                                    rating.updated_by = User.Identity.Name;
+                                }
+
+                            }
                         }
 
-                        foreach (var item in model.TrxLicPpcViewModel)
+                        if (model.TrxLicPpcViewModel != null)
                         {
-                            t_trx_lic_ppc ppc = (from a in db.t_trx_lic_ppc where a.id_trx_lic_ppc == item.id_trx_lic_ppc && a.id_trx_license == id_trx_license select a).FirstOrDefault();
-
-                            if (ppc != null)
+                            foreach (var item in model.TrxLicPpcViewModel)
                             {
-                                ppc.id_air_sim_type = item.id_air_sim_type;
-                                ppc.ppc_pic = item.ppc_pic;
-                                ppc.checked_date = item.checked_date;
-                                ppc.expired_date = item.expired_date;
-                                ppc.updated_by = User.Identity.Name;
-                                ppc.updated_date = DateTime.Now;
+                                t_trx_lic_ppc ppc = (from a in db.t_trx_lic_ppc where a.id_trx_lic_ppc == item.id_trx_lic_ppc && a.id_trx_license == id_trx_license select a).FirstOrDefault();
+
+                                if (ppc != null)
+                                {
+                                    ppc.id_air_sim_type = item.id_air_sim_type;
+                                    ppc.ppc_pic = item.ppc_pic;
+                                    ppc.checked_date = item.checked_date;
+                                    ppc.expired_date = item.expired_date;
+                                    ppc.updated_by = User.Identity.Name;
+                                    ppc.updated_date = DateTime.Now;
+                                }
                             }
                         }
 

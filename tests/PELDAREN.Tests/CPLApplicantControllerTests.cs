@@ -98,32 +98,39 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
-        public void TheTechnicalNoteGivenAtTheSecondStepIsStored()
+        public void TheTechnicalNoteIsStoredAtTheFirstStepAndChangedAtTheSecond()
         {
             string licence = Licence("WL06");
             string sn = ServiceInterface.StartWorkflow("CPLApplicant-WL06", licence, user);
-            using (var db = new DbEntities())
-            {
-                db.t_trx_lic_technical_note.Add(new t_trx_lic_technical_note { id_trx_technical_note = Guid.NewGuid().ToString().ToUpper(), id_trx_license = licence,
-                    is_satisfied = false, technical_notes = "Logbook missing", is_active = true });
-                db.SaveChanges();
-            }
-            using (WebRequestFakes.Current("officer"))
-                ServiceInterface.DoActionWorkflow("Y", sn, "PEL");
-            sn = OpenStep(licence).sn;
             var controller = WebRequestFakes.Controller<CPLApplicantController>("officer", appCode: "PEL");
-            var model = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct02(sn, licence)).Model;
-            var posted = new CPLApprovalFormViewModel { TrxLicenseViewModel = model.TrxLicenseViewModel, MstDocUploadViewModel = model.MstDocUploadViewModel,
-                TrxLicTechnicalNoteViewModel = new TrxLicTechnicalNoteViewModel { id_trx_technical_note = model.TrxLicTechnicalNoteViewModel.id_trx_technical_note, is_satisfied = true, technical_notes = "Logbook seen" } };
+            var model = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct01(sn, licence)).Model;
             controller.Http().request.form["action_Y"] = "Y";
-
+            // The form of a licence without category rating or check rows posts neither list.
             using (WebRequestFakes.Current("officer"))
-                controller.ApprovalAct02(posted);
+                controller.ApprovalAct01(Posted(model, false, "Logbook missing"));
+            Assert.Equal(new object[] { false, "Logbook missing" }, Note(licence));
 
+            controller = WebRequestFakes.Controller<CPLApplicantController>("officer", appCode: "PEL");
+            model = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct02(OpenStep(licence).sn, licence)).Model;
+            controller.Http().request.form["action_Y"] = "Y";
+            using (WebRequestFakes.Current("officer"))
+                controller.ApprovalAct02(Posted(model, true, "Logbook seen"));
+            Assert.Equal(new object[] { true, "Logbook seen" }, Note(licence));
+        }
+
+        static CPLApprovalFormViewModel Posted(CPLApprovalFormViewModel page, bool satisfied, string note)
+        {
+            return new CPLApprovalFormViewModel { TrxLicenseViewModel = page.TrxLicenseViewModel, MstDocUploadViewModel = page.MstDocUploadViewModel,
+                TrxLicAircraftTypeRatingViewModel = page.TrxLicAircraftTypeRatingViewModel, TrxLicInstrumentRatingViewModel = page.TrxLicInstrumentRatingViewModel,
+                TrxLicTechnicalNoteViewModel = new TrxLicTechnicalNoteViewModel { id_trx_technical_note = page.TrxLicTechnicalNoteViewModel.id_trx_technical_note, is_satisfied = satisfied, technical_notes = note } };
+        }
+
+        static object[] Note(string licence)
+        {
             using (var db = new DbEntities())
             {
                 var note = db.t_trx_lic_technical_note.Single(a => a.id_trx_license == licence);
-                Assert.Equal(new object[] { true, "Logbook seen" }, new object[] { note.is_satisfied, note.technical_notes });
+                return new object[] { note.is_satisfied, note.technical_notes };
             }
         }
 
