@@ -23,6 +23,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct01(PPLApprovalFormViewModel model)
         {
             PPLApprovalFormViewModel result = TempData["approval_data"] as PPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

@@ -45,9 +45,15 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct02(PPLApprovalFormViewModel model)
         {
             // The POST trusts the detail stored by the GET for the licence id, workflow sn and
-            // technical note id; the posted model only supplies the officer's judgements and
-            // notes. TempData lasts one request, so a repost after this read finds it null.
+            // technical note id; the posted model supplies the officer's judgements and notes, and
+            // its licence id only has to match. TempData lasts one request, so a repost after this
+            // read finds it null; a null or another licence's detail (an approval page opened later
+            // in the same session) sends the post to the error page.
             var result = TempData["approval_data"] as PPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 var ACTION_YES = Request.Form["action_Y"] != null ? true : false;

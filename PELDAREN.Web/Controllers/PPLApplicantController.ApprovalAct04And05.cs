@@ -125,6 +125,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct05(PPLApprovalFormViewModel model)
         {
             var _model = TempData["approval_data"] as PPLApprovalFormViewModel;
+            if (_model == null || _model.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 var _nextWFStatus = WorkflowStatus.FINISHED;

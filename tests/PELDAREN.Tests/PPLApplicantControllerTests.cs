@@ -86,6 +86,33 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void AnApprovalPostedAfterAnotherApplicationWasOpenedMovesNeitherWorkflow()
+        {
+            string first = Guid.NewGuid().ToString().ToUpper(), second = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                foreach (var id in new[] { first, second })
+                    db.t_trx_license.Add(new t_trx_license { id_trx_license = id, id_license_type = "LC02", id_sop_type = "WL03", id_applicant = applicant,
+                        id_wf_status = "WFS01", is_draft = true, is_active = true, created_by = user, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            string sn = ServiceInterface.StartWorkflow("PPLApplicant-WL03", first, user);
+            string other = ServiceInterface.StartWorkflow("PPLApplicant-WL03", second, user);
+            var controller = WebRequestFakes.Controller<PPLApplicantController>("officer", appCode: "PEL");
+            var model = (PPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct01(sn, first)).Model;
+            controller.ApprovalAct01(other, second);
+            controller.Http().request.form["action_Y"] = "Y";
+
+            ActionResult result;
+            using (WebRequestFakes.Current("officer"))
+                result = controller.ApprovalAct01(model);
+
+            Assert.Equal("InternalError", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            using (var db = new DbEntities())
+                Assert.Equal(new[] { "ACT01", "ACT01" }, new[] { first, second }.Select(id => db.t_trx_wf.Single(a => a.id_tx == id && a.is_active == true).activity_name));
+        }
+
+        [Fact]
         public void ARenewalRevisedWithoutANewFileKeepsTheStoredDocument()
         {
             string licence = Guid.NewGuid().ToString().ToUpper(), doc = Guid.NewGuid().ToString().ToUpper();
