@@ -19,6 +19,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct01(FOOLApprovalFormViewModel model)
         {
             var result = TempData["approval_data"] as FOOLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid )
             {
                 bool Y = Request.Form["action_Y"] != null ? true : false;

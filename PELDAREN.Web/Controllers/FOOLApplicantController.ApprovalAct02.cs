@@ -49,8 +49,14 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct02(FOOLApprovalFormViewModel model)
         {
             // Taken from TempData, not from the posted model, so sn and id_trx_license come from
-            // the server-side load. It is null if the entry has expired or was already read.
+            // the server-side load. It is null if the entry has expired or was already read; a null
+            // or another licence's load (an approval page opened later in the same session) sends
+            // the post to the error page.
             FOOLApprovalFormViewModel result = (TempData["approval_data"] as FOOLApprovalFormViewModel);
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

@@ -40,10 +40,11 @@ namespace PELDAREN.Web.Controllers
 		public ActionResult ApprovalAct03(FOOLApprovalFormViewModel model)
 		{
 			// The POST works on the copy that the GET action stored in TempData, not on the posted
-			// model. If that entry has already been read or has expired, result is null and the
-			// request goes to the error page.
+			// model. If that entry has already been read or has expired, result is null, and if it
+			// holds another licence (an approval page opened later in the same session) it does not
+			// match the posted one; either way the request goes to the error page.
 			FOOLApprovalFormViewModel result = TempData["approval_data"] as FOOLApprovalFormViewModel;
-			if (result == null)
+			if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
 			{
 				return RedirectToAction("InternalError", "Error");
 			}

@@ -43,6 +43,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct04(FOOLApprovalFormViewModel model)
         {
             var result = TempData["approval_data"] as FOOLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 string appStatus = WorkflowStatus.SCAN;
@@ -119,6 +123,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct05(FOOLApprovalFormViewModel model)
         {
             var result = TempData["approval_data"] as FOOLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 string appStatus = WorkflowStatus.FINISHED;

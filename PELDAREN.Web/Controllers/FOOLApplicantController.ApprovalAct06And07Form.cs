@@ -37,8 +37,13 @@ namespace PELDAREN.Web.Controllers
         {
             // The GET action stores the loaded detail here; the post reads the licence id and
             // workflow serial from it rather than from the posted model, so this action depends on
-            // the matching GET having run in the same session.
+            // the matching GET having run in the same session; a missing entry or one for another
+            // licence (an approval page opened later) sends the post to the error page.
             var result = TempData["approval_data"] as FOOLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

@@ -22,6 +22,10 @@ namespace PELDAREN.Web.Controllers
         {
             // ambil data approval dulu dr tempdata
             FOOLApprovalFormViewModel tmpModelData = TempData["approval_data"] as FOOLApprovalFormViewModel;
+            if (tmpModelData == null || tmpModelData.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             { 
                 bool yes = Request.Form["action_Y"] != null;
