@@ -255,6 +255,10 @@ namespace PELDAREN.Web.Controllers
         {
             // TEMP DATA
             RLEFormViewModel tempResult = TempData["approval_data"] as RLEFormViewModel;
+            if (tempResult == null || tempResult.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 bool action_Y = Request.Form["action_Y"] != null;
@@ -435,6 +439,10 @@ namespace PELDAREN.Web.Controllers
         {
             // TEMP DATA
             RLEFormViewModel tempResult = TempData["approval_data"] as RLEFormViewModel;
+            if (tempResult == null || tempResult.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 bool action_Y = Request.Form["action_Y"] != null;
@@ -578,6 +586,10 @@ namespace PELDAREN.Web.Controllers
         {
             // TEMP DATA
             RLEFormViewModel tempResult = TempData["approval_data"] as RLEFormViewModel;
+            if (tempResult == null || tempResult.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 string status = status = WorkflowStatus.SCAN;
@@ -669,6 +681,10 @@ namespace PELDAREN.Web.Controllers
         {
             // TEMP DATA
             RLEFormViewModel tempResult = TempData["approval_data"] as RLEFormViewModel;
+            if (tempResult == null || tempResult.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 string status = status = WorkflowStatus.DELIVERED;
@@ -790,6 +806,10 @@ namespace PELDAREN.Web.Controllers
         {
             // TEMP DATA
             RLEFormViewModel tempResult = TempData["approval_data"] as RLEFormViewModel;
+            if (tempResult == null || tempResult.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 string status = status = WorkflowStatus.DELIVERED;
