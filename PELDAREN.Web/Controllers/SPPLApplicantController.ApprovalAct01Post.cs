@@ -30,6 +30,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct01(SPPLApprovalFormViewModel model)
         {
             SPPLApprovalFormViewModel result = TempData["approval_data"] as SPPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

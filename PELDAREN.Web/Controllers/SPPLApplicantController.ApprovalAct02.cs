@@ -35,10 +35,15 @@ namespace PELDAREN.Web.Controllers
         [AcceptVerbs(HttpVerbs.Post)]
         public ActionResult ApprovalAct02(SPPLApprovalFormViewModel model)
         {
-            // The posted model is not used for the workflow serial or licence id; those come from
+            // The workflow serial and licence id are not taken from the posted model; they come from
             // the copy stored in TempData by the GET action, so a post without that earlier GET
-            // leaves result null and fails below.
+            // leaves result null, and one after another licence's approval page was opened holds
+            // that licence; either goes to the error page.
             SPPLApprovalFormViewModel result = TempData["approval_data"] as SPPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 var btnY = Request.Form["action_Y"] != null;

@@ -42,8 +42,13 @@ namespace PELDAREN.Web.Controllers
         {
             // The GET action stores this model in TempData, and the POST reads the workflow serial
             // number and licence id from it rather than from the posted form. TempData is read
-            // once, so this POST relies on the GET having run just before it in the same session.
+            // once, so this POST relies on the GET having run just before it in the same session;
+            // without it, or after another licence's approval page, it goes to the error page.
             SPPLApprovalFormViewModel result = TempData["approval_data"] as SPPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 bool ApprovedAct = (Request.Form["action_Y"] != null) ? true : false;

@@ -44,8 +44,13 @@ namespace PELDAREN.Web.Controllers
 		{
 			// The licence and workflow ids come from the TempData copy stored by the GET action,
 			// not from the posted model; TempData is read once, so this relies on the GET having
-			// run just before the post.
+			// run just before the post, and a copy of another licence (an approval page opened later
+			// in the same session) sends the post to the error page.
 			SPPLApprovalFormViewModel result = TempData["approval_data"] as SPPLApprovalFormViewModel;
+			if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+			{
+				return RedirectToAction("InternalError", "Error");
+			}
 
 			if (ModelState.IsValid)
 			{
@@ -175,8 +180,13 @@ namespace PELDAREN.Web.Controllers
 		public ActionResult ApprovalAct05(SPPLApprovalFormViewModel model)
 		{
 			// Ids come from the TempData copy set by the GET ApprovalAct05, so the posted form
-			// cannot redirect the update to another licence.
+			// cannot redirect the update to another licence; a copy of another licence (an approval
+			// page opened later in the same session) sends the post to the error page.
 			SPPLApprovalFormViewModel result = TempData["approval_data"] as SPPLApprovalFormViewModel;
+			if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+			{
+				return RedirectToAction("InternalError", "Error");
+			}
 
 			if (ModelState.IsValid)
 			{

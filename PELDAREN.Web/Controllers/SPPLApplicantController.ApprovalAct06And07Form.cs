@@ -49,10 +49,14 @@ namespace PELDAREN.Web.Controllers
         [ValidateAntiForgeryToken]
         public ActionResult ApprovalAct06(SPPLApprovalFormViewModel model)
         {
-            // The form post carries only the receiver fields and notes; licence id and workflow
-            // serial number come from the copy stored by the GET action, so this POST depends on
-            // that action having run first in the same session.
+            // The form post supplies the receiver fields and notes, and a licence id that must match
+            // the copy stored by the GET action; licence id and workflow serial number come from
+            // that copy, so this POST depends on that action having run first in the same session.
             var result = TempData["approval_data"] as SPPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 var status = WorkflowStatus.DELIVERED;

@@ -23,8 +23,13 @@ namespace PELDAREN.Web.Controllers
         {
             // The form data comes from TempData, which only holds what the GET action for this
             // activity stored on the previous request and is emptied once read, so a post without
-            // that GET first leaves result null.
+            // that GET first leaves result null; that, or another licence's data (an approval page
+            // opened later in the same session), sends the post to the error page.
             SPPLApprovalFormViewModel result = TempData["approval_data"] as SPPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 bool Approve_Y = Request.Form["action_Y"] != null;
@@ -172,6 +177,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct08(SPPLApprovalFormViewModel model)
         {
             SPPLApprovalFormViewModel result = TempData["approval_data"] as SPPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 // This step always sends "Y" to the workflow service and, on success, sets the
