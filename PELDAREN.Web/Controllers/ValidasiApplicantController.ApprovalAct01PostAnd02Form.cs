@@ -20,6 +20,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct01(ValidasiApprovalFormViewModel model)
         {
             ValidasiApprovalFormViewModel result = TempData["approval_data"] as ValidasiApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 Boolean actionY = Request.Form["action_Y"] != null ? true : false;

@@ -20,8 +20,13 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct02(ValidasiApprovalFormViewModel model)
         {
             // The form data comes from TempData written by the GET step, so it is read once here;
-            // if TempData is empty, result is null and the lines that use it will throw.
+            // if TempData is empty, or holds another licence (an approval page opened later in the
+            // same session), the post goes to the error page.
             ValidasiApprovalFormViewModel result = TempData["approval_data"] as ValidasiApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 // get wf action

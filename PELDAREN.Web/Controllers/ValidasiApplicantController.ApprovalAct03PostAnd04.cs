@@ -21,9 +21,13 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct03(ValidasiApprovalFormViewModel model)
         {
             // The view model is read back from TempData, where the GET action stored it; TempData
-            // survives only one read, so a repost or a second tab finds null here and the
-            // dereferences below throw.
+            // survives only one read, so a repost finds null here, and a second tab's approval page
+            // leaves another licence here; either sends the post to the error page.
             ValidasiApprovalFormViewModel result = TempData["approval_data"] as ValidasiApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 bool isApprove = Request.Form["action_Y"] == null ? false : true;
@@ -184,6 +188,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct04(ValidasiApprovalFormViewModel model)
         {
             ValidasiApprovalFormViewModel result = TempData["approval_data"] as ValidasiApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 // This step only ever moves the licence to SCAN and always sends "Y" to the

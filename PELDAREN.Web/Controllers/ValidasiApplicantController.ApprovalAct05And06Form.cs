@@ -49,8 +49,13 @@ namespace PELDAREN.Web.Controllers
         {
             // The workflow serial number and licence id come from the record cached by the GET
             // action, not from the posted model, so the POST depends on that TempData entry still
-            // being present for this request.
+            // being present for this request and holding the posted licence; otherwise the post
+            // goes to the error page.
             var temp = TempData["approval_data"] as ValidasiApprovalFormViewModel;
+            if (temp == null || temp.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 var currstatus = WorkflowStatus.FINISHED;

@@ -21,9 +21,13 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct06(ValidasiApprovalFormViewModel model)
         {
             // The record id and workflow sn come from data stored in TempData by an earlier
-            // request, not from the posted form. Only the receiver, ID card and note are taken
-            // from the model.
+            // request, not from the posted form, whose licence id must match the stored one. Only
+            // the receiver, ID card and note are taken from the model.
             ValidasiApprovalFormViewModel tmp_approve = TempData["approval_data"] as ValidasiApprovalFormViewModel;
+            if (tmp_approve == null || tmp_approve.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             // An invalid model skips both the workflow call and the update and goes straight to
             // the redirect.
             if (ModelState.IsValid)
