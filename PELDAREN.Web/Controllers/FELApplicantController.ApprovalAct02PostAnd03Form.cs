@@ -26,8 +26,13 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct02(FELApprovalViewModel model)
         {
             // The page state comes from TempData written when the approval page was rendered, not
-            // from the posted model. TempData is read only once, so a repeated post finds it null.
+            // from the posted model. TempData is read only once, so a repeated post, or one whose
+            // TempData holds another licence, goes to the error page.
             var result = TempData["approval_data"] as FELApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

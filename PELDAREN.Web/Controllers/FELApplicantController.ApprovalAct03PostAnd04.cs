@@ -22,7 +22,7 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct03(FELApprovalViewModel model)
         {
             FELApprovalViewModel result = TempData["approval_data"] as FELApprovalViewModel;
-            if (result == null)
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
             {
                 return RedirectToAction("InternalError", "Error");
             }
@@ -167,6 +167,10 @@ namespace PELDAREN.Web.Controllers
             ViewBag.ratingdrop = new SelectList(MstLookupDAL.GetAircraftRattingList(), "id_lookup", "lookup_value");
 
             FELApprovalViewModel result = TempData["approval_data"] as FELApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

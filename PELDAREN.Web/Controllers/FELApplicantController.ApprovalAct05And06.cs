@@ -46,8 +46,12 @@ namespace PELDAREN.Web.Controllers
         {
             // The view model saved by the GET action is read back from TempData, so it is present
             // only if that GET ran in the same session and TempData was not already consumed; if
-            // absent, result is null and the dereference below throws.
+            // absent, or it holds another licence, the post goes to the error page.
             var result = TempData["approval_data"] as PELDAREN.ViewModels.FELApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
@@ -185,6 +189,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct06(PELDAREN.ViewModels.FELApprovalViewModel model)
         {
             var result = TempData["approval_data"] as PELDAREN.ViewModels.FELApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
 

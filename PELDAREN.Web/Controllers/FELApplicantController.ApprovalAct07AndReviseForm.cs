@@ -59,6 +59,10 @@ namespace PELDAREN.Web.Controllers
 		public ActionResult ApprovalAct07(FELApprovalViewModel model)
 		{
 			FELApprovalViewModel result = TempData["approval_data"] as FELApprovalViewModel;
+			if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+			{
+				return RedirectToAction("InternalError", "Error");
+			}
 
 			if (ModelState.IsValid)
 			{

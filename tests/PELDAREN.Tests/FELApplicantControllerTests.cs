@@ -127,6 +127,38 @@ namespace PELDAREN.Tests
             }
         }
 
+        [Fact]
+        public void AnApprovalPostedAfterAnotherApplicationWasOpenedMovesNeitherWorkflow()
+        {
+            string first = Guid.NewGuid().ToString().ToUpper(), second = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                foreach (string licence in new[] { first, second })
+                    db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC07", id_sop_type = "WL12", id_applicant = applicant,
+                        id_wf_status = "WFS02", is_draft = true, is_active = true, created_by = user, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            ActionResult result;
+            using (WebRequestFakes.Current("officer"))
+            {
+                foreach (string licence in new[] { first, second })
+                {
+                    ServiceInterface.DoActionWorkflow("Y", ServiceInterface.StartWorkflow("FELApplicant-WL12", licence, user), "PEL");
+                    ServiceInterface.DoActionWorkflow("Y", OpenStep(licence), "PEL");
+                }
+                var controller = WebRequestFakes.Controller<FELApplicantController>("officer", appCode: "PEL");
+                var model = (FELApprovalViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct03(OpenStep(first), first)).Model;
+                controller.ApprovalAct03(OpenStep(second), second);
+                controller.Http().request.form["action_Y"] = "Y";
+
+                result = controller.ApprovalAct03(model);
+            }
+
+            Assert.Equal("InternalError", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            using (var db = new DbEntities())
+                Assert.Equal(new[] { "ACT03", "ACT03" }, new[] { first, second }.Select(l => db.t_trx_wf.Single(a => a.id_tx == l && a.is_active == true).activity_name));
+        }
+
         static string OpenStep(string licence)
         {
             using (var db = new DbEntities())
