@@ -24,8 +24,12 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct01(AMELFormViewModel model)
         {
             // The approval data comes from TempData, which is read once, so posting the form a
-            // second time finds it gone.
+            // second time, or after another approval page was opened, goes to the error page.
             var aval = TempData["approval_data"] as AMELFormViewModel;
+            if (aval == null || aval.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
     
             if (ModelState.IsValid)
             {

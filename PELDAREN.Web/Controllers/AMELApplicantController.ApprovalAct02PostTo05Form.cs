@@ -24,6 +24,10 @@ namespace PELDAREN.Web.Controllers
             // TempData, not from the posted model. Reading TempData marks the entry for removal,
             // so this POST depends on the matching GET having run just before it.
             AMELFormViewModel resData = TempData["approval_data"] as AMELFormViewModel;
+            if (resData == null || resData.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
@@ -239,6 +243,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct03(SPLApprovalViewModel model)
         {
             AMELFormViewModel resData = TempData["approval_data"] as AMELFormViewModel;
+            if (resData == null || resData.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

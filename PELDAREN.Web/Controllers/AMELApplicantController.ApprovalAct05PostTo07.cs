@@ -23,6 +23,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct05(AMELFormViewModel model)
         {
             AMELFormViewModel approvalData = TempData["approval_data"] as AMELFormViewModel;
+            if (approvalData == null || approvalData.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
@@ -128,6 +132,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct06(AMELFormViewModel model)
         {
             AMELFormViewModel approvalData = TempData["approval_data"] as AMELFormViewModel;
+            if (approvalData == null || approvalData.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
@@ -207,6 +215,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct07(CPLApprovalFormViewModel model)
         {
             AMELFormViewModel approvalData = TempData["approval_data"] as AMELFormViewModel;
+            if (approvalData == null || approvalData.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
