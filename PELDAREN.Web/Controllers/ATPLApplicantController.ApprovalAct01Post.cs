@@ -16,7 +16,8 @@ namespace PELDAREN.Web.Controllers
         /// Handles the approver's decision on one licence application: runs the workflow step
         /// first, and only when it reports "1" saves the detail edits, document checks and note,
         /// then emails the applicant on revise. It ends with a redirect to Home unless the
-        /// workflow call or the save throws, which redirects to the error page.
+        /// stored approval data is missing or holds another licence, or the workflow call or the
+        /// save throws, which redirects to the error page.
         /// </summary>
         [HttpPost]
         [ValidateAntiForgeryToken]
@@ -27,6 +28,10 @@ namespace PELDAREN.Web.Controllers
             // edit; the workflow serial number and licence id are also taken from here rather than
             // from the posted form.
             ATPLApprovalViewModel result = TempData["approval_data"] as ATPLApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

@@ -49,9 +49,13 @@ namespace PELDAREN.Web.Controllers
         [AcceptVerbs(HttpVerbs.Post)]
         public ActionResult ApprovalAct02(ATPLApprovalViewModel model)
         {
-            // TempData is consumed on this read; a second post without a fresh GET finds null
-            // here, and the later dereference of result then throws.
+            // TempData is consumed on this read; a second post without a fresh GET, or one whose
+            // TempData holds another licence, goes to the error page.
             var result = TempData["approval_data"] as ATPLApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

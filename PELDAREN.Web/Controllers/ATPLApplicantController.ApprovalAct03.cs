@@ -51,8 +51,12 @@ namespace PELDAREN.Web.Controllers
         {
             // The POST handler reads the application from TempData, which the GET handler stored;
             // TempData is emptied after one read, so a POST without a prior GET in the same
-            // session leaves result null.
+            // session, or one whose TempData holds another licence, goes to the error page.
             var result = TempData["approval_data"] as ATPLApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

@@ -47,6 +47,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct04(ATPLApprovalViewModel model)
         {
             var result = TempData["approval_data"] as ATPLApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

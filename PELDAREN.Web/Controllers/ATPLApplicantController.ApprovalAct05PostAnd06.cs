@@ -22,6 +22,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct05(ATPLApprovalViewModel model)
         {            
             ATPLApprovalViewModel result = TempData["approval_data"] as ATPLApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {                
@@ -136,6 +140,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct06(ATPLApprovalViewModel model)
         {
             ATPLApprovalViewModel result = TempData["approval_data"] as ATPLApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {                

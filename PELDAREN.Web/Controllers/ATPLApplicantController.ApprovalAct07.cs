@@ -51,6 +51,10 @@ namespace PELDAREN.Web.Controllers
             // Identifiers for the workflow call and the database updates come from this stored
             // model. Only the document flags, remarks and notes are taken from the posted model.
             var result = TempData["approval_data"] as ATPLApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
