@@ -23,6 +23,10 @@ namespace PELDAREN.Web.Controllers
             // licence id and technical note come from the TempData that RenewalApprovalAct02
             // stored, so this action depends on that GET having run first in the same session.
             var viewModel = TempData["approval_data"] as ATPLRenewalApprovalViewModel;
+            if (viewModel == null || viewModel.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             # region parameter : result and prepare for call Api_ProcessWorkflow
 

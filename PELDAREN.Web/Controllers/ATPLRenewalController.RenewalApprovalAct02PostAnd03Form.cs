@@ -24,6 +24,10 @@ namespace PELDAREN.Web.Controllers {
             if (ModelState.IsValid)
             {
                 ATPLRenewalApprovalViewModel result = TempData["approval_data"] as ATPLRenewalApprovalViewModel;
+                if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+                {
+                    return RedirectToAction("InternalError", "Error");
+                }
                 bool actionYes = (Request.Form["action_Y"] != null);
                 bool actionNo = (Request.Form["action_N"] != null);
                 bool actionRev = (Request.Form["action_R"] != null);
@@ -45,8 +49,8 @@ namespace PELDAREN.Web.Controllers {
                     // The workflow engine is called before any database change. Anything other
                     // than "1" leaves all licence, note and document rows untouched. result comes
                     // from TempData, which holds its value for only one read after
-                    // RenewalApprovalAct03 stores it, so a second post of the same form finds it
-                    // null.
+                    // RenewalApprovalAct03 stores it, so a second post of the same form has gone
+                    // to the error page above.
                     doAction = ServiceInterface.DoActionWorkflow(kode_action, result.TrxWfViewModel.sn, Session["appCode"] as string);
                 }
                 catch (Exception)

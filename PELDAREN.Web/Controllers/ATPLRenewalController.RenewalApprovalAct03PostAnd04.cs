@@ -22,6 +22,10 @@ namespace PELDAREN.Web.Controllers
             // The GET step stored this in TempData, and reading it here removes it. The workflow
             // serial number and licence id come from this stored copy, not from the posted model.
             ATPLRenewalApprovalViewModel result = TempData["approval_data"] as ATPLRenewalApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 // Only the name of the submit button that was pressed is posted. So whether each
@@ -171,6 +175,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult RenewalApprovalAct04(ATPLRenewalApprovalViewModel model)
         {
             ATPLRenewalApprovalViewModel result = TempData["approval_data"] as ATPLRenewalApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 // Completing the printing step always sends "Y" to the workflow service and moves

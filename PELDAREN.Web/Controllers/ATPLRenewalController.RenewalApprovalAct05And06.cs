@@ -48,8 +48,12 @@
             // The license and workflow identifiers come from the copy the GET action stored in
             // TempData, not from the posted model. Only Notes and the upload metadata are taken
             // from the post. Reading TempData marks the entry for removal, so a second post of the
-            // same form finds no stored copy.
+            // same form, or one whose stored copy holds another licence, goes to the error page.
             var result = TempData["approval_data"] as ATPLRenewalApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
@@ -183,6 +187,10 @@
         public ActionResult RenewalApprovalAct06(ATPLRenewalApprovalViewModel model)
         {
             var result = TempData["approval_data"] as ATPLRenewalApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 string status;
