@@ -177,6 +177,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct01(BCEFormViewModel model)
         {
             BCEFormViewModel bCEVM = TempData["approval_data"] as BCEFormViewModel;
+            if (bCEVM == null || bCEVM.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 bool act_Y = Request.Form["action_Y"] == null ? false : true;
@@ -324,6 +328,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct02(BCEFormViewModel model)
         {
             BCEFormViewModel bCEVM = TempData["approval_data"] as BCEFormViewModel;
+            if (bCEVM == null || bCEVM.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 bool act_Y = Request.Form["action_Y"] == null ? false : true;
@@ -445,6 +453,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct04(BCEFormViewModel model)
         {
             BCEFormViewModel bCEVM = TempData["approval_data"] as BCEFormViewModel;
+            if (bCEVM == null || bCEVM.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 string action = "Y";
@@ -512,6 +524,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct05(BCEFormViewModel model)
         {
             BCEFormViewModel bCEVM = TempData["approval_data"] as BCEFormViewModel;
+            if (bCEVM == null || bCEVM.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 string action = "Y";
@@ -603,6 +619,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct06(BCEFormViewModel model)
         {
             BCEFormViewModel bCEVM = TempData["approval_data"] as BCEFormViewModel;
+            if (bCEVM == null || bCEVM.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 string action = "Y";
