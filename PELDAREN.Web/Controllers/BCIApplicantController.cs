@@ -334,6 +334,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct01(BCIFormViewModel model)
         {
             BCIFormViewModel oldModel = TempData["approval_data"] as BCIFormViewModel;
+            if (oldModel == null || oldModel.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
@@ -540,6 +544,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct02(BCIFormViewModel model)
         {
             BCIFormViewModel oldModel = TempData["approval_data"] as BCIFormViewModel;
+            if (oldModel == null || oldModel.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
@@ -670,6 +678,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct03(SPLApprovalViewModel model)
         {
             BCIFormViewModel oldModel = TempData["approval_data"] as BCIFormViewModel;
+            if (oldModel == null || oldModel.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
@@ -801,6 +813,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct04(BCIFormViewModel model)
         {
             BCIFormViewModel oldModel = TempData["approval_data"] as BCIFormViewModel;
+            if (oldModel == null || oldModel.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
@@ -867,6 +883,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct05(BCIFormViewModel model)
         {
             BCIFormViewModel oldModel = TempData["approval_data"] as BCIFormViewModel;
+            if (oldModel == null || oldModel.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
@@ -957,6 +977,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct06(BCIFormViewModel model)
         {
             BCIFormViewModel oldModel = TempData["approval_data"] as BCIFormViewModel;
+            if (oldModel == null || oldModel.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
