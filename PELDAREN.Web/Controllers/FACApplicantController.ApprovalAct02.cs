@@ -36,8 +36,13 @@ namespace PELDAREN.Web.Controllers
         {
             // The view model comes from TempData written by the GET action, not from the posted
             // form, so the license id and workflow serial number are the ones loaded when the page
-            // was rendered. TempData is read once, so a second post reuses nothing.
+            // was rendered. TempData is read once, so a second post, or one whose TempData holds
+            // another licence, goes to the error page.
             var result = TempData["approval_data"] as FACApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

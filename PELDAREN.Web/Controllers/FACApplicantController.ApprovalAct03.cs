@@ -45,7 +45,7 @@ namespace PELDAREN.Web.Controllers
             // TempData holds a value for one following request only. A POST without a prior GET of
             // this page leaves result null, and the request then goes to the error page.
             var result = TempData["approval_data"] as FACApprovalViewModel;
-            if (result == null)
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
             {
                 return RedirectToAction("InternalError", "Error");
             }

@@ -45,6 +45,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct04(FACApprovalViewModel model)
         {
             var result = TempData["approval_data"] as FACApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 var wf_status = WorkflowStatus.SCAN;

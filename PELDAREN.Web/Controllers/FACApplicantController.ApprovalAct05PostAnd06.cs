@@ -30,6 +30,10 @@ namespace PELDAREN.Web.Controllers
             // the GET action, not from the posted form. TempData drops an entry once it is read,
             // so this POST relies on the GET having run just before it in the same session.
             FACApprovalViewModel result = TempData["approval_data"] as FACApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             if (ModelState.IsValid)
             {
                 status = status = WorkflowStatus.FINISHED;
@@ -192,6 +196,10 @@ namespace PELDAREN.Web.Controllers
                    response = "0";
 
             FACApprovalViewModel result = TempData["approval_data"] as FACApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {

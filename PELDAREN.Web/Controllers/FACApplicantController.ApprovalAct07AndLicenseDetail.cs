@@ -49,9 +49,13 @@ namespace PELDAREN.Web.Controllers
         public ActionResult ApprovalAct07(FACApprovalViewModel model)
         {
             // The GET action stores the loaded model in TempData; it is read once here, so a
-            // repost or a post without a prior GET leaves this null and the dereferences below
-            // throw.
+            // repost, a post without a prior GET, or one whose TempData holds another licence,
+            // goes to the error page.
             var approvalViewModel = TempData["approval_data"] as FACApprovalViewModel;
+            if (approvalViewModel == null || approvalViewModel.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             if (ModelState.IsValid)
             {
