@@ -5,7 +5,7 @@
 
 -- Two roles: the super-administrator (Identity name "administrator", role_name ADMIN = Enumerations.Role.ADMIN, is_sa)
 -- and the external applicant (Identity name "User", which AccountController's EditUser POST lets in with "SuperAdmin").
--- The super-administrator also holds the roles "SuperAdmin" (EditUser POST) and "System Administrator" (AddUser), which
+-- The super-administrator also holds the roles "SuperAdmin" (EditUser and EditProfile) and "System Administrator" (AddUser, AddInternal, InsertInternal), which
 -- show no menu of their own. Accounts (t_mst_user_login, passwords hashed with PasswordHasher) with their role rows
 -- and profiles (t_mst_user); README lists the user names and passwords. new.applicant has not confirmed his e-mail
 -- address yet, so signing in takes him to FirstLogin (his user name is his e-mail address, as FirstLogin needs).
