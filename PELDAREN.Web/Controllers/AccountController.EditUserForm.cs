@@ -14,13 +14,16 @@ namespace PELDAREN.Web.Controllers
     {
         /// <summary>
         /// Loads a user for the edit form. Returns not found for a null or empty id, or when no
-        /// user matches; otherwise it fills the dropdown sources and renders EditUser.
+        /// user matches, and Forbidden for another user's profile unless the caller is a
+        /// SuperAdmin; otherwise it fills the dropdown sources and renders EditUser.
         /// </summary>
         public async Task<ActionResult> EditUser(string id)
         {
             if (!String.IsNullOrEmpty(id))
             {
                 UserViewModel user = await UserManagementDAL.GetUserByIdAsync(id);
+                if (user != null && !User.IsInRole("SuperAdmin") && user.username != User.Identity.Name)
+                    return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
 
                 // Empty lists are set before the lookup so every dropdown the view reads exists
                 // even when the user has no value at that level.

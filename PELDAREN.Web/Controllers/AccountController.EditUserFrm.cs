@@ -21,6 +21,8 @@ namespace PELDAREN.Web.Controllers
             if (id != null)
             {
                 var data = await UserManagementDAL.GetUserByIdAsync(id.ToString());
+                if (data != null && !User.IsInRole("SuperAdmin") && data.username != User.Identity.Name)
+                    return new HttpStatusCodeResult(System.Net.HttpStatusCode.Forbidden);
                 if (data != null)
                 {
                     ViewBag.IdOrg = new SelectList(string.Empty, "Value", "Text");

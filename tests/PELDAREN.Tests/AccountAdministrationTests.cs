@@ -244,6 +244,9 @@ namespace PELDAREN.Tests
             Assert.IsType<ViewResult>(await Account(http).EditProfile(user.Id.ToString()));
             Assert.Equal(403, Assert.IsType<HttpStatusCodeResult>(await Account(http).EditProfile(other.Id.ToString())).StatusCode);
             Assert.Equal(403, Assert.IsType<HttpStatusCodeResult>(await Account(http).EditProfile(new UserViewModel { Id = other.Id.ToString(), full_name = "Changed" })).StatusCode);
+            Assert.IsType<ViewResult>(await Account(http).EditUser(user.Id.ToString()));
+            Assert.Equal(403, Assert.IsType<HttpStatusCodeResult>(await Account(http).EditUser(other.Id.ToString())).StatusCode);
+            Assert.Equal(403, Assert.IsType<HttpStatusCodeResult>(await Account(http).EditUserFrm(other.Id)).StatusCode);
         }
 
         [Fact]
