@@ -191,7 +191,7 @@ namespace PELDAREN.Web.Controllers
                     using (DbEntities dbCon = new DbEntities())
                     {
                         t_mst_applicant namerow = dbCon.t_mst_applicant.Where(x => x.id_applicant==model.id_applicant && x.id_org == userViewModel.id_org).Single();
-
+                        string oldEmail = namerow.email;
 
                         namerow.identity_number = model.identity_number;
                         namerow.email = model.email_address;
@@ -201,7 +201,7 @@ namespace PELDAREN.Web.Controllers
                         namerow.id_user_modified = userViewModel.id_user;
                         namerow.dt_modified_utc = DateTime.UtcNow;
 
-                        var existedemail = dbCon.t_mst_user.FirstOrDefault(x => x.email == model.email_address);
+                        var existedemail = dbCon.t_mst_user.FirstOrDefault(x => x.email != null && x.email == oldEmail);
                         if (existedemail != null)
                         {
                             existedemail.email = model.email_address;
