@@ -230,7 +230,7 @@ namespace PELDAREN.Web.Controllers
 
                             model.Id = user.Id;
                             model.Email = string.IsNullOrEmpty(model.Email) && isLogInSiac.Result.mail == null ? model.UserName + "@directory.example" :
-                                            (string.IsNullOrEmpty(isLogInSiac.Result.mail) && isLogInSiac.Result.mail == null ? (isLogInSiac.Result.mail.ToLower() == model.Email.ToLower() ? model.Email : model.Email) : model.Email);
+                                            (!string.IsNullOrEmpty(isLogInSiac.Result.mail) ? (isLogInSiac.Result.mail.ToLower() == model.Email?.ToLower() ? model.Email : model.Email) : model.Email);
                             user.Email = model.Email;
                             model.EmailConfirmed = user.EmailConfirmed;
 
