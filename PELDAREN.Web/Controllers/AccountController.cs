@@ -356,6 +356,7 @@ namespace PELDAREN.Web.Controllers
         {
             Signout(User.Identity.Name);
 
+            AuthenticationManager.SignOut(DefaultAuthenticationTypes.ApplicationCookie);
             Session.Clear();
             FormsAuthentication.SignOut();
 
