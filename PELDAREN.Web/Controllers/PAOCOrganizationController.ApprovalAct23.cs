@@ -26,9 +26,9 @@ namespace PELDAREN.Web.Controllers
             List<TrxOrganizationDocCertificationViewModel> listCertificationDoc = TrxOrganizationDocCertificationDAL.GetListTrxOrganizationDocCertificationByLookupId(model.TrxOrganizationViewModel.id_sop_type, _download_user_file);
             foreach (var item in listCertificationDoc)
             {
-                // Items with a match get id, organisation and phase from the applicant's row.
-                // Items with no match keep the values from the lookup.
-                var certificate = listCert.Where(x => x.id_trx_org_doc_certification == item.id_trx_org_doc_certification).FirstOrDefault();
+                // Items with a stored row of the same id_lookup get id, organisation and phase
+                // from that row. Items with no match keep the values from the lookup.
+                var certificate = listCert.Where(x => x.id_lookup == item.id_lookup).FirstOrDefault();
                 if (certificate != null)
                 {
                     item.id_trx_org_doc_certification = certificate.id_trx_org_doc_certification;

@@ -128,6 +128,23 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void ThePhaseTwoReviewLinksTheStoredApplicationLetter()
+        {
+            string org = Apply(NewId());
+            string cert = NewId();
+            using (var db = new DbEntities())
+            {
+                db.t_trx_organization_app_letter.Add(new t_trx_organization_app_letter { id_trx_org_app_letter = NewId(), id_trx_org = org, is_active = true });
+                db.t_trx_organization_doc_certification.Add(new t_trx_organization_doc_certification { id_trx_org_doc_certification = cert, id_trx_org = org, id_doc_category = "ODOC11", id_phase = "PH02", is_active = true });
+                db.SaveChanges();
+            }
+
+            var page = (PAOCOrganizationViewModel)Assert.IsType<ViewResult>(new PAOCOrganizationController().ApprovalAct23(org)).Model;
+
+            Assert.Equal(cert, page.ListOfTrxOrganizationDocCertification.Single().id_trx_org_doc_certification);
+        }
+
+        [Fact]
         public void AMaintenanceOrganisationDraftWaitsForCheckout()
         {
             string user = NewId();
