@@ -26,9 +26,21 @@ namespace PELDAREN.Web.Controllers
                 organizationViewModel.TrxOrganizationViewModel.id_phase, "UPDOC03");
 
             // The certification rows come from the job-aid list for this SOP type, so each
-            // expected certification has a row whether or not a file is stored yet.
+            // expected certification has a row whether or not a file is stored yet. A row with a
+            // stored file of the same id_lookup gets that file's id, so a new upload replaces it.
             organizationViewModel.ListOfTrxOrganizationDocCertification = TrxOrganizationDocCertificationDAL.GetListTrxOrganizationDocCertificationByLookupId(
                 organizationViewModel.TrxOrganizationViewModel.id_sop_type, "JOBAID03");
+            var storedDocCertification = TrxOrganizationDocCertificationDAL.GetListTrxOrganizationDocCertificationByOrgIdWithJoin(p_id_trx_org, "JOBAID03");
+            foreach (var item in organizationViewModel.ListOfTrxOrganizationDocCertification)
+            {
+                var stored = storedDocCertification.Where(x => x.id_lookup == item.id_lookup).FirstOrDefault();
+                if (stored != null)
+                {
+                    item.id_trx_org_doc_certification = stored.id_trx_org_doc_certification;
+                    item.id_trx_org = stored.id_trx_org;
+                    item.id_phase = stored.id_phase;
+                }
+            }
 
             organizationViewModel.ListOfTrxOrganizationNotes = TrxOrganizationNotesDAL.GetListTrxOrganizationNotesByOrgId(p_id_trx_org);
 

@@ -145,6 +145,30 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void AJobAidUploadedAgainOnThePhaseThreeReviewReplacesTheStoredOne()
+        {
+            string org = Apply(NewId());
+            using (var db = new DbEntities())
+            {
+                db.t_trx_organization.Single(o => o.id_trx_org == org).id_phase = "PH03";
+                db.t_trx_organization_app_letter.Add(new t_trx_organization_app_letter { id_trx_org_app_letter = NewId(), id_trx_org = org, is_active = true });
+                db.SaveChanges();
+            }
+
+            foreach (var file in new[] { "manual.pdf", "manual-rev1.pdf" })
+            {
+                var row = ((PAOCOrganizationViewModel)Assert.IsType<ViewResult>(new PAOCOrganizationController().ApprovalAct32(org)).Model).ListOfTrxOrganizationDocCertification.Single();
+                var controller = Controller<PAOCOrganizationController>(Staff, "ORG-PELDAREN");
+                controller.ApprovalAct32(Post<PAOCOrganizationViewModel>(controller, "TrxOrganizationViewModel.id_trx_org=" + org + "&TrxOrganizationViewModel.id_phase=PH03"
+                    + "&ListOfTrxOrganizationDocCertification[0].id_doc_category=" + row.id_doc_category
+                    + "&ListOfTrxOrganizationDocCertification[0].id_trx_org_doc_certification=" + row.id_trx_org_doc_certification, new FakeFile(file, "manual")));
+            }
+
+            using (var db = new DbEntities())
+                Assert.Equal("manual-rev1.pdf", db.t_trx_organization_doc_certification.Single(c => c.id_trx_org == org).doc_file_name);
+        }
+
+        [Fact]
         public void AMaintenanceOrganisationDraftWaitsForCheckout()
         {
             string user = NewId();
