@@ -134,7 +134,6 @@ namespace PELDAREN.Tests
             string cert = NewId();
             using (var db = new DbEntities())
             {
-                db.t_trx_organization_app_letter.Add(new t_trx_organization_app_letter { id_trx_org_app_letter = NewId(), id_trx_org = org, is_active = true });
                 db.t_trx_organization_doc_certification.Add(new t_trx_organization_doc_certification { id_trx_org_doc_certification = cert, id_trx_org = org, id_doc_category = "ODOC11", id_phase = "PH02", is_active = true });
                 db.SaveChanges();
             }
@@ -151,7 +150,6 @@ namespace PELDAREN.Tests
             using (var db = new DbEntities())
             {
                 db.t_trx_organization.Single(o => o.id_trx_org == org).id_phase = "PH03";
-                db.t_trx_organization_app_letter.Add(new t_trx_organization_app_letter { id_trx_org_app_letter = NewId(), id_trx_org = org, is_active = true });
                 db.SaveChanges();
             }
 
