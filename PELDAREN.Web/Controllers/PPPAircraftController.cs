@@ -130,17 +130,18 @@ namespace PELDAREN.Web.Controllers
 
 
 
-                    // Only the notes are copied from the form. The lookup ids are stored as empty
-                    // strings and the registration fields as null, so the record starts as a draft
-                    // with status NEW.
+                    // The SOP type, manufacturer, product, category, type name and notes are
+                    // copied from the form. The licence type is stored as an empty string and the
+                    // registration fields as null, so the record starts as a draft with status NEW.
                     db.t_trx_aircraft.Add(new t_trx_aircraft()
                     {
                         id_trx_aircraft = idAircraft,
                         id_license_type_aircraft = "",
-                        id_sop_type_aircraft = "",
-                        id_manufacturer = "",
-                        id_product_type = "",
-                        id_category_type = "",
+                        id_sop_type_aircraft = model.TrxAircraftViewModel.id_sop_type_aircraft,
+                        id_manufacturer = model.TrxAircraftViewModel.id_manufacturer,
+                        id_product_type = model.TrxAircraftViewModel.id_product_type,
+                        id_category_type = model.TrxAircraftViewModel.id_category_type,
+                        type_name = model.TrxAircraftViewModel.type_name,
                         id_org = idOrg,
                         aircraft_registration_number = null,
                         aircraft_deliveri_code = null,

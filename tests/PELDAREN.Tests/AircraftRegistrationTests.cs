@@ -116,6 +116,21 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void APppAircraftIsStoredWithItsSopTypeManufacturerCategoryAndTypeName()
+        {
+            string user = NewId();
+            var controller = Controller<PPPAircraftController>(user, NewId());
+            controller.Register(Post<PPPAircraftRegisterFormViewModel>(controller, Aircraft.Replace("WL05", "WL04") + "&TrxAircraftViewModel.type_name=ACT-C172"));
+
+            using (var db = new DbEntities())
+            {
+                var aircraft = db.t_trx_aircraft.Single(a => a.created_by == user);
+                Assert.Equal(new[] { "WL04", "MFR01", "PA01", "CAT01", "ACT-C172" },
+                    new[] { aircraft.id_sop_type_aircraft, aircraft.id_manufacturer, aircraft.id_product_type, aircraft.id_category_type, aircraft.type_name });
+            }
+        }
+
+        [Fact]
         public void TheMajorAlterationAndRvsmApprovalPagesShowTheirApplication()
         {
             string user = NewId();
