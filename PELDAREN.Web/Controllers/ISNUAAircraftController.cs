@@ -289,7 +289,7 @@ namespace PELDAREN.Web.Controllers
                     // SAVE TO DATABASE (ISNU AIRCRAFT)
                     var isnuAircraft = db.t_trx_aircraft.Where(x => x.id_trx_aircraft == model.TrxAircraftViewModel.id_trx_aircraft).FirstOrDefault();
                     isnuAircraft.approved_code = model.TrxAircraftViewModel.approved_code;
-                    isnuAircraft.approved_by = model.MstMappingAircraftApprovalDtlViewModel.Where(x => x.group_code == model.TrxAircraftViewModel.approved_code).FirstOrDefault().TrxAircraftApprovalViewModel.id_user;
+                    isnuAircraft.approved_by = model.MstMappingAircraftApprovalDtlViewModel?.Where(x => x.group_code == model.TrxAircraftViewModel.approved_code).Select(x => x.TrxAircraftApprovalViewModel.id_user).FirstOrDefault();
                     isnuAircraft.updated_by = User.Identity.Name;
                     isnuAircraft.updated_date = DateTime.Now;
 
