@@ -290,6 +290,8 @@ namespace PELDAREN.Web.Controllers
                     var isnuAircraft = db.t_trx_aircraft.Where(x => x.id_trx_aircraft == model.TrxAircraftViewModel.id_trx_aircraft).FirstOrDefault();
                     isnuAircraft.approved_code = model.TrxAircraftViewModel.approved_code;
                     isnuAircraft.approved_by = model.MstMappingAircraftApprovalDtlViewModel?.Where(x => x.group_code == model.TrxAircraftViewModel.approved_code).Select(x => x.TrxAircraftApprovalViewModel.id_user).FirstOrDefault();
+                    if (revised)
+                        isnuAircraft.id_wf_status = wf_status;
                     isnuAircraft.updated_by = User.Identity.Name;
                     isnuAircraft.updated_date = DateTime.Now;
 
@@ -379,6 +381,7 @@ namespace PELDAREN.Web.Controllers
                     try
                     {
                         await db.SaveChangesAsync();
+                        PELDAREN.Services.ServiceInterface.DoActionWorkflow(wf_action_kode, model.TrxWfViewModel.sn, Session["appCode"] as string);
                         return RedirectToAction("Index", "Home");
                     }
                     catch (Exception)
@@ -429,7 +432,7 @@ namespace PELDAREN.Web.Controllers
             model.TrxAircraftNotesViewModel = await TrxAircraftNotesDAL.GetListTrxAircraftNotesByLicenseId(id_trx_aircraft);
 
             // GET WORKFLOW DATA
-            model.TrxWfViewModel = new TrxWfViewModel();
+            model.TrxWfViewModel = TrxWfDAL.GetTrxWfBySn(sn);
             
             // GET APPROVAL LIST
             model.MstMappingAircraftApprovalViewModel = await MstMappingAircraftApprovalDAL.GetListMstMappingAircraftApprovalByIdSopAndIdApprovalGroup(model.TrxAircraftViewModel.id_sop_type_aircraft, id_trx_aircraft, User.Identity.Name);

@@ -113,6 +113,17 @@ namespace PELDAREN.Tests
 
             var page = (ViewResult)await Controller<ISNUAAircraftController>("admin", "ORG-PELDAREN").ApprovalAct01(sn, id);
             Assert.Equal("ATR 72-600", ((ISNUAViewModel)page.Model).TrxAircraftViewModel.type_name);
+
+            // Revise with no disposition chosen: the page's step is closed with R and the aircraft is Revised.
+            var approval = Controller<ISNUAAircraftController>("admin", "ORG-PELDAREN");
+            await approval.ApprovalAct01(Post<ISNUAViewModel>(approval, Aircraft + "&TrxAircraftViewModel.type_name=ATR 72-600&TrxAircraftViewModel.id_trx_aircraft=" + id
+                + "&TrxAircraftViewModel.approved_code=&TrxWfViewModel.sn=" + ((ISNUAViewModel)page.Model).TrxWfViewModel.sn
+                + "&notes=Photos missing&action_R=R&TrxAircraftDocViewModel[0].id_trx_aircraft_doc=" + DocIds(id)[0]));
+            using (var db = new DbEntities())
+            {
+                Assert.Equal("WFS03", db.t_trx_aircraft.Single(a => a.id_trx_aircraft == id).id_wf_status);
+                Assert.Equal("R", db.t_trx_wf.Single(w => w.sn == sn).action_name);
+            }
         }
 
         [Fact]
