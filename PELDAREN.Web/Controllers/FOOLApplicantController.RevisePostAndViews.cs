@@ -126,6 +126,8 @@ namespace PELDAREN.Web.Controllers
                             {
                                 var BaseFile = model.MstDocUploadViewModel[i];
                                 BaseFile.doc_file_name = file.FileName;
+                                BaseFile.doc_file_extension = System.IO.Path.GetExtension(file.FileName);
+                                BaseFile.doc_file_size = file.ContentLength;
 
                                 using (var binaryReader = new System.IO.BinaryReader(file.InputStream))
                                 {

@@ -46,6 +46,35 @@ namespace PELDAREN.Tests
             }
         }
 
+        [Fact]
+        public void ARevisedDocumentTakesTheExtensionAndSizeOfTheNewFile()
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper(), user = Guid.NewGuid().ToString("N") + "@example.org";
+            using (var db = new DbEntities())
+            {
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC08", id_sop_type = "WL18", id_applicant = Guid.NewGuid().ToString().ToUpper(),
+                    id_wf_status = "WFS02", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.t_trx_uploaded_document.Add(new t_trx_uploaded_document { id_trx_uploaded_doc = Guid.NewGuid().ToString().ToUpper(), id_trx_license = licence, id_doc_category = "UPL01",
+                    doc_file_name = "identity.pdf", doc_file_extension = ".pdf", doc_file_data = new byte[] { 1, 2, 3 }, doc_file_size = 3, is_satisfied = false, is_active = true, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            string sn = ServiceInterface.StartWorkflow("FOOLApplicant-WL18", licence, user);
+            using (WebRequestFakes.Current("officer"))
+                ServiceInterface.DoActionWorkflow("R", sn, "PEL");
+            var controller = WebRequestFakes.Controller<FOOLApplicantController>(user);
+            var model = (FOOLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.Revise(OpenStep(licence), licence)).Model;
+            controller.Http().request.files["[0].File"] = new WebRequestFakes.FakeFile("identity.jpg", "scanned identity card");
+            // The form posts only the document ids besides the file.
+            using (WebRequestFakes.Current(user))
+                controller.Revise(new FOOLApprovalFormViewModel { MstDocUploadViewModel = model.MstDocUploadViewModel.Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList() });
+
+            using (var db = new DbEntities())
+            {
+                var doc = db.t_trx_uploaded_document.Single(a => a.id_trx_license == licence);
+                Assert.Equal(new object[] { "identity.jpg", ".jpg", 21, 21 }, new object[] { doc.doc_file_name, doc.doc_file_extension, doc.doc_file_size, doc.doc_file_data.Length });
+            }
+        }
+
         static string OpenStep(string licence)
         {
             using (var db = new DbEntities())
