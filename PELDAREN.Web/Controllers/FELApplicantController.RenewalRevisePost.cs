@@ -175,6 +175,8 @@ namespace PELDAREN.Web.Controllers
                                         // With no new file, the stored name and data are left as
                                         // they are.
                                         model.MstDocUploadViewModel[i].doc_file_name = myFile.FileName;
+                                        model.MstDocUploadViewModel[i].doc_file_extension = System.IO.Path.GetExtension(myFile.FileName);
+                                        model.MstDocUploadViewModel[i].doc_file_size = myFile.ContentLength;
 
                                         //Convert HttpPostedFileBase to Byte Array
                                         using (var binaryReader = new System.IO.BinaryReader(myFile.InputStream))
@@ -193,8 +195,7 @@ namespace PELDAREN.Web.Controllers
                                     if (myFile != null && myFile.ContentLength > 0)
                                     {
                                         t_trx_uploaded_document.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                        // Extension and size come from the posted form, not from the
-                                        // uploaded file.
+                                        // Extension and size are those of the uploaded file.
                                         t_trx_uploaded_document.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
                                         t_trx_uploaded_document.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
                                         t_trx_uploaded_document.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;

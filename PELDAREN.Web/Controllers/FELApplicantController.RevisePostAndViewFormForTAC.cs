@@ -134,6 +134,8 @@ namespace PELDAREN.Web.Controllers
                                 if (file != null && file.ContentLength > 0)
                                 {
                                     model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
+                                    model.MstDocUploadViewModel[i].doc_file_extension = Path.GetExtension(file.FileName);
+                                    model.MstDocUploadViewModel[i].doc_file_size = file.ContentLength;
                                     using (BinaryReader rdr = new BinaryReader(file.InputStream))
                                     {
                                         model.MstDocUploadViewModel[i].doc_file_data = rdr.ReadBytes(file.ContentLength);

@@ -159,6 +159,40 @@ namespace PELDAREN.Tests
                 Assert.Equal(new[] { "ACT03", "ACT03" }, new[] { first, second }.Select(l => db.t_trx_wf.Single(a => a.id_tx == l && a.is_active == true).activity_name));
         }
 
+        [Theory]
+        [InlineData("WL12")]
+        [InlineData("WL16")]
+        public void ARevisedDocumentTakesTheExtensionAndSizeOfTheNewFile(string sop)
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC07", id_sop_type = sop, id_applicant = applicant,
+                    id_wf_status = "WFS02", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.t_trx_uploaded_document.Add(new t_trx_uploaded_document { id_trx_uploaded_doc = Guid.NewGuid().ToString().ToUpper(), id_trx_license = licence, id_doc_category = "UPL01",
+                    doc_file_name = "identity.pdf", doc_file_extension = ".pdf", doc_file_data = new byte[] { 1, 2, 3 }, doc_file_size = 3, is_satisfied = false, is_active = true, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            string sn = ServiceInterface.StartWorkflow("FELApplicant-" + sop, licence, user);
+            using (WebRequestFakes.Current("officer"))
+                ServiceInterface.DoActionWorkflow("R", sn, "PEL");
+            var controller = WebRequestFakes.Controller<FELApplicantController>(user);
+            bool renewal = sop == "WL16";
+            var shown = (ViewResult)(renewal ? controller.RenewalRevise(OpenStep(licence), licence) : controller.Revise(OpenStep(licence), licence));
+            controller.Http().request.files["[0].File"] = new WebRequestFakes.FakeFile("identity.jpg", "scanned identity card");
+            // The form posts only the document ids besides the file.
+            var posted = new FELApprovalViewModel { MstDocUploadViewModel = ((FELApprovalViewModel)shown.Model).MstDocUploadViewModel
+                .Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList() };
+            using (WebRequestFakes.Current(user))
+                if (renewal) controller.RenewalRevise(posted); else controller.Revise(posted);
+
+            using (var db = new DbEntities())
+            {
+                var doc = db.t_trx_uploaded_document.Single(a => a.id_trx_license == licence);
+                Assert.Equal(new object[] { "identity.jpg", ".jpg", 21, 21 }, new object[] { doc.doc_file_name, doc.doc_file_extension, doc.doc_file_size, doc.doc_file_data.Length });
+            }
+        }
+
         static string OpenStep(string licence)
         {
             using (var db = new DbEntities())
