@@ -137,6 +137,8 @@ namespace PELDAREN.Web.Controllers
                         if (hasFile)
                         {
                             model.MstDocUploadViewModel[i].doc_file_name = FileUploadData.FileName;
+                            model.MstDocUploadViewModel[i].doc_file_extension = Path.GetExtension(FileUploadData.FileName);
+                            model.MstDocUploadViewModel[i].doc_file_size = FileUploadData.ContentLength;
                             using (BinaryReader br = new BinaryReader(FileUploadData.InputStream))
                             {
                                 // ContentLength is the full upload size, so the whole stream is
@@ -151,8 +153,7 @@ namespace PELDAREN.Web.Controllers
                         if (hasFile)
                         {
                             updated_doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            // Extension and size come from the posted form, not from the uploaded
-                            // file, so they can differ from the new data.
+                            // Extension and size are those of the uploaded file.
                             updated_doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
                             updated_doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
                             updated_doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;

@@ -94,6 +94,8 @@ namespace PELDAREN.Web.Controllers
                             if (hasFile)
                             {
                                 model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
+                                model.MstDocUploadViewModel[i].doc_file_extension = Path.GetExtension(file.FileName);
+                                model.MstDocUploadViewModel[i].doc_file_size = file.ContentLength;
                                 using (var reader = new BinaryReader(file.InputStream))
                                 {
                                     model.MstDocUploadViewModel[i].doc_file_data = reader.ReadBytes(file.ContentLength);

@@ -116,5 +116,41 @@ namespace PELDAREN.Tests
                 Assert.Equal(new object[] { "identity.pdf", 3 }, new object[] { doc.doc_file_name, doc.doc_file_data?.Length });
             }
         }
+
+        [Theory]
+        [InlineData("WL42")]
+        [InlineData("WL43")]
+        public void ARevisedDocumentTakesTheExtensionAndSizeOfTheNewFile(string sop)
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC25", id_sop_type = sop, id_applicant = applicant,
+                    id_wf_status = "WFS03", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.t_trx_lic_validation.Add(new t_trx_lic_validation { id_trx_lic_validation = Guid.NewGuid().ToString().ToUpper(), id_trx_license = licence,
+                    state_of_issue = "Spain", is_history = false, is_active = true });
+                db.t_trx_uploaded_document.Add(new t_trx_uploaded_document { id_trx_uploaded_doc = Guid.NewGuid().ToString().ToUpper(), id_trx_license = licence, id_doc_category = "UPL01",
+                    doc_file_name = "identity.pdf", doc_file_extension = ".pdf", doc_file_data = new byte[] { 1, 2, 3 }, doc_file_size = 3, is_satisfied = false, is_active = true, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            string sn = ServiceInterface.StartWorkflow("ValidasiApplicant-" + sop, licence, user);
+            using (WebRequestFakes.Current("officer"))
+                ServiceInterface.DoActionWorkflow("R", sn, "PEL");
+            using (var db = new DbEntities())
+                sn = db.t_trx_wf.Single(a => a.id_tx == licence && a.is_active == true).sn;
+
+            var controller = WebRequestFakes.Controller<ValidasiApplicantController>(user);
+            bool renewal = sop == "WL43";
+            var model = (ValidasiApprovalFormViewModel)((ViewResult)(renewal ? controller.RenewalRevise(sn, licence) : controller.Revise(sn, licence))).Model;
+            controller.Http().request.files["[0].File"] = new WebRequestFakes.FakeFile("identity.jpg", "scanned identity card");
+            using (WebRequestFakes.Current(user))
+                if (renewal) controller.RenewalRevise(model); else controller.Revise(model);
+
+            using (var db = new DbEntities())
+            {
+                var doc = db.t_trx_uploaded_document.Single(a => a.id_trx_license == licence);
+                Assert.Equal(new object[] { "identity.jpg", ".jpg", 21, 21 }, new object[] { doc.doc_file_name, doc.doc_file_extension, doc.doc_file_size, doc.doc_file_data.Length });
+            }
+        }
     }
 }
