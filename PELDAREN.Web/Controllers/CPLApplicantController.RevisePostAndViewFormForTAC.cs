@@ -126,9 +126,9 @@ namespace PELDAREN.Web.Controllers
                             if (file != null && file.ContentLength > 0)
                             {
                                 trxUploadDoc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                trxUploadDoc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                trxUploadDoc.doc_file_extension = Path.GetExtension(file.FileName);
                                 trxUploadDoc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                trxUploadDoc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                trxUploadDoc.doc_file_size = file.ContentLength;
                             }
                         }
 

@@ -79,6 +79,35 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void ARevisedDocumentTakesTheExtensionAndSizeOfTheNewFile()
+        {
+            string licence = Licence("WL06");
+            using (var db = new DbEntities())
+            {
+                var stored = db.t_trx_uploaded_document.Single(a => a.id_trx_license == licence);
+                stored.is_satisfied = false;
+                stored.doc_file_extension = ".pdf";
+                stored.doc_file_size = 3;
+                db.SaveChanges();
+            }
+            string sn = ServiceInterface.StartWorkflow("CPLApplicant-WL06", licence, user);
+            using (WebRequestFakes.Current("officer"))
+                ServiceInterface.DoActionWorkflow("R", sn, "PEL");
+            var controller = WebRequestFakes.Controller<CPLApplicantController>(user);
+            var model = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.Revise(OpenStep(licence).sn, licence)).Model;
+            controller.Http().request.files["[0].File"] = new WebRequestFakes.FakeFile("ktp.jpg", "scanned identity card");
+            // The form posts only the document ids besides the file.
+            using (WebRequestFakes.Current(user))
+                controller.Revise(new CPLApprovalFormViewModel { MstDocUploadViewModel = model.MstDocUploadViewModel.Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList() });
+
+            using (var db = new DbEntities())
+            {
+                var doc = db.t_trx_uploaded_document.Single(a => a.id_trx_license == licence);
+                Assert.Equal(new object[] { "ktp.jpg", ".jpg", 21, 21 }, new object[] { doc.doc_file_name, doc.doc_file_extension, doc.doc_file_size, doc.doc_file_data.Length });
+            }
+        }
+
+        [Fact]
         public void AnApprovalPostedAfterAnotherApplicationWasOpenedMovesNeitherWorkflow()
         {
             string first = Licence("WL06"), second = Licence("WL06");
