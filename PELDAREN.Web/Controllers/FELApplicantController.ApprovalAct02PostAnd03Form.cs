@@ -163,12 +163,12 @@ namespace PELDAREN.Web.Controllers
                         try
                         {
                             // The applicant is emailed only after the save succeeds. A failure in
-                            // sending the email is swallowed here.
+                            // sending the email sends the user to the error page.
                             if (isAction_R) {
                                 SendEmailRevise(model);
                             }
                         }
-                        catch (Exception) { /* ignore error */ }
+                        catch (Exception) { return RedirectToAction("InternalError", "Error"); }
                     }
                     finally
                     {

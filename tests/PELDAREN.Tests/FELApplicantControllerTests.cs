@@ -128,6 +128,33 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void ARevisionAtAct02WhoseNoticeToTheApplicantFailsGoesToTheErrorPage()
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                // The licence's creator has no user account, so the revision notice has no addressee.
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC07", id_sop_type = "WL12", id_applicant = applicant,
+                    id_wf_status = "WFS02", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            ActionResult result;
+            var controller = WebRequestFakes.Controller<FELApplicantController>("officer", appCode: "PEL");
+            AccountAdministrationTests.Controller(controller, controller.HttpContext);
+            using (WebRequestFakes.Current("officer"))
+            {
+                ServiceInterface.DoActionWorkflow("Y", ServiceInterface.StartWorkflow("FELApplicant-WL12", licence, user), "PEL");
+                var model = (FELApprovalViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct02(OpenStep(licence), licence)).Model;
+                model.Notes = "Logbook missing";
+                controller.Http().request.form["action_R"] = "R";
+
+                result = controller.ApprovalAct02(model);
+            }
+
+            Assert.Equal("InternalError", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+        }
+
+        [Fact]
         public void AnApprovalPostedAfterAnotherApplicationWasOpenedMovesNeitherWorkflow()
         {
             string first = Guid.NewGuid().ToString().ToUpper(), second = Guid.NewGuid().ToString().ToUpper();
