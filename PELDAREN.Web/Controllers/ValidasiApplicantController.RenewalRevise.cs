@@ -48,8 +48,13 @@ namespace PELDAREN.Web.Controllers
             // The posted model is used only for field values; which license, validation, medical
             // and document rows get written is taken from the copy stored by the GET action, so
             // row ids cannot be redirected by the form. TempData lasts one read, so a second post
-            // without a fresh GET finds it null.
+            // without a fresh GET finds it null, and a revise page opened later in the same
+            // session leaves another licence there; both go to the error page.
             ValidasiApprovalFormViewModel result = TempData["revise_data"] as ValidasiApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             string wfStatus = WorkflowStatus.INPROGRESS;
 
             //Update Status

@@ -23,6 +23,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult Revise(ValidasiApprovalFormViewModel model)
         {
             ValidasiApprovalFormViewModel result = TempData["revise_data"] as ValidasiApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             
             var xFinishRegister = WorkflowStatus.INPROGRESS;
             string message = "0";

@@ -152,5 +152,40 @@ namespace PELDAREN.Tests
                 Assert.Equal(new object[] { "identity.jpg", ".jpg", 21, 21 }, new object[] { doc.doc_file_name, doc.doc_file_extension, doc.doc_file_size, doc.doc_file_data.Length });
             }
         }
+
+        [Fact]
+        public void ARevisionPostedAfterAnotherRevisionWasOpenedChangesNeitherApplication()
+        {
+            var licences = new[] { Guid.NewGuid().ToString().ToUpper(), Guid.NewGuid().ToString().ToUpper() };
+            using (var db = new DbEntities())
+                foreach (string licence in licences)
+                {
+                    db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC25", id_sop_type = "WL42", id_applicant = applicant,
+                        id_wf_status = "WFS03", license_no = "ES-" + licence.Substring(0, 4), is_active = true, created_by = user, created_date = DateTime.Now });
+                    db.t_trx_lic_validation.Add(new t_trx_lic_validation { id_trx_lic_validation = Guid.NewGuid().ToString().ToUpper(), id_trx_license = licence,
+                        state_of_issue = "Spain", is_history = false, is_active = true });
+                    db.SaveChanges();
+                }
+            using (WebRequestFakes.Current("officer"))
+                foreach (string licence in licences)
+                    ServiceInterface.DoActionWorkflow("R", ServiceInterface.StartWorkflow("ValidasiApplicant-WL42", licence, user), "PEL");
+            string[] steps;
+            using (var db = new DbEntities())
+                steps = licences.Select(l => db.t_trx_wf.Single(a => a.id_tx == l && a.is_active == true).sn).ToArray();
+            var controller = WebRequestFakes.Controller<ValidasiApplicantController>(user);
+            var first = (ValidasiApprovalFormViewModel)((ViewResult)controller.Revise(steps[0], licences[0])).Model;
+            controller.Revise(steps[1], licences[1]);
+
+            ActionResult result;
+            using (WebRequestFakes.Current(user))
+                result = controller.Revise(first);
+
+            Assert.Equal("InternalError", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            using (var db = new DbEntities())
+            {
+                Assert.Equal(steps, licences.Select(l => db.t_trx_wf.Single(a => a.id_tx == l && a.is_active == true).sn));
+                Assert.Equal(licences.Select(l => "ES-" + l.Substring(0, 4)), licences.Select(l => db.t_trx_license.Find(l).license_no));
+            }
+        }
     }
 }
