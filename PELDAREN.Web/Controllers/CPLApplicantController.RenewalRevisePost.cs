@@ -21,9 +21,14 @@ namespace PELDAREN.Web.Controllers
         public ActionResult RenewalRevise(CPLApprovalFormViewModel model)
         {
             // The trusted copy of the request comes from TempData set by the form's GET action,
-            // not from the post. It is read once, so a repost or a second tab finds it null and
-            // the dereference below throws.
+            // not from the post. It is read once, so a repost finds it null, and a revise page
+            // opened later in the same session leaves another licence there; both go to the
+            // error page.
             var result = TempData["revise_data"] as CPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
     
             var isValid = "0";
 

@@ -22,6 +22,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult Revise(CPLApprovalFormViewModel model)
         {
             var result = TempData["revise_data"] as CPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             var return_status = WorkflowStatus.INPROGRESS;
             var return_code = "0";
             try

@@ -62,6 +62,7 @@ namespace PELDAREN.Tests
             // A form without category rating or check rows posts neither list.
             var posted = new CPLApprovalFormViewModel
             {
+                TrxLicenseViewModel = new TrxLicenseViewModel { id_trx_license = licence },
                 MstDocUploadViewModel = model.MstDocUploadViewModel.Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList(),
                 Notes = "Medical certificate renewed"
             };
@@ -96,15 +97,35 @@ namespace PELDAREN.Tests
             var controller = WebRequestFakes.Controller<CPLApplicantController>(user);
             var model = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.Revise(OpenStep(licence).sn, licence)).Model;
             controller.Http().request.files["[0].File"] = new WebRequestFakes.FakeFile("ktp.jpg", "scanned identity card");
-            // The form posts only the document ids besides the file.
+            // The form posts the licence id and the document ids besides the file.
             using (WebRequestFakes.Current(user))
-                controller.Revise(new CPLApprovalFormViewModel { MstDocUploadViewModel = model.MstDocUploadViewModel.Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList() });
+                controller.Revise(new CPLApprovalFormViewModel { TrxLicenseViewModel = new TrxLicenseViewModel { id_trx_license = licence }, MstDocUploadViewModel = model.MstDocUploadViewModel.Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList() });
 
             using (var db = new DbEntities())
             {
                 var doc = db.t_trx_uploaded_document.Single(a => a.id_trx_license == licence);
                 Assert.Equal(new object[] { "ktp.jpg", ".jpg", 21, 21 }, new object[] { doc.doc_file_name, doc.doc_file_extension, doc.doc_file_size, doc.doc_file_data.Length });
             }
+        }
+
+        [Fact]
+        public void ARevisionPostedAfterAnotherRevisionWasOpenedMovesNeitherWorkflow()
+        {
+            var licences = new[] { Licence("WL06"), Licence("WL06") };
+            using (WebRequestFakes.Current("officer"))
+                foreach (string licence in licences)
+                    ServiceInterface.DoActionWorkflow("R", ServiceInterface.StartWorkflow("CPLApplicant-WL06", licence, user), "PEL");
+            var steps = licences.Select(l => OpenStep(l).sn).ToArray();
+            var controller = WebRequestFakes.Controller<CPLApplicantController>(user);
+            var first = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.Revise(steps[0], licences[0])).Model;
+            controller.Revise(steps[1], licences[1]);
+
+            ActionResult result;
+            using (WebRequestFakes.Current(user))
+                result = controller.Revise(first);
+
+            Assert.Equal("InternalError", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            Assert.Equal(steps, licences.Select(l => OpenStep(l).sn));
         }
 
         [Fact]
