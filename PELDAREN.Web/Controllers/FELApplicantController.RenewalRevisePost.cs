@@ -25,6 +25,10 @@ namespace PELDAREN.Web.Controllers
             // The server-side snapshot of what was returned for revision. It decides which posted
             // rows may be touched, so posted ids not present here are ignored.
             var result = TempData["revise_data"] as FELApprovalViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             try
             {

@@ -23,6 +23,10 @@ namespace PELDAREN.Web.Controllers
             string result = "0";
 
             var viewModel = TempData["revise_data"] as FELApprovalViewModel;
+            if (viewModel == null || viewModel.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             try
             {
                 result = ServiceInterface.DoActionWorkflow("Y", viewModel.TrxWfViewModel.sn, User.Identity.Name);

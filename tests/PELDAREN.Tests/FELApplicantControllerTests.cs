@@ -186,6 +186,33 @@ namespace PELDAREN.Tests
                 Assert.Equal(new[] { "ACT03", "ACT03" }, new[] { first, second }.Select(l => db.t_trx_wf.Single(a => a.id_tx == l && a.is_active == true).activity_name));
         }
 
+        [Fact]
+        public void ARevisionPostedAfterAnotherRevisionWasOpenedMovesNeitherWorkflow()
+        {
+            var licences = new[] { Guid.NewGuid().ToString().ToUpper(), Guid.NewGuid().ToString().ToUpper() };
+            using (var db = new DbEntities())
+            {
+                foreach (string licence in licences)
+                    db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC07", id_sop_type = "WL12", id_applicant = applicant,
+                        id_wf_status = "WFS02", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            using (WebRequestFakes.Current("officer"))
+                foreach (string licence in licences)
+                    ServiceInterface.DoActionWorkflow("R", ServiceInterface.StartWorkflow("FELApplicant-WL12", licence, user), "PEL");
+            var steps = licences.Select(OpenStep).ToArray();
+            var controller = WebRequestFakes.Controller<FELApplicantController>(user);
+            var first = (FELApprovalViewModel)Assert.IsType<ViewResult>(controller.Revise(steps[0], licences[0])).Model;
+            controller.Revise(steps[1], licences[1]);
+
+            ActionResult result;
+            using (WebRequestFakes.Current(user))
+                result = controller.Revise(first);
+
+            Assert.Equal("InternalError", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            Assert.Equal(steps, licences.Select(OpenStep));
+        }
+
         [Theory]
         [InlineData("WL12")]
         [InlineData("WL16")]
@@ -207,8 +234,8 @@ namespace PELDAREN.Tests
             bool renewal = sop == "WL16";
             var shown = (ViewResult)(renewal ? controller.RenewalRevise(OpenStep(licence), licence) : controller.Revise(OpenStep(licence), licence));
             controller.Http().request.files["[0].File"] = new WebRequestFakes.FakeFile("identity.jpg", "scanned identity card");
-            // The form posts only the document ids besides the file.
-            var posted = new FELApprovalViewModel { MstDocUploadViewModel = ((FELApprovalViewModel)shown.Model).MstDocUploadViewModel
+            // The form posts the licence id and the document ids besides the file.
+            var posted = new FELApprovalViewModel { TrxLicenseViewModel = new TrxLicenseViewModel { id_trx_license = licence }, MstDocUploadViewModel = ((FELApprovalViewModel)shown.Model).MstDocUploadViewModel
                 .Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList() };
             using (WebRequestFakes.Current(user))
                 if (renewal) controller.RenewalRevise(posted); else controller.Revise(posted);
