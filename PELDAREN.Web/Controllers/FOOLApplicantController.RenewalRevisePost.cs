@@ -23,9 +23,13 @@ namespace PELDAREN.Web.Controllers
         {
             // The copy placed in TempData when the revise form was shown is the reference: only
             // rows listed there are updated, so row ids posted in the form cannot reach other
-            // records. It must be present, or the workflow call below throws and leads to the
-            // error page.
+            // records. It must be present and hold the posted licence (not one whose revise page
+            // was opened later in the same session), or the request goes to the error page.
             var result = TempData["revise_data"] as FOOLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             var response = WorkflowStatus.INPROGRESS;
             var idActionResult = "0";
 

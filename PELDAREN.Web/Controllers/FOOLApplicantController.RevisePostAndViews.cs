@@ -17,6 +17,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult Revise(FOOLApprovalFormViewModel model)
         {
             var result = TempData["revise_data"] as FOOLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             string wfResult = "0";
 

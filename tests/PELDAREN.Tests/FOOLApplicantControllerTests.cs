@@ -64,15 +64,43 @@ namespace PELDAREN.Tests
             var controller = WebRequestFakes.Controller<FOOLApplicantController>(user);
             var model = (FOOLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.Revise(OpenStep(licence), licence)).Model;
             controller.Http().request.files["[0].File"] = new WebRequestFakes.FakeFile("identity.jpg", "scanned identity card");
-            // The form posts only the document ids besides the file.
+            // The form posts the licence id and the document ids besides the file.
             using (WebRequestFakes.Current(user))
-                controller.Revise(new FOOLApprovalFormViewModel { MstDocUploadViewModel = model.MstDocUploadViewModel.Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList() });
+                controller.Revise(new FOOLApprovalFormViewModel { TrxLicenseViewModel = new TrxLicenseViewModel { id_trx_license = licence }, MstDocUploadViewModel = model.MstDocUploadViewModel.Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList() });
 
             using (var db = new DbEntities())
             {
                 var doc = db.t_trx_uploaded_document.Single(a => a.id_trx_license == licence);
                 Assert.Equal(new object[] { "identity.jpg", ".jpg", 21, 21 }, new object[] { doc.doc_file_name, doc.doc_file_extension, doc.doc_file_size, doc.doc_file_data.Length });
             }
+        }
+
+        [Fact]
+        public void ARevisionPostedAfterAnotherRevisionWasOpenedMovesNeitherWorkflow()
+        {
+            string user = Guid.NewGuid().ToString("N") + "@example.org";
+            var licences = new[] { Guid.NewGuid().ToString().ToUpper(), Guid.NewGuid().ToString().ToUpper() };
+            using (var db = new DbEntities())
+            {
+                foreach (string licence in licences)
+                    db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC08", id_sop_type = "WL18", id_applicant = Guid.NewGuid().ToString().ToUpper(),
+                        id_wf_status = "WFS02", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            using (WebRequestFakes.Current("officer"))
+                foreach (string licence in licences)
+                    ServiceInterface.DoActionWorkflow("R", ServiceInterface.StartWorkflow("FOOLApplicant-WL18", licence, user), "PEL");
+            var steps = licences.Select(OpenStep).ToArray();
+            var controller = WebRequestFakes.Controller<FOOLApplicantController>(user);
+            var first = (FOOLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.Revise(steps[0], licences[0])).Model;
+            controller.Revise(steps[1], licences[1]);
+
+            ActionResult result;
+            using (WebRequestFakes.Current(user))
+                result = controller.Revise(first);
+
+            Assert.Equal("InternalError", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            Assert.Equal(steps, licences.Select(OpenStep));
         }
 
         static string OpenStep(string licence)
