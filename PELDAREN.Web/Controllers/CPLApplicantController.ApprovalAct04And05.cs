@@ -197,7 +197,7 @@ namespace PELDAREN.Web.Controllers
                         //upload
                         HttpPostedFileBase file = Request.Files["TrxLicenseUploadViewModel.File"];
 
-                        if (file != null)
+                        if (file != null && file.ContentLength > 0)
                         {
                             model.TrxLicenseUploadViewModel.doc_file_name = file.FileName;
                             using (var binaryReader = new BinaryReader(file.InputStream))

@@ -96,7 +96,7 @@ namespace PELDAREN.Web.Controllers
                         HttpPostedFileBase fileBase = Request.Files["TrxLicenseUploadViewModel.File"];
 
                         // The upload is optional, so the license can be finished without a scan.
-                        if (fileBase != null)
+                        if (fileBase != null && fileBase.ContentLength > 0)
                         {
                             model.TrxLicenseUploadViewModel.doc_file_name = fileBase.FileName;
 

@@ -170,7 +170,7 @@ namespace PELDAREN.Web.Controllers
                         foreach (string file in Request.Files)
                         {
                             var postedFile = Request.Files[file];
-                            if (postedFile != null)
+                            if (postedFile != null && postedFile.ContentLength > 0)
                             {
                                 fileName = postedFile.FileName;
                                 using (var binaryReader = new BinaryReader(postedFile.InputStream))

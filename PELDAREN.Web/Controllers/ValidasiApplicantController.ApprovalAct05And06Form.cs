@@ -101,21 +101,20 @@ namespace PELDAREN.Web.Controllers
                         var doc_name = "";
                         byte[] fileData = null;
 
-                        // Only the first non-null uploaded file is stored; the break stops after
+                        // Only the first non-empty uploaded file is stored; the break stops after
                         // one scan even if the form posts several.
                         foreach (string file in Request.Files)
                         {
                             var upload = Request.Files[file];
 
-                            if (upload != null)
+                            if (upload != null && upload.ContentLength > 0)
                             {
                                 doc_name = upload.FileName;
 
                                 using (var binaryReader = new BinaryReader(upload.InputStream))
                                 {
                                     // ReadBytes is given ContentLength, so the whole posted stream
-                                    // is read into memory in one call; an empty upload yields a
-                                    // zero-length array and is still stored.
+                                    // is read into memory in one call.
                                     fileData = binaryReader.ReadBytes(upload.ContentLength);
                                 }
 

@@ -129,6 +129,30 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void FinishingWithoutALicenceScanStoresNoEmptyUpload()
+        {
+            string licence = Licence("WL06");
+            ServiceInterface.StartWorkflow("CPLApplicant-WL06", licence, user);
+            var controller = WebRequestFakes.Controller<CPLApplicantController>("officer", appCode: "PEL");
+            using (WebRequestFakes.Current("officer"))
+            {
+                for (int step = 1; step <= 4; step++)
+                    ServiceInterface.DoActionWorkflow("Y", OpenStep(licence).sn, "PEL");
+                var model = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct05(OpenStep(licence).sn, licence)).Model;
+                model.TrxLicenseUploadViewModel = new TrxLicenseUploadViewModel();
+                controller.Http().request.files["TrxLicenseUploadViewModel.File"] = new WebRequestFakes.FakeFile("", "");
+
+                controller.ApprovalAct05(model);
+            }
+
+            using (var db = new DbEntities())
+            {
+                Assert.Equal(WorkflowStatus.FINISHED, db.t_trx_license.Find(licence).id_wf_status);
+                Assert.False(db.t_trx_license_upload.Any(a => a.id_trx_license == licence));
+            }
+        }
+
+        [Fact]
         public void AnApprovalPostedAfterAnotherApplicationWasOpenedMovesNeitherWorkflow()
         {
             string first = Licence("WL06"), second = Licence("WL06");

@@ -155,6 +155,37 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void FinishingWithoutALicenceScanStoresNoEmptyUpload()
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC07", id_sop_type = "WL12", id_applicant = applicant,
+                    id_wf_status = "WFS02", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            ServiceInterface.StartWorkflow("FELApplicant-WL12", licence, user);
+            using (WebRequestFakes.Current("officer"))
+            {
+                for (int step = 1; step <= 4; step++)
+                    ServiceInterface.DoActionWorkflow("Y", OpenStep(licence), "PEL");
+                var controller = WebRequestFakes.Controller<FELApplicantController>("officer", appCode: "PEL");
+                var model = (FELApprovalViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct05(OpenStep(licence), licence)).Model;
+                model.TrxLicenseUploadViewModel = new TrxLicenseUploadViewModel();
+                controller.Http().request.form["action_Y"] = "Y";
+                controller.Http().request.files["TrxLicenseUploadViewModel.File"] = new WebRequestFakes.FakeFile("", "");
+
+                controller.ApprovalAct05(model);
+            }
+
+            using (var db = new DbEntities())
+            {
+                Assert.Equal("WFS07", db.t_trx_license.Find(licence).id_wf_status);
+                Assert.False(db.t_trx_license_upload.Any(a => a.id_trx_license == licence));
+            }
+        }
+
+        [Fact]
         public void AnApprovalPostedAfterAnotherApplicationWasOpenedMovesNeitherWorkflow()
         {
             string first = Guid.NewGuid().ToString().ToUpper(), second = Guid.NewGuid().ToString().ToUpper();

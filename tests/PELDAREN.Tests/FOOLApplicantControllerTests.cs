@@ -103,6 +103,36 @@ namespace PELDAREN.Tests
             Assert.Equal(steps, licences.Select(OpenStep));
         }
 
+        [Fact]
+        public void FinishingWithoutALicenceScanStoresNoEmptyUpload()
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper(), user = Guid.NewGuid().ToString("N") + "@example.org";
+            using (var db = new DbEntities())
+            {
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC08", id_sop_type = "WL18", id_applicant = Guid.NewGuid().ToString().ToUpper(),
+                    id_wf_status = "WFS02", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            ServiceInterface.StartWorkflow("FOOLApplicant-WL18", licence, user);
+            using (WebRequestFakes.Current("officer"))
+            {
+                for (int step = 1; step <= 4; step++)
+                    ServiceInterface.DoActionWorkflow("Y", OpenStep(licence), "PEL");
+                var controller = WebRequestFakes.Controller<FOOLApplicantController>("officer", appCode: "PEL");
+                var model = (FOOLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct05(OpenStep(licence), licence)).Model;
+                model.TrxLicenseUploadViewModel = new TrxLicenseUploadViewModel();
+                controller.Http().request.files["TrxLicenseUploadViewModel.File"] = new WebRequestFakes.FakeFile("", "");
+
+                controller.ApprovalAct05(model);
+            }
+
+            using (var db = new DbEntities())
+            {
+                Assert.Equal("WFS07", db.t_trx_license.Find(licence).id_wf_status);
+                Assert.False(db.t_trx_license_upload.Any(a => a.id_trx_license == licence));
+            }
+        }
+
         static string OpenStep(string licence)
         {
             using (var db = new DbEntities())

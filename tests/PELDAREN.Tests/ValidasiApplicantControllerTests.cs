@@ -187,5 +187,40 @@ namespace PELDAREN.Tests
                 Assert.Equal(licences.Select(l => "ES-" + l.Substring(0, 4)), licences.Select(l => db.t_trx_license.Find(l).license_no));
             }
         }
+
+        [Fact]
+        public void FinishingWithoutALicenceScanStoresNoEmptyUpload()
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC25", id_sop_type = "WL42", id_applicant = applicant,
+                    id_wf_status = "WFS02", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.t_trx_lic_validation.Add(new t_trx_lic_validation { id_trx_lic_validation = Guid.NewGuid().ToString().ToUpper(), id_trx_license = licence,
+                    state_of_issue = "Spain", is_history = false, is_active = true });
+                db.SaveChanges();
+            }
+            ServiceInterface.StartWorkflow("ValidasiApplicant-WL42", licence, user);
+            using (WebRequestFakes.Current("officer"))
+            {
+                for (int step = 1; step <= 4; step++)
+                    ServiceInterface.DoActionWorkflow("Y", OpenStep(licence), "PEL");
+                var controller = WebRequestFakes.Controller<ValidasiApplicantController>("officer", appCode: "PEL");
+                var model = (ValidasiApprovalFormViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct05(OpenStep(licence), licence)).Model;
+                model.TrxLicenseUploadViewModel = new TrxLicenseUploadViewModel();
+                controller.Http().request.files["TrxLicenseUploadViewModel.File"] = new WebRequestFakes.FakeFile("", "");
+
+                controller.ApprovalAct05(model);
+            }
+
+            using (var db = new DbEntities())
+                Assert.False(db.t_trx_license_upload.Any(a => a.id_trx_license == licence));
+        }
+
+        static string OpenStep(string licence)
+        {
+            using (var db = new DbEntities())
+                return db.t_trx_wf.Single(a => a.id_tx == licence && a.is_active == true).sn;
+        }
     }
 }
