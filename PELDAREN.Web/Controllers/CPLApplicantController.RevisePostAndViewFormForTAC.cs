@@ -22,6 +22,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult Revise(CPLApprovalFormViewModel model)
         {
             var result = TempData["revise_data"] as CPLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             var return_status = WorkflowStatus.INPROGRESS;
             var return_code = "0";
             try
@@ -126,9 +130,9 @@ namespace PELDAREN.Web.Controllers
                             if (file != null && file.ContentLength > 0)
                             {
                                 trxUploadDoc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                                trxUploadDoc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
+                                trxUploadDoc.doc_file_extension = Path.GetExtension(file.FileName);
                                 trxUploadDoc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
-                                trxUploadDoc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;
+                                trxUploadDoc.doc_file_size = file.ContentLength;
                             }
                         }
 

@@ -23,6 +23,10 @@ namespace PELDAREN.Web.Controllers
             string result = "0";
 
             var viewModel = TempData["revise_data"] as FELApprovalViewModel;
+            if (viewModel == null || viewModel.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             try
             {
                 result = ServiceInterface.DoActionWorkflow("Y", viewModel.TrxWfViewModel.sn, User.Identity.Name);
@@ -134,6 +138,8 @@ namespace PELDAREN.Web.Controllers
                                 if (file != null && file.ContentLength > 0)
                                 {
                                     model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
+                                    model.MstDocUploadViewModel[i].doc_file_extension = Path.GetExtension(file.FileName);
+                                    model.MstDocUploadViewModel[i].doc_file_size = file.ContentLength;
                                     using (BinaryReader rdr = new BinaryReader(file.InputStream))
                                     {
                                         model.MstDocUploadViewModel[i].doc_file_data = rdr.ReadBytes(file.ContentLength);

@@ -17,6 +17,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult Revise(FOOLApprovalFormViewModel model)
         {
             var result = TempData["revise_data"] as FOOLApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
 
             string wfResult = "0";
 
@@ -126,6 +130,8 @@ namespace PELDAREN.Web.Controllers
                             {
                                 var BaseFile = model.MstDocUploadViewModel[i];
                                 BaseFile.doc_file_name = file.FileName;
+                                BaseFile.doc_file_extension = System.IO.Path.GetExtension(file.FileName);
+                                BaseFile.doc_file_size = file.ContentLength;
 
                                 using (var binaryReader = new System.IO.BinaryReader(file.InputStream))
                                 {

@@ -48,8 +48,13 @@ namespace PELDAREN.Web.Controllers
             // The posted model is used only for field values; which license, validation, medical
             // and document rows get written is taken from the copy stored by the GET action, so
             // row ids cannot be redirected by the form. TempData lasts one read, so a second post
-            // without a fresh GET finds it null.
+            // without a fresh GET finds it null, and a revise page opened later in the same
+            // session leaves another licence there; both go to the error page.
             ValidasiApprovalFormViewModel result = TempData["revise_data"] as ValidasiApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             string wfStatus = WorkflowStatus.INPROGRESS;
 
             //Update Status
@@ -137,6 +142,8 @@ namespace PELDAREN.Web.Controllers
                         if (hasFile)
                         {
                             model.MstDocUploadViewModel[i].doc_file_name = FileUploadData.FileName;
+                            model.MstDocUploadViewModel[i].doc_file_extension = Path.GetExtension(FileUploadData.FileName);
+                            model.MstDocUploadViewModel[i].doc_file_size = FileUploadData.ContentLength;
                             using (BinaryReader br = new BinaryReader(FileUploadData.InputStream))
                             {
                                 // ContentLength is the full upload size, so the whole stream is
@@ -151,8 +158,7 @@ namespace PELDAREN.Web.Controllers
                         if (hasFile)
                         {
                             updated_doc.doc_file_name = model.MstDocUploadViewModel[i].doc_file_name;
-                            // Extension and size come from the posted form, not from the uploaded
-                            // file, so they can differ from the new data.
+                            // Extension and size are those of the uploaded file.
                             updated_doc.doc_file_extension = model.MstDocUploadViewModel[i].doc_file_extension;
                             updated_doc.doc_file_data = model.MstDocUploadViewModel[i].doc_file_data;
                             updated_doc.doc_file_size = model.MstDocUploadViewModel[i].doc_file_size;

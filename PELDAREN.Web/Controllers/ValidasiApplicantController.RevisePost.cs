@@ -23,6 +23,10 @@ namespace PELDAREN.Web.Controllers
         public ActionResult Revise(ValidasiApprovalFormViewModel model)
         {
             ValidasiApprovalFormViewModel result = TempData["revise_data"] as ValidasiApprovalFormViewModel;
+            if (result == null || result.TrxLicenseViewModel.id_trx_license != model.TrxLicenseViewModel.id_trx_license)
+            {
+                return RedirectToAction("InternalError", "Error");
+            }
             
             var xFinishRegister = WorkflowStatus.INPROGRESS;
             string message = "0";
@@ -94,6 +98,8 @@ namespace PELDAREN.Web.Controllers
                             if (hasFile)
                             {
                                 model.MstDocUploadViewModel[i].doc_file_name = file.FileName;
+                                model.MstDocUploadViewModel[i].doc_file_extension = Path.GetExtension(file.FileName);
+                                model.MstDocUploadViewModel[i].doc_file_size = file.ContentLength;
                                 using (var reader = new BinaryReader(file.InputStream))
                                 {
                                     model.MstDocUploadViewModel[i].doc_file_data = reader.ReadBytes(file.ContentLength);

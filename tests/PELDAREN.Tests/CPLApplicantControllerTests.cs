@@ -62,6 +62,7 @@ namespace PELDAREN.Tests
             // A form without category rating or check rows posts neither list.
             var posted = new CPLApprovalFormViewModel
             {
+                TrxLicenseViewModel = new TrxLicenseViewModel { id_trx_license = licence },
                 MstDocUploadViewModel = model.MstDocUploadViewModel.Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList(),
                 Notes = "Medical certificate renewed"
             };
@@ -75,6 +76,79 @@ namespace PELDAREN.Tests
             {
                 Assert.Equal(WorkflowStatus.INPROGRESS, db.t_trx_license.Find(licence).id_wf_status);
                 Assert.Equal("Medical certificate renewed", db.t_trx_license_notes.Single(a => a.id_trx_license == licence && a.wf_sn == sn).notes);
+            }
+        }
+
+        [Fact]
+        public void ARevisedDocumentTakesTheExtensionAndSizeOfTheNewFile()
+        {
+            string licence = Licence("WL06");
+            using (var db = new DbEntities())
+            {
+                var stored = db.t_trx_uploaded_document.Single(a => a.id_trx_license == licence);
+                stored.is_satisfied = false;
+                stored.doc_file_extension = ".pdf";
+                stored.doc_file_size = 3;
+                db.SaveChanges();
+            }
+            string sn = ServiceInterface.StartWorkflow("CPLApplicant-WL06", licence, user);
+            using (WebRequestFakes.Current("officer"))
+                ServiceInterface.DoActionWorkflow("R", sn, "PEL");
+            var controller = WebRequestFakes.Controller<CPLApplicantController>(user);
+            var model = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.Revise(OpenStep(licence).sn, licence)).Model;
+            controller.Http().request.files["[0].File"] = new WebRequestFakes.FakeFile("ktp.jpg", "scanned identity card");
+            // The form posts the licence id and the document ids besides the file.
+            using (WebRequestFakes.Current(user))
+                controller.Revise(new CPLApprovalFormViewModel { TrxLicenseViewModel = new TrxLicenseViewModel { id_trx_license = licence }, MstDocUploadViewModel = model.MstDocUploadViewModel.Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList() });
+
+            using (var db = new DbEntities())
+            {
+                var doc = db.t_trx_uploaded_document.Single(a => a.id_trx_license == licence);
+                Assert.Equal(new object[] { "ktp.jpg", ".jpg", 21, 21 }, new object[] { doc.doc_file_name, doc.doc_file_extension, doc.doc_file_size, doc.doc_file_data.Length });
+            }
+        }
+
+        [Fact]
+        public void ARevisionPostedAfterAnotherRevisionWasOpenedMovesNeitherWorkflow()
+        {
+            var licences = new[] { Licence("WL06"), Licence("WL06") };
+            using (WebRequestFakes.Current("officer"))
+                foreach (string licence in licences)
+                    ServiceInterface.DoActionWorkflow("R", ServiceInterface.StartWorkflow("CPLApplicant-WL06", licence, user), "PEL");
+            var steps = licences.Select(l => OpenStep(l).sn).ToArray();
+            var controller = WebRequestFakes.Controller<CPLApplicantController>(user);
+            var first = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.Revise(steps[0], licences[0])).Model;
+            controller.Revise(steps[1], licences[1]);
+
+            ActionResult result;
+            using (WebRequestFakes.Current(user))
+                result = controller.Revise(first);
+
+            Assert.Equal("InternalError", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            Assert.Equal(steps, licences.Select(l => OpenStep(l).sn));
+        }
+
+        [Fact]
+        public void FinishingWithoutALicenceScanStoresNoEmptyUpload()
+        {
+            string licence = Licence("WL06");
+            ServiceInterface.StartWorkflow("CPLApplicant-WL06", licence, user);
+            var controller = WebRequestFakes.Controller<CPLApplicantController>("officer", appCode: "PEL");
+            using (WebRequestFakes.Current("officer"))
+            {
+                for (int step = 1; step <= 4; step++)
+                    ServiceInterface.DoActionWorkflow("Y", OpenStep(licence).sn, "PEL");
+                var model = (CPLApprovalFormViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct05(OpenStep(licence).sn, licence)).Model;
+                model.TrxLicenseUploadViewModel = new TrxLicenseUploadViewModel();
+                controller.Http().request.files["TrxLicenseUploadViewModel.File"] = new WebRequestFakes.FakeFile("", "");
+
+                controller.ApprovalAct05(model);
+            }
+
+            using (var db = new DbEntities())
+            {
+                Assert.Equal(WorkflowStatus.FINISHED, db.t_trx_license.Find(licence).id_wf_status);
+                Assert.False(db.t_trx_license_upload.Any(a => a.id_trx_license == licence));
             }
         }
 

@@ -128,6 +128,64 @@ namespace PELDAREN.Tests
         }
 
         [Fact]
+        public void ARevisionAtAct02WhoseNoticeToTheApplicantFailsGoesToTheErrorPage()
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                // The licence's creator has no user account, so the revision notice has no addressee.
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC07", id_sop_type = "WL12", id_applicant = applicant,
+                    id_wf_status = "WFS02", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            ActionResult result;
+            var controller = WebRequestFakes.Controller<FELApplicantController>("officer", appCode: "PEL");
+            AccountAdministrationTests.Controller(controller, controller.HttpContext);
+            using (WebRequestFakes.Current("officer"))
+            {
+                ServiceInterface.DoActionWorkflow("Y", ServiceInterface.StartWorkflow("FELApplicant-WL12", licence, user), "PEL");
+                var model = (FELApprovalViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct02(OpenStep(licence), licence)).Model;
+                model.Notes = "Logbook missing";
+                controller.Http().request.form["action_R"] = "R";
+
+                result = controller.ApprovalAct02(model);
+            }
+
+            Assert.Equal("InternalError", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+        }
+
+        [Fact]
+        public void FinishingWithoutALicenceScanStoresNoEmptyUpload()
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC07", id_sop_type = "WL12", id_applicant = applicant,
+                    id_wf_status = "WFS02", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            ServiceInterface.StartWorkflow("FELApplicant-WL12", licence, user);
+            using (WebRequestFakes.Current("officer"))
+            {
+                for (int step = 1; step <= 4; step++)
+                    ServiceInterface.DoActionWorkflow("Y", OpenStep(licence), "PEL");
+                var controller = WebRequestFakes.Controller<FELApplicantController>("officer", appCode: "PEL");
+                var model = (FELApprovalViewModel)Assert.IsType<ViewResult>(controller.ApprovalAct05(OpenStep(licence), licence)).Model;
+                model.TrxLicenseUploadViewModel = new TrxLicenseUploadViewModel();
+                controller.Http().request.form["action_Y"] = "Y";
+                controller.Http().request.files["TrxLicenseUploadViewModel.File"] = new WebRequestFakes.FakeFile("", "");
+
+                controller.ApprovalAct05(model);
+            }
+
+            using (var db = new DbEntities())
+            {
+                Assert.Equal("WFS07", db.t_trx_license.Find(licence).id_wf_status);
+                Assert.False(db.t_trx_license_upload.Any(a => a.id_trx_license == licence));
+            }
+        }
+
+        [Fact]
         public void AnApprovalPostedAfterAnotherApplicationWasOpenedMovesNeitherWorkflow()
         {
             string first = Guid.NewGuid().ToString().ToUpper(), second = Guid.NewGuid().ToString().ToUpper();
@@ -157,6 +215,67 @@ namespace PELDAREN.Tests
             Assert.Equal("InternalError", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
             using (var db = new DbEntities())
                 Assert.Equal(new[] { "ACT03", "ACT03" }, new[] { first, second }.Select(l => db.t_trx_wf.Single(a => a.id_tx == l && a.is_active == true).activity_name));
+        }
+
+        [Fact]
+        public void ARevisionPostedAfterAnotherRevisionWasOpenedMovesNeitherWorkflow()
+        {
+            var licences = new[] { Guid.NewGuid().ToString().ToUpper(), Guid.NewGuid().ToString().ToUpper() };
+            using (var db = new DbEntities())
+            {
+                foreach (string licence in licences)
+                    db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC07", id_sop_type = "WL12", id_applicant = applicant,
+                        id_wf_status = "WFS02", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            using (WebRequestFakes.Current("officer"))
+                foreach (string licence in licences)
+                    ServiceInterface.DoActionWorkflow("R", ServiceInterface.StartWorkflow("FELApplicant-WL12", licence, user), "PEL");
+            var steps = licences.Select(OpenStep).ToArray();
+            var controller = WebRequestFakes.Controller<FELApplicantController>(user);
+            var first = (FELApprovalViewModel)Assert.IsType<ViewResult>(controller.Revise(steps[0], licences[0])).Model;
+            controller.Revise(steps[1], licences[1]);
+
+            ActionResult result;
+            using (WebRequestFakes.Current(user))
+                result = controller.Revise(first);
+
+            Assert.Equal("InternalError", Assert.IsType<RedirectToRouteResult>(result).RouteValues["action"]);
+            Assert.Equal(steps, licences.Select(OpenStep));
+        }
+
+        [Theory]
+        [InlineData("WL12")]
+        [InlineData("WL16")]
+        public void ARevisedDocumentTakesTheExtensionAndSizeOfTheNewFile(string sop)
+        {
+            string licence = Guid.NewGuid().ToString().ToUpper();
+            using (var db = new DbEntities())
+            {
+                db.t_trx_license.Add(new t_trx_license { id_trx_license = licence, id_license_type = "LC07", id_sop_type = sop, id_applicant = applicant,
+                    id_wf_status = "WFS02", is_active = true, created_by = user, created_date = DateTime.Now });
+                db.t_trx_uploaded_document.Add(new t_trx_uploaded_document { id_trx_uploaded_doc = Guid.NewGuid().ToString().ToUpper(), id_trx_license = licence, id_doc_category = "UPL01",
+                    doc_file_name = "identity.pdf", doc_file_extension = ".pdf", doc_file_data = new byte[] { 1, 2, 3 }, doc_file_size = 3, is_satisfied = false, is_active = true, created_date = DateTime.Now });
+                db.SaveChanges();
+            }
+            string sn = ServiceInterface.StartWorkflow("FELApplicant-" + sop, licence, user);
+            using (WebRequestFakes.Current("officer"))
+                ServiceInterface.DoActionWorkflow("R", sn, "PEL");
+            var controller = WebRequestFakes.Controller<FELApplicantController>(user);
+            bool renewal = sop == "WL16";
+            var shown = (ViewResult)(renewal ? controller.RenewalRevise(OpenStep(licence), licence) : controller.Revise(OpenStep(licence), licence));
+            controller.Http().request.files["[0].File"] = new WebRequestFakes.FakeFile("identity.jpg", "scanned identity card");
+            // The form posts the licence id and the document ids besides the file.
+            var posted = new FELApprovalViewModel { TrxLicenseViewModel = new TrxLicenseViewModel { id_trx_license = licence }, MstDocUploadViewModel = ((FELApprovalViewModel)shown.Model).MstDocUploadViewModel
+                .Select(a => new MstDocUploadViewModel { id_trx_uploaded_doc = a.id_trx_uploaded_doc }).ToList() };
+            using (WebRequestFakes.Current(user))
+                if (renewal) controller.RenewalRevise(posted); else controller.Revise(posted);
+
+            using (var db = new DbEntities())
+            {
+                var doc = db.t_trx_uploaded_document.Single(a => a.id_trx_license == licence);
+                Assert.Equal(new object[] { "identity.jpg", ".jpg", 21, 21 }, new object[] { doc.doc_file_name, doc.doc_file_extension, doc.doc_file_size, doc.doc_file_data.Length });
+            }
         }
 
         static string OpenStep(string licence)
